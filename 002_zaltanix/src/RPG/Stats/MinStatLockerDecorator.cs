@@ -1,0 +1,148 @@
+using System;
+using UniRx;
+using System.Collections.Generic;
+using Zaltanix.Core.Game.Utils.ExtensionMethods;
+
+namespace Zaltanix.RPG.Stats {
+	
+	/// <summary>
+	/// Keeps the current value from going below minValue by swapping any Add or Multiply modifier
+	/// that would cross it for an Add modifier that lands on the floor.
+	/// </summary>
+	public class MinStatLockerDecorator : IStat {
+
+		IStat statBase;
+		float minValue;
+		/// <summary>
+		/// The reducer below is sized as current + |minValue|.
+		/// </summary>
+		float absMinValue;
+		
+		public StatType Type => statBase.Type;
+
+		public MinStatLockerDecorator(IStat statToDecorate, float minValue) {
+			this.statBase = statToDecorate;
+			this.minValue = minValue;
+			this.absMinValue = Math.Abs(minValue);
+		}
+
+		Dictionary<StatModifier, List<StatModifier>> modifiers = new Dictionary<StatModifier, List<StatModifier>>();
+
+		public void AddModifier(StatModifier modifier) {
+
+			if(modifier.IsNull()) {
+				statBase.AddModifier(modifier);
+				return;
+			}
+
+			var modifierToApply = modifier;
+
+			// As I do not known the current base value, I need to calculate like this
+			// CurrentValue + XXX < Min => The result of current and the modifier goes lesser than the Min
+			// Thats why I calculate how much it will be lesser, with CurrentValue + Absolute(min) which is the closer approach
+			// of how much MORE it is in positive for the min
+			// Then at the modifier, I multiply by -1 creating a Reducer modifier that will make current to reach min rather than lesser.
+
+			float diffFromBaseToCurrent = statBase.GetCurrentValue() + absMinValue;
+
+			// For example, with min 0 and current 10, an add of -30 becomes add -10, so current
+			// ends at 0. With min -5 and current 10, the reducer is -15, so current ends at -5.
+			if(modifier is AddStatModifier) {
+
+				if(statBase.GetCurrentValue() + modifier.GetValue() < minValue) {
+
+					modifierToApply = new AddStatModifier(
+						modifier.type, 
+						modifier.ID, 
+						- diffFromBaseToCurrent, 
+						modifier.IsPermanent, 
+						EStatValueType.Modified
+					);
+
+					if(modifiers.ContainsKey(modifier)) {
+						modifiers[modifier].Add(modifierToApply);
+					}
+					else {
+						modifiers.Add(modifier, new List<StatModifier>() {
+							modifierToApply
+						});
+					}
+
+				}
+
+
+			} else if(modifier is MultiplyStatModifier) {
+
+				// A multiplier is judged as current × (1 + value). For example, current 10 and
+				// ×-1.5 gives -5, which is below 0.
+				if(statBase.GetCurrentValue() + (statBase.GetCurrentValue() * modifier.GetValue()) < minValue) {
+
+					modifierToApply = new AddStatModifier(
+						modifier.type, 
+						modifier.ID, 
+						- diffFromBaseToCurrent, 
+						modifier.IsPermanent, 
+						EStatValueType.Modified
+					);
+
+					if(modifiers.ContainsKey(modifier)) {
+						modifiers[modifier].Add(modifierToApply);
+					}
+					else {
+						modifiers.Add(modifier, new List<StatModifier>() {
+							modifierToApply
+						});
+					}
+
+				}
+
+
+			} 
+
+			// Modifiers that stay above the floor pass through unchanged and are not recorded.
+			statBase.AddModifier(modifierToApply);
+
+		}
+
+		public void ClearModifiers() {
+			statBase.ClearModifiers();
+		}
+
+		public void DeleteModifier(StatModifier modifier) {
+
+			List<StatModifier> listedModifierList;
+
+			if(modifiers.TryGetValue(modifier, out listedModifierList)) {
+				for(int i = 0; i < listedModifierList.Count; i++) {
+					statBase.DeleteModifier(listedModifierList[i]);
+				}
+				modifiers.Remove(modifier);
+			}
+
+		}
+
+		public float GetValue(EStatValueType valueType) {
+			return statBase.GetValue(valueType);
+		}
+
+		public float GetBaseValue() {
+			return statBase.GetBaseValue();
+		}
+
+		public float GetCurrentValue() {
+			return statBase.GetCurrentValue();
+		}
+
+		public UniRx.IObservable<float> OnValueDecreased() {
+			return statBase.OnValueDecreased();
+		}
+
+		public UniRx.IObservable<float> SubscribeOnValueChange() {
+			return statBase.SubscribeOnValueChange();
+		}
+
+		public UniRx.IObservable<float> Where(Func<float, bool> predicate) {
+			return statBase.Where(predicate);
+		}
+	}
+}

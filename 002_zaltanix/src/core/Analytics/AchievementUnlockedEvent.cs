@@ -1,0 +1,15 @@
+namespace Zaltanix.Core.Analytics
+{
+    /// <summary>
+    /// Analytics event holding only a free-text description of the achievement.
+    /// </summary>
+    public class AchievementUnlockedEvent : IEvent
+    {
+        public readonly string description;
+
+        public AchievementUnlockedEvent(string newDescription)
+        {
+            description = newDescription;
+        }
+    }
+}

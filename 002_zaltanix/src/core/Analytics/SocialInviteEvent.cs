@@ -1,0 +1,15 @@
+namespace Zaltanix.Core.Analytics
+{
+    /// <summary>
+    /// Analytics event holding only a free-text invite description.
+    /// </summary>
+    public class SocialInviteEvent : IEvent
+    {
+        public readonly string description;
+
+        public SocialInviteEvent(string newDescription)
+        {
+            description = newDescription;
+        }
+    }
+}

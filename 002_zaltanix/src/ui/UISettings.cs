@@ -1,0 +1,23 @@
+using UnityEngine;
+
+namespace zaltanix.ui {
+    [CreateAssetMenu(fileName = "UISettings", menuName = "Zaltanix/UI Settings")]
+    public class UISettings : ScriptableObject {
+        public MenuModel[] menus;
+        public bool isLastMainMenuStackEnabled;
+
+        /// <summary>
+        /// Linear search by exact name; the first match wins on duplicates, null when none match.
+        /// </summary>
+        public MenuModel GetMenuByName(string menuName) {
+            for (int i = 0; i < menus.Length; i++) {
+                MenuModel menu = menus[i];
+                if (menu.menuName == menuName) {
+                    return menu;
+                }
+            }
+
+            return null;
+        }
+    }
+}
