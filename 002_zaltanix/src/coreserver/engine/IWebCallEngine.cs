@@ -5,5 +5,6 @@ namespace zaltanix.coreserver.engine {
     {
 		void AddNewCall(CallBase newCall);
 		void InitEngine();
+		void Stop();
 	}
 }

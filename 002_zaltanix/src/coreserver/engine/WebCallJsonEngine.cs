@@ -3,10 +3,8 @@ using System.Collections;
 using Zaltanix.Core.Analytics;
 using Zaltanix.Core.Game.Server.Engine;
 using Zaltanix.Kernel;
-using Zaltanix.Server.Engine.Events.Core;
 using zaltanix.coreserver.calls;
 using zaltanix.json;
-using Zaltanix.Kernel.Logging;
 using UnityEngine;
 using UnityEngine.Networking;
 

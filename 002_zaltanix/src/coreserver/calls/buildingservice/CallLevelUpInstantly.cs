@@ -1,0 +1,21 @@
+using Newtonsoft.Json;
+using zaltanix.coreserver.calls;
+using Zenject;
+
+namespace zaltanix.coreserver.calls.buildingservice
+{
+    /// <summary>
+    /// Levels a building up at once for premium.
+    /// </summary>
+    public class CallLevelUpInstantly : CallSessionBinded
+    {
+        [JsonIgnore] public string Id { set => AddParameter("id", value); }
+        [JsonIgnore] public int Time { set => AddParameter("time", value); }
+
+        [Inject]
+        public void OnInject()
+        {
+            command = "/Buildings/LevelUpInstantly";
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using Newtonsoft.Json;
+using zaltanix.coreserver.calls;
+using zaltanix.coreserver.calls.gachas;
+using Zenject;
+
+namespace zaltanix.coreserver.calls.chests
+{
+    /// <summary>
+    /// Opens a free chest whose time is up.
+    /// </summary>
+    public class CallFinishOpenFree : CallSessionBinded
+    {
+        [JsonIgnore] public string Id { set => AddParameter("id", value); }
+        [JsonIgnore] public int Time { set => AddParameter("time", value); }
+
+        public GachaPrizesModel[] prizes;
+
+        [Inject]
+        public void OnInject()
+        {
+            command = "/Chests/FinishOpenFree";
+        }
+    }
+}

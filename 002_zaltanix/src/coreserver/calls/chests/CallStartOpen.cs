@@ -1,0 +1,22 @@
+using Newtonsoft.Json;
+using zaltanix.coreserver.calls;
+using zaltanix.coreserver.calls.gachas;
+using Zenject;
+
+namespace zaltanix.coreserver.calls.chests
+{
+    /// <summary>
+    /// Starts opening a chest.
+    /// </summary>
+    public class CallStartOpen : CallSessionBinded
+    {
+        [JsonIgnore] public string Id { set => AddParameter("id", value); }
+        [JsonIgnore] public int Time { set => AddParameter("time", value); }
+
+        [Inject]
+        public void OnInject()
+        {
+            command = "/Chests/StartOpen";
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using Newtonsoft.Json;
+using zaltanix.coreserver.calls;
+using Zenject;
+
+namespace zaltanix.coreserver.calls.friends
+{
+    /// <summary>
+    /// Invites a player by full nick.
+    /// </summary>
+    public class CallInvite : CallSessionBinded
+    {
+        [JsonIgnore] public string FullNick { set => AddParameter("fullNick", value); }
+
+        [Inject]
+        public void OnInject()
+        {
+            command = "/Friends/Invite";
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using Newtonsoft.Json;
+using zaltanix.coreserver.calls;
+using Zenject;
+
+namespace zaltanix.coreserver.calls.gachas
+{
+    /// <summary>
+    /// Runs a gacha spin; the reply holds the prizes.
+    /// </summary>
+    public class CallSpinLaunch : CallSessionBinded
+    {
+        [JsonIgnore] public string spin { set => AddParameter("spin", value); }
+
+        public GachaPrizesModel[] prizes;
+
+        [Inject]
+        public void OnInject()
+        {
+            command = "/Gacha/Spin";
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace zaltanix.coreserver.calls.gachas
+{
+    public enum GachaType
+    {
+        RESOURCES,
+        CHARACTERS
+    }
+}

@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using Newtonsoft.Json;
+
+namespace zaltanix.json
+{
+    /// <summary>
+    /// IJsonSystem on Newtonsoft.Json.
+    /// </summary>
+    public class JsonSystem : IJsonSystem
+    {
+        public string SerializeObject(object value)
+        {
+            return JsonConvert.SerializeObject(value);
+        }
+
+        public void PopulateObject(string json, object target)
+        {
+            JsonConvert.PopulateObject(json, target);
+        }
+
+        /// <summary>
+        /// Merges source into target: an entry target already holds is populated in place, a new
+        /// one is added, so target keeps its instances.
+        /// </summary>
+        public void PopulateDictionary<TKey, TValue>(IDictionary<TKey, TValue> target, IDictionary<TKey, TValue> source)
+        {
+            if (source == null || ReferenceEquals(target, source))
+                return;
+
+            foreach (var pair in source)
+            {
+                if (target.TryGetValue(pair.Key, out TValue existing) && existing != null && !typeof(TValue).IsValueType && typeof(TValue) != typeof(string))
+                    PopulateObject(SerializeObject(pair.Value), existing);
+                else
+                    target[pair.Key] = pair.Value;
+            }
+        }
+    }
+}
