@@ -1,0 +1,242 @@
+// Stands in for the game's server (the web service behind CoreServerSettings.serverURL): users, sessions and saves in memory, one handler per command the client posts.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    /// <summary>
+    /// Listens on 127.0.0.1:port. Each POST carries the form fields data (the call's parameters
+    /// as JSON) and data2 (hex MD5 of data + the server hash, as CallSecuritySigner signs). The
+    /// reply is a JSON object with result (1 = ok), errorCode and the fields the client reads.
+    /// </summary>
+    public class GameServer : IDisposable
+    {
+        // The client's zaltanix.ErrorCodes that the server sends.
+        public const int ResultCallError = 5;
+        public const int ResultSessionNotFound = 6;
+
+        private class User
+        {
+            public string Id;
+            public string Country;
+            public readonly Dictionary<string, string> Saves = new Dictionary<string, string>();
+            public readonly HashSet<string> Tids = new HashSet<string>();
+        }
+
+        private class Request
+        {
+            public JObject Data;
+            public User User;
+            public IPEndPoint Remote;
+        }
+
+        private readonly string _serverHash;
+        private readonly HttpListener _listener = new HttpListener();
+        private readonly Dictionary<string, Func<Request, JObject>> _handlers;
+        private readonly HashSet<string> _withoutSession = new HashSet<string> { "Echo/Echo", "User/Register", "User/Login", "User/GeoIp", "CombatLog/RefreshData" };
+        private readonly Dictionary<string, User> _users = new Dictionary<string, User>();
+        private readonly Dictionary<string, User> _sessions = new Dictionary<string, User>();
+        private readonly Dictionary<string, List<string>> _chat = new Dictionary<string, List<string>>();
+        private readonly object _lock = new object();
+        private Thread _thread;
+
+        public int Port { get; }
+        public string Url => "http://127.0.0.1:" + Port + "/";
+        /// <summary>Commands received, in order, signed or not.</summary>
+        public List<string> Received { get; } = new List<string>();
+
+        public GameServer(int port, string serverHash = "")
+        {
+            Port = port;
+            _serverHash = serverHash ?? "";
+            _listener.Prefixes.Add(Url);
+            _handlers = new Dictionary<string, Func<Request, JObject>>
+            {
+                { "Echo/Echo", r => new JObject { ["voice"] = r.Data["voice"] } },
+                { "User/Register", Register },
+                { "User/Login", Login },
+                { "User/GeoIp", r => new JObject { ["country"] = IPAddress.IsLoopback(r.Remote.Address) ? "ZZ" : "" } },
+                { "User/RefreshSession", Ok },
+                { "Save/SaveData", SaveData },
+                { "Save/LoadData", r => new JObject { ["body"] = r.User.Saves.TryGetValue((string)r.Data["data_name"] ?? "", out var body) ? body : "" } },
+                { "Chat/AddMessage", AddMessage },
+                { "Chat/GetHistory", GetHistory },
+                { "InApp/Buy", r => { var tid = Guid.NewGuid().ToString("N"); r.User.Tids.Add(tid); return new JObject { ["tid"] = tid }; } },
+                { "InApp/TestTid", r => new JObject { ["v"] = r.User.Tids.Contains((string)r.Data["tid"] ?? "") } },
+                { "Gacha/Spin", NoPrizes },
+                { "Chests/OpenInstantly", NoPrizes },
+                { "Chests/FinishOpen", NoPrizes },
+                { "Chests/FinishOpenFree", NoPrizes },
+                { "Chests/FinishOpenInstantly", NoPrizes },
+                { "Sales/Refresh", r => new JObject { ["noSales"] = true } },
+                { "Sales/Purchase", r => new JObject { ["noSales"] = true, ["prizes"] = new JArray() } },
+            };
+            // Commands whose replies the client reads nothing from but result and errorCode.
+            foreach (var command in new[] {
+                "Chests/StartOpen", "InApp/InGame", "InApp/LevelUpPremium",
+                "Buildings/Create", "Buildings/CreateInstantly", "Buildings/CreateMainBuilding", "Buildings/LevelUp",
+                "Buildings/LevelUpInstantly", "Buildings/CancelLevelUp", "Buildings/FinishLevelUp",
+                "Buildings/FinishLevelUpInstantly", "Buildings/Produce", "Buildings/Collect", "Buildings/Boost",
+                "Friends/Invite", "Friends/Accept", "Friends/Cancel", "Friends/Remove", "Friends/Refresh", "Friends/SendGift",
+                "Inventory/CraftItem", "Inventory/Move", "Inventory/Swap", "Inventory/Remove", "Inventory/ImproveItem",
+                "InBox/Refresh", "InBox/Claim", "InBox/Delete", "Progress/Set", "Quests/Claim", "Quests/Refresh",
+                "Ranking/Refresh", "User/CheckLink", "User/UpdateLink", "User/ConvertResource", "User/UpdateToken",
+                "User/DroneClaim", "User/DroneKill", "Zensabex/RegisterClick", "Zensabex/RegisterClickInstall",
+                "Zensabex/RegisterImpression", "Clan/CreateClan", "Clan/FindClan", "Clan/FindSuggestions",
+                "Clan/GetClanInfo", "Clan/JoinClan", "Clan/KickPlayer", "Clan/LeaveClan", "Clan/UpdateClanVisuals",
+                "CombatLog/RefreshData" })
+                _handlers[command] = Ok;
+        }
+
+        public void Start()
+        {
+            _listener.Start();
+            _thread = new Thread(Listen) { IsBackground = true, Name = "GameServer" };
+            _thread.Start();
+        }
+
+        public void Stop()
+        {
+            if (_listener.IsListening)
+                _listener.Stop();
+            _listener.Close();
+        }
+
+        public void Dispose() => Stop();
+
+        /// <summary>Forgets every session, as a server restart would.</summary>
+        public void ExpireSessions()
+        {
+            lock (_lock) _sessions.Clear();
+        }
+
+        private void Listen()
+        {
+            while (_listener.IsListening)
+            {
+                HttpListenerContext context;
+                try { context = _listener.GetContext(); }
+                catch (Exception) { return; }
+                try { Answer(context); }
+                catch (Exception) { context.Response.Abort(); }
+            }
+        }
+
+        private void Answer(HttpListenerContext context)
+        {
+            string command = context.Request.Url.AbsolutePath.Trim('/');
+            string body;
+            using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
+                body = reader.ReadToEnd();
+            var form = ParseForm(body);
+            form.TryGetValue("data", out string data);
+            form.TryGetValue("data2", out string sign);
+
+            int status = 200;
+            JObject reply;
+            lock (_lock)
+            {
+                Received.Add(command);
+                if (data == null || sign != Md5(data + _serverHash))
+                {
+                    status = 403;
+                    reply = Error(ResultCallError);
+                }
+                else if (!_handlers.TryGetValue(command, out var handler))
+                {
+                    status = 404;
+                    reply = Error(ResultCallError);
+                }
+                else
+                {
+                    var request = new Request { Data = JObject.Parse(data), Remote = context.Request.RemoteEndPoint };
+                    if (!_withoutSession.Contains(command) && !_sessions.TryGetValue((string)request.Data["session"] ?? "", out request.User))
+                        reply = Error(ResultSessionNotFound);
+                    else
+                        reply = handler(request) ?? Error(ResultCallError);
+                }
+            }
+            if (reply["result"] == null)
+            {
+                reply["result"] = 1;
+                reply["errorCode"] = 0;
+            }
+
+            byte[] bytes = Encoding.UTF8.GetBytes(reply.ToString(Newtonsoft.Json.Formatting.None));
+            context.Response.StatusCode = status;
+            context.Response.ContentType = "application/json";
+            context.Response.ContentLength64 = bytes.Length;
+            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            context.Response.Close();
+        }
+
+        private JObject Register(Request r)
+        {
+            var user = new User { Id = Guid.NewGuid().ToString("N"), Country = (string)r.Data["country"] ?? "" };
+            _users[user.Id] = user;
+            return NewSession(user);
+        }
+
+        private JObject Login(Request r)
+        {
+            if (!_users.TryGetValue((string)r.Data["id_user"] ?? "", out var user))
+                return Error(ResultCallError);
+            return NewSession(user);
+        }
+
+        private JObject NewSession(User user)
+        {
+            string session = Guid.NewGuid().ToString("N");
+            _sessions[session] = user;
+            return new JObject { ["id_user"] = user.Id, ["session"] = session, ["time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() };
+        }
+
+        private JObject SaveData(Request r)
+        {
+            r.User.Saves[(string)r.Data["data_name"] ?? ""] = (string)r.Data["body"] ?? "";
+            return Ok(r);
+        }
+
+        private JObject AddMessage(Request r)
+        {
+            string channel = (string)r.Data["channel"] ?? "";
+            if (!_chat.TryGetValue(channel, out var messages))
+                _chat[channel] = messages = new List<string>();
+            messages.Insert(0, (string)r.Data["message"] ?? "");
+            return Ok(r);
+        }
+
+        private JObject GetHistory(Request r)
+        {
+            string channel = (string)r.Data["channel"] ?? "";
+            var messages = _chat.TryGetValue(channel, out var list) ? list : new List<string>();
+            return new JObject { ["chat_history"] = new JObject { [channel] = new JArray(messages.ToArray()) } };
+        }
+
+        private static JObject NoPrizes(Request r) => new JObject { ["prizes"] = new JArray() };
+
+        private static JObject Ok(Request r) => new JObject();
+
+        private static JObject Error(int code) => new JObject { ["result"] = 0, ["errorCode"] = code };
+
+        private static Dictionary<string, string> ParseForm(string body)
+        {
+            return body.Split('&', StringSplitOptions.RemoveEmptyEntries)
+                .Select(pair => pair.Split('=', 2))
+                .ToDictionary(kv => WebUtility.UrlDecode(kv[0]), kv => kv.Length > 1 ? WebUtility.UrlDecode(kv[1]) : "");
+        }
+
+        public static string Md5(string text)
+        {
+            byte[] hash = MD5.HashData(Encoding.UTF8.GetBytes(text));
+            return Convert.ToHexString(hash).ToLowerInvariant();
+        }
+    }
+}
