@@ -233,6 +233,16 @@ namespace GameServer
                 .ToDictionary(kv => WebUtility.UrlDecode(kv[0]), kv => kv.Length > 1 ? WebUtility.UrlDecode(kv[1]) : "");
         }
 
+        /// <summary>A port nothing listens on yet.</summary>
+        public static int FreePort()
+        {
+            var listener = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
         public static string Md5(string text)
         {
             byte[] hash = MD5.HashData(Encoding.UTF8.GetBytes(text));

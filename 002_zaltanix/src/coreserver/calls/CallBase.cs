@@ -49,7 +49,7 @@ namespace zaltanix.coreserver.calls
             if (result == 1)
             {
                 _onOk?.Invoke(this);
-                _globalBus?.Notify(new OnCallBaseOk(this));
+                _globalBus?.Notify<OnCallBaseOk>(new OnCallBaseOk(this));
             }
             else
             {

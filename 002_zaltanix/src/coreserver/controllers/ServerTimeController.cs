@@ -48,7 +48,7 @@ namespace zaltanix.coreserver.controllers
             while (_lastSecond < now)
             {
                 _lastSecond++;
-                _messageBus.Notify(new SecondElapsedEvent());
+                _messageBus.Notify<SecondElapsedEvent>(new SecondElapsedEvent());
             }
         }
     }
