@@ -217,74 +217,92 @@ public class Debug
 
     public static void Log(object message)
     {
+        InternalLog(message);
     }
 
     public static void Log(object message, object sender)
     {
+        InternalLog(message, sender as UnityEngine.Object);
     }
 
     public static void LogFormat(string message)
     {
+        InternalLogFormat(message);
     }
 
     public static void LogFormat(string message, object sender)
     {
+        InternalLogFormat(message, sender as UnityEngine.Object);
     }
 
     public static void LogWarning(object message)
     {
+        InternalLogWarning(message);
     }
 
     public static void LogWarning(object message, object sender)
     {
+        InternalLogWarning(message, sender as UnityEngine.Object);
     }
 
     public static void LogWarningFormat(string message)
     {
+        InternalLogWarningFormat(message);
     }
 
     public static void LogWarningFormat(string message, object sender)
     {
+        InternalLogWarningFormat(message, sender as UnityEngine.Object);
     }
 
     public static void LogError(object message, object sender)
     {
+        InternalLogError(message + "", sender as UnityEngine.Object);
     }
 
     public static void LogError(object message)
     {
+        InternalLogError(message + "");
     }
 
     public static void LogErrorFormat(string message)
     {
+        InternalLogErrorFormat(message);
     }
 
     public static void LogErrorFormat(string message, object sender)
     {
+        InternalLogErrorFormat(message, sender as UnityEngine.Object);
     }
 
     public static void LogException(Exception exception)
     {
+        InternalLogException(exception);
     }
 
     public static void LogException(Exception exception, object sender)
     {
+        InternalLogException(exception, sender as UnityEngine.Object);
     }
 
     public static void Assert(object message)
     {
+        InternalLogAssert(message + "");
     }
 
     public static void Assert(object message, object sender)
     {
+        InternalLogAssert(message + "", sender as UnityEngine.Object);
     }
 
     public static void AssertFormat(string message)
     {
+        InternalLogAssertFormat(message);
     }
 
     public static void AssertFormat(string message, object sender)
     {
+        InternalLogAssertFormat(message, sender as UnityEngine.Object);
     }
 
     public static void Break()

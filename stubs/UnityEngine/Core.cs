@@ -197,7 +197,7 @@ namespace UnityEngine
             {
                 result = ScriptableObject.CreateInstance(type);
             }
-            if (result == null && !type.IsAbstract && typeof(Object).IsAssignableFrom(type) && type != typeof(Object) && type.GetConstructor(Type.EmptyTypes) != null)
+            if (result == null && !type.IsAbstract && typeof(Object).IsAssignableFrom(type) && type != typeof(Object) && !typeof(TextAsset).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
             {
                 // Missing art (sprites, clips, materials): a blank placeholder.
                 result = (Object)Activator.CreateInstance(type);

@@ -229,12 +229,18 @@ namespace Zenject
         private readonly HashSet<object> _initialized = new HashSet<object>(ReferenceEqualityComparer.Instance);
         private readonly Stack<BindInfo> _resolving = new Stack<BindInfo>();
 
-        public DiContainer()
+        public DiContainer() : this(null)
         {
+        }
+
+        /// <summary>A sub-container (a scene's): what it doesn't bind is looked up in the parent.</summary>
+        public DiContainer(DiContainer parent)
+        {
+            ParentContainer = parent;
             BindInstance(this);
         }
 
-        public DiContainer ParentContainer { get { return null; } }
+        public DiContainer ParentContainer { get; private set; }
 
         public GameObject DefaultParent { get; set; }
 
@@ -320,7 +326,12 @@ namespace Zenject
             _bindings.RemoveAll(b => b.ContractTypes.Contains(typeof(TContract)) && b.Identifier == null);
         }
 
-        public bool HasBinding<TContract>() { return Find(typeof(TContract), null).Any(); }
+        public bool HasBinding<TContract>() { return HasBindingFor(typeof(TContract), null); }
+
+        internal bool HasBindingFor(Type contract, object id)
+        {
+            return Find(contract, id).Any() || (ParentContainer != null && ParentContainer.HasBindingFor(contract, id));
+        }
 
         public bool HasBindingId<TContract>(object id) { return Find(typeof(TContract), id).Any(); }
 
@@ -345,7 +356,7 @@ namespace Zenject
 
         public List<object> ResolveAll(Type contract, object id)
         {
-            var result = new List<object>();
+            var result = ParentContainer != null ? ParentContainer.ResolveAll(contract, id) : new List<object>();
             foreach (BindInfo b in Find(contract, id).ToList())
             {
                 object o = Provide(b, contract);
@@ -357,6 +368,10 @@ namespace Zenject
         public object Resolve(Type contract, object id, bool optional)
         {
             List<BindInfo> matches = Find(contract, id).ToList();
+            if (matches.Count == 0 && ParentContainer != null && ParentContainer.HasBindingFor(contract, id))
+            {
+                return ParentContainer.Resolve(contract, id, optional);
+            }
             if (matches.Count == 0)
             {
                 Type element = ElementType(contract);
@@ -398,7 +413,8 @@ namespace Zenject
         {
             if (b.HasInstance)
             {
-                Inject(b.Instance);
+                // Scene objects are injected with their scene (in hierarchy order), not on first use.
+                if (!(b.Instance is Component)) Inject(b.Instance);
                 return b.Instance;
             }
             if (b.Method != null) return b.Method(new InjectContext { Container = this, MemberType = contract });
@@ -645,14 +661,25 @@ namespace Zenject
             {
                 Provide(b, b.ContractTypes.Last());
             }
-            foreach (object o in ResolveAll(typeof(ITickable), null))
+            foreach (object o in ResolveOwn(typeof(ITickable)))
             {
                 if (!_tickables.Contains(o)) _tickables.Add((ITickable)o);
             }
-            foreach (object o in ResolveAll(typeof(IInitializable), null))
+            foreach (object o in ResolveOwn(typeof(IInitializable)))
             {
                 if (_initialized.Add(o)) ((IInitializable)o).Initialize();
             }
+        }
+
+        private List<object> ResolveOwn(Type contract)
+        {
+            var result = new List<object>();
+            foreach (BindInfo b in Find(contract, null).ToList())
+            {
+                object o = Provide(b, contract);
+                if (o != null && !result.Contains(o)) result.Add(o);
+            }
+            return result;
         }
 
         /// <summary>Ticks every bound ITickable (once per frame).</summary>

@@ -117,7 +117,7 @@ namespace zaltanix.kernel
             }
             else
             {
-                EnterScene(previousScene);
+                EnterScene(currentScene);
             }
         }
 

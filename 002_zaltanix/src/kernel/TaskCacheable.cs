@@ -18,8 +18,6 @@ namespace zaltanix.kernel
 
         protected override void DoStart()
         {
-            base.DoStart();
-
             // Later starts complete right away, which sets alreadyCompleted again.
             if (alreadyCompleted)
             {

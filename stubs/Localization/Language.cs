@@ -1,0 +1,49 @@
+// Stand-in for the localization plug-in: Language.Get answers from the table the game ships
+// (Resources/Localization/<code>.json: {"sheet": {"key": "text"}}), else with the key itself.
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using UnityEngine;
+
+public enum LanguageCode { N, EN, ES, FR, DE, IT, PT, RU, JA, KO, ZH, TR, NL, PL, SV, AR }
+
+public static class Language
+{
+    private static LanguageCode _current = LanguageCode.EN;
+    private static Dictionary<string, Dictionary<string, string>> _table = new Dictionary<string, Dictionary<string, string>>();
+
+    public static event Action<LanguageCode> OnLanguageChanged;
+
+    public static LanguageCode CurrentLanguage() { return _current; }
+
+    /// <summary>Loads the table of a language; false when the game ships none for it.</summary>
+    public static bool SwitchLanguage(LanguageCode code)
+    {
+        var asset = Resources.Load<TextAsset>("Localization/" + code);
+        if (asset == null) return false;
+        var table = JsonConvert.DeserializeObject<Dictionary<string, Dictionary<string, string>>>(asset.text);
+        if (table == null) return false;
+        _table = table;
+        _current = code;
+        OnLanguageChanged?.Invoke(code);
+        return true;
+    }
+
+    public static bool SwitchLanguage(string code)
+    {
+        return Enum.TryParse(code, true, out LanguageCode parsed) && SwitchLanguage(parsed);
+    }
+
+    public static string Get(string key) { return Get(key, null); }
+
+    public static string Get(string key, string sheetTitle)
+    {
+        if (key == null) return null;
+        if (sheetTitle != null && _table.TryGetValue(sheetTitle, out var sheet) && sheet.TryGetValue(key, out string text)) return text;
+        foreach (var s in _table.Values)
+        {
+            if (s.TryGetValue(key, out string any)) return any;
+        }
+        return key;
+    }
+}
