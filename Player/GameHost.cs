@@ -66,9 +66,17 @@ namespace Player
 
         private readonly Dictionary<string, Action<Transform, DiContainer>> _sceneBuilders = new Dictionary<string, Action<Transform, DiContainer>>();
 
+        /// <summary>Each part of the game joins the start through one HostPart (Player/Parts).</summary>
+        private readonly List<HostPart> _parts;
+
         private GameHost(HostOptions options)
         {
             Options = options ?? new HostOptions();
+            _parts = typeof(GameHost).Assembly.GetTypes()
+                .Where(t => typeof(HostPart).IsAssignableFrom(t) && !t.IsAbstract)
+                .Select(t => (HostPart)Activator.CreateInstance(t))
+                .OrderBy(p => p.Order).ThenBy(p => p.GetType().Name).ToList();
+            foreach (HostPart part in _parts) part.Host = this;
         }
 
         /// <summary>Starts the game: everything the boot scene holds is made and injected; the
@@ -149,17 +157,8 @@ namespace Player
             TaskManagerSettings = ScriptableObject.CreateInstance<TaskManagerSettings>();
             Container.BindInstance(TaskManagerSettings);
 
-            CreateProjectSettings();
+            foreach (HostPart part in _parts) part.CreateSettings(Container);
         }
-
-        /// <summary>The settings assets of the other parts (each part adds its own).</summary>
-        partial void CreateProjectSettings();
-
-        /// <summary>What the boot scene's objects and the project bind beside the installers.</summary>
-        partial void BindProjectParts(Transform project);
-
-        /// <summary>The installers of the project context.</summary>
-        partial void AddProjectInstallers(ProjectContext context);
 
         private void BindProject(Transform project)
         {
@@ -182,12 +181,12 @@ namespace Player
             uiSettings.menus = new zaltanix.ui.MenuModel[0];
             Container.BindInstance(uiSettings);
 
-            BindProjectParts(project);
+            foreach (HostPart part in _parts) part.BindProject(Container, project);
         }
 
         private void InstallProject(ProjectContext context)
         {
-            AddProjectInstallers(context);
+            foreach (HostPart part in _parts) part.AddProjectInstallers(context, context.transform);
             context.Install();
         }
 
@@ -209,12 +208,10 @@ namespace Player
             {
                 new TaskSpec("TaskInitLocale", typeof(TaskInitLocale)),
             };
-            AddBootTasks(tasks);
+            foreach (HostPart part in _parts) part.AddBootTasks(tasks);
             tasks.Add(new TaskSpec("TaskEnterInitialScene", typeof(TaskEnterInitialScene), tasks.Select(t => t.Name).ToArray()));
             return tasks;
         }
-
-        partial void AddBootTasks(List<TaskSpec> tasks);
 
         /// <summary>Makes a TaskManager whose task container holds one child per task.</summary>
         public static TaskManager BuildTaskManager(Transform parent, string name, List<TaskSpec> specs)
@@ -295,13 +292,13 @@ namespace Player
             var controller = controllerObject.AddComponent<SceneController>();
             controller.enterTasks = BuildTaskManager(controllerObject.transform, "EnterTasks", BootSceneEnterTasks());
             controller.exitTasks = BuildTaskManager(controllerObject.transform, "ExitTasks", new List<TaskSpec>());
-            BuildBootSceneParts(root, container);
+            foreach (HostPart part in _parts) part.BuildBootScene(root, container);
         }
 
         public List<TaskSpec> BootSceneEnterTasks()
         {
             var tasks = new List<TaskSpec>();
-            AddBootSceneEnterTasks(tasks);
+            foreach (HostPart part in _parts) part.AddBootSceneEnterTasks(tasks);
             tasks.Add(new TaskSpec("TaskEnterMarket", typeof(TaskEnterScene), tasks.Select(t => t.Name).ToArray())
             {
                 Setup = t => ((TaskEnterScene)t).sceneId = MarketSceneId,
@@ -309,9 +306,6 @@ namespace Player
             return tasks;
         }
 
-        partial void AddBootSceneEnterTasks(List<TaskSpec> tasks);
-
-        partial void BuildBootSceneParts(Transform root, DiContainer container);
 
         /// <summary>The market scene: its SceneController with the enter and exit task graphs, and
         /// the objects the scene holds.</summary>
@@ -321,19 +315,13 @@ namespace Player
             controllerObject.transform.SetParent(root, false);
             var controller = controllerObject.AddComponent<SceneController>();
             var enter = new List<TaskSpec>();
-            AddMarketEnterTasks(enter);
+            foreach (HostPart part in _parts) part.AddMarketEnterTasks(enter);
             var exit = new List<TaskSpec>();
-            AddMarketExitTasks(exit);
+            foreach (HostPart part in _parts) part.AddMarketExitTasks(exit);
             controller.enterTasks = BuildTaskManager(controllerObject.transform, "EnterTasks", enter);
             controller.exitTasks = BuildTaskManager(controllerObject.transform, "ExitTasks", exit);
-            BuildMarketSceneParts(root, container);
+            foreach (HostPart part in _parts) part.BuildMarketScene(root, container);
         }
-
-        partial void AddMarketEnterTasks(List<TaskSpec> tasks);
-
-        partial void AddMarketExitTasks(List<TaskSpec> tasks);
-
-        partial void BuildMarketSceneParts(Transform root, DiContainer container);
 
         /// <summary>Runs the frame loop for the given simulated seconds.</summary>
         public void Wait(float seconds)
