@@ -86,7 +86,7 @@ namespace zaltanix.buildings
 
         public int GetBuildCost(int level, int resourceIndex)
         {
-            int[] costArray;
+            double[] costArray;
 
             switch (resourceIndex)
             {
@@ -97,13 +97,13 @@ namespace zaltanix.buildings
             }
 
             int validLevel = Mathf.Clamp(level, 0, costArray.Length - 1);
-            return costArray[validLevel];
+            return (int)costArray[validLevel];
         }
 
         public int GetBuildDuration(int level)
         {
             int validLevel = Mathf.Clamp(level, 0, Template.build_duration.Length - 1);
-            return Template.build_duration[validLevel];
+            return (int)Template.build_duration[validLevel];
         }
 
         public int GetExperienceReward(int level)
@@ -136,13 +136,13 @@ namespace zaltanix.buildings
         public int GetResourceProduction(int level)
         {
             int validLevel = Mathf.Clamp(level, 0, Template.resource_production.Length - 1);
-            return Template.resource_production[validLevel];
+            return (int)Template.resource_production[validLevel];
         }
 
         public int GetResourceStorage(int level)
         {
             int validLevel = Mathf.Clamp(level, 0, Template.resource_storage.Length - 1);
-            return Template.resource_storage[validLevel];
+            return (int)Template.resource_storage[validLevel];
         }
 
         public int GetBoostCost(int level)

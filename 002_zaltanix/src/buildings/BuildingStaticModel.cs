@@ -18,20 +18,20 @@ namespace zaltanix.buildings
 
 
         public string[] build_resource_1;
-        public int[] build_cost_1;
+        public double[] build_cost_1;
 
         public string[] build_resource_2;
-        public int[] build_cost_2;
+        public double[] build_cost_2;
 
-        public int[] build_duration;
+        public double[] build_duration;
         public int[] experience_reward;
 
         public int[] main_building_requeriment;
         public int[] max_per_main_building_level;
 
         public string[] resource_produced;
-        public int[] resource_production;
-        public int[] resource_storage;
+        public double[] resource_production;
+        public double[] resource_storage;
 
         public int[] boost_cost;
         public int boost_duration;
