@@ -137,6 +137,7 @@ namespace zaltanix.gacha
 			{
 
 				global::zaltanix.gacha.Chest chest = this.GetRandomChest(gachaName);
+				if (( chest == null )) return global::haxe.format.JsonPrinter.print(result, null, null);
 				global::zaltanix.gacha.PrizeResult prize = new global::zaltanix.gacha.PrizeResult(null, null);
 				int total = 0;
 				int categoryIterator = 0;
@@ -153,14 +154,15 @@ namespace zaltanix.gacha
 						global::zaltanix.gacha.PrizeChest prizeChest = ( (global::zaltanix.gacha.PrizeChest) (_g1[_g]) );
 						++_g;
 						bool condition = false;
+						int qty = prizeChest.qty;
 						int iterations = 0;
 						((global::haxe.ds.IntMap<object>) (prizeCategory) ).@set(categoryIterator, ( (object) (new global::haxe.root.Array()) ));
 						// Each pass first checks the remaining qty, then draws against the
 						// probability at 1/10000 resolution, for example 0.25 succeeds when the
 						// draw is below 2500. This repeats until a draw fails or qty runs out. The
-						// qty decrement changes the shared PrizeChest, so it carries over into
-						// later Launch calls on the same controller.
-						while (( ( prizeChest.qty > 0 ) && ( global::haxe.root.Std.random(10000) < ( prizeChest.probability * 10000 ) ) ))
+						// count runs down on a local copy, so every Launch starts from the
+						// definition's qty.
+						while (( ( qty > 0 ) && ( global::haxe.root.Std.random(10000) < ( prizeChest.probability * 10000 ) ) ))
 						{
 
 							condition = false;
@@ -202,7 +204,7 @@ namespace zaltanix.gacha
 
 							total += prize.value;
 							result.insert(result.length, prize);
-							prizeChest.qty = ( prizeChest.qty - 1 );
+							qty = ( qty - 1 );
 						}
 
 						++categoryIterator;
