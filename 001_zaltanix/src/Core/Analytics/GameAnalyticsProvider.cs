@@ -17,7 +17,7 @@ namespace Zaltanix.Core.Analytics
         #region Private Members
         
         // No special characters allowed in resource IDs
-        private static readonly Regex _regex = new Regex(@"[a-zA-Z]");
+        private static readonly Regex _regex = new Regex(@"^[a-zA-Z]+$");
         /// <summary>
         /// Removes every character that is not an ASCII letter, so digits, spaces and accents are
         /// all dropped.
@@ -180,14 +180,14 @@ namespace Zaltanix.Core.Analytics
             designString.Append(videoAdEvent.action);
 
             VideoAdEvent.VIDEO_AD_EVENT_ACTION action = videoAdEvent.action;
-            if (action == VideoAdEvent.VIDEO_AD_EVENT_ACTION.DOWNLOAD_AD)
+            if (action == VideoAdEvent.VIDEO_AD_EVENT_ACTION.Available)
             {
                 designString.Append(":").Append(videoAdEvent.adProvider);
             }
 
-            if (action == VideoAdEvent.VIDEO_AD_EVENT_ACTION.FINISH_AD
-                || action == VideoAdEvent.VIDEO_AD_EVENT_ACTION.NO_AD
-                || action == VideoAdEvent.VIDEO_AD_EVENT_ACTION.CLOSE_AD)
+            if (action == VideoAdEvent.VIDEO_AD_EVENT_ACTION.Saw
+                || action == VideoAdEvent.VIDEO_AD_EVENT_ACTION.NoVideos
+                || action == VideoAdEvent.VIDEO_AD_EVENT_ACTION.Cancelled)
             {
                 designString.Append(":").Append("Statistics");
             }
@@ -252,8 +252,7 @@ namespace Zaltanix.Core.Analytics
         /// </summary>
         public static bool IsValidResourceId(string resourceId)
         {
-            // True when the ID contains at least one ASCII letter, even if other characters are
-            // present as well.
+            // True when the ID is made of ASCII letters only.
             return _regex.IsMatch(resourceId);
         }
 

@@ -18,7 +18,8 @@ namespace Zaltanix.Core.Analytics
         public enum EType
         {
             Addition,
-            Substraction
+            Substraction,
+            Source = Addition, Income = Addition, ConsumeResource = Substraction // the names 001 uses
         }
 
         public readonly EType OperationType;
