@@ -1,3 +1,7 @@
+using System.Collections.Generic;
+using Zaltanix.Core.Game.Arenas;
+using Zaltanix.Core.Game.Base.Model.Quests;
+
 namespace zaltanix.corebase
 {
     /// <summary>
@@ -7,6 +11,50 @@ namespace zaltanix.corebase
     {
         string LocalUserId { get; set; }
 
+        IEnumerable<string> InApps { get; }
+
+        IEnumerable<string> InGames { get; }
+
+        IEnumerable<string> Resources { get; }
+
+        IEnumerable<string> Buildings { get; }
+
+        IEnumerable<string> Bundles { get; }
+
+        IEnumerable<string> Arenas { get; }
+
         void Clear();
+
+        InAppStaticModel GetInApp(string id);
+
+        InGameStaticModel GetInGame(string id);
+
+        zaltanix.resources.ResourceStaticModel GetResource(string id);
+
+        zaltanix.core.model.character.CharacterStaticModel GetCharacter(string id);
+
+        Dictionary<string, LevelingStaticModel> GetLeveling();
+
+        ItemStaticModel GetItem(string id);
+
+        zaltanix.buildings.BuildingStaticModel GetBuilding(string id);
+
+        InventoryStaticModel GetInventory(string id);
+
+        ConfigurationStaticModel GetConfiguration();
+
+        GachaSpinStaticModel GetGachaSpin(string id);
+
+        BundleModel GetBundleModel(string id);
+
+        ArenaStaticModel GetArena(string id);
+
+        QuestGroupStaticModel GetQuestGroup(string id);
+
+        QuestStaticModel GetQuest(string id);
+
+        ChestStaticModel GetChest(string id);
+
+        zaltanix.resources.ResourceStaticModel[] GetResourcesArray();
     }
 }
