@@ -7,7 +7,6 @@ using corebase = zaltanix.corebase;
 using zaltanix.corebase.user;
 using System;
 using System.Diagnostics;
-using Debug = UnityEngine.Debug;
 
 namespace zaltanix.kernel
 {
