@@ -4,6 +4,8 @@ using UnityEngine;
 using Zenject;
 using Zaltanix.Core.Analytics;
 using Zaltanix.Core.Game.Funnel;
+using zaltanix.corebase;
+using zaltanix.video;
 
 namespace Player
 {
@@ -17,6 +19,13 @@ namespace Player
         internal static void SetSerialized(object target, string field, object value)
         {
             target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+        }
+
+        public override void CreateSettings(DiContainer container)
+        {
+            // Each start meets the ad network as a fresh device does: no video, no reward.
+            IronSource.Reset();
+            container.BindInstance(ScriptableObject.CreateInstance<IronSourceSettings>());
         }
 
         public override void AddProjectInstallers(ProjectContext context, Transform project)
@@ -37,6 +46,23 @@ namespace Player
         public override void AddBootTasks(List<TaskSpec> tasks)
         {
             tasks.Add(new TaskSpec("TaskInitAnalytics", typeof(TaskInitAnalytics)));
+            // The video ad system needs the server time, the restart manager and the game
+            // configuration: it joins once the server and data parts bind them (after the project
+            // installers ran, so their bindings are all known here).
+            DiContainer container = Host.Container;
+            if (container.HasBinding<zaltanix.coreserver.controllers.ServerTimeController>()
+                && container.HasBinding<zaltanix.kernel.RestartManager>()
+                && container.TryResolve<IGameStaticModel>() != null)
+            {
+                // The project object's video ad system with its one network, IronSource.
+                var video = new GameObject("VideoAdSystem");
+                Object.DontDestroyOnLoad(video);
+                var videoAdSystem = video.AddComponent<VideoAdSystem>();
+                videoAdSystem.adProviders = new VideoAdProvider[] { video.AddComponent<IronSourceVideoProvider>() };
+                container.BindInstance(videoAdSystem);
+                tasks.Add(new TaskSpec("TaskInitVideoAds", typeof(TaskInitVideoAds)));
+                tasks.Add(new TaskSpec("TaskPreloadVideoAd", typeof(TaskPreloadVideoAd), "TaskInitVideoAds"));
+            }
         }
     }
 }
