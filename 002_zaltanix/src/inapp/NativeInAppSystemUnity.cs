@@ -24,6 +24,7 @@ namespace zaltanix.inapp
         public override void Initialize()
         {
             base.Initialize();
+            RequestInAppsData(); // the store's products: without them every purchase failed at once
         }
 
         /// <summary>
