@@ -5,6 +5,7 @@ using Zenject;
 using Zaltanix.Core.Analytics;
 using Zaltanix.Core.Game.Funnel;
 using zaltanix.corebase;
+using zaltanix.inapp;
 using zaltanix.video;
 
 namespace Player
@@ -26,6 +27,15 @@ namespace Player
             // Each start meets the ad network as a fresh device does: no video, no reward.
             IronSource.Reset();
             container.BindInstance(ScriptableObject.CreateInstance<IronSourceSettings>());
+            // Each start meets a store that declines every purchase.
+            UnityEngine.Purchasing.Store.Reset();
+            container.BindInstance(ScriptableObject.CreateInstance<InAppSettings>());
+        }
+
+        public override void BindProject(DiContainer container, Transform project)
+        {
+            // In-game purchases are decided by the server.
+            container.BindAllInterfacesAndSelf<InGameSystem>().To<InGameSystem>().AsSingle();
         }
 
         public override void AddProjectInstallers(ProjectContext context, Transform project)
@@ -62,6 +72,22 @@ namespace Player
                 container.BindInstance(videoAdSystem);
                 tasks.Add(new TaskSpec("TaskInitVideoAds", typeof(TaskInitVideoAds)));
                 tasks.Add(new TaskSpec("TaskPreloadVideoAd", typeof(TaskPreloadVideoAd), "TaskInitVideoAds"));
+            }
+
+            // The device's store and the in-app flow need the restart manager and the in-apps of
+            // the static model: they join once the server and data parts bind them.
+            if (container.HasBinding<zaltanix.kernel.RestartManager>()
+                && container.TryResolve<IGameStaticModel>() != null)
+            {
+                var inApps = new GameObject("InApps");
+                Object.DontDestroyOnLoad(inApps);
+                container.Bind<INativeInAppSystem>().FromInstance(inApps.AddComponent<NativeInAppSystemUnity>());
+                InAppSystem inAppSystem = inApps.AddComponent<InAppSystem>();
+                container.BindInstance(inAppSystem);
+                container.Bind<IInAppSystem>().FromInstance(inAppSystem);
+                // TaskInitNativeInApps (which also initializes the sales) joins with the sales system.
+                if (container.HasBinding<ISalesSystem>())
+                    tasks.Add(new TaskSpec("TaskInitNativeInApps", typeof(TaskInitNativeInApps)));
             }
         }
     }
