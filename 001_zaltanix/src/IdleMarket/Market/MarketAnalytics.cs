@@ -4,7 +4,7 @@ using Zaltanix.Core.Analytics.Events;
 using Zaltanix.Core.Game.Analytics.Events;
 using Zaltanix.Core.Game.Events;
 using Zaltanix.IdleMarket.Events;
-using Zaltanix.IdleMarket.Saves.SaveSystem;
+using Zaltanix.IdleMarket.Saves;
 using Zaltanix.Messaging;
 using zaltanix.corebase.user;
 using zaltanix.coreserver.controllers;

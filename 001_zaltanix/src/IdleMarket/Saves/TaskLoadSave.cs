@@ -21,11 +21,11 @@ namespace Zaltanix.IdleMarket.Saves
         }
 
         /// <summary>
-        /// Completes inside DoStart itself, without loading or creating any save.
+        /// Completes once the market's save is loaded (or found missing).
         /// </summary>
         protected override void DoStart()
         {
-            Complete();
+            _saveSystem.Load(Complete);
         }
     }
 }

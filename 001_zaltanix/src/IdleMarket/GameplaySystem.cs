@@ -1,0 +1,163 @@
+using System.Collections.Generic;
+using UnityEngine;
+using zaltanix.coreserver.controllers;
+using Zaltanix.IdleMarket.Boosters.Bus;
+using Zaltanix.IdleMarket.Cars;
+using Zaltanix.IdleMarket.Checkout;
+using Zaltanix.IdleMarket.Generators;
+using Zaltanix.IdleMarket.Market;
+using Zaltanix.IdleMarket.Model;
+using Zaltanix.IdleMarket.Parking.MoneyVans;
+using Zaltanix.IdleMarket.PathFinding;
+using Zaltanix.IdleMarket.People;
+using Zaltanix.IdleMarket.PremiumResearch;
+using Zaltanix.IdleMarket.Saves;
+using Zaltanix.IdleMarket.UI;
+using Zaltanix.IdleMarket.VIP;
+using Zaltanix.Messaging;
+using Zaltanix.UnitWalk;
+using Zenject;
+
+namespace Zaltanix.IdleMarket
+{
+    /// <summary>
+    /// Runs the market: builds the MarketModel from the save, or on a first game (no save,
+    /// timestamp below 0) from the static data, starts the market and its systems, and ticks them
+    /// each frame until paused.
+    /// </summary>
+    public class GameplaySystem : MonoBehaviour
+    {
+        [Inject] public MarketSystem MarketSystem { get; private set; }
+        [Inject] public MoneyVanSystem MoneyVanSystem { get; private set; }
+        [InjectOptional] public UISystem UiSystem { get; private set; }
+
+        [Inject] private MarketGameStaticModel _staticModel;
+        [Inject] private PremiumResearchRuntimeModel _researchModel;
+        [Inject] private SaveSystem _saveSystem;
+        [Inject] private ServerTimeController _serverTimeController;
+        [Inject] private IMessageBus _messageBus;
+        [Inject] private PeopleSystem _peopleSystem;
+        [Inject] private CarSystem _carSystem;
+        [Inject] private CheckoutSystem _checkoutSystem;
+        [Inject] private VIPSystem _vipSystem;
+        [Inject] private PathFindingSystem _pathFindingSystem;
+        [Inject] private UnitWalkSystem _unitWalkSystem;
+        [InjectOptional] private BusBoosterSystem _busBoosterSystem;
+
+        private MarketModel _model;
+        private bool _paused;
+
+        public MarketModel GetMarketModel()
+        {
+            return _model;
+        }
+
+        /// <summary>Seconds the video power-up still runs; 0 when it is off.</summary>
+        public int GetVideoBonusTimeLeft()
+        {
+            if (_model == null)
+            {
+                return 0;
+            }
+            return Mathf.Max(0, _model.finishVideoPowerUpTimestamp - _serverTimeController.GetServerTimestamp());
+        }
+
+        public void Pause()
+        {
+            _paused = true;
+        }
+
+        public void Resume()
+        {
+            _paused = false;
+        }
+
+        private void Start()
+        {
+            _model = _saveSystem.LoadedSave != null ? LoadModel(_saveSystem.LoadedSave) : NewModel();
+            StartMarket();
+        }
+
+        /// <summary>A first game: every zone of the static data at its start, timestamp -1.</summary>
+        public MarketModel NewModel()
+        {
+            var model = new MarketModel { timestamp = -1 };
+            foreach (KeyValuePair<string, GeneratorStaticModel> generator in _staticModel.GetCenerators())
+            {
+                model.zones[generator.Key] = new GeneratorModel(generator.Value, model, _researchModel);
+            }
+            _messageBus.Notify(new SaveModelCreatedEvent(model));
+            return model;
+        }
+
+        /// <summary>The market from the save; zones of the static data the save lacks start new.</summary>
+        public MarketModel LoadModel(SaveSystem.MarketSaveModel save)
+        {
+            var model = new MarketModel
+            {
+                evolution = save.evolution,
+                readyToEvolve = save.readyToEvolve,
+                timestamp = save.timestamp,
+                money = save.money,
+                moneyPending = save.moneyPending,
+                finishVideoPowerUpTimestamp = save.finishVideoPowerUpTimestamp,
+                videoPrizeToCollect = save.videoPrizeToCollect,
+                costMultiplier = save.costMultiplier,
+                videosWatchedForAdCampaign = save.videosWatchedForAdCampaign,
+                customersServed = save.customersServed,
+                shopsBuilded = save.shopsBuilded,
+                statistics = save.statistics,
+                currentQuest = save.currentQuest,
+            };
+            foreach (KeyValuePair<string, GeneratorStaticModel> generator in _staticModel.GetCenerators())
+            {
+                model.zones[generator.Key] = save.zones.TryGetValue(generator.Key, out GeneratorSaveModel zone)
+                    ? new GeneratorModel(generator.Value, zone, model, _researchModel)
+                    : new GeneratorModel(generator.Value, model, _researchModel);
+            }
+            return model;
+        }
+
+        private void StartMarket()
+        {
+            MarketSystem.Init(_model);
+            MarketSystem.RefreshGeneratorControllers();
+            MarketSystem.RefreshMarketVisuals();
+            _peopleSystem.Init();
+            _carSystem.Init();
+            MoneyVanSystem.Initialize();
+            _vipSystem.Init();
+            _pathFindingSystem.Init();
+            _unitWalkSystem.Initialize(Time.time);
+            _busBoosterSystem?.Init();
+        }
+
+        private void Update()
+        {
+            if (_paused || _model == null)
+            {
+                return;
+            }
+
+            float deltaTime = Time.deltaTime;
+            bool videoActive = GetVideoBonusTimeLeft() > 0;
+            foreach (GeneratorModel zone in _model.zones.Values)
+            {
+                zone.videoActive = videoActive;
+            }
+
+            _unitWalkSystem.ProcessEvents();
+            MarketSystem.Tick(deltaTime);
+            _checkoutSystem.PlacePeopleOnCheckouts();
+            _peopleSystem.Tick(deltaTime);
+            _peopleSystem.ProcessDeletedPeople();
+            _carSystem.Tick(deltaTime);
+            _carSystem.ProcessDeletedCars();
+            MoneyVanSystem.Tick(deltaTime);
+            _vipSystem.Tick(deltaTime);
+            _busBoosterSystem?.Tick(deltaTime);
+            _unitWalkSystem.StartJob(deltaTime);
+            _unitWalkSystem.EndJob();
+        }
+    }
+}
