@@ -7,10 +7,25 @@ namespace Player
     /// <summary>The game data: static and dynamic models, warehouses.</summary>
     public class DataPart : HostPart
     {
+        /// <summary>After the parts that bind what the static model injects (server settings, signer, analytics).</summary>
+        public override int Order { get { return 100; } }
+
         public override void BindProject(DiContainer container, Transform project)
         {
-            // Until the data installers are in the build, the Kernel's static model is empty.
-            container.Bind<IGameStaticModel>().FromMethod(ctx => null);
+            // The static model injects the server settings, the signer (MD5 of the bundle) and the
+            // analytics provider: until the server and analytics parts bind them, the Kernel's
+            // static model stays empty.
+            if (container.HasBinding<zaltanix.coreserver.CoreServerSettings>()
+                && container.HasBinding<zaltanix.security.ISecuritySigner>()
+                && container.HasBinding<Zaltanix.Core.Analytics.IAnalyticsProvider>())
+            {
+                container.Bind<Zaltanix.Game.GameStaticModel>().AsSingle();
+                container.Bind<IGameStaticModel>().To<Zaltanix.Game.GameStaticModel>().FromResolve();
+            }
+            else
+            {
+                container.Bind<IGameStaticModel>().FromMethod(ctx => null);
+            }
         }
     }
 }
