@@ -88,6 +88,19 @@ namespace Game.Tests
             Assert.Equal(10, model.GetConfiguration().max_daily_video_ads);
         }
 
+        [Fact]
+        public void ClearEmptiesEverySectionIncludingArenas()
+        {
+            var model = NewStaticModel(new RecordingAnalytics());
+            model.SetArena("BRONZE", new Zaltanix.Core.Game.Arenas.ArenaStaticModel { id = "BRONZE" });
+            model.SetResource("gold", new zaltanix.resources.ResourceStaticModel { id = "gold" });
+
+            model.Clear();
+
+            Assert.Empty(model.Resources);
+            Assert.Empty(model.Arenas);
+        }
+
         private class Node
         {
             public string id;

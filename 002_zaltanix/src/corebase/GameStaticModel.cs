@@ -183,9 +183,6 @@ namespace zaltanix.corebase
 		[JsonIgnore]
 		public IEnumerable<string> Chests => chests.Keys;
 
-		/// <summary>
-		/// Leaves the arenas dictionary untouched, so arena entries survive a Clear.
-		/// </summary>
 		public void Clear()
 		{
 			crcList.Clear();
@@ -200,6 +197,7 @@ namespace zaltanix.corebase
 			config.Clear();
 			spins.Clear();
 			bundles.Clear();
+			arenas.Clear();
 			questGroups.Clear();
 			quests.Clear();
 			chests.Clear();
