@@ -1,18 +1,16 @@
-// Stand-in for UnityEngine.Hash128: a 128-bit hash parsed from and printed as 32 hex digits.
-using System;
+// Stand-in for UnityEngine.Hash128: a 128-bit hash parsed from 32 hex digits.
 using System.Globalization;
 
 namespace UnityEngine
 {
-    public struct Hash128 : IEquatable<Hash128>
+    public struct Hash128
     {
         private readonly ulong _high;
         private readonly ulong _low;
 
         private Hash128(ulong high, ulong low) { _high = high; _low = low; }
 
-        public bool isValid => _high != 0 || _low != 0;
-
+        /// <summary>The first 32 hex digits; what is not hex reads as 0.</summary>
         public static Hash128 Parse(string hashString)
         {
             string s = (hashString ?? "").PadRight(32, '0');
@@ -22,11 +20,6 @@ namespace UnityEngine
             return new Hash128(high, low);
         }
 
-        public bool Equals(Hash128 other) { return _high == other._high && _low == other._low; }
-        public override bool Equals(object obj) { return obj is Hash128 h && Equals(h); }
-        public override int GetHashCode() { return HashCode.Combine(_high, _low); }
-        public static bool operator ==(Hash128 a, Hash128 b) { return a.Equals(b); }
-        public static bool operator !=(Hash128 a, Hash128 b) { return !a.Equals(b); }
         public override string ToString() { return _high.ToString("x16") + _low.ToString("x16"); }
     }
 }
