@@ -1,0 +1,95 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Zenject;
+using Zaltanix.Core.Analytics;
+using Zaltanix.IdleMarket.Tasks;
+using zaltanix.coreserver;
+using zaltanix.coreserver.calls;
+using zaltanix.coreserver.controllers;
+using zaltanix.coreserver.engine;
+using zaltanix.kernel;
+using zaltanix.security;
+
+namespace Player
+{
+    /// <summary>
+    /// Server calls: the CoreServerSettings asset pointed at the game server (--server URL, else
+    /// the stand-in started in this process), the web call engine and what it injects, and the
+    /// RestartManager with its restart tasks.
+    /// </summary>
+    public class ServerPart : HostPart
+    {
+        /// <summary>CoreServerSettings as the asset holds it, with the local entry set to a URL.</summary>
+        public class LocalCoreServerSettings : CoreServerSettings
+        {
+            public void PointAt(string url)
+            {
+                serverList[eSelectedServer.local] = url;
+                _curServerIndex = eSelectedServer.local;
+            }
+        }
+
+        private static GameServer.GameServer _localServer;
+
+        /// <summary>The stand-in this process runs when no --server URL is given (one per process).</summary>
+        public static GameServer.GameServer LocalServer
+        {
+            get
+            {
+                if (_localServer == null)
+                {
+                    _localServer = new GameServer.GameServer(GameServer.GameServer.FreePort());
+                    _localServer.Start();
+                }
+                return _localServer;
+            }
+        }
+
+        public override void CreateSettings(DiContainer container)
+        {
+            if (string.IsNullOrEmpty(Host.Options.ServerUrl)) Host.Options.ServerUrl = LocalServer.Url;
+            var settings = ScriptableObject.CreateInstance<LocalCoreServerSettings>();
+            settings.PointAt(Host.Options.ServerUrl);
+            container.Bind<CoreServerSettings>().FromInstance(settings);
+        }
+
+        public override void BindProject(DiContainer container, Transform project)
+        {
+            container.Bind<IWebCallScheduler>().To<WebCallDefaultScheduler>().AsSingle();
+            container.Bind<ISecuritySigner>().To<CallSecuritySigner>().AsSingle();
+            container.Bind<CallFactory>().AsSingle();
+            container.BindAllInterfacesAndSelf<ServerTimeController>().To<ServerTimeController>().AsSingle();
+            container.Bind<ICallUserController>().To<CallUserController>().AsSingle();
+            container.Bind<ICallGeoIp>().To<CallGeoIp>().AsSingle();
+            // Until the analytics are in the build, the engine's provider is empty (it only holds it).
+            container.Bind<IAnalyticsProvider>().FromMethod(ctx => null);
+
+            var engineObject = new GameObject("WebCallJsonEngine");
+            engineObject.transform.SetParent(project, false);
+            var engine = engineObject.AddComponent<WebCallJsonEngine>();
+            container.BindInstance(engine);
+            container.Bind<IWebCallEngine>().FromInstance(engine);
+
+            var restartObject = new GameObject("RestartManager");
+            restartObject.transform.SetParent(project, false);
+            var restart = restartObject.AddComponent<RestartManager>();
+            restart.restartTasks = GameHost.BuildTaskManager(restartObject.transform, "RestartTasks", new List<TaskSpec>
+            {
+                new TaskSpec("TaskStopWebCallEngine", typeof(TaskStopWebCallEngine)),
+                new TaskSpec("TaskStopKernel", typeof(TaskStopKernel), "TaskStopWebCallEngine"),
+                new TaskSpec("TaskEnterInitialScene", typeof(TaskEnterInitialScene), "TaskStopKernel"),
+                new TaskSpec("TaskStartKernel", typeof(TaskStartKernel), "TaskEnterInitialScene"),
+            });
+            restart.inactivityTasks = GameHost.BuildTaskManager(restartObject.transform, "InactivityTasks", new List<TaskSpec>
+            {
+                new TaskSpec("TaskRestart", typeof(TaskRestart)),
+            });
+            container.BindInstance(restart);
+        }
+
+        public override void AddBootTasks(List<TaskSpec> tasks)
+        {
+            tasks.Add(new TaskSpec("TaskRestartOnSessionLost", typeof(TaskRestartOnSessionLost)));
+        }
+    }
+}
