@@ -328,9 +328,8 @@ namespace Zaltanix.Core.Game.Base.System
                 }
 
                 // Index as a percentile from 0 (top) to 100 (last). For example, index 5 of 11
-                // entries gives 50. A single-entry ranking divides by zero and gives NaN, which
-                // never passes the check.
-                var p = (float) i / (ranking.GetRankingCount() - 1) * 100f;
+                // entries gives 50. A single-entry ranking's only player is at 0.
+                var p = ranking.GetRankingCount() > 1 ? (float) i / (ranking.GetRankingCount() - 1) * 100f : 0f;
                 if (p <= reward.Percentage)
                 {
                     return true;
@@ -420,9 +419,9 @@ namespace Zaltanix.Core.Game.Base.System
         private static int CalculateEndTimeForMonthlySeason()
         {
             var startTime = new DateTime(DateTime.UtcNow.Year, DateTime.UtcNow.Month, 1);
-            // Ends at 00:00 on the last day of the month, so the final day itself falls after the
-            // end. For example, a March season ends on 31 March at 00:00.
-            return startTime.AddMonths(1).AddDays(-1.0f).ToTimestamp();
+            // Ends at 00:00 on the first day of the next month. For example, a March season ends
+            // on 1 April at 00:00.
+            return startTime.AddMonths(1).ToTimestamp();
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Zaltanix.Lang;
 using UnityEngine;
 using UniRx;
+using Zaltanix.Core.Game.Utils.ExtensionMethods;
 
 namespace Zaltanix.Core.Game.Base.Model.Inbox
 {
@@ -47,7 +48,7 @@ namespace Zaltanix.Core.Game.Base.Model.Inbox
         /// </summary>
         public MessageType GetType()
         {
-            return EnumBaseType.Parse<MessageType>(type);
+            return type.ToEnum(MessageType.NONE);
         }
 
         public enum MessageType
