@@ -1,14 +1,38 @@
-// Stands in for the Anti-Cheat Toolkit's obscured types (CodeStage.AntiCheat.ObscuredTypes): plain values, no obscuring.
+// Stand-in for CodeStage Anti-Cheat Toolkit's ObscuredTypes: plain values and PlayerPrefs-backed prefs, no obfuscation.
+using UnityEngine;
+
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
+    public static class ObscuredPrefs
+    {
+        public static string GetString(string key, string defaultValue = "") { return PlayerPrefs.GetString(key, defaultValue); }
+
+        public static void SetString(string key, string value) { PlayerPrefs.SetString(key, value); }
+    }
+
     public struct ObscuredString
     {
-        private string _value;
+        private readonly string _value;
 
-        public static implicit operator ObscuredString(string value) { return new ObscuredString { _value = value }; }
+        private ObscuredString(string value) { _value = value; }
+
+        public static implicit operator ObscuredString(string value) { return new ObscuredString(value); }
 
         public static implicit operator string(ObscuredString value) { return value._value; }
 
         public override string ToString() { return _value; }
+    }
+
+    public struct ObscuredBool
+    {
+        private readonly bool _value;
+
+        private ObscuredBool(bool value) { _value = value; }
+
+        public static implicit operator ObscuredBool(bool value) { return new ObscuredBool(value); }
+
+        public static implicit operator bool(ObscuredBool value) { return value._value; }
+
+        public override string ToString() { return _value.ToString(); }
     }
 }
