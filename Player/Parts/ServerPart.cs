@@ -61,8 +61,6 @@ namespace Player
             container.BindAllInterfacesAndSelf<ServerTimeController>().To<ServerTimeController>().AsSingle();
             container.Bind<ICallUserController>().To<CallUserController>().AsSingle();
             container.Bind<ICallGeoIp>().To<CallGeoIp>().AsSingle();
-            // Until the analytics are in the build, the engine's provider is empty (it only holds it).
-            container.Bind<IAnalyticsProvider>().FromMethod(ctx => null);
 
             var engineObject = new GameObject("WebCallJsonEngine");
             engineObject.transform.SetParent(project, false);

@@ -33,6 +33,9 @@ namespace Game.Tests
             public readonly List<IEvent> Sent = new List<IEvent>();
             public void Initialize() { }
             public void SetUserId(string userId) { }
+            public void SetCurrencyCode(string currencyCode) { }
+            public void Pause() { }
+            public void Resume() { }
             public bool SendEvent(IEvent analyticsEvent) { Sent.Add(analyticsEvent); return true; }
         }
 
