@@ -59,6 +59,16 @@ namespace Player
         public override void AddBootTasks(List<TaskSpec> tasks)
         {
             tasks.Add(new TaskSpec("TaskInitAnalytics", typeof(TaskInitAnalytics)));
+            tasks.Add(new TaskSpec("TaskTestIronsourceIntegration", typeof(Zaltanix.Game.Scripts.Task.TaskTestIronsourceIntegration)));
+        }
+
+        public override void BuildMarketScene(Transform root, DiContainer container)
+        {
+            // The purchase calls the in-app and in-game systems resolve from the scene's container,
+            // one new call each time.
+            container.Bind<zaltanix.coreserver.calls.inapp.CallInApp>().AsTransient();
+            container.Bind<zaltanix.coreserver.calls.inapp.CallTestTid>().AsTransient();
+            container.Bind<zaltanix.coreserver.calls.inapp.CallInGame>().AsTransient();
         }
     }
 
@@ -76,14 +86,14 @@ namespace Player
         public override void AddBootTasks(List<TaskSpec> tasks)
         {
             DiContainer container = Host.Container;
-            // The video ad system and the in-app flow read the configuration and the in-apps of
-            // the static model, and use the server time and the restart manager: they join once
-            // the data and server parts load and bind them.
-            if (!tasks.Any(t => t.Name == LoadDataTask)
-                || container.TryResolve<IGameStaticModel>() == null
+            // The video ad system and the in-app flow use the server time, the restart manager and
+            // the static model (its configuration and in-apps): their objects join once the server
+            // and data parts bind those, and their boot tasks once a boot task loads the data.
+            if (container.TryResolve<IGameStaticModel>() == null
                 || !container.HasBinding<zaltanix.coreserver.controllers.ServerTimeController>()
                 || !container.HasBinding<zaltanix.kernel.RestartManager>())
                 return;
+            bool dataLoaded = tasks.Any(t => t.Name == LoadDataTask);
             string[] after = tasks.Where(t => t.Name == LoadDataTask || t.Name == "TaskLoginOrRegister").Select(t => t.Name).ToArray();
 
             // The project object's video ad system with its one network, IronSource.
@@ -92,8 +102,11 @@ namespace Player
             var videoAdSystem = video.AddComponent<VideoAdSystem>();
             videoAdSystem.adProviders = new VideoAdProvider[] { video.AddComponent<IronSourceVideoProvider>() };
             container.BindInstance(videoAdSystem);
-            tasks.Add(new TaskSpec("TaskInitVideoAds", typeof(TaskInitVideoAds), after));
-            tasks.Add(new TaskSpec("TaskPreloadVideoAd", typeof(TaskPreloadVideoAd), "TaskInitVideoAds"));
+            if (dataLoaded)
+            {
+                tasks.Add(new TaskSpec("TaskInitVideoAds", typeof(TaskInitVideoAds), after));
+                tasks.Add(new TaskSpec("TaskPreloadVideoAd", typeof(TaskPreloadVideoAd), "TaskInitVideoAds"));
+            }
 
             // The device's store and the in-app flow.
             var inApps = new GameObject("InApps");
@@ -103,7 +116,7 @@ namespace Player
             container.BindInstance(inAppSystem);
             container.Bind<IInAppSystem>().FromInstance(inAppSystem);
             // TaskInitNativeInApps also initializes the sales: it joins with the sales system.
-            if (container.HasBinding<ISalesSystem>())
+            if (dataLoaded && container.HasBinding<ISalesSystem>())
                 tasks.Add(new TaskSpec("TaskInitNativeInApps", typeof(TaskInitNativeInApps), after));
         }
     }

@@ -46,6 +46,20 @@ public static class IronSourceEvents
     public static event Action onOfferwallClosedEvent;
     public static event Action onOfferwallOpenedEvent;
 
+    /// <summary>A fresh SDK: nobody listens yet.</summary>
+    internal static void Clear()
+    {
+        onRewardedVideoAdStartedEvent = null;
+        onRewardedVideoAdEndedEvent = null;
+        onRewardedVideoAdShowFailedEvent = null;
+        onRewardedVideoAdOpenedEvent = null;
+        onRewardedVideoAdClosedEvent = null;
+        onRewardedVideoAdRewardedEvent = null;
+        onRewardedVideoAvailabilityChangedEvent = null;
+        onOfferwallClosedEvent = null;
+        onOfferwallOpenedEvent = null;
+    }
+
     internal static void RaiseAvailabilityChanged(bool available) { onRewardedVideoAvailabilityChangedEvent?.Invoke(available); }
 
     /// <summary>The SDK's callbacks for one shown video, in the SDK's order.</summary>
@@ -74,8 +88,12 @@ public class IronSource
 {
     public static IronSource Agent { get; private set; } = new IronSource();
 
-    /// <summary>Back to the stand-in's answer: no video, no reward.</summary>
-    public static void Reset() { Agent = new IronSource(); }
+    /// <summary>A fresh SDK, as on a new start: no video, no reward, no listeners.</summary>
+    public static void Reset()
+    {
+        Agent = new IronSource();
+        IronSourceEvents.Clear();
+    }
 
     private bool _videoAvailable;
 

@@ -264,8 +264,7 @@ namespace zaltanix.inapp
 		{
 			_restartManager.isInactivityCheckDisabled = false;
 			
-			// Codes other than -1, 1 and 2 leave LastPurchaseResult unchanged, which can leave it
-			// IN_PROCESS and block later purchases.
+			// Codes other than -1 and 1 (2, or 0 from a failed server call) end it as an error.
 			switch (call.result)
 			{
 				case -1:
@@ -274,7 +273,7 @@ namespace zaltanix.inapp
 				case 1:
 					LastPurchaseResult = PURCHASE_RESULT.SUCCESS;
 					break;
-				case 2:
+				default:
 					LastPurchaseResult = PURCHASE_RESULT.ERROR;
 					break;
 			}

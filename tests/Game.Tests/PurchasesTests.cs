@@ -1,0 +1,114 @@
+using System;
+using System.IO;
+using Player;
+using UnityEngine;
+using Xunit;
+using zaltanix.coreserver.calls.inapp;
+using zaltanix.coreserver.controllers;
+using zaltanix.inapp;
+using zaltanix.security;
+using zaltanix.video;
+
+namespace Game.Tests
+{
+    public class PurchasesTests
+    {
+        /// <summary>Boots to the market with the shipped game data in the static model.</summary>
+        private static GameHost BootWithData()
+        {
+            GameHost host = GameHost.Start();
+            Assert.True(host.WaitUntil(() => host.MarketEntered, 30f));
+            var model = host.Container.Resolve<Zaltanix.Game.GameStaticModel>();
+            string text = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "Bundles", "gamedata.json"));
+            Assert.True(model.UseBundleInCache(model, "gamedata", host.Container.Resolve<ISecuritySigner>().Md5(text)));
+            return host;
+        }
+
+        private static VideoAdSystem Video(GameHost host)
+        {
+            PlayerPrefs.DeleteAll();
+            var video = host.Container.Resolve<VideoAdSystem>();
+            video.Initialize();
+            return video;
+        }
+
+        [Fact]
+        public void TheAdNetworksRefusalGivesNoRewardAndAWatchedVideoDoes()
+        {
+            using GameHost host = BootWithData();
+            VideoAdSystem video = Video(host);
+            Assert.False(video.IsVideoAvailable());
+            bool? rewarded = null;
+            video.ShowVideo("VIP", r => rewarded = r);
+            Assert.False(rewarded);
+            Assert.Equal(0, video.VideosWatchedToday);
+
+            IronSource.Agent.SetVideoAvailable(true);
+            IronSource.Agent.rewardNextVideo = true;
+            Assert.True(video.IsVideoAvailable());
+            video.ShowVideo("VIP", r => rewarded = r);
+            Assert.True(rewarded);
+            Assert.Equal(1, video.VideosWatchedToday);
+        }
+
+        [Fact]
+        public void TheDailyVideoCapRefusesTheNextVideo()
+        {
+            using GameHost host = BootWithData();
+            VideoAdSystem video = Video(host);
+            video.VideosWatchedToday = 10;   // max_daily_video_ads of the shipped config
+            IronSource.Agent.SetVideoAvailable(true);
+            Assert.False(video.IsVideoAvailable());
+            bool? rewarded = null;
+            video.ShowVideo("BUS", r => rewarded = r);
+            Assert.False(rewarded);
+            Assert.Equal(0, IronSource.Agent.shownVideos);
+        }
+
+        private static CallInApp Buy(GameHost host, bool paid, bool logged = true)
+        {
+            var users = host.Container.Resolve<ICallUserController>();
+            bool registered = false;
+            if (logged) users.Register(() => registered = true, (r, e) => { }, null);
+            Assert.True(host.WaitUntil(() => registered || !logged, 5f));
+
+            host.Container.Resolve<INativeInAppSystem>().Initialize();
+            var staticModel = host.Container.Resolve<zaltanix.corebase.IGameStaticModel>();
+            if (paid) UnityEngine.Purchasing.Store.nextPaidReceipt = "receipt-1";
+            CallInApp ended = null;
+            host.Container.Resolve<IInAppSystem>().Purchase(staticModel.GetInApp("GEMS_1"), "SHOP", new OnPurchaseEnds(c => ended = c));
+            Assert.True(host.WaitUntil(() => ended != null, 5f));
+            Assert.Contains("gems_1", UnityEngine.Purchasing.Store.purchasesAsked);
+            return ended;
+        }
+
+        [Fact]
+        public void AnUnpaidPurchaseEndsWithTheErrorTheShopShows()
+        {
+            using GameHost host = BootWithData();
+            CallInApp ended = Buy(host, paid: false);
+            Assert.Equal(2, ended.result);
+            Assert.Equal(PURCHASE_RESULT.ERROR, host.Container.Resolve<IInAppSystem>().LastPurchaseResult);
+        }
+
+        [Fact]
+        public void APaidPurchaseIsSentToTheServerAndVerified()
+        {
+            using GameHost host = BootWithData();
+            CallInApp ended = Buy(host, paid: true);
+            Assert.Equal(1, ended.result);
+            Assert.NotEmpty(ended.tid);
+            Assert.Equal(PURCHASE_RESULT.SUCCESS, host.Container.Resolve<IInAppSystem>().LastPurchaseResult);
+        }
+    
+
+        [Fact]
+        public void APaidPurchaseTheServerFailsEndsAsAnErrorAndLetsTheNextOneStart()
+        {
+            using GameHost host = BootWithData();
+            CallInApp ended = Buy(host, paid: true, logged: false);   // no session: the server refuses it
+            Assert.Equal(0, ended.result);
+            Assert.Equal(PURCHASE_RESULT.ERROR, host.Container.Resolve<IInAppSystem>().LastPurchaseResult);
+        }
+    }
+}
