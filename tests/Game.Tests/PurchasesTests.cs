@@ -110,5 +110,22 @@ namespace Game.Tests
             Assert.Equal(0, ended.result);
             Assert.Equal(PURCHASE_RESULT.ERROR, host.Container.Resolve<IInAppSystem>().LastPurchaseResult);
         }
+    
+
+        [Fact]
+        public void AnInGamePurchaseIsDecidedByTheServer()
+        {
+            using GameHost host = BootWithData();
+            var inGame = host.Container.Resolve<IInGameSystem>();
+            bool registered = false;
+            host.Container.Resolve<ICallUserController>().Register(() => registered = true, (r, e) => { }, null);
+            Assert.True(host.WaitUntil(() => registered, 5f));
+            CallInGame ended = null;
+            inGame.Purchase(new zaltanix.corebase.InGameStaticModel { id = "GOLD_PACK", resource = "gems", amount = 10, result_resource = "gold", amount_result = 1000 },
+                "SHOP", new OnInGamePurchaseEnds(c => ended = c));
+            Assert.Equal(PURCHASE_RESULT.IN_PROCESS, inGame.LastPurchaseResult);
+            Assert.True(host.WaitUntil(() => ended != null, 5f));
+            Assert.Equal(PURCHASE_RESULT.SUCCESS, inGame.LastPurchaseResult);
+        }
     }
 }
