@@ -26,6 +26,13 @@ namespace Player
             {
                 container.Bind<IGameStaticModel>().FromMethod(ctx => null);
             }
+
+            // The player's dynamic model, one instance under "localplayer" as the data installers
+            // bind it, and the untagged lookups resolving to it (filled from the login reply).
+            container.Bind<Zaltanix.Game.GameDynamicModel>().WithId("localplayer").AsSingle();
+            container.Bind<Zaltanix.Game.GameDynamicModel>().FromResolve("localplayer");
+            container.Bind<IGameDynamicModel>().WithId("localplayer").To<Zaltanix.Game.GameDynamicModel>().FromResolve("localplayer");
+            container.Bind<IGameDynamicModel>().To<Zaltanix.Game.GameDynamicModel>().FromResolve("localplayer");
         }
     }
 }
