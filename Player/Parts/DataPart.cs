@@ -10,6 +10,12 @@ namespace Player
         /// <summary>After the parts that bind what the static model injects (server settings, signer, analytics).</summary>
         public override int Order { get { return 100; } }
 
+        public override void CreateSettings(DiContainer container)
+        {
+            // The GameSettings asset with its defaults.
+            container.Bind<GameSettings>().FromInstance(ScriptableObject.CreateInstance<GameSettings>());
+        }
+
         public override void BindProject(DiContainer container, Transform project)
         {
             // The static model injects the server settings, the signer (MD5 of the bundle) and the

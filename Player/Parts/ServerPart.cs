@@ -69,6 +69,9 @@ namespace Player
             var engine = engineObject.AddComponent<WebCallJsonEngine>();
             container.BindInstance(engine);
             container.Bind<IWebCallEngine>().FromInstance(engine);
+            // Downloads the static data bundle that the login reply names when no local copy matches.
+            var downloader = engineObject.AddComponent<zaltanix.coreserver.downloader.GenericDownloader>();
+            container.Bind<zaltanix.coreserver.downloader.IGenericDownloader>().FromInstance(downloader);
 
             var restartObject = new GameObject("RestartManager");
             restartObject.transform.SetParent(project, false);
@@ -90,6 +93,8 @@ namespace Player
         public override void AddBootTasks(List<TaskSpec> tasks)
         {
             tasks.Add(new TaskSpec("TaskRestartOnSessionLost", typeof(TaskRestartOnSessionLost)));
+            // Registers on a first run and logs in after; the reply fills the dynamic model and names the data bundle.
+            tasks.Add(new TaskSpec("TaskLoginOrRegister", typeof(TaskLoginOrRegister)));
         }
     }
 }

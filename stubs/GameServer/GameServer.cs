@@ -28,6 +28,8 @@ namespace GameServer
             public string Country;
             public readonly Dictionary<string, string> Saves = new Dictionary<string, string>();
             public readonly HashSet<string> Tids = new HashSet<string>();
+            /// <summary>The player's data (the client's dynamic model) that the login reply carries.</summary>
+            public JObject Data;
         }
 
         private class Request
@@ -46,6 +48,10 @@ namespace GameServer
         private readonly Dictionary<string, List<string>> _chat = new Dictionary<string, List<string>>();
         private readonly object _lock = new object();
         private Thread _thread;
+        private readonly Dictionary<string, string> _bundles = new Dictionary<string, string>();
+
+        /// <summary>The static data bundle the login reply names (with its MD5); GET Bundles/NAME serves it.</summary>
+        public string DataBundle { get; set; } = "gamedata";
 
         public int Port { get; }
         public string Url => "http://127.0.0.1:" + Port + "/";
@@ -93,6 +99,17 @@ namespace GameServer
                 "Clan/GetClanInfo", "Clan/JoinClan", "Clan/KickPlayer", "Clan/LeaveClan", "Clan/UpdateClanVisuals",
                 "CombatLog/RefreshData" })
                 _handlers[command] = Ok;
+            // The bundles the game ships (Resources/Bundles/NAME.json beside the program).
+            string bundles = Path.Combine(AppContext.BaseDirectory, "Resources", "Bundles");
+            if (Directory.Exists(bundles))
+                foreach (string file in Directory.GetFiles(bundles, "*.json"))
+                    _bundles[Path.GetFileNameWithoutExtension(file)] = File.ReadAllText(file);
+        }
+
+        /// <summary>Holds (or replaces) a data bundle's content.</summary>
+        public void PutBundle(string name, string content)
+        {
+            lock (_lock) _bundles[name] = content;
         }
 
         public void Start()
@@ -132,6 +149,11 @@ namespace GameServer
         private void Answer(HttpListenerContext context)
         {
             string command = context.Request.Url.AbsolutePath.Trim('/');
+            if (context.Request.HttpMethod == "GET")
+            {
+                AnswerBundle(context, command);
+                return;
+            }
             string body;
             using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
                 body = reader.ReadToEnd();
@@ -177,9 +199,27 @@ namespace GameServer
             context.Response.Close();
         }
 
+        private void AnswerBundle(HttpListenerContext context, string path)
+        {
+            string content = null;
+            lock (_lock)
+            {
+                Received.Add(path);
+                if (path.StartsWith("Bundles/"))
+                    _bundles.TryGetValue(path.Substring("Bundles/".Length), out content);
+            }
+            byte[] bytes = Encoding.UTF8.GetBytes(content ?? "");
+            context.Response.StatusCode = content == null ? 404 : 200;
+            context.Response.ContentType = "application/json";
+            context.Response.ContentLength64 = bytes.Length;
+            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            context.Response.Close();
+        }
+
         private JObject Register(Request r)
         {
             var user = new User { Id = Guid.NewGuid().ToString("N"), Country = (string)r.Data["country"] ?? "" };
+            user.Data = new JObject { ["players"] = new JObject { [user.Id] = new JObject() } };
             _users[user.Id] = user;
             return NewSession(user);
         }
@@ -195,7 +235,13 @@ namespace GameServer
         {
             string session = Guid.NewGuid().ToString("N");
             _sessions[session] = user;
-            return new JObject { ["id_user"] = user.Id, ["session"] = session, ["time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() };
+            var reply = new JObject { ["id_user"] = user.Id, ["session"] = session, ["time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), ["data"] = user.Data };
+            if (_bundles.TryGetValue(DataBundle, out string bundle))
+            {
+                reply["gamedata"] = DataBundle;
+                reply["gamedata_crc"] = Md5(bundle);
+            }
+            return reply;
         }
 
         private JObject SaveData(Request r)

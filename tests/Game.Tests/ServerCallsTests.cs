@@ -61,6 +61,7 @@ namespace Game.Tests
         {
             using GameHost host = Boot();
             var errors = Recorded<CallServerErrorEvent>(host);
+            ServerPart.LocalServer.ExpireSessions();   // the boot's login session is gone
             int failedWith = 0;
             host.Container.Resolve<CallFactory>().Create<CallQuestsRefresh>().Call(ok => failedWith = -1, fail => failedWith = fail.errorCode);
             host.WaitUntil(() => failedWith != 0, 2f);
@@ -110,7 +111,8 @@ namespace Game.Tests
         {
             using GameHost host = Boot();
             var restart = host.Container.Resolve<RestartManager>();
-            host.Container.Resolve<CallFactory>().Create<CallQuestsRefresh>().Call(null, null);   // no session: lost
+            ServerPart.LocalServer.ExpireSessions();
+            host.Container.Resolve<CallFactory>().Create<CallQuestsRefresh>().Call(null, null);   // session lost
             host.Wait(1f);
 
             var tasks = restart.restartTasks.taskContainer.GetComponentsInChildren<zaltanix.taskmanager.Task>();

@@ -201,16 +201,15 @@ namespace zaltanix.corebase {
         public IEnumerable<string> Players => players.Keys;
 
         /// <summary>
-        /// Builds a new list on every call, leaving out the fixed "MAIN_PLAYER" key. It compares
-        /// against that literal, not main_player_id, so a changed main_player_id would be listed
-        /// here. GetCharacterCount, by contrast, still counts the main entry.
+        /// Builds a new list on every call, leaving out the main character (main_player_id).
+        /// GetCharacterCount, by contrast, still counts the main entry.
         /// </summary>
         public IEnumerable<string> Characters {
             get {
                 List<string> charactersExceptMain = new List<string>();
 
                 foreach (var character in characters.Keys) {
-                    if (character != "MAIN_PLAYER") {
+                    if (character != main_player_id) {
                         charactersExceptMain.Add(character);
                     }
                 }

@@ -25,6 +25,10 @@ namespace zaltanix.corebase
 
         void Clear();
 
+        bool UseBundleInCache(object target, string bundleName, string crc);
+
+        bool SetAndSave(object target, string bundleName, string crc, string content);
+
         InAppStaticModel GetInApp(string id);
 
         InGameStaticModel GetInGame(string id);

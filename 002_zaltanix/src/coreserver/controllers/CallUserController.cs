@@ -1,23 +1,33 @@
 using System;
+using Newtonsoft.Json.Linq;
 using zaltanix.corebase;
 using zaltanix.corebase.user;
 using zaltanix.coreserver.calls;
 using zaltanix.coreserver.calls.user;
+using zaltanix.coreserver.downloader;
+using zaltanix.json;
 using Zenject;
 
 namespace zaltanix.coreserver.controllers
 {
     /// <summary>
     /// Registers a new user or logs the stored one in, then keeps the user id, the session and
-    /// the server time of the reply.
+    /// the server time of the reply, fills the local player's dynamic model from the reply's data
+    /// and loads the static data bundle it names (the cached or shipped copy whose MD5 matches,
+    /// else downloaded from the server and saved for the next boot).
     /// </summary>
     public class CallUserController : ICallUserController
     {
+        private const int DOWNLOAD_RETRIES = 3;
+
         [Inject] private CallFactory _callFactory;
         [Inject] private CoreServerSettings _serverSettings;
         [Inject] private IGameStaticModel _gameData;
         [Inject] private ServerTimeController _serverTime;
         [Inject(Id = "localplayer")] private UserModel _user;
+        [Inject(Id = "localplayer")] private IGameDynamicModel _dynamicModel;
+        [Inject] private IJsonSystem _jsonSystem;
+        [Inject] private IGenericDownloader _downloader;
 
         public void Register(Action onOk, Action<int, int> onFail, GeoIpResult geoData)
         {
@@ -26,7 +36,7 @@ namespace zaltanix.coreserver.controllers
             call.Call(reply =>
             {
                 KeepLogin(call.id_user, call.session, call.time);
-                onOk?.Invoke();
+                LoadGameData(call.data, call.gamedata, call.gamedata_crc, onOk, onFail);
             }, reply => onFail?.Invoke(reply.result, reply.errorCode));
         }
 
@@ -38,7 +48,7 @@ namespace zaltanix.coreserver.controllers
             call.Call(reply =>
             {
                 KeepLogin(call.id_user, call.session, call.time);
-                onOk?.Invoke();
+                LoadGameData(call.data, call.gamedata, call.gamedata_crc, onOk, onFail);
             }, reply => onFail?.Invoke(reply.result, reply.errorCode));
         }
 
@@ -48,6 +58,30 @@ namespace zaltanix.coreserver.controllers
             _user.id_user = userId;
             _serverSettings.session = session;
             _serverTime.SetServerTime(time);
+        }
+
+        private void LoadGameData(JObject data, string bundleName, string crc, Action onOk, Action<int, int> onFail)
+        {
+            if (data != null)
+            {
+                _jsonSystem.PopulateObject(data.ToString(), _dynamicModel);
+            }
+            if (string.IsNullOrEmpty(bundleName) || _gameData.UseBundleInCache(_gameData, bundleName, crc))
+            {
+                onOk?.Invoke();
+                return;
+            }
+            _downloader.DownloadText(_serverSettings.serverURL + "Bundles/" + bundleName, DOWNLOAD_RETRIES, 0f, content =>
+            {
+                if (_gameData.SetAndSave(_gameData, bundleName, crc, content))
+                {
+                    onOk?.Invoke();
+                }
+                else
+                {
+                    onFail?.Invoke(0, ErrorCodes.ResultCallError);
+                }
+            }, responseCode => onFail?.Invoke(0, ErrorCodes.ConnectionError));
         }
     }
 }

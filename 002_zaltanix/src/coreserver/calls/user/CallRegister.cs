@@ -1,11 +1,13 @@
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using zaltanix.coreserver.calls;
 using Zenject;
 
 namespace zaltanix.coreserver.calls.user
 {
     /// <summary>
-    /// Creates a user; the reply holds its id, a session and the server time.
+    /// Creates a user; the reply holds its id, a session and the server time, the player's
+    /// data (the dynamic model) and the name and MD5 of the static data bundle to use.
     /// </summary>
     public class CallRegister : CallBase
     {
@@ -14,6 +16,9 @@ namespace zaltanix.coreserver.calls.user
         public string id_user;
         public string session;
         public int time;
+        public JObject data;
+        public string gamedata;
+        public string gamedata_crc;
 
         [Inject]
         public void OnInject()
