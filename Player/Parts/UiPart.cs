@@ -1,0 +1,57 @@
+using System.Collections.Generic;
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Zenject;
+using zaltanix.game.ui;
+using Zaltanix.IdleMarket.Tasks;
+
+namespace Player
+{
+    /// <summary>
+    /// Menus, popups, camera and the splash screen: the boot scene's splash with its enter button,
+    /// and the market's enter tasks that fill it and start the audio.
+    /// </summary>
+    public class UiPart : HostPart
+    {
+        public override void BuildBootScene(Transform root, DiContainer container)
+        {
+            var splashObject = new GameObject("SplashScreen");
+            splashObject.transform.SetParent(root, false);
+            splashObject.AddComponent<Canvas>();
+            var splash = splashObject.AddComponent<SplashScreen>();
+            splash.canvasGroup = splashObject.AddComponent<CanvasGroup>();
+            splash.downloadingText = AddText(splashObject.transform, "DownloadingText");
+            splash.errorText = AddText(splashObject.transform, "ErrorText");
+            splash.userInfoText = AddText(splashObject.transform, "UserInfoText");
+            var button = new GameObject("EnterButton");
+            button.transform.SetParent(splashObject.transform, false);
+            splash.enterButton = button.AddComponent<Button>();
+            splash.sceneId = GameHost.MarketSceneId;
+        }
+
+        public override void AddMarketEnterTasks(List<TaskSpec> tasks)
+        {
+            tasks.Add(new TaskSpec("TaskInitAudio", typeof(TaskInitAudio)));
+            tasks.Add(new TaskSpec("TaskInitUserInfo", typeof(TaskInitUserInfo))
+            {
+                // The splash of the boot scene, which stays loaded under the market.
+                Setup = t => SetField(t, "_splashScreen", Object.FindObjectOfType<SplashScreen>()),
+            });
+        }
+
+        private static TextMeshProUGUI AddText(Transform parent, string name)
+        {
+            var o = new GameObject(name);
+            o.transform.SetParent(parent, false);
+            return o.AddComponent<TextMeshProUGUI>();
+        }
+
+        /// <summary>Sets a serialized private field as the scene file would.</summary>
+        private static void SetField(object target, string field, object value)
+        {
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+        }
+    }
+}

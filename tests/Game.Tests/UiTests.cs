@@ -1,0 +1,30 @@
+using Player;
+using Xunit;
+using zaltanix.game.ui;
+
+namespace Game.Tests
+{
+    public class UiTests
+    {
+        private static GameHost BootToMarket()
+        {
+            GameHost host = GameHost.Start();
+            Assert.True(host.WaitUntil(() => host.MarketEntered, 30f), "the boot never reached the market");
+            return host;
+        }
+
+        [Fact]
+        public void SplashEnterButtonEntersTheMarket()
+        {
+            using GameHost host = BootToMarket();
+            SplashScreen splash = host.Find<SplashScreen>();
+            Assert.Contains("UserInfoText: ID: ", host.ScreenTexts());
+
+            Assert.True(host.Click("EnterButton"));
+            Assert.False(splash.enterButton.gameObject.activeSelf);
+            Assert.True(host.Kernel.changingMainScene);
+            Assert.True(host.WaitUntil(() => host.MarketEntered, 30f));
+            Assert.Equal(GameHost.MarketSceneId, host.Kernel.previousScene.id);
+        }
+    }
+}
