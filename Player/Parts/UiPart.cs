@@ -5,13 +5,15 @@ using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
 using zaltanix.game.ui;
+using Zaltanix.IdleMarket.Selection;
 using Zaltanix.IdleMarket.Tasks;
 
 namespace Player
 {
     /// <summary>
     /// Menus, popups, camera and the splash screen: the boot scene's splash with its enter button,
-    /// and the market's enter tasks that fill it and start the audio.
+    /// the market's enter tasks that fill it and start the audio, its selection system and the exit
+    /// task that disables it.
     /// </summary>
     public class UiPart : HostPart
     {
@@ -39,6 +41,18 @@ namespace Player
                 // The splash of the boot scene, which stays loaded under the market.
                 Setup = t => SetField(t, "_splashScreen", Object.FindObjectOfType<SplashScreen>()),
             });
+        }
+
+        public override void AddMarketExitTasks(List<TaskSpec> tasks)
+        {
+            tasks.Add(new TaskSpec("TaskDisableSelectSystem", typeof(TaskDisableSelectSystem)));
+        }
+
+        public override void BuildMarketScene(Transform root, DiContainer container)
+        {
+            var select = new GameObject("SelectSystem");
+            select.transform.SetParent(root, false);
+            container.BindInstance(select.AddComponent<SelectSystem>());
         }
 
         private static TextMeshProUGUI AddText(Transform parent, string name)

@@ -70,7 +70,7 @@ namespace DG.Tweening
         }
     }
 
-    public static class DOTween
+    public static partial class DOTween
     {
         internal static readonly List<Tween> active = new List<Tween>();
         private static bool _hooked;

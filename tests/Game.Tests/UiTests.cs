@@ -1,6 +1,7 @@
 using Player;
 using Xunit;
 using zaltanix.game.ui;
+using Zaltanix.IdleMarket.Selection;
 
 namespace Game.Tests
 {
@@ -18,6 +19,7 @@ namespace Game.Tests
         {
             using GameHost host = BootToMarket();
             SplashScreen splash = host.Find<SplashScreen>();
+            SelectSystem select = host.Find<SelectSystem>();
             Assert.Contains("UserInfoText: ID: ", host.ScreenTexts());
 
             Assert.True(host.Click("EnterButton"));
@@ -25,6 +27,8 @@ namespace Game.Tests
             Assert.True(host.Kernel.changingMainScene);
             Assert.True(host.WaitUntil(() => host.MarketEntered, 30f));
             Assert.Equal(GameHost.MarketSceneId, host.Kernel.previousScene.id);
+            // Leaving the market ran its exit tasks: the old scene's selection is disabled.
+            Assert.True(select.IsDisabled);
         }
     }
 }

@@ -1,0 +1,9 @@
+namespace Zaltanix.IdleMarket.UI.Popups
+{
+    /// <summary>
+    /// The privacy policy.
+    /// </summary>
+    public class PrivacyPopup : MarketPopup
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Zaltanix.IdleMarket.UI.Popups
+{
+    /// <summary>
+    /// The player's account.
+    /// </summary>
+    public class UserPopup : MarketPopup
+    {
+    }
+}
