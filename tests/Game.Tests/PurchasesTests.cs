@@ -4,7 +4,6 @@ using Player;
 using UnityEngine;
 using Xunit;
 using zaltanix.coreserver.calls.inapp;
-using zaltanix.coreserver.controllers;
 using zaltanix.inapp;
 using zaltanix.security;
 using zaltanix.video;
@@ -65,13 +64,8 @@ namespace Game.Tests
             Assert.Equal(0, IronSource.Agent.shownVideos);
         }
 
-        private static CallInApp Buy(GameHost host, bool paid, bool logged = true)
+        private static CallInApp Buy(GameHost host, bool paid)
         {
-            var users = host.Container.Resolve<ICallUserController>();
-            bool registered = false;
-            if (logged) users.Register(() => registered = true, (r, e) => { }, null);
-            Assert.True(host.WaitUntil(() => registered || !logged, 5f));
-
             host.Container.Resolve<INativeInAppSystem>().Initialize();
             var staticModel = host.Container.Resolve<zaltanix.corebase.IGameStaticModel>();
             if (paid) UnityEngine.Purchasing.Store.nextPaidReceipt = "receipt-1";
@@ -106,7 +100,8 @@ namespace Game.Tests
         public void APaidPurchaseTheServerFailsEndsAsAnErrorAndLetsTheNextOneStart()
         {
             using GameHost host = BootWithData();
-            CallInApp ended = Buy(host, paid: true, logged: false);   // no session: the server refuses it
+            ServerPart.LocalServer.ExpireSessions();   // the server no longer knows the session: it refuses the purchase
+            CallInApp ended = Buy(host, paid: true);
             Assert.Equal(0, ended.result);
             Assert.Equal(PURCHASE_RESULT.ERROR, host.Container.Resolve<IInAppSystem>().LastPurchaseResult);
         }
@@ -117,9 +112,6 @@ namespace Game.Tests
         {
             using GameHost host = BootWithData();
             var inGame = host.Container.Resolve<IInGameSystem>();
-            bool registered = false;
-            host.Container.Resolve<ICallUserController>().Register(() => registered = true, (r, e) => { }, null);
-            Assert.True(host.WaitUntil(() => registered, 5f));
             CallInGame ended = null;
             inGame.Purchase(new zaltanix.corebase.InGameStaticModel { id = "GOLD_PACK", resource = "gems", amount = 10, result_resource = "gold", amount_result = 1000 },
                 "SHOP", new OnInGamePurchaseEnds(c => ended = c));
