@@ -209,7 +209,7 @@ namespace Player
                 new TaskSpec("TaskInitLocale", typeof(TaskInitLocale)),
             };
             foreach (HostPart part in _parts) part.AddBootTasks(tasks);
-            tasks.Add(new TaskSpec("TaskEnterInitialScene", typeof(TaskEnterInitialScene), tasks.Select(t => t.Name).ToArray()));
+            tasks.Add(new TaskSpec("TaskEnterInitialScene", typeof(TaskEnterInitialScene), tasks.Where(t => t.IsBoot).Select(t => t.Name).ToArray()));
             return tasks;
         }
 

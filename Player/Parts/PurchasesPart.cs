@@ -78,8 +78,8 @@ namespace Player
     /// </summary>
     public class PurchasesBootPart : HostPart
     {
-        /// <summary>The boot task that loads the static game data (bundles).</summary>
-        private const string LoadDataTask = "TaskLoadBundles";
+        /// <summary>The boot task that loads the static game data (the login's game data bundle).</summary>
+        private const string LoadDataTask = "TaskLoginOrRegister";
 
         public override int Order { get { return 1000; } }
 
@@ -94,7 +94,7 @@ namespace Player
                 || !container.HasBinding<zaltanix.kernel.RestartManager>())
                 return;
             bool dataLoaded = tasks.Any(t => t.Name == LoadDataTask);
-            string[] after = tasks.Where(t => t.Name == LoadDataTask || t.Name == "TaskLoginOrRegister").Select(t => t.Name).ToArray();
+            string[] after = { LoadDataTask };
 
             // The project object's video ad system with its one network, IronSource.
             var video = new GameObject("VideoAdSystem");
@@ -105,7 +105,9 @@ namespace Player
             if (dataLoaded)
             {
                 tasks.Add(new TaskSpec("TaskInitVideoAds", typeof(TaskInitVideoAds), after));
-                tasks.Add(new TaskSpec("TaskPreloadVideoAd", typeof(TaskPreloadVideoAd), "TaskInitVideoAds"));
+                // Waits until the network answers whether it has a video: not a boot task, so the
+                // boot does not wait for it.
+                tasks.Add(new TaskSpec("TaskPreloadVideoAd", typeof(TaskPreloadVideoAd), "TaskInitVideoAds") { IsBoot = false });
             }
 
             // The device's store and the in-app flow.

@@ -1,60 +1,48 @@
 using System;
-using System.IO;
 using Player;
 using UnityEngine;
 using Xunit;
 using zaltanix.coreserver.calls.inapp;
 using zaltanix.inapp;
-using zaltanix.security;
 using zaltanix.video;
 
 namespace Game.Tests
 {
     public class PurchasesTests
     {
-        /// <summary>Boots to the market with the shipped game data in the static model.</summary>
+        /// <summary>Boots to the market: the login has loaded the game data, TaskInitVideoAds has run.</summary>
         private static GameHost BootWithData()
         {
             GameHost host = GameHost.Start();
             Assert.True(host.WaitUntil(() => host.MarketEntered, 30f));
-            var model = host.Container.Resolve<Zaltanix.Game.GameStaticModel>();
-            string text = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "Bundles", "gamedata.json"));
-            Assert.True(model.UseBundleInCache(model, "gamedata", host.Container.Resolve<ISecuritySigner>().Md5(text)));
             return host;
-        }
-
-        private static VideoAdSystem Video(GameHost host)
-        {
-            PlayerPrefs.DeleteAll();
-            var video = host.Container.Resolve<VideoAdSystem>();
-            video.Initialize();
-            return video;
         }
 
         [Fact]
         public void TheAdNetworksRefusalGivesNoRewardAndAWatchedVideoDoes()
         {
             using GameHost host = BootWithData();
-            VideoAdSystem video = Video(host);
+            var video = host.Container.Resolve<VideoAdSystem>();
+            int watched = video.VideosWatchedToday;
             Assert.False(video.IsVideoAvailable());
             bool? rewarded = null;
             video.ShowVideo("VIP", r => rewarded = r);
             Assert.False(rewarded);
-            Assert.Equal(0, video.VideosWatchedToday);
+            Assert.Equal(watched, video.VideosWatchedToday);
 
             IronSource.Agent.SetVideoAvailable(true);
             IronSource.Agent.rewardNextVideo = true;
             Assert.True(video.IsVideoAvailable());
             video.ShowVideo("VIP", r => rewarded = r);
             Assert.True(rewarded);
-            Assert.Equal(1, video.VideosWatchedToday);
+            Assert.Equal(watched + 1, video.VideosWatchedToday);
         }
 
         [Fact]
         public void TheDailyVideoCapRefusesTheNextVideo()
         {
             using GameHost host = BootWithData();
-            VideoAdSystem video = Video(host);
+            var video = host.Container.Resolve<VideoAdSystem>();
             video.VideosWatchedToday = 10;   // max_daily_video_ads of the shipped config
             IronSource.Agent.SetVideoAvailable(true);
             Assert.False(video.IsVideoAvailable());
