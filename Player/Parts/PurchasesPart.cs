@@ -51,6 +51,16 @@ namespace Player
 
         public override void AddProjectInstallers(ProjectContext context, Transform project)
         {
+            // The sales and their warehouses, with the factories of the calls the sales system
+            // makes (bound as the scenes' installers bind call factories).
+            if (context.Container.HasBinding<IGameDynamicModel>())
+            {
+                context.Installers.Add(project.gameObject.AddComponent<Zaltanix.Game.Installers.DISalesInstaller>());
+                context.Container.BindFactory<zaltanix.coreserver.calls.inapp.CallTestTid, zaltanix.coreserver.calls.inapp.CallTestTid.Factory>();
+                context.Container.BindFactory<Zaltanix.Core.Game.Server.Calls.InApp.Sales.CallRefreshSales, Zaltanix.Core.Game.Server.Calls.InApp.Sales.CallRefreshSales.Factory>();
+                context.Container.BindFactory<Zaltanix.Core.Game.Server.Calls.InApp.Sales.CallPurchaseSale, Zaltanix.Core.Game.Server.Calls.InApp.Sales.CallPurchaseSale.Factory>();
+            }
+
             var funnel = ScriptableObject.CreateInstance<FunnelSystemInstaller>();
             SetSerialized(funnel, "_settings", new FunnelSettings { funnelNames = new string[0] });
             context.ScriptableObjectInstallers.Add(funnel);

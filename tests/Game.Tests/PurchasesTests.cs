@@ -54,7 +54,6 @@ namespace Game.Tests
 
         private static CallInApp Buy(GameHost host, bool paid)
         {
-            host.Container.Resolve<INativeInAppSystem>().Initialize();
             var staticModel = host.Container.Resolve<zaltanix.corebase.IGameStaticModel>();
             if (paid) UnityEngine.Purchasing.Store.nextPaidReceipt = "receipt-1";
             CallInApp ended = null;
@@ -106,6 +105,30 @@ namespace Game.Tests
             Assert.Equal(PURCHASE_RESULT.IN_PROCESS, inGame.LastPurchaseResult);
             Assert.True(host.WaitUntil(() => ended != null, 5f));
             Assert.Equal(PURCHASE_RESULT.SUCCESS, inGame.LastPurchaseResult);
+        }
+    
+
+        [Fact]
+        public void ASaleIsBoughtThroughTheStoreAndARefreshWithoutSalesRemovesIt()
+        {
+            using GameHost host = BootWithData();
+            var dynamicModel = host.Container.Resolve<zaltanix.corebase.IGameDynamicModel>("localplayer");
+            var sales = host.Container.Resolve<ISalesSystem>();
+            dynamicModel.SetSale("SALE_1", new Zaltanix.Core.Game.Base.Model.Sales.SaleDynamicModel { id = "SALE_1", in_app = "GEMS_1" });
+            sales.RefreshWarehouses();
+            var warehouse = host.Container.Resolve<Zaltanix.Core.Game.Base.Warehouses.IWarehouse<Zaltanix.Core.Game.Base.Model.Sales.ISale>>();
+            Assert.Equal("gems_1", warehouse.Find("SALE_1").InApp.sku);
+
+            bool failed = false;
+            sales.Purchase("SALE_1", p => { }, () => failed = true);   // the store declines it
+            Assert.True(failed);
+            Assert.Equal(SalesSystem.EError.NATIVE_ERROR, ((SalesSystem)sales).LastOperationError);
+
+            bool refreshed = false;
+            sales.Refresh(() => refreshed = true, () => { });
+            Assert.True(host.WaitUntil(() => refreshed, 5f));
+            Assert.Null(dynamicModel.GetSale("SALE_1"));
+            Assert.Null(warehouse.Find("SALE_1"));
         }
     }
 }
