@@ -45,6 +45,9 @@ namespace Player
             container.Inject(analytics);
             analytics.InstallBindings();
 
+            // The push token service listens to the logins on the project object.
+            project.gameObject.AddComponent<zaltanix.game.remotepush.PushTokenRRequestService>();
+
             // In-game purchases are decided by the server.
             container.BindAllInterfacesAndSelf<InGameSystem>().To<InGameSystem>().AsSingle();
         }

@@ -130,5 +130,15 @@ namespace Game.Tests
             Assert.Null(dynamicModel.GetSale("SALE_1"));
             Assert.Null(warehouse.Find("SALE_1"));
         }
+    
+
+        [Fact]
+        public void AskingForThePushTokenMarksThisVersionAsAsked()
+        {
+            using GameHost host = BootWithData();
+            PlayerPrefs.DeleteKey("last_token_version");
+            host.Container.Resolve<Zaltanix.Messaging.IMessageBus>().Notify<zaltanix.game.remotepush.EventRequestToken>(new zaltanix.game.remotepush.EventRequestToken());
+            Assert.Equal(host.Container.Resolve<zaltanix.corebase.GameSettings>().APP_VERSION, PlayerPrefs.GetFloat("last_token_version", -1f));
+        }
     }
 }
