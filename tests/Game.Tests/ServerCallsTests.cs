@@ -38,9 +38,7 @@ namespace Game.Tests
             using GameHost host = Boot();
             var users = host.Container.Resolve<ICallUserController>();
             var settings = host.Container.Resolve<CoreServerSettings>();
-            // The data issue binds no static model yet: the controller keeps the user id in this one.
-            var staticModel = new StaticModel();
-            typeof(CallUserController).GetField("_gameData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(users, staticModel);
+            var staticModel = host.Container.Resolve<zaltanix.corebase.IGameStaticModel>();
 
             int done = 0;
             users.Register(() => done++, (r, e) => done = -1, null);
@@ -117,12 +115,6 @@ namespace Game.Tests
             var tasks = restart.restartTasks.taskContainer.GetComponentsInChildren<zaltanix.taskmanager.Task>();
             Assert.True(tasks.First(t => t is TaskStopWebCallEngine).completed);
             Assert.True(tasks.First(t => t is TaskStopKernel).completed);
-        }
-
-        private class StaticModel : zaltanix.corebase.IGameStaticModel
-        {
-            public string LocalUserId { get; set; } = "";
-            public void Clear() { }
         }
     }
 }
