@@ -49,8 +49,17 @@ namespace Pathfinding
         public Path StartPath(Vector3 start, Vector3 end, OnPathDelegate callback)
         {
             ABPath p = ABPath.Construct(start, end);
-            StartCoroutine(Deliver(p, callback ?? pathCallback));
+            _pending = StartCoroutine(Deliver(p, callback ?? pathCallback));
             return p;
+        }
+
+        private Coroutine _pending;
+
+        /// <summary>The request not yet answered is dropped: its callback never runs.</summary>
+        public void CancelCurrentPathRequest(bool pool = true)
+        {
+            if (_pending != null) StopCoroutine(_pending);
+            _pending = null;
         }
 
         private IEnumerator Deliver(Path p, OnPathDelegate callback)
