@@ -1,0 +1,9 @@
+namespace Zaltanix.IdleMarket.Converting
+{
+    /// <summary>
+    /// Market files import this namespace; it holds no type they call.
+    /// </summary>
+    internal static class ConvertingNamespace
+    {
+    }
+}

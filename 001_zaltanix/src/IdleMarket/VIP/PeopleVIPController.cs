@@ -1,0 +1,25 @@
+using Zaltanix.IdleMarket.Market;
+using Zaltanix.IdleMarket.People;
+
+namespace Zaltanix.IdleMarket.VIP
+{
+    /// <summary>
+    /// A VIP person: instead of shopping it walks the VIP path through the market, handing out its
+    /// reward on the way.
+    /// </summary>
+    public class PeopleVIPController : PeopleController
+    {
+        public PeopleVIPView view { get; private set; }
+
+        public PeopleVIPController(MarketSystem marketSystem, PeopleModel model, PeopleVIPView view, PeopleSystem peopleSystem, VIPSystem vipSystem)
+            : base(marketSystem, model, view, peopleSystem, vipSystem)
+        {
+            this.view = view;
+        }
+
+        public void GoToVIPPath()
+        {
+            EnterStatus(PeopleModel.eStatus.VIP_PATH);
+        }
+    }
+}
