@@ -1,5 +1,5 @@
-// Stand-in for Unity's legacy Animation component and for Collider: clips are kept by name, each
-// with a state whose speed can be set; Play makes a clip current.
+// Stand-in for Unity's legacy Animation component and for Collider/BoxCollider: clips are kept by name,
+// each with a state whose speed can be set; Play makes a clip current; a box keeps its centre and size.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -44,5 +44,11 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool isTrigger;
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center;
+        public Vector3 size = Vector3.one;
     }
 }
