@@ -201,7 +201,7 @@ namespace Zaltanix.UnitWalk
         {
             // Cached segments keep their geometry but get new times, chained from now using this
             // unit's speed. Example: lengths 4 and 2 at speed 2 give end times of now+2 and now+4.
-            float currentSystemTimeTime = Time.time;
+            float currentSystemTimeTime = _unitWalkSystem.GetCurrentTime();
             _model.CurrentReadSegment = 0;
             _model.CurrentWriterSegment = 0;
             for (int i = 0; i < UnitWalkModel.MAX_SEGMENTS; i++)
@@ -213,8 +213,6 @@ namespace Zaltanix.UnitWalk
                     break;
                 }
 
-                // This uses Time.time, while freshly computed paths use the system's own clock, so
-                // the two can drift apart.
                 float endTime = currentSystemTimeTime + (segment.End - segment.Start).magnitude / speedForPath;
                 segment.StartTime = currentSystemTimeTime;
                 segment.EndTime = endTime;
