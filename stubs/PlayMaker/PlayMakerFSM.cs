@@ -1,0 +1,40 @@
+// Stand-in for PlayMaker's PlayMakerFSM component: holds an Fsm, starts it on Start, restarts it on re-enable.
+using HutongGames.PlayMaker;
+using UnityEngine;
+
+public class PlayMakerFSM : MonoBehaviour
+{
+    [SerializeField] private Fsm fsm = new Fsm();
+
+    public Fsm Fsm { get { fsm.Owner = this; return fsm; } }
+    public FsmVariables FsmVariables { get { return fsm.Variables; } }
+    public string ActiveStateName { get { return fsm.ActiveStateName; } }
+
+    private bool _started;
+
+    private void Start()
+    {
+        _started = true;
+        if (!fsm.Started) Fsm.Start();
+    }
+
+    private void OnEnable()
+    {
+        if (_started && !fsm.Started) Fsm.Start();
+    }
+
+    private void OnDisable()
+    {
+        if (fsm.Started) fsm.Stop();
+    }
+
+    private void Update()
+    {
+        Fsm.Update();
+    }
+
+    public void SendEvent(string eventName)
+    {
+        Fsm.Event(eventName);
+    }
+}
