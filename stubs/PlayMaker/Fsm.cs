@@ -35,12 +35,33 @@ namespace HutongGames.PlayMaker
     {
         public const string FinishedEvent = "FINISHED";
 
-        public FsmState[] States = new FsmState[0];
+        private FsmState[] _states = new FsmState[0];
+
+        public FsmState[] States
+        {
+            get { return _states; }
+            set { _states = value ?? new FsmState[0]; if (_owner != null) Owner = _owner; }
+        }
         public FsmTransition[] GlobalTransitions = new FsmTransition[0];
         public string StartState;
         public FsmVariables Variables = new FsmVariables();
 
-        public PlayMakerFSM Owner { get; internal set; }
+        private PlayMakerFSM _owner;
+
+        /// <summary>Setting the owner initialises every state's actions (Fsm, State, Owner), as PlayMaker's Init does.</summary>
+        public PlayMakerFSM Owner
+        {
+            get { return _owner; }
+            internal set
+            {
+                _owner = value;
+                foreach (FsmState s in States)
+                {
+                    s.Fsm = this;
+                    foreach (FsmStateAction action in s.Actions) action.Init(this, s);
+                }
+            }
+        }
         public GameObject GameObject { get { return Owner != null ? Owner.gameObject : null; } }
         public FsmState ActiveState { get; private set; }
         public string ActiveStateName { get { return ActiveState != null ? ActiveState.Name : null; } }

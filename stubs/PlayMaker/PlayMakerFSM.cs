@@ -6,7 +6,7 @@ public class PlayMakerFSM : MonoBehaviour
 {
     [SerializeField] private Fsm fsm = new Fsm();
 
-    public Fsm Fsm { get { fsm.Owner = this; return fsm; } }
+    public Fsm Fsm { get { if (fsm.Owner != this) fsm.Owner = this; return fsm; } }
     public FsmVariables FsmVariables { get { return fsm.Variables; } }
     public string ActiveStateName { get { return fsm.ActiveStateName; } }
 
