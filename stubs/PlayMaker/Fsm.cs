@@ -113,6 +113,8 @@ namespace HutongGames.PlayMaker
         public void SwitchState(FsmState toState)
         {
             if (toState == null) return;
+            // The first transition asked for while a state is being entered wins, as in PlayMaker.
+            if (_switching && _pending.Count > 0) return;
             _pending.Enqueue(toState);
             if (_switching) return;
             _switching = true;
@@ -139,7 +141,8 @@ namespace HutongGames.PlayMaker
             }
             foreach (FsmStateAction action in state.Actions)
             {
-                if (ActiveState != state || !Started) return;
+                // Once a transition is asked for, the state's later actions are not entered.
+                if (ActiveState != state || !Started || _pending.Count > 0) break;
                 action.Entered = true;
                 action.OnEnter();
             }
