@@ -1,4 +1,4 @@
-// Stand-in for PlayMaker's PlayMakerFSM component: holds an Fsm, starts it on Start, restarts it on re-enable.
+// Stand-in for PlayMaker's PlayMakerFSM component: holds an Fsm, starts it on Start, restarts it after a re-enable.
 using HutongGames.PlayMaker;
 using UnityEngine;
 
@@ -18,9 +18,12 @@ public class PlayMakerFSM : MonoBehaviour
         if (!fsm.Started) Fsm.Start();
     }
 
+    private bool _restartPending;
+
+    /// <summary>A re-enabled FSM starts again on its next update, unless it was started by then.</summary>
     private void OnEnable()
     {
-        if (_started && !fsm.Started) Fsm.Start();
+        _restartPending = _started;
     }
 
     private void OnDisable()
@@ -30,6 +33,8 @@ public class PlayMakerFSM : MonoBehaviour
 
     private void Update()
     {
+        if (_restartPending && !fsm.Started) Fsm.Start();
+        _restartPending = false;
         Fsm.Update();
     }
 
