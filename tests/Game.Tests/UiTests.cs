@@ -20,7 +20,8 @@ namespace Game.Tests
             using GameHost host = BootToMarket();
             SplashScreen splash = host.Find<SplashScreen>();
             SelectSystem select = host.Find<SelectSystem>();
-            Assert.Contains("UserInfoText: ID: ", host.ScreenTexts());
+            // The boot's login gave the user its id.
+            Assert.Contains("UserInfoText: ID: " + host.Container.Resolve<zaltanix.corebase.IGameStaticModel>().LocalUserId, host.ScreenTexts());
 
             Assert.True(host.Click("EnterButton"));
             Assert.False(splash.enterButton.gameObject.activeSelf);
