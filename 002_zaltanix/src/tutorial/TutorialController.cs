@@ -273,16 +273,15 @@ namespace zaltanix.tutorial
 				foreach (FsmStateAction action in actions) {
 					// ResumableTutorialStep action rules
 					ResumableTutorialStep actionResumableStep = action as ResumableTutorialStep;
-					// Needs at least one ready resumable step; earliestStep is otherwise null
-					// here.
-					if (actionResumableStep != null && actionResumableStep.tutorialStep.Value >= earliestStep.tutorialStep.Value) {
+					// With no ready resumable step there is nothing to skip.
+					if (actionResumableStep != null && earliestStep != null && actionResumableStep.tutorialStep.Value >= earliestStep.tutorialStep.Value) {
 						actionResumableStep.SkipTutorialStep();
 					}
 				}
 			}
 			
 			// TERMINATE TUTORIAL
-			finishTutorial.DoFinishTutorial();
+			if (finishTutorial != null) finishTutorial.DoFinishTutorial();
 		}
 
 		/// <summary>

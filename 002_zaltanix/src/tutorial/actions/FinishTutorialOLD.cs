@@ -39,11 +39,11 @@ namespace zaltanix.tutorial.actions
 		}
 
 		/// <summary>
-		/// Uses the controller cached in OnEnter, so a direct call before OnEnter needs that field
-		/// set.
+		/// Also called directly (TutorialController.SkipTutorial), before any OnEnter.
 		/// </summary>
 		public virtual void DoFinishTutorial()
 		{
+			_tutorialController = Owner.GetComponent<TutorialController>();
 			UnfilterInput.Unfilter(Owner.GetComponent<TutorialController>().inputModule);
 			var userModel = _tutorialController.userModel;
 			userModel.isTutorialRunning = false;

@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Zenject;
+using zaltanix.tutorial;
+
+namespace Player
+{
+    /// <summary>
+    /// The tutorial: the market scene's framework tutorial slot, started by TaskInitTutorial on
+    /// enter, and TaskStopAllTutorials on exit. The market ships no FSM asset for the framework
+    /// tutorial (its graphs are made in the PlayMaker editor), so the slot completes at once.
+    /// </summary>
+    public class TutorialPart : HostPart
+    {
+        public override void AddMarketEnterTasks(List<TaskSpec> tasks)
+        {
+            tasks.Add(new TaskSpec("TaskInitTutorial", typeof(TaskInitTutorial))
+            {
+                IsBoot = false,
+                Setup = t =>
+                {
+                    var tutorialObject = new GameObject("Tutorial");
+                    tutorialObject.transform.SetParent(t.transform, false);
+                    var tutorial = tutorialObject.AddComponent<TutorialController>();
+                    tutorial.tutorialId = "market";
+                    ((TaskInitTutorial)t).tutorial = tutorial;
+                },
+            });
+        }
+
+        public override void AddMarketExitTasks(List<TaskSpec> tasks)
+        {
+            tasks.Add(new TaskSpec("TaskStopAllTutorials", typeof(TaskStopAllTutorials)) { IsBoot = false });
+        }
+    }
+}
