@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Zenject;
 using zaltanix.tutorial;
@@ -7,7 +8,8 @@ namespace Player
 {
     /// <summary>
     /// The tutorial: the market scene's framework tutorial slot, started by TaskInitTutorial on
-    /// enter, and TaskStopAllTutorials on exit. The market ships no FSM asset for the framework
+    /// enter, bound under its progress id by the scene's DITutorialControllersInstaller, and
+    /// TaskStopAllTutorials on exit. The market ships no FSM asset for the framework
     /// tutorial (its graphs are made in the PlayMaker editor), so the slot completes at once.
     /// </summary>
     public class TutorialPart : HostPart
@@ -26,6 +28,13 @@ namespace Player
                     ((TaskInitTutorial)t).tutorial = tutorial;
                 },
             });
+        }
+
+        public override void BuildMarketScene(Transform root, DiContainer container)
+        {
+            var installer = root.gameObject.AddComponent<DITutorialControllersInstaller>();
+            installer.tutorials = root.GetComponentsInChildren<TaskInitTutorial>(true).Select(t => t.tutorial).ToArray();
+            root.GetComponent<SceneContext>().Installers.Add(installer);
         }
 
         public override void AddMarketExitTasks(List<TaskSpec> tasks)

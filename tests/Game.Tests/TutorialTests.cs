@@ -191,7 +191,9 @@ namespace Game.Tests
             Assert.True(tutorial.isRunning);
             // The market's own enter graph ran its tutorial slot; its exit graph stops every tutorial.
             var market = host.Kernel.currentScene.sceneController;
-            Assert.True(market.enterTasks.taskContainer.GetComponentInChildren<TaskInitTutorial>().completed);
+            TaskInitTutorial init = market.enterTasks.taskContainer.GetComponentInChildren<TaskInitTutorial>();
+            Assert.True(init.completed);
+            Assert.Same(init.tutorial, host.SceneContainer(GameHost.MarketSceneName).Resolve<TutorialController>("tutorial_market"));
             TaskStopAllTutorials stop = market.exitTasks.taskContainer.GetComponentInChildren<TaskStopAllTutorials>();
 
             market.exitTasks.StartTasks();
