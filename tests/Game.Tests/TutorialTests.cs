@@ -7,7 +7,6 @@ using UnityEngine.UI;
 using Xunit;
 using Zaltanix.Core.Analytics;
 using Zaltanix.Core.Game.Base.Model.Progress;
-using zaltanix.corebase;
 using zaltanix.corebase.user;
 using zaltanix.input;
 using zaltanix.taskmanager;
@@ -45,7 +44,7 @@ namespace Game.Tests
             public GameHost Host;
             public DiContainer Container;
             public Analytics Analytics = new Analytics();
-            public Zaltanix.Game.GameDynamicModel Model = new Zaltanix.Game.GameDynamicModel();
+            public Zaltanix.Game.GameDynamicModel Model;
             public UserModel User;
         }
 
@@ -55,7 +54,7 @@ namespace Game.Tests
             Assert.True(s.Host.WaitUntil(() => s.Host.MarketEntered, 30f));
             s.Container = new DiContainer(s.Host.Container);
             s.Container.Bind<IAnalyticsProvider>().FromInstance(s.Analytics);
-            s.Container.Bind<IGameDynamicModel>().WithId("localplayer").FromInstance(s.Model);
+            s.Model = s.Container.Resolve<Zaltanix.Game.GameDynamicModel>("localplayer");
             s.User = s.Container.Resolve<UserModel>("localplayer");
             return s;
         }
@@ -102,7 +101,7 @@ namespace Game.Tests
         {
             Setup s = Boot();
             using GameHost host = s.Host;
-            var ok = new GameObject("OkButton").AddComponent<Button>();
+            new GameObject("OkButton").AddComponent<Button>();
             new GameObject("OtherButton").AddComponent<Button>();
             var filter = new FilterInput { clickableObject = "OkButton", clickableWithoutCallbackObjects = new FsmString[0] };
             var wait = State("WaitTap", null, filter);
