@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Zaltanix.Core.Engine;
 using Zaltanix.Core.Game.Utils.ExtensionMethods;
 using UniRx;
 

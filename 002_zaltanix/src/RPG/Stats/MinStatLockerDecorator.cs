@@ -13,9 +13,6 @@ namespace Zaltanix.RPG.Stats {
 
 		IStat statBase;
 		float minValue;
-		/// <summary>
-		/// The reducer below is sized as current + |minValue|.
-		/// </summary>
 		float absMinValue;
 		
 		public StatType Type => statBase.Type;
@@ -37,13 +34,8 @@ namespace Zaltanix.RPG.Stats {
 
 			var modifierToApply = modifier;
 
-			// As I do not known the current base value, I need to calculate like this
-			// CurrentValue + XXX < Min => The result of current and the modifier goes lesser than the Min
-			// Thats why I calculate how much it will be lesser, with CurrentValue + Absolute(min) which is the closer approach
-			// of how much MORE it is in positive for the min
-			// Then at the modifier, I multiply by -1 creating a Reducer modifier that will make current to reach min rather than lesser.
-
-			float diffFromBaseToCurrent = statBase.GetCurrentValue() + absMinValue;
+			// The reducer is -(current - min), which lands current on min.
+			float diffFromBaseToCurrent = statBase.GetCurrentValue() - minValue;
 
 			// For example, with min 0 and current 10, an add of -30 becomes add -10, so current
 			// ends at 0. With min -5 and current 10, the reducer is -15, so current ends at -5.

@@ -11,7 +11,7 @@ namespace Zaltanix.RPG.Stats
         /// Uses StatType.NONE and a zero value so it can stand in wherever a modifier is required
         /// without changing any stat.
         /// </summary>
-        internal NullModifier() : base(StatType.NONE, "null modifier", 0f)
+        internal NullModifier() : base(StatType.NONE, "null modifier", 0f, false)
         {
         }
 

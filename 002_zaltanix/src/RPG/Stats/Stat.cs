@@ -228,13 +228,13 @@ namespace Zaltanix.RPG.Stats {
 			modifier.ApplyTo(this);
 
 			if(!modifier.IsPermanent) {
-				GetModifiers(modifier.valueType).Add(modifier);
+				GetModifiers(modifier.valueType)?.Add(modifier);
 			}
 			CalculateValue(modifier.valueType);
 		}
 
 		/// <summary>
-		/// Character has no modifier list and gets null.
+		/// Character has no modifier list and gets null, so a Character-layer modifier is applied but not stored.
 		/// </summary>
 		private List<StatModifier> GetModifiers(EStatValueType modifiedValueType) {
 			switch (modifiedValueType) {

@@ -49,10 +49,10 @@ namespace Zaltanix.RPG.Stats {
 			if(float.TryParse(value, out floatValue)) {
 
 				if(type2.Equals("%") && !round) {
-					return new PercentageStatModifier(type, "", floatValue, permanent);
+					return new PercentageStatModifier(type, "", floatValue, permanent, valueType);
 				}
 				else if (type2.Equals("%") && round) {
-					return new RoundedPercentageStatModifier(type, "", floatValue, permanent);
+					return new RoundedPercentageStatModifier(type, "", floatValue, permanent, valueType);
 				}
 				else if (type2.Equals("*")) {
 					return new MultiplyStatModifier(type, "", floatValue, permanent, valueType);

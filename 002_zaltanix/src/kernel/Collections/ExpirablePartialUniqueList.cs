@@ -21,7 +21,7 @@ namespace Zaltanix.Kernel.Collections
 
         public int Count => _list.Count;
         public bool IsReadOnly => false;
-        public T this[int index] { get { return _list[index]; } set { _list[index] = value; } }
+        public T this[int index] { get { return _list[index]; } set { _info.Remove(_list[index]); _list[index] = value; _info[value] = new InfoNode {isPartial = true, lastUpdateTime = _timeProvider.Time}; } }
         
         /// <summary>
         /// List that keeps track of item's partiality and expiration.

@@ -1,0 +1,18 @@
+namespace Zaltanix.RPG.Stats {
+	/// <summary>
+	/// Adds its value to its layer; removal subtracts it again.
+	/// </summary>
+	public class AddStatModifier : StatModifier {
+
+		internal AddStatModifier(StatType type, string id, float value, bool permanent = false, EStatValueType valueType = EStatValueType.Modified) : base(type, id, value, permanent, valueType) {
+		}
+
+		public override void ApplyTo(Stat stat) {
+			stat.InternalSetValue(valueType, stat.GetValue(valueType) + value);
+		}
+
+		public override void UnApplyFrom(Stat stat) {
+			stat.InternalSetValue(valueType, stat.GetValue(valueType) - value);
+		}
+	}
+}
