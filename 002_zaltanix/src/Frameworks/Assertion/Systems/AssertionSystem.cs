@@ -50,9 +50,8 @@ namespace Zaltanix.Frameworks.Assertion.Systems
         public bool IsEqual(object expected, object received,
             string errorMessage = "Failed Assertion", EErrorMode errorMode = EErrorMode.OnFalse)
         {
-            // For objects this is reference equality, so two equal values in separate boxes fail;
-            // boxed ints 5 and 5 compare unequal.
-            bool result = (expected == received);
+            // Value equality, so boxed ints 5 and 5 compare equal.
+            bool result = Equals(expected, received);
 
             string prettyExpected = expected == null ? "null" : expected.ToString();
             string prettyReceived = received == null ? "null" : received.ToString();
@@ -126,9 +125,8 @@ namespace Zaltanix.Frameworks.Assertion.Systems
         public bool IsNotEqual(object expected, object received,
             string errorMessage = "Failed Assertion", EErrorMode errorMode = EErrorMode.OnFalse)
         {
-            // Reference inequality, so two distinct boxes holding the same value count as not
-            // equal.
-            bool result = (expected != received);
+            // Value inequality, so two distinct boxes holding the same value count as equal.
+            bool result = !Equals(expected, received);
 
             string prettyExpected = expected == null ? "Not null" : "Not " + expected.ToString();
             string prettyReceived = received == null ? "null" : received.ToString();

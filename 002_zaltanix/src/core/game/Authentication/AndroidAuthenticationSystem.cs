@@ -34,6 +34,7 @@ namespace Zaltanix.Core.Game.Authentication
 		{
 			_onAuthenticationSucceed = onSucceed;
 			_onAuthenticationError = onError;
+			Social.Active.localUser.Authenticate(AuthenticateCallback);
 		}
 
 		private void AuthenticateCallback(bool isSucceed, string info)
