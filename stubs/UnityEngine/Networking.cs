@@ -33,7 +33,7 @@ namespace UnityEngine.Networking
     /// Sends the request when SendWebRequest is called and waits for the answer there, so the
     /// returned operation is already done; the frame loop does not run meanwhile.
     /// </summary>
-    public class UnityWebRequest : IDisposable
+    public partial class UnityWebRequest : IDisposable
     {
         private static readonly HttpClient Client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 

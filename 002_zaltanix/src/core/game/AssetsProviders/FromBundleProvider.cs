@@ -63,10 +63,9 @@ namespace Zaltanix.Core.Game.AssetsProviders
             {
                 if (cleanType == CleanType.ON_EXIT_SCENE)
                 {
-                    // The asset key is queued here, not the bundle name, so on exit scene
-                    // UnloadResource only finds the bundle if the two match. This line runs even
-                    // when the asset is null.
-                    toCleanOnExitSceneBundles.Add(key);
+                    // The bundle holding the asset is queued. This line runs even when the asset
+                    // is null.
+                    toCleanOnExitSceneBundles.Add(PlayerPrefs.GetString(key, ""));
                 }
 
                 return asset;

@@ -281,8 +281,9 @@ namespace Zaltanix.Core.Game.Bundles
 			if (assetBundle != null)
 			{
 				// Passing false keeps assets already loaded from the bundle alive. The reference
-				// is kept.
+				// is kept, and the repository is no longer initialized.
 				assetBundle.Unload(false);
+				error = true;
 			}
 		}
 	}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Zaltanix.Core.Game.AssetsProviders
+{
+    /// <summary>
+    /// Provides sprites from the custom Atlas.
+    /// </summary>
+    public interface IProvideFromAtlas
+    {
+        Sprite ProvideSpriteFromAtlasByName(string name);
+    }
+}
