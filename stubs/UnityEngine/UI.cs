@@ -143,7 +143,6 @@ namespace UnityEngine.UI
         public bool maskable { get; set; } = true;
     }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
     public partial class Text : MaskableGraphic
     {

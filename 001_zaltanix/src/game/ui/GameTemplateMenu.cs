@@ -1,5 +1,4 @@
 using UnityEngine;
-using zaltanix.auth;
 using Zenject;
 using zaltanix.gameeditor;
 using zaltanix.corebase;
