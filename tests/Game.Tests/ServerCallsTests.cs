@@ -39,6 +39,7 @@ namespace Game.Tests
             var users = host.Container.Resolve<ICallUserController>();
             var settings = host.Container.Resolve<CoreServerSettings>();
             var staticModel = host.Container.Resolve<zaltanix.corebase.IGameStaticModel>();
+            staticModel.LocalUserId = "";
 
             int done = 0;
             users.Register(() => done++, (r, e) => done = -1, null);
