@@ -1,25 +1,50 @@
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Zenject;
+using zaltanix.game;
+using zaltanix.gameeditor;
 using Zaltanix.Core.Game.AssetsProviders;
 using Zaltanix.Core.Game.Authentication;
 
 namespace Player
 {
     /// <summary>
-    /// Items, characters, chests, assets, authentication and the game editor: the atlas settings
-    /// asset, the asset manager (bundles, atlases, Resources) and the editor sign-in.
+    /// Items, characters, chests, assets, authentication and the game editor: the atlas and game
+    /// editor settings assets, the asset manager (bundles, atlases, Resources), the editor sign-in
+    /// and TaskAuthenticate in the boot, and the GameEditor object of the boot scene.
     /// </summary>
     public class ItemsPart : HostPart
     {
         public override void CreateSettings(DiContainer container)
         {
             container.BindInstance(ScriptableObject.CreateInstance<CustomAtlasSettings>());
+            // The asset holds both layouts with their default sizes.
+            var editorSettings = ScriptableObject.CreateInstance<GameEditorSettings>();
+            foreach (string layout in new[] { "desktopUI", "mobileUI" })
+            {
+                typeof(GameEditorSettings).GetField(layout, BindingFlags.NonPublic | BindingFlags.Instance)
+                    .SetValue(editorSettings, new PlatformGameEditorSettings());
+            }
+            container.BindInstance(editorSettings);
         }
 
         public override void BindProject(DiContainer container, Transform project)
         {
             container.BindAllInterfacesAndSelf<AssetManager>().To<AssetManager>().AsSingle();
             container.Bind<IAuthenticationSystem>().To<EditorAuthenticationSystem>().AsSingle();
+            // The game editor's CoreServer menu resolves its echo call straight from the container.
+            container.Bind<zaltanix.coreserver.calls.CallEcho>().AsTransient();
+
+            // The debug game editor lives beside the project objects, across scenes.
+            var editor = new GameObject("GameEditor");
+            editor.transform.SetParent(project, false);
+            editor.AddComponent<GameEditor>();
+        }
+
+        public override void AddBootTasks(List<TaskSpec> tasks)
+        {
+            tasks.Add(new TaskSpec("TaskAuthenticate", typeof(TaskAuthenticate), "TaskInitLocale"));
         }
     }
 }

@@ -34,7 +34,7 @@ namespace zaltanix.game
         protected override void DoStart()
         {
             Debug.Log("TaskAuthenticate!");
-            Complete();
+            _authenticateSystem.Authenticate(OnAuthenticateSuccess, OnAuthenticateFailed);
         }
 
         /// <summary>
