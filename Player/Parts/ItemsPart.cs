@@ -6,6 +6,8 @@ using zaltanix.game;
 using zaltanix.gameeditor;
 using Zaltanix.Core.Game.AssetsProviders;
 using Zaltanix.Core.Game.Authentication;
+using Zaltanix.Core.Game.Utils;
+using Zaltanix.Game.Installers;
 
 namespace Player
 {
@@ -40,6 +42,14 @@ namespace Player
             var editor = new GameObject("GameEditor");
             editor.transform.SetParent(project, false);
             editor.AddComponent<GameEditor>();
+        }
+
+        public override void AddProjectInstallers(ProjectContext context, Transform project)
+        {
+            // The palette asset the installer's field points at.
+            var colors = project.gameObject.AddComponent<DIColorLibraryInstaller>();
+            colors.colorLibrary = ScriptableObject.CreateInstance<ColorLibrary>();
+            context.Installers.Add(colors);
         }
 
         public override void AddBootTasks(List<TaskSpec> tasks)

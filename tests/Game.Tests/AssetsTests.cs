@@ -107,6 +107,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TaskLoadBundlesMapsThePlatformBundlesAssetsOnce()
+        {
+            using GameHost host = GameHost.Start();
+            using var server = new BundleServer("assets/heroes/knight.prefab", "assets/heroes/sword.png");
+            var model = new StaticModel();
+            foreach (string name in new[] { "heroes_android", "heroes_ios" })
+                model.bundles[name] = JsonConvert.DeserializeObject<BundleModel>(
+                    "{\"name\":\"" + name + "\",\"url\":\"" + server.Url.TrimEnd('/') + "\",\"hash\":\"0123456789abcdef0123456789abcdef\",\"crc\":\"0\"}");
+            var container = new Zenject.DiContainer(host.Container);
+            container.Bind<IGameStaticModel>().FromInstance(model);
+            var manager = GameHost.BuildTaskManager(new GameObject("Test").transform, "Tasks",
+                new System.Collections.Generic.List<TaskSpec> { new TaskSpec("TaskLoadBundles", typeof(zaltanix.kernel.TaskLoadBundles)) });
+            container.InjectGameObject(manager.gameObject);
+
+            manager.StartTasks();
+            Assert.True(host.WaitUntil(() => manager.bootCompleted, 5f));
+            Assert.Equal("heroes_android", PlayerPrefs.GetString("knight", ""));
+            Assert.Equal("heroes_android", PlayerPrefs.GetString("sword", ""));
+            Assert.Equal("0123456789abcdef0123456789abcdef", PlayerPrefs.GetString("heroes_android", ""));
+            Assert.Equal("", PlayerPrefs.GetString("heroes_ios", ""));
+        }
+
+        [Fact]
         public void EditorSignInReportsItsOutcome()
         {
             using GameHost host = GameHost.Start();

@@ -27,7 +27,7 @@ namespace zaltanix.kernel
 
         protected override void DoStart()
         {
-            Complete();
+            StartCoroutine(DownloadBundles());
         }
 
         IEnumerator DownloadBundles()
