@@ -54,7 +54,7 @@ namespace Game.Tests
             public void Dispose() { listener.Close(); }
         }
 
-        private class StaticModel : GameStaticModel<InAppStaticModel, InGameStaticModel, zaltanix.resources.ResourceStaticModel,
+        internal class StaticModel : GameStaticModel<InAppStaticModel, InGameStaticModel, zaltanix.resources.ResourceStaticModel,
             zaltanix.core.model.character.CharacterStaticModel, LevelingStaticModel, ItemStaticModel, zaltanix.buildings.BuildingStaticModel,
             InventoryStaticModel, ConfigurationStaticModel, GachaSpinStaticModel, BundleModel, Zaltanix.Core.Game.Arenas.ArenaStaticModel,
             Zaltanix.Core.Game.Base.Model.Quests.QuestStaticModel, Zaltanix.Core.Game.Base.Model.Quests.QuestGroupStaticModel>
