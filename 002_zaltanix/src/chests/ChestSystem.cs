@@ -316,7 +316,9 @@ namespace zaltanix.chests
         {
             int resourceAmount = _buildingsController.resources.GetPremium();
             TimeSpan timeLeft;
-            int requiredAmount = GetOpenInstantlyPriceQuantity(chestModel, out timeLeft);
+            // A warehouse chest that is not opening yet is priced from its template's time to open.
+            ChestModel model = _chestWarehouse.Find(chestModel.id);
+            int requiredAmount = model != null ? GetOpenInstantlyPriceQuantity(model, out timeLeft) : GetOpenInstantlyPriceQuantity(chestModel, out timeLeft);
 
             if (resourceAmount < requiredAmount)
             {
