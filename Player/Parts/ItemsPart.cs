@@ -50,6 +50,10 @@ namespace Player
             var colors = project.gameObject.AddComponent<DIColorLibraryInstaller>();
             colors.colorLibrary = ScriptableObject.CreateInstance<ColorLibrary>();
             context.Installers.Add(colors);
+            // Characters, players and chests (their warehouses come with the game data).
+            context.Installers.Add(project.gameObject.AddComponent<DICharacterInstaller>());
+            context.Installers.Add(project.gameObject.AddComponent<DIPlayerInstaller>());
+            context.Installers.Add(project.gameObject.AddComponent<DIChestInstaller>());
         }
 
         public override void AddBootTasks(List<TaskSpec> tasks)
