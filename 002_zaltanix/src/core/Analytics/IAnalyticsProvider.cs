@@ -1,7 +1,7 @@
 namespace Zaltanix.Core.Analytics
 {
     /// <summary>
-    /// An analytics back end the game reports its events to.
+    /// An analytics backend: lifecycle calls and events; SendEvent tells whether the event was sent.
     /// </summary>
     public interface IAnalyticsProvider
     {
@@ -9,9 +9,12 @@ namespace Zaltanix.Core.Analytics
 
         void SetUserId(string userId);
 
-        /// <summary>
-        /// False when the provider did not send the event.
-        /// </summary>
+        void SetCurrencyCode(string currencyCode);
+
+        void Pause();
+
+        void Resume();
+
         bool SendEvent(IEvent analyticsEvent);
     }
 }
