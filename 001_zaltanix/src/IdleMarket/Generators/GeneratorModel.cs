@@ -37,7 +37,7 @@ namespace Zaltanix.IdleMarket.Generators
         public List<EmployeeModel> shopEmployees = new List<EmployeeModel>();
         public List<PeopleController> queueCheckout = new List<PeopleController>();
         /// <summary>The parking's time since its last car.</summary>
-        public float _elapsedTime;
+        public double _elapsedTime;
         /// <summary>Time left of a booster on this zone.</summary>
         public float boostTimeLeft;
         /// <summary>True while the market's video power-up runs (GameplaySystem keeps it).</summary>

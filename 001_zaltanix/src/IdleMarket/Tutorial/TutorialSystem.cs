@@ -585,7 +585,7 @@ namespace Zaltanix.IdleMarket.Tutorial
 
             var category = new[] {"Tutorial"};
 
-            var designEvent = new DesignEvent(eventIdValue.ToString(), category: category);
+            var designEvent = new DesignEvent(eventIdValue.ToString(), categories: category);
 
             _analytics.SendEvent(designEvent);
         }
@@ -597,7 +597,7 @@ namespace Zaltanix.IdleMarket.Tutorial
             var category = new[] {"Tutorial", tutorialName, "Steps"};
 
             // Zero-padded, so step 7 is sent as "07" and steps sort correctly in analytics.
-            var designEvent = new DesignEvent(step.ToString("00"), category: category);
+            var designEvent = new DesignEvent(step.ToString("00"), categories: category);
 
             _analytics.SendEvent(designEvent);
         }
@@ -608,7 +608,7 @@ namespace Zaltanix.IdleMarket.Tutorial
 
             var category = new[] {"Tutorial", tutorialName};
 
-            var designEvent = new DesignEvent("Start", category: category);
+            var designEvent = new DesignEvent("Start", categories: category);
 
             _analytics.SendEvent(designEvent);
         }
@@ -619,7 +619,7 @@ namespace Zaltanix.IdleMarket.Tutorial
 
             var category = new[] {"Tutorial", tutorialName};
 
-            var designEvent = new DesignEvent("Finish", category: category);
+            var designEvent = new DesignEvent("Finish", categories: category);
 
             _analytics.SendEvent(designEvent);
         }

@@ -492,7 +492,7 @@ namespace Zaltanix.IdleMarket.VIP
         {
 	        var call = CallFactory.Create<CallCalculateVIPGems>();
 	        call.Call(
-		        onSuccessful:
+		        onOk:
 		        a =>
 		        {
 			        onCalculated(call.prizeGems);
@@ -551,11 +551,11 @@ namespace Zaltanix.IdleMarket.VIP
         private void SendGemsAddedAnalytic(int gemsAmount)
         {
 	        var gemsEvent = new ResourceEvent(
-		        flowType: ResourceEvent.EType.Source,
+		        eType: ResourceEvent.EType.Source,
 		        itemType: "VIDEO",
 		        itemId: "VIP_CAR",
-		        amount: gemsAmount,
-		        currency:"gems"
+		        resourceAmount: gemsAmount,
+		        resourceType:"gems"
 		        );
 	        _analytics.SendEvent(gemsEvent);
         }

@@ -186,7 +186,7 @@ namespace Zaltanix.IdleMarket.Parking.MoneyVans
 			MoneyVanView view = FindAvailableView();
 			if (view == null)
 			{
-				AnalyticsProvider.SendEvent(new ErrorEvent("NO_FREE_MONEY_VAN_VIEW", ErrorEvent.ESeverity.WARNING, "Unable to find a free view for a new money van"));
+				AnalyticsProvider.SendEvent(new ErrorEvent("NO_FREE_MONEY_VAN_VIEW", ErrorEvent.ESeverity.Warning, "Unable to find a free view for a new money van"));
 				return null;
 			}
 			else

@@ -1,0 +1,4 @@
+// Namespace that TutorialSystem imports; it uses nothing from it.
+namespace GameMenu
+{
+}

@@ -1,0 +1,4 @@
+// Namespace that ZensabexGameDynamicModel imports; it uses nothing from it.
+namespace zaltanix.corebase.loc
+{
+}
