@@ -1,0 +1,44 @@
+using UnityEngine;
+using Zenject;
+using Zaltanix.Core.Game.Base.Warehouses;
+using Zaltanix.Frameworks.Achievements.Model;
+using Zaltanix.Frameworks.Achievements.Systems;
+using Zaltanix.Frameworks.Statistics;
+using Zaltanix.Game.Warehouses;
+
+namespace Player
+{
+    /// <summary>
+    /// Progress: the server-defined statistics (StatisticsSystem over the statistics warehouse)
+    /// and the platform achievements (the Android system, as the achievement installer binds it
+    /// on that platform, over the Social stand-in).
+    /// </summary>
+    public class ProgressPart : HostPart
+    {
+        /// <summary>
+        /// The project's map of game achievement ids to the platform's ids. On the local platform
+        /// an achievement is known by the game's own id.
+        /// </summary>
+        public class LocalAchievementsContainer : IAchievementsContainer
+        {
+            public string GetAchivementNativeId(string id)
+            {
+                return id;
+            }
+        }
+
+        public override void BindProject(DiContainer container, Transform project)
+        {
+            container.Bind<IWarehouse<Statistic>>().To<StatisticsWarehouse>().AsSingle();
+            container.Bind<IAchievementsContainer>().To<LocalAchievementsContainer>().AsSingle();
+            // DiAchievementSystemInstaller.InstallAndroidSystem's binding (its platform symbol is
+            // not defined off the device).
+            container.BindAllInterfacesAndSelf<AndroidAchievementSystem>().To<AndroidAchievementSystem>().AsSingle();
+        }
+
+        public override void AddProjectInstallers(ProjectContext context, Transform project)
+        {
+            context.Installers.Add(project.gameObject.AddComponent<DIStatisticsSystemInstaller>());
+        }
+    }
+}
