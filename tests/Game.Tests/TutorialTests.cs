@@ -25,6 +25,9 @@ namespace Game.Tests
             public void Initialize() { }
             public void SetUserId(string userId) { }
             public bool SendEvent(IEvent analyticsEvent) { Sent.Add(analyticsEvent); return true; }
+            public void SetCurrencyCode(string currencyCode) { }
+            public void Pause() { }
+            public void Resume() { }
         }
 
         /// <summary>A graph's resumable step that is ready to resume (as a game's own step would decide).</summary>

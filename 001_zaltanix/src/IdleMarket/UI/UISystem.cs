@@ -1,4 +1,5 @@
 using System;
+using DG.Tweening;
 using Zaltanix.IdleMarket.Utils;
 using UnityEngine;
 using Zenject;
@@ -31,9 +32,17 @@ namespace Zaltanix.IdleMarket.UI
             return _mainMenu;
         }
 
-        public void ShowMainMenu()
+        /// <summary>Shows the main menu after delay seconds; onShown runs once it is up.</summary>
+        public void ShowMainMenu(float delay = 0f, Action onShown = null)
         {
-            _mainMenu?.Show();
+            Sequence sequence = DOTween.Sequence();
+            sequence.SetId("UI");
+            sequence.AppendInterval(delay);
+            sequence.AppendCallback(() =>
+            {
+                if (_mainMenu != null) _mainMenu.Show();
+                onShown?.Invoke();
+            });
         }
 
         public void HideMainMenu()

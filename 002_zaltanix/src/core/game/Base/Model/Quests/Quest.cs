@@ -174,7 +174,9 @@ namespace Zaltanix.Core.Game.Base.Model.Quests
             NONE, 
             GLOBAL,
             LOCAL,
-            QUEST
+            QUEST,
+            ONGOING,
+            DISPOSABLE
         }
     }
 }
