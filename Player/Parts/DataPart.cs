@@ -25,8 +25,8 @@ namespace Player
                 && container.HasBinding<zaltanix.security.ISecuritySigner>()
                 && container.HasBinding<Zaltanix.Core.Analytics.IAnalyticsProvider>())
             {
-                container.Bind<Zaltanix.Game.GameStaticModel>().AsSingle();
-                container.Bind<IGameStaticModel>().To<Zaltanix.Game.GameStaticModel>().FromResolve();
+                container.Bind<Zaltanix.IdleMarket.Model.MarketGameStaticModel>().AsSingle();
+                container.Bind<IGameStaticModel>().To<Zaltanix.IdleMarket.Model.MarketGameStaticModel>().FromResolve();
             }
             else
             {
@@ -35,7 +35,8 @@ namespace Player
 
             // The player's dynamic model, one instance under "localplayer" as the data installers
             // bind it, and the untagged lookups resolving to it (filled from the login reply).
-            container.Bind<Zaltanix.Game.GameDynamicModel>().WithId("localplayer").AsSingle();
+            container.Bind<Zaltanix.IdleMarket.Model.MarketGameDynamicModel>().WithId("localplayer").AsSingle();
+            container.Bind<Zaltanix.Game.GameDynamicModel>().WithId("localplayer").To<Zaltanix.IdleMarket.Model.MarketGameDynamicModel>().FromResolve("localplayer");
             container.Bind<Zaltanix.Game.GameDynamicModel>().FromResolve("localplayer");
             container.Bind<IGameDynamicModel>().WithId("localplayer").To<Zaltanix.Game.GameDynamicModel>().FromResolve("localplayer");
             container.Bind<IGameDynamicModel>().To<Zaltanix.Game.GameDynamicModel>().FromResolve("localplayer");
