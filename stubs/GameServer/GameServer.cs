@@ -220,6 +220,8 @@ namespace GameServer
         {
             var user = new User { Id = Guid.NewGuid().ToString("N"), Country = (string)r.Data["country"] ?? "" };
             user.Data = new JObject { ["players"] = new JObject { [user.Id] = new JObject() } };
+            // A new player starts in the market's quest group (its quests: none the data names yet).
+            user.Data["questGroups"] = new JObject { ["MARKET_QUESTS"] = new JObject { ["id"] = "MARKET_QUESTS", ["template_id"] = "MARKET_QUESTS", ["quests"] = new JArray() } };
             _users[user.Id] = user;
             return NewSession(user);
         }

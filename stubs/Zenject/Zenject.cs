@@ -434,6 +434,10 @@ namespace Zenject
                 b.HasCachedValue = true;
                 return single;
             }
+            // As Zenject does, a single (or cached) instance is kept as soon as it is constructed,
+            // so members injected into it may refer back to it (circular field injection).
+            if (b.Scope == ScopeTypes.Singleton || b.Scope == ScopeTypes.Cached)
+                _onConstructed = o => { if (b.Scope == ScopeTypes.Singleton) _singletons[concrete] = o; b.CachedValue = o; b.HasCachedValue = true; };
             object created = Instantiate(concrete, b.Arguments.Select(a => a.Value).ToArray());
             if (b.FactoryConcreteType != null && created is IValidatable)
             {
@@ -465,8 +469,12 @@ namespace Zenject
 
         public T Instantiate<T>(IEnumerable<object> extraArgs) { return (T)Instantiate(typeof(T), extraArgs.ToArray()); }
 
+        private Action<object> _onConstructed;
+
         public object Instantiate(Type concrete, params object[] extraArgs)
         {
+            Action<object> onConstructed = _onConstructed;
+            _onConstructed = null;
             extraArgs = extraArgs ?? new object[0];
             if (concrete.IsAbstract || concrete.IsInterface)
             {
@@ -493,6 +501,7 @@ namespace Zenject
             var pool = extraArgs.ToList();
             object[] args = ctor.GetParameters().Select(p => ResolveParameter(p, pool)).ToArray();
             instance = ctor.Invoke(args);
+            onConstructed?.Invoke(instance);
             Inject(instance, pool.ToArray());
             return instance;
         }

@@ -60,6 +60,7 @@ namespace Zaltanix.IdleMarket.Generators
             isCheckout = staticModel.isCheckout;
             bitId = staticModel.bitId;
             maxPeopleInQueue = staticModel.maxQueue;
+            level = staticModel.startLevel;
             RefreshEmployees();
         }
 

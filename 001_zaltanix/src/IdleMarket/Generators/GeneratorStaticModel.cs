@@ -18,6 +18,8 @@ namespace Zaltanix.IdleMarket.Generators
         /// <summary>The bit that marks a customer's visit of this shop.</summary>
         [JsonProperty("bit_id")] public int bitId;
 
+        /// <summary>The level the zone has on a new game (the parking and the first desk start built).</summary>
+        [JsonProperty("start_level")] public int startLevel;
         [JsonProperty("max_level")] public int maxLevel = 1;
         /// <summary>Price of level 1 (building the zone).</summary>
         [JsonProperty("build_cost")] public double buildCost;

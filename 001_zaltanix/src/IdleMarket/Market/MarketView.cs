@@ -160,7 +160,7 @@ namespace Zaltanix.IdleMarket.Market
         {
             // A build count of zero or less is treated as level 1.
             int levelToLoad = _model.shopsBuilded <= 0 ? 1 : _model.shopsBuilded;
-            string newPrefabPath = GetVisualPrefabPath(_model.evolution, _model.shopsBuilded);
+            string newPrefabPath = GetVisualPrefabPath(_model.evolution, levelToLoad);
             
             bool levelLoaded = _lastLevelLoaded != NO_LEVEL;
             bool differentLevelLoaded = _lastLevelLoaded != levelToLoad;
