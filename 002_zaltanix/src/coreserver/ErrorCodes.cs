@@ -11,7 +11,8 @@ namespace zaltanix
         public const int ClientVersionRequireUpdate = 7;
         public const int SocialNetworkLinkDoesNotExist = 8;
 
-        public const int BuildingsNone = 4000;
+        // The building rules' success code (BuildingsController.ERROR_NONE; their errors are 201-208).
+        public const int BuildingsNone = 200;
 
         public const int ItemsNone = 4100;
         public const int ItemsInvalidInstanceId = 4101;

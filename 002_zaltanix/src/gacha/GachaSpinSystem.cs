@@ -3,7 +3,7 @@ using Zenject;
 using zaltanix.coreserver.controllers;
 using zaltanix.corebase.user;
 using zaltanix.coreserver.calls.gachas;
-using ErrorCodes = zaltanix.corebase.ErrorCodes;
+using ErrorCodes = zaltanix.ErrorCodes;
 using zaltanix.corebase;
 using zaltanix.coreserver.calls;
 namespace zaltanix.gacha
