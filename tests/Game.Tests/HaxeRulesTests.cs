@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -56,6 +57,36 @@ namespace Game.Tests
             Assert.InRange(gold, 1400, 1600);
             Assert.Equal("[]", gacha.Launch("empty"));
             Assert.Null(gacha.Launch("unknown"));
+        }
+        [Fact]
+        public void ParserTurnsTwoServedSheetsIntoADefinition()
+        {
+            using (var feed = new SheetsFeed.SheetsFeed())
+            {
+                string url = zaltanix.gachaparser.GachaParser.feedsUrl;
+                zaltanix.gachaparser.GachaParser.feedsUrl = feed.Url;
+                try
+                {
+                    var row = new System.Collections.Generic.Dictionary<string, string> {
+                        ["name"] = "c1", ["weight"] = "1", ["forcetotal"] = "0", ["forcetotalcolumns"] = "",
+                        ["roulettename"] = "daily", ["prize1"] = "coins", ["qty1"] = "2", ["forceqty1"] = "7", ["hightlight1"] = "Yes",
+                        ["prize2"] = "empty" };
+                    feed.Publish("sheet", 1, new System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, string>> { row });
+                    feed.Publish("sheet", 2, new System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, string>> {
+                        new System.Collections.Generic.Dictionary<string, string> { ["category"] = "coins", ["type"] = "gold", ["json"] = "coin" },
+                        new System.Collections.Generic.Dictionary<string, string> { ["category"] = "coins", ["type"] = "silver", ["json"] = "coin" } });
+                    var gacha = new zaltanix.gacha.GachaController();
+                    gacha.SetDefinition(zaltanix.gachaparser.GachaParser.ParseExcelGachasStd("sheet", 1));
+                    JArray prizes = JArray.Parse(gacha.Launch("daily"));
+                    // qty 2 with probability 1: both prizes of the category, each worth the forced 7.
+                    Assert.Equal(new[] { "gold", "silver" }, prizes.Select(p => (string)p["type"]).OrderBy(t => t));
+                    Assert.All(prizes, p => { Assert.Equal(7, (int)p["value"]); Assert.Equal("coin", (string)p["json"]); Assert.True((bool)p["highlight"]); });
+                }
+                finally
+                {
+                    zaltanix.gachaparser.GachaParser.feedsUrl = url;
+                }
+            }
         }
     }
 }

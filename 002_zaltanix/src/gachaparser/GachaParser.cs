@@ -21,6 +21,11 @@ namespace zaltanix.gachaparser
 		{
 		}
 		/// <summary>
+		/// Where the spreadsheet feeds are read from (a setting: runs and tests point it at a local feed).
+		/// </summary>
+		public static string feedsUrl = "http://spreadsheets.google.com/feeds/list/";
+
+		/// <summary>
 		/// firstPage is never read; the categories and prizes sheets always fall back to sheets 2
 		/// and 1.
 		/// </summary>
@@ -50,12 +55,12 @@ namespace zaltanix.gachaparser
 			// has added by the time the wait ends.
 			all = new global::haxe.lang.DynamicObject(new int[]{16751324, 1247792625}, new object[]{categories, gachas}, new int[0], new double[0]);
 			onDataCategories = new global::zaltanix.gachaparser.GachaParser_ParseExcelToJsonString_63__Fun(((bool[]) (bCategories) ), ((object) (all)) );
-			urlCategories = global::haxe.lang.Runtime.concat(global::haxe.lang.Runtime.concat(global::haxe.lang.Runtime.concat(global::haxe.lang.Runtime.concat("http://spreadsheets.google.com/feeds/list/", spreadsheetID), "/"), global::haxe.lang.Runtime.toString(categorySheetID_sure)), "/public/values?alt=json");
+			urlCategories = global::haxe.lang.Runtime.concat(global::haxe.lang.Runtime.concat(global::haxe.lang.Runtime.concat(global::haxe.lang.Runtime.concat(global::zaltanix.gachaparser.GachaParser.feedsUrl, spreadsheetID), "/"), global::haxe.lang.Runtime.toString(categorySheetID_sure)), "/public/values?alt=json");
 			global::haxe.Http http = new global::haxe.Http(urlCategories);
 			http.onData = ((global::haxe.lang.Function) (onDataCategories) );
 			http.request(false);
 			onDataPrizes = new global::zaltanix.gachaparser.GachaParser_ParseExcelToJsonString_106__Fun(((bool[]) (bPrizes) ), ((object) (all)) );
-			urlPrizes = global::haxe.lang.Runtime.concat(global::haxe.lang.Runtime.concat(global::haxe.lang.Runtime.concat(global::haxe.lang.Runtime.concat("http://spreadsheets.google.com/feeds/list/", spreadsheetID), "/"), global::haxe.lang.Runtime.toString(prizesSheetID_sure)), "/public/values?alt=json");
+			urlPrizes = global::haxe.lang.Runtime.concat(global::haxe.lang.Runtime.concat(global::haxe.lang.Runtime.concat(global::haxe.lang.Runtime.concat(global::zaltanix.gachaparser.GachaParser.feedsUrl, spreadsheetID), "/"), global::haxe.lang.Runtime.toString(prizesSheetID_sure)), "/public/values?alt=json");
 			global::haxe.Http http1 = new global::haxe.Http(urlPrizes);
 			http1.onData = ((global::haxe.lang.Function) (onDataPrizes) );
 			http1.request(false);
