@@ -263,7 +263,7 @@ namespace GameServer
         {
             string channel = (string)r.Data["channel"] ?? "";
             var messages = _chat.TryGetValue(channel, out var list) ? list : new List<string>();
-            return new JObject { ["chat_history"] = new JObject { [channel] = new JArray(messages.ToArray()) } };
+            return new JObject { ["chat_history"] = new JArray(messages.ToArray()) };
         }
 
         private static JObject NoPrizes(Request r) => new JObject { ["prizes"] = new JArray() };

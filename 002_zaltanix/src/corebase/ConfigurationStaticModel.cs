@@ -25,5 +25,30 @@ namespace zaltanix.corebase
 		/// Cap of the kept chat history per channel.
 		/// </summary>
 		public int max_history_messages;
+
+		/// <summary>
+		/// Hours a player who left a clan waits before joining another.
+		/// </summary>
+		public int clan_join_min_hours;
+
+		/// <summary>
+		/// Hours a player expelled from a clan waits before joining another.
+		/// </summary>
+		public int clan_expel_min_hours;
+
+		/// <summary>
+		/// Resource spent to create a clan (none: creating is free).
+		/// </summary>
+		public string clan_creation_resource;
+
+		/// <summary>
+		/// Amount of that resource a clan's creation costs.
+		/// </summary>
+		public int clan_creation_resource_amount;
+
+		/// <summary>
+		/// Level the main character needs to create a clan.
+		/// </summary>
+		public int clan_creation_min_level;
 	}
 }

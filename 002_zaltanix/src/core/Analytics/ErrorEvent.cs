@@ -35,7 +35,8 @@ namespace Zaltanix.Core.Analytics
             Warning,
             Error,
             Critical,
-            Debug
+            Debug,
+            Notification
         }
     }
 }

@@ -8,7 +8,7 @@ namespace zaltanix.coreserver.controllers
     /// Server time: the time of the last login reply plus the time elapsed since, on the device
     /// clock until then. Notifies a SecondElapsedEvent each second.
     /// </summary>
-    public class ServerTimeController : ITickable
+    public class ServerTimeController : ITickable, Zaltanix.Core.Game.Utils.ITimeProvider
     {
         public class SecondElapsedEvent : IMessageBusEvent
         {

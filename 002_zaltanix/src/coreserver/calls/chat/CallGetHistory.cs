@@ -12,7 +12,7 @@ namespace zaltanix.coreserver.calls.chat
     {
         [JsonIgnore] public string channel { set => AddParameter("channel", value); }
 
-        public Dictionary<string, string[]> chat_history;
+        public string[] chat_history;
 
         [Inject]
         public void OnInject()
