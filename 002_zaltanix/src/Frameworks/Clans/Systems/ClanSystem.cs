@@ -635,7 +635,7 @@ namespace Zaltanix.Frameworks.Clans.Systems
 
             var timeUntilNextAvailableJoinDate = nextAvailableJoinDate - _serverTime.GetServerTimestamp();
             var timeUntilNextAvailableSelfMemberDate = nextAvailableSelfMemberDate - _serverTime.GetServerTimestamp();
-            if (nextAvailableJoinDate <= 0 && timeUntilNextAvailableSelfMemberDate <= 0)
+            if (timeUntilNextAvailableJoinDate <= 0 && timeUntilNextAvailableSelfMemberDate <= 0)
             {
                 return 0;
             }

@@ -25,6 +25,7 @@ namespace Zaltanix.Frameworks.CombatLog.Calls
         /// Sets the command and stamps the local player's id and the current server time as request
         /// parameters.
         /// </summary>
+        [Inject]
         public void Initialize()
         {
             command = "CombatLog/RefreshData";

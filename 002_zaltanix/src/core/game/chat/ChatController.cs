@@ -69,6 +69,10 @@ namespace zaltanix.core.game.chat {
 			SubscribeToEvents();
 		}
 
+		private void Update() {
+			if (_chatClient != null) _chatClient.Service();
+		}
+
 		public void Dispose() {
 			UnSubscribeToEvents();
 			_messagesHistory.Clear();
@@ -460,6 +464,7 @@ namespace zaltanix.core.game.chat {
 				// Messages from this player are skipped, as PublishMessage already added them to
 				// history.
 				List<IChatMessage> decodedMessages = new List<IChatMessage>(messages.Length);
+				List<string> decodedSenders = new List<string>(messages.Length);
 				for (int i = 0; i < senders.Length; i++) {
 					if (senders[i] != _userController.GetNick()) {
 
@@ -467,6 +472,7 @@ namespace zaltanix.core.game.chat {
 						var decodedMessage = DecodeMessage(encodedMessage);
 
 						decodedMessages.Add(decodedMessage);
+						decodedSenders.Add(senders[i]);
 						AddMessageToHistory(channelName, encodedMessage, decodedMessage);
 					}
 				}
@@ -476,9 +482,7 @@ namespace zaltanix.core.game.chat {
 				var receivedMessages = decodedMessages.ToArray();
 
 				if (receivedMessages.Length > 0) {
-					// The event carries the full senders array, which can be longer than the
-					// filtered messages when own messages were skipped.
-					_messageBus.Notify<ChatMessageReceivedEvent>(new ChatMessageReceivedEvent(channelName, senders, receivedMessages));
+					_messageBus.Notify<ChatMessageReceivedEvent>(new ChatMessageReceivedEvent(channelName, decodedSenders.ToArray(), receivedMessages));
 				}
 			} else {
 				// The first batch after subscribing is dropped without being added to history or

@@ -12,6 +12,12 @@ namespace zaltanix.coreserver.calls.friends
         [JsonIgnore] public string FullNick { set => AddParameter("fullNick", value); }
         [JsonIgnore] public string MessageId { set => AddParameter("messageId", value); }
 
+        /// <summary>
+        /// The reply's dynamicData fills the local player's dynamic model.
+        /// </summary>
+        [Inject(Id = "localplayer")]
+        public zaltanix.corebase.IGameDynamicModel dynamicData;
+
         [Inject]
         public void OnInject()
         {

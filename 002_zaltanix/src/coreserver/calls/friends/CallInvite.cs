@@ -11,6 +11,12 @@ namespace zaltanix.coreserver.calls.friends
     {
         [JsonIgnore] public string FullNick { set => AddParameter("fullNick", value); }
 
+        /// <summary>
+        /// The reply's dynamicData fills the local player's dynamic model.
+        /// </summary>
+        [Inject(Id = "localplayer")]
+        public zaltanix.corebase.IGameDynamicModel dynamicData;
+
         [Inject]
         public void OnInject()
         {

@@ -9,6 +9,12 @@ namespace zaltanix.coreserver.calls.friends
     /// </summary>
     public class CallRefresh : CallSessionBinded
     {
+        /// <summary>
+        /// The reply's dynamicData fills the local player's dynamic model.
+        /// </summary>
+        [Inject(Id = "localplayer")]
+        public zaltanix.corebase.IGameDynamicModel dynamicData;
+
         [Inject]
         public void OnInject()
         {

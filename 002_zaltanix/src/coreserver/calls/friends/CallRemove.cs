@@ -11,6 +11,12 @@ namespace zaltanix.coreserver.calls.friends
     {
         [JsonIgnore] public string[] FriendsNicks { set => AddParameter("friendsNicks", value); }
 
+        /// <summary>
+        /// The reply's dynamicData fills the local player's dynamic model.
+        /// </summary>
+        [Inject(Id = "localplayer")]
+        public zaltanix.corebase.IGameDynamicModel dynamicData;
+
         [Inject]
         public void OnInject()
         {

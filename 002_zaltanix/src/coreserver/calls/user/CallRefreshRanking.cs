@@ -9,6 +9,12 @@ namespace zaltanix.coreserver.calls.user
     /// </summary>
     public class CallRefreshRanking : CallSessionBinded
     {
+        /// <summary>
+        /// The reply's ranking fills the rankings of the ranking controller.
+        /// </summary>
+        [Inject]
+        public zaltanix.ranking.IRankingController ranking;
+
         [Inject]
         public void OnInject()
         {

@@ -12,6 +12,7 @@ namespace zaltanix.core.game.chat.Tasks {
 
 		protected override void DoStart() {
 			_chatController.Dispose();
+			Complete();
 		}
 	}
 }
