@@ -16,7 +16,7 @@ namespace GameServer
     /// as JSON) and data2 (hex MD5 of data + the server hash, as CallSecuritySigner signs). The
     /// reply is a JSON object with result (1 = ok), errorCode and the fields the client reads.
     /// </summary>
-    public class GameServer : IDisposable
+    public partial class GameServer : IDisposable
     {
         // The client's zaltanix.ErrorCodes that the server sends.
         public const int ResultCallError = 5;
@@ -99,6 +99,7 @@ namespace GameServer
                 "Clan/GetClanInfo", "Clan/JoinClan", "Clan/KickPlayer", "Clan/LeaveClan", "Clan/UpdateClanVisuals",
                 "CombatLog/RefreshData" })
                 _handlers[command] = Ok;
+            AddSocialHandlers();
             // The bundles the game ships (Resources/Bundles/NAME.json beside the program).
             string bundles = Path.Combine(AppContext.BaseDirectory, "Resources", "Bundles");
             if (Directory.Exists(bundles))
