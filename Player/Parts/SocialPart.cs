@@ -108,6 +108,8 @@ namespace Player
             chatInstaller.chatController = _chatController;
             context.Installers.Add(chatInstaller);
             context.Installers.Add(social.AddComponent<DiClanSystemInstaller>());
+            // The JSON system reads clan members through the installer's converter.
+            container.Bind<Newtonsoft.Json.JsonConverter>().To<Zaltanix.Frameworks.Clans.Json.ClanMemberJsonCreationConverter>().FromResolve();
             context.Installers.Add(social.AddComponent<DiCombatLogInstaller>());
             context.Installers.Add(social.AddComponent<DIInboxSystemInstaller>());
         }

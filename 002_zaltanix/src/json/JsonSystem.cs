@@ -8,6 +8,15 @@ namespace zaltanix.json
     /// </summary>
     public class JsonSystem : IJsonSystem
     {
+        /// <summary>
+        /// The container's JsonConverters (such as the creation converters of interface types)
+        /// read the replies.
+        /// </summary>
+        [Zenject.InjectOptional] private Zenject.DiContainer _container;
+
+        private JsonSerializerSettings Settings =>
+            _container == null ? null : new JsonSerializerSettings { Converters = _container.ResolveAll<JsonConverter>() };
+
         public string SerializeObject(object value)
         {
             return JsonConvert.SerializeObject(value);
@@ -15,7 +24,7 @@ namespace zaltanix.json
 
         public void PopulateObject(string json, object target)
         {
-            JsonConvert.PopulateObject(json, target);
+            JsonConvert.PopulateObject(json, target, Settings);
         }
 
         /// <summary>
