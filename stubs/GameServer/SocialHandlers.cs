@@ -52,6 +52,17 @@ namespace GameServer
             lock (_lock) return (string)Register(new Request { Data = new JObject() })["id_user"];
         }
 
+        /// <summary>Another player joins a clan (as its Clan/JoinClan would).</summary>
+        public bool JoinClan(string userId, string clanId)
+        {
+            lock (_lock)
+            {
+                if (!_users.TryGetValue(userId, out var user) || _clanOf.ContainsKey(userId) || !_clans.TryGetValue(clanId, out var clan)) return false;
+                AddMember(clan, user);
+                return true;
+            }
+        }
+
         /// <summary>A friend request from one player to another: an inbox message for the invited one.</summary>
         public bool Invite(string fromUserId, string toNick)
         {

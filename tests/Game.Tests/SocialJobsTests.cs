@@ -82,6 +82,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ClanLeaderUpdatesItsDescriptionAndKicksAMember()
+        {
+            using GameHost host = Boot();
+            AddMainCharacter(host);
+            var clans = host.Container.Resolve<ClanSystem>();
+            var clan = Reply<IClan>(host, done => clans.Create("Kick" + Guid.NewGuid().ToString("N").Substring(0, 8), "old", null, (c, e) => done(c)));
+            string member = ServerPart.LocalServer.RegisterUser();
+            Assert.True(ServerPart.LocalServer.JoinClan(member, clan.Id));
+
+            Assert.Same(clan, Reply<IClan>(host, done => clans.UpdateDescription("new", (c, e) => done(c))));
+            Assert.Equal("new", clan.Description);
+            Assert.True(clans.IsMember(member, clan.Id));
+            Assert.Equal(EClanOperationError.None, Reply<EClanOperationError>(host, done => clans.KickPlayer(clan.Id, member, done)));
+            Assert.False(clans.IsMember(member, clan.Id));
+        }
+
+        [Fact]
         public void ClanNameTooShortOrTooLongIsRefusedWithItsError()
         {
             using GameHost host = Boot();

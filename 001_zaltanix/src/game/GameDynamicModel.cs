@@ -16,17 +16,47 @@ namespace Zaltanix.Game
     /// </summary>
     public class GameDynamicModel : zaltanix.corebase.GameDynamicModel<PlayerDynamicModel, CharacterDynamicModel, ItemDynamicModel, zaltanix.buildings.BuildingDynamicModel, InventoryDynamicModel, ProgressDynamicModel, QuestDynamicModel, QuestGroupDynamicModel, StatisticsDynamicModel, InBoxModel, SaleDynamicModel, IncrementalSaleDynamicModel, FriendModel, SuggestedFriendsModel>, Zaltanix.Frameworks.Clans.Model.IClansContainer
     {
-        /// <summary>
-        /// The clans the server sent, by id (the clans' warehouse is filled from them).
-        /// </summary>
-        public System.Collections.Generic.Dictionary<string, Zaltanix.Frameworks.Clans.Model.ClanDynamicModel> clans = new System.Collections.Generic.Dictionary<string, Zaltanix.Frameworks.Clans.Model.ClanDynamicModel>();
+        private readonly System.Collections.Generic.Dictionary<string, Zaltanix.Frameworks.Clans.Model.ClanDynamicModel> _clans = new System.Collections.Generic.Dictionary<string, Zaltanix.Frameworks.Clans.Model.ClanDynamicModel>();
 
-        public System.Collections.Generic.IEnumerable<string> Clans => clans.Keys;
+        /// <summary>
+        /// The clans the server sent, by id (the clans' warehouse is filled from them). A clan
+        /// already held is updated in place, so the Clan wrapping it sees the new data.
+        /// </summary>
+        [Newtonsoft.Json.JsonProperty(ObjectCreationHandling = Newtonsoft.Json.ObjectCreationHandling.Replace)]
+        public System.Collections.Generic.Dictionary<string, Zaltanix.Frameworks.Clans.Model.ClanDynamicModel> clans
+        {
+            get { return _clans; }
+            set
+            {
+                foreach (var pair in value)
+                {
+                    Zaltanix.Frameworks.Clans.Model.ClanDynamicModel held;
+                    if (!_clans.TryGetValue(pair.Key, out held))
+                    {
+                        _clans[pair.Key] = pair.Value;
+                        continue;
+                    }
+                    held.id = pair.Value.id;
+                    held.name = pair.Value.name;
+                    held.description = pair.Value.description;
+                    held.leaderId = pair.Value.leaderId;
+                    held.visuals = pair.Value.visuals;
+                    held.score = pair.Value.score;
+                    held.maxMembers = pair.Value.maxMembers;
+                    held.countryCode = pair.Value.countryCode;
+                    held.membersCount = pair.Value.membersCount;
+                    held.members.Clear();
+                    foreach (var member in pair.Value.members) held.members[member.Key] = member.Value;
+                }
+            }
+        }
+
+        public System.Collections.Generic.IEnumerable<string> Clans => _clans.Keys;
 
         public Zaltanix.Frameworks.Clans.Model.ClanDynamicModel GetClan(string clanId)
         {
             Zaltanix.Frameworks.Clans.Model.ClanDynamicModel clan;
-            clans.TryGetValue(clanId, out clan);
+            _clans.TryGetValue(clanId, out clan);
             return clan;
         }
     }
