@@ -81,6 +81,7 @@ namespace GameServer
                 { "Chests/FinishOpen", NoPrizes },
                 { "Chests/FinishOpenFree", NoPrizes },
                 { "Chests/FinishOpenInstantly", NoPrizes },
+                { "Quests/Claim", ClaimQuest },
                 { "Sales/Refresh", r => new JObject { ["noSales"] = true } },
                 { "Sales/Purchase", r => new JObject { ["noSales"] = true, ["prizes"] = new JArray() } },
             };
@@ -92,7 +93,7 @@ namespace GameServer
                 "Buildings/FinishLevelUpInstantly", "Buildings/Produce", "Buildings/Collect", "Buildings/Boost",
                 "Friends/Invite", "Friends/Accept", "Friends/Cancel", "Friends/Remove", "Friends/Refresh", "Friends/SendGift",
                 "Inventory/CraftItem", "Inventory/Move", "Inventory/Swap", "Inventory/Remove", "Inventory/ImproveItem",
-                "InBox/Refresh", "InBox/Claim", "InBox/Delete", "Progress/Set", "Quests/Claim", "Quests/Refresh",
+                "InBox/Refresh", "InBox/Claim", "InBox/Delete", "Progress/Set", "Quests/Refresh",
                 "Ranking/Refresh", "User/CheckLink", "User/UpdateLink", "User/ConvertResource", "User/UpdateToken",
                 "User/DroneClaim", "User/DroneKill", "Zensabex/RegisterClick", "Zensabex/RegisterClickInstall",
                 "Zensabex/RegisterImpression", "Clan/CreateClan", "Clan/FindClan", "Clan/FindSuggestions",
@@ -247,6 +248,23 @@ namespace GameServer
         private JObject SaveData(Request r)
         {
             r.User.Saves[(string)r.Data["data_name"] ?? ""] = (string)r.Data["body"] ?? "";
+            return Ok(r);
+        }
+
+        /// <summary>
+        /// A claimed quest leaves the player's data (its quests and its group's list); a claim
+        /// that names no group or quest is refused.
+        /// </summary>
+        private JObject ClaimQuest(Request r)
+        {
+            string group = (string)r.Data["questGroup"], quest = (string)r.Data["questId"];
+            if (string.IsNullOrEmpty(group) || string.IsNullOrEmpty(quest))
+                return Error(ResultCallError);
+            var player = r.User.Data["players"]?[r.User.Id] as JObject;
+            (player?["quests"] as JObject)?.Remove(quest);
+            if (player?["questGroups"]?[group]?["quests"] is JArray list)
+                foreach (var token in list.Where(t => (string)t == quest).ToList())
+                    token.Remove();
             return Ok(r);
         }
 

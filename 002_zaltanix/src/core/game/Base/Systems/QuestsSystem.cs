@@ -526,12 +526,12 @@ namespace Zaltanix.Core.Game.Base.Systems
         }
 
         /// <summary>
-        /// The initial value cancels on both sides, so this is currentValue &gt;= targetValue. For
-        /// example, initial 100, current 180 and target 200 gives 80 &gt;= 100, which is false.
+        /// The growth since the quest started (initial 0 outside LOCAL goals) against the target,
+        /// as GetCurrentProgress reports it.
         /// </summary>
         private bool CheckValue(int initialValue, int currentValue, int targetValue)
         {
-            return (currentValue - initialValue) >= (targetValue - initialValue);
+            return (currentValue - initialValue) >= targetValue;
         }
     }
 }
