@@ -102,7 +102,7 @@ namespace Player
             var cell = cellPrefab.AddComponent<BuildingCellView>();
             cell.cellIdentifier = "BuildingCell";
             cell.text = cellPrefab.AddComponent<TextMeshProUGUI>();
-            cellPrefab.AddComponent<Button>().onClick.AddListener(cell.OnCellViewClick);
+            cellPrefab.AddComponent<CellViewClick>();
             menu.buildingsCellViewPrefab = cell;
 
             // The debug menu's open button reloads the templates and buildings into the menu.
@@ -135,6 +135,18 @@ namespace Player
             var button = new GameObject(name);
             button.transform.SetParent(parent.transform, false);
             button.AddComponent<Button>().onClick.AddListener(action);
+        }
+    }
+
+    /// <summary>
+    /// The cell prefab's button, whose click goes to the cell view of its own copy (Unity points a
+    /// prefab's listeners at the copy's components).
+    /// </summary>
+    public class CellViewClick : MonoBehaviour, UnityEngine.EventSystems.IPointerClickHandler
+    {
+        public void OnPointerClick(UnityEngine.EventSystems.PointerEventData eventData)
+        {
+            GetComponent<BuildingCellView>().OnCellViewClick();
         }
     }
 

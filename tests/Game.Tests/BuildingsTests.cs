@@ -40,6 +40,10 @@ namespace Game.Tests
             {
                 ["gold"] = new ReactiveProperty<int>(gold), ["gems"] = new ReactiveProperty<int>(0),
             };
+            // A session, as the boot's login will give.
+            int registered = 0;
+            host.Container.Resolve<zaltanix.coreserver.controllers.ICallUserController>().Register(() => registered++, (r, e) => registered = -1, null);
+            Assert.True(host.WaitUntil(() => registered != 0, 5f) && registered == 1);
             Assert.True(host.Click("CityButton"));
             return host;
         }
@@ -60,10 +64,50 @@ namespace Game.Tests
             Assert.Equal(900, user.GetResourceAmount("gold"));
             Assert.True(host.WaitUntil(() => ServerPart.LocalServer.Received.Contains("Buildings/Create"), 10f));
 
+            int finished = 0;
+            host.Container.Resolve<Zaltanix.Messaging.IMessageBus>().Subscribe<Zaltanix.Core.Game.Base.Events.BuildingFinishedEvent>(e => finished++);
             host.Wait(65f);
+            Assert.Equal(1, finished);
             Assert.False(tavern.IsBuilding);
             Assert.Equal(0, tavern.Level);
             Assert.Contains("Buildings/FinishLevelUp", ServerPart.LocalServer.Received);
+        }
+
+        private class RecordingAnalytics : Zaltanix.Core.Analytics.IAnalyticsProvider
+        {
+            public readonly System.Collections.Generic.List<Zaltanix.Core.Analytics.ResourceEvent> Sent = new System.Collections.Generic.List<Zaltanix.Core.Analytics.ResourceEvent>();
+            public void Initialize() { }
+            public void SetUserId(string userId) { }
+            public bool SendEvent(Zaltanix.Core.Analytics.IEvent e) { if (e is Zaltanix.Core.Analytics.ResourceEvent r) Sent.Add(r); return true; }
+        }
+
+        [Fact]
+        public void ServerRepliesToCreateBuildAndCancelPassTheChecksAndARefundOverTheCapTakesNothing()
+        {
+            using GameHost host = BootWithTavern(1000);
+            BuildingSystem system = host.Container.Resolve<BuildingSystem>();
+            UserController user = host.Container.Resolve<UserController>();
+            // An analytics provider records what the checks let through.
+            var analytics = new RecordingAnalytics();
+            host.Container.Inject(system, new object[] { analytics });
+
+            Assert.True(host.Click("CreateButton"));
+            Assert.True(host.WaitUntil(() => analytics.Sent.Count == 1, 10f), "the create's check failed");
+            Assert.Equal(("Build", "Tavern", 100, "gold"), (analytics.Sent[0].ItemType, analytics.Sent[0].ItemId, analytics.Sent[0].ResourceAmount, analytics.Sent[0].ResourceType));
+            host.Wait(65f);
+            Assert.Equal(0, system.buildings[0].Level);
+
+            Assert.True(host.Click("Cell 0"));
+            Assert.True(host.Click("BuildButton"));
+            Assert.Equal(700, user.GetResourceAmount("gold"));
+            Assert.True(host.WaitUntil(() => analytics.Sent.Count == 2, 10f), "the build's check failed");
+            Assert.Equal(200, analytics.Sent[1].ResourceAmount);
+
+            // The refund of 200 meets a stock of 700 over the level-0 storage cap of 100: nothing is added.
+            Assert.True(host.Click("CancelButton"));
+            Assert.Equal(700, user.GetResourceAmount("gold"));
+            Assert.True(host.WaitUntil(() => analytics.Sent.Count == 3, 10f), "the cancel's check failed");
+            Assert.Equal(("Cancel", Zaltanix.Core.Analytics.ResourceEvent.EType.Addition), (analytics.Sent[2].ItemType, analytics.Sent[2].OperationType));
         }
     }
 }

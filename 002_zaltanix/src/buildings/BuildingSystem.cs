@@ -178,8 +178,9 @@ namespace zaltanix.buildings
 		}
 
 		protected bool CommonValidateCallCreate(BuildingDynamicModel building, string templateId) {
-			// A newly created building must exist at level 0 with the requested template.
-			if (!(building != null && building.level == 0) || building.templateId != templateId) {
+			// A newly created building must exist with the requested template, at level -1 while it
+			// is built and at level 0 once finished.
+			if (!(building != null && building.level == (building.bIsBuilding != 0 ? -1 : 0)) || building.templateId != templateId) {
 				return false;
 			}
 			return true;
@@ -271,9 +272,9 @@ namespace zaltanix.buildings
 
 		protected bool ValidateBuild(string id, int newLevel) {
 			BuildingDynamicModel building = this._gameDynamicModel.GetBuilding(id);
-			// A normal upgrade should leave the building at the new level and still marked as
-			// under construction (bIsBuilding non-zero).
-			if (!(building != null && building.level == newLevel) || building.bIsBuilding == 0) {
+			// A normal upgrade keeps the old level until it is finished and leaves the building
+			// marked as under construction (bIsBuilding non-zero).
+			if (!(building != null && building.level == newLevel - 1) || building.bIsBuilding == 0) {
 				return false;
 			}
 			return true;
@@ -322,13 +323,13 @@ namespace zaltanix.buildings
 		}
 
 		/// <summary>
-		/// The building is read before the controller runs, so building.level is still the level
-		/// being constructed. After a cancel it is expected to drop by one. This line throws if the
-		/// id is unknown.
+		/// The building is read before the controller runs; building.level is still the level
+		/// before the build, which a cancelled upgrade keeps. This line throws if the id is
+		/// unknown.
 		/// </summary>
 		public int CancelBuild(string id) {
 			BuildingDynamicModel building = this._gameDynamicModel.GetBuilding(id);
-			int oldLevel = building.level - 1;
+			int oldLevel = building.level;
 			this.Update();
 			bool success = this._buildingsController.CancelBuild(id);
 			BuildingOperationRecord lastOperation = this._buildingsController.lastOperation;
@@ -359,7 +360,7 @@ namespace zaltanix.buildings
 		protected bool ValidateCancelBuild(string id, int oldLevel) {
 			BuildingDynamicModel building = this._gameDynamicModel.GetBuilding(id);
 			// The first part of this condition boils down to "building != null && building.level
-			// == oldLevel". The cancel must leave the building one level lower and no longer under
+			// == oldLevel". The cancel must leave the building at its old level and no longer under
 			// construction.
 			if (!((building != null || oldLevel < 0) && (building == null || oldLevel >= 0) && building.level == oldLevel) || building.bIsBuilding != 0) {
 				return false;
@@ -615,10 +616,10 @@ namespace zaltanix.buildings
 					string resource = (string) lastOperation.resources[i];
 					int maxCapacity = this.GetMaxCapacity(resource);
 					// Clips the refund so the stock ends exactly at capacity. For example, with
-					// stock 900, cap 1000 and refund 300, only 100 is added. If the stock is
-					// already over the cap, the amount added is negative.
+					// stock 900, cap 1000 and refund 300, only 100 is added. A stock already over
+					// the cap gets nothing.
 					if (this._userController.GetResourceAmount(resource) + amount > maxCapacity) {
-						amount = maxCapacity - this._userController.GetResourceAmount(resource);
+						amount = Mathf.Max(0, maxCapacity - this._userController.GetResourceAmount(resource));
 					}
 					this._userController.AddResourceAmount(resource, amount);
 				}
