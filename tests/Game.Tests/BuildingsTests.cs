@@ -109,5 +109,29 @@ namespace Game.Tests
             Assert.True(host.WaitUntil(() => analytics.Sent.Count == 3, 10f), "the cancel's check failed");
             Assert.Equal(("Cancel", Zaltanix.Core.Analytics.ResourceEvent.EType.Addition), (analytics.Sent[2].ItemType, analytics.Sent[2].OperationType));
         }
+
+        [Fact]
+        public void GachaSpinChecksTheResourceThenSpinsThroughTheServer()
+        {
+            using GameHost host = BootWithTavern(40);
+            host.Container.Resolve<Zaltanix.Game.GameStaticModel>().SetGachaSpin("DAILY", new GachaSpinStaticModel
+            {
+                id = "DAILY", active = true, gacha = "box", resource = "gold", amount = 50,
+                start_date = new System.DateTime(2000, 1, 1), end_date = new System.DateTime(2100, 1, 1),
+            });
+            var spins = host.Container.Resolve<zaltanix.gacha.GachaSpinSystem>();
+            int error = 0;
+            zaltanix.coreserver.calls.gachas.GachaPrizesModel[] prizes = null;
+
+            spins.LaunchSpin("DAILY", p => prizes = p, e => error = e);
+            Assert.Equal(zaltanix.ErrorCodes.SpinNotEnoughResources, error);
+
+            host.Container.Resolve<UserController>().AddResourceAmount("gold", 10);
+            spins.LaunchSpin("DAILY", p => prizes = p, e => error = e);
+            Assert.True(host.WaitUntil(() => prizes != null, 10f));
+            Assert.Contains("Gacha/Spin", ServerPart.LocalServer.Received);
+            // The spin spends nothing locally: the server's reply carries the result.
+            Assert.Equal(50, host.Container.Resolve<UserController>().GetResourceAmount("gold"));
+        }
     }
 }
