@@ -61,14 +61,15 @@ namespace Player
             container.BindAllInterfacesAndSelf<ServerTimeController>().To<ServerTimeController>().AsSingle();
             container.Bind<ICallUserController>().To<CallUserController>().AsSingle();
             container.Bind<ICallGeoIp>().To<CallGeoIp>().AsSingle();
-            // Until the analytics are in the build, the engine's provider is empty (it only holds it).
-            container.Bind<IAnalyticsProvider>().FromMethod(ctx => null);
 
             var engineObject = new GameObject("WebCallJsonEngine");
             engineObject.transform.SetParent(project, false);
             var engine = engineObject.AddComponent<WebCallJsonEngine>();
             container.BindInstance(engine);
             container.Bind<IWebCallEngine>().FromInstance(engine);
+            // Downloads the static data bundle that the login reply names when no local copy matches.
+            var downloader = engineObject.AddComponent<zaltanix.coreserver.downloader.GenericDownloader>();
+            container.Bind<zaltanix.coreserver.downloader.IGenericDownloader>().FromInstance(downloader);
 
             var restartObject = new GameObject("RestartManager");
             restartObject.transform.SetParent(project, false);
@@ -90,6 +91,8 @@ namespace Player
         public override void AddBootTasks(List<TaskSpec> tasks)
         {
             tasks.Add(new TaskSpec("TaskRestartOnSessionLost", typeof(TaskRestartOnSessionLost)));
+            // Registers on a first run and logs in after; the reply fills the dynamic model and names the data bundle.
+            tasks.Add(new TaskSpec("TaskLoginOrRegister", typeof(TaskLoginOrRegister)));
         }
     }
 }

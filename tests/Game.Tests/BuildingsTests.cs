@@ -30,20 +30,13 @@ namespace Game.Tests
                 resource_produced = new[] { "gold", "gold" }, resource_production = new double[] { 60, 120 },
                 resource_storage = new double[] { 100, 200 }, boost_cost = new[] { 5, 10 }, boost_duration = 600, boost_factor = 2,
             };
-            // The shipped static data (gold and gems), as the boot's data task will load it.
             var statics = host.Container.Resolve<Zaltanix.Game.GameStaticModel>();
-            string bundle = System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources", "Bundles", "gamedata.json"));
-            Assert.True(statics.UseBundleInCache(statics, "gamedata", host.Container.Resolve<zaltanix.security.ISecuritySigner>().Md5(bundle)));
             statics.SetBuilding("TAVERN", tavern);
             var user = host.Container.ResolveId<UserModel>("localplayer");
             user.resources = new System.Collections.Generic.Dictionary<string, ReactiveProperty<int>>
             {
                 ["gold"] = new ReactiveProperty<int>(gold), ["gems"] = new ReactiveProperty<int>(0),
             };
-            // A session, as the boot's login will give.
-            int registered = 0;
-            host.Container.Resolve<zaltanix.coreserver.controllers.ICallUserController>().Register(() => registered++, (r, e) => registered = -1, null);
-            Assert.True(host.WaitUntil(() => registered != 0, 5f) && registered == 1);
             Assert.True(host.Click("CityButton"));
             return host;
         }
@@ -78,6 +71,9 @@ namespace Game.Tests
             public readonly System.Collections.Generic.List<Zaltanix.Core.Analytics.ResourceEvent> Sent = new System.Collections.Generic.List<Zaltanix.Core.Analytics.ResourceEvent>();
             public void Initialize() { }
             public void SetUserId(string userId) { }
+            public void SetCurrencyCode(string currencyCode) { }
+            public void Pause() { }
+            public void Resume() { }
             public bool SendEvent(Zaltanix.Core.Analytics.IEvent e) { if (e is Zaltanix.Core.Analytics.ResourceEvent r) Sent.Add(r); return true; }
         }
 
