@@ -29,12 +29,6 @@ namespace Player
         /// <summary>After the data part (the static and dynamic models).</summary>
         public override int Order { get { return 110; } }
 
-        public override void CreateSettings(DiContainer container)
-        {
-            if (!container.HasBinding<GameSettings>())
-                container.BindInstance(ScriptableObject.CreateInstance<GameSettings>());
-        }
-
         public override void BindProject(DiContainer container, Transform project)
         {
             container.Bind<BuildingsController>().FromInstance(new BuildingsController());
