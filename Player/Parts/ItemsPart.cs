@@ -42,6 +42,7 @@ namespace Player
             var editor = new GameObject("GameEditor");
             editor.transform.SetParent(project, false);
             editor.AddComponent<GameEditor>();
+            editor.AddComponent<GameEditorRegister>();
         }
 
         public override void AddProjectInstallers(ProjectContext context, Transform project)

@@ -17,7 +17,6 @@ namespace Game.Tests
             using GameHost host = GameHost.Start();
             Assert.True(host.WaitUntil(() => host.MarketEntered, 30f));
             GameEditor editor = GameEditor.instance;
-            editor.RegisterMenu(CoreServerGameEditorMenu.instance);
 
             Input.mouseHeld.Add(0);
             host.Wait(0.5f);
@@ -26,11 +25,22 @@ namespace Game.Tests
             Input.mouseHeld.Remove(0);
             Assert.True(editor.isShown);
 
+            host.Wait(0.1f);
+            Assert.Equal(new[] { "TestUI", "CoreServer", "InApp", "PlayerInfo" }, GUI.drawnTexts);
             GUI.Press("CoreServer");
             host.Wait(0.1f);
             Assert.Contains("Not sent", GUI.drawnTexts);
             GUI.Press("Echo");
             Assert.True(host.WaitUntil(() => GUI.drawnTexts.Contains("echo success"), 5f));
+
+            GUI.Press("TestUI");
+            host.Wait(0.1f);
+            GUI.Press("TestUI2");
+            host.Wait(0.1f);
+            Assert.Contains("Back", GUI.drawnTexts);
+            GUI.Press("Back");
+            host.Wait(0.1f);
+            Assert.Equal("TestUI", editor.GetCurrentMenu().name);
         }
 
         private class PendingSignIn : Zaltanix.Core.Game.Authentication.IAuthenticationSystem

@@ -124,7 +124,7 @@ namespace zaltanix.game.ui
             // Only the four listed results produce a label; any other value shows nothing.
             switch (_nativeInAppSystem.lastPurchaseResult)
             {
-                case PURCHASE_RESULT.CANCELED:
+                case PURCHASE_RESULT.CANCEL:
                     GUILayout.Label("Native InApp canceled");
                     break;
                 case PURCHASE_RESULT.ERROR:
@@ -158,7 +158,7 @@ namespace zaltanix.game.ui
         {
             switch (_inAppSystem.LastPurchaseResult)
             {
-                case PURCHASE_RESULT.CANCELED:
+                case PURCHASE_RESULT.CANCEL:
                     GUILayout.Label("InApp canceled");
                     break;
                 case PURCHASE_RESULT.ERROR:
@@ -195,7 +195,7 @@ namespace zaltanix.game.ui
         {
             switch (_inGameSystem.LastPurchaseResult)
             {
-                case PURCHASE_RESULT.CANCELED:
+                case PURCHASE_RESULT.CANCEL:
                     GUILayout.Label("InGame canceled");
                     break;
                 case PURCHASE_RESULT.ERROR:
