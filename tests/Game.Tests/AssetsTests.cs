@@ -130,7 +130,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void EditorSignInReportsItsOutcome()
+        public void SignInReportsItsOutcome()
         {
             using GameHost host = GameHost.Start();
             var authentication = host.Container.Resolve<IAuthenticationSystem>();
@@ -139,6 +139,13 @@ namespace Game.Tests
             Assert.Contains("Force user social is false", error);
             Assert.False(authentication.IsAuthenticated());
             Assert.Null(authentication.GetUserId());
+
+            var googlePlay = host.Container.Instantiate<AndroidAuthenticationSystem>();
+            string user = null;
+            googlePlay.Authenticate(id => user = id, e => Assert.Fail(e));
+            Assert.Equal(Social.Active.localUser.id, user);
+            Assert.True(googlePlay.IsAuthenticated());
+            Assert.Equal(1, PlayerPrefs.GetInt("HasBeenAuthenticated", 0));
         }
     }
 }
