@@ -158,12 +158,6 @@ namespace zaltanix.corebase
                 return ErrorCodes.ItemsCraftingNotEnoughResources; //Error could not craft item, not enough resources
             }
 
-            int spentResourcesQuantity = item.GetCraftingCost();
-            // The currency is spent before the material checks, so an early return below leaves it
-            // spent.
-            userController.AddResourceAmount(item.GetCraftingCurrency(), -spentResourcesQuantity);
-
-            int resourceAmount = userController.GetResourceAmount(item.GetCraftingCurrency());
 
 
             //Check if the materials to craft the item are in the inventory
@@ -190,6 +184,10 @@ namespace zaltanix.corebase
                     return ErrorCodes.ItemsCraftingInsufficientItems; //Error could not craft item, not enough resources for crafting
                 }
             }
+
+            // The currency is spent once every check above has passed.
+            int spentResourcesQuantity = item.GetCraftingCost();
+            userController.AddResourceAmount(item.GetCraftingCurrency(), -spentResourcesQuantity);
 
             //Client validations
             Dictionary<string, int> usedMaterials = new Dictionary<string, int>();
@@ -536,9 +534,10 @@ namespace zaltanix.corebase
 
             Item targetItem = inventory.GetItemBySlotPosition(targetSlotId);
 
-            // The target may be empty, so a null item can be placed in the source slot here; the
+            // The target may be empty; then nothing is placed in the source slot here, and the
             // data model is set in the next step.
-            inventory.AddItemAtSlot(sourceSlotId, targetItem);
+            if (targetItem != null)
+                inventory.AddItemAtSlot(sourceSlotId, targetItem);
             inventory.AddItemAtSlot(targetSlotId, item);
 
             //For validation

@@ -202,7 +202,7 @@ namespace zaltanix.corebase.user
             int premiumNeeded = _buildingSystem.GetPremiumForResource(resourceName, amount);
 
             //validate premium is enough.
-            if (view.Model.resources[premiumResource].Value > premiumNeeded)
+            if (view.Model.resources[premiumResource].Value >= premiumNeeded)
             {
                 call.amount = amount;
                 call.resource = resourceName;
