@@ -3,8 +3,7 @@ using System;
 namespace Zaltanix.Core.Game.Utils
 {
     /// <summary>
-    /// New ids for models made on the client (items, buildings): random and unique in practice;
-    /// callers draw again when an id is already taken.
+    /// New ids for records the client creates (buildings, items) before the server knows them.
     /// </summary>
     public static class RandomIdGenerator
     {
