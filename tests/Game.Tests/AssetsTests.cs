@@ -54,7 +54,7 @@ namespace Game.Tests
             public void Dispose() { listener.Close(); }
         }
 
-        private class StaticModel : GameStaticModel<InAppStaticModel, InGameStaticModel, zaltanix.resources.ResourceStaticModel,
+        internal class StaticModel : GameStaticModel<InAppStaticModel, InGameStaticModel, zaltanix.resources.ResourceStaticModel,
             zaltanix.core.model.character.CharacterStaticModel, LevelingStaticModel, ItemStaticModel, zaltanix.buildings.BuildingStaticModel,
             InventoryStaticModel, ConfigurationStaticModel, GachaSpinStaticModel, BundleModel, Zaltanix.Core.Game.Arenas.ArenaStaticModel,
             Zaltanix.Core.Game.Base.Model.Quests.QuestStaticModel, Zaltanix.Core.Game.Base.Model.Quests.QuestGroupStaticModel>
@@ -107,7 +107,30 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void EditorSignInReportsItsOutcome()
+        public void TaskLoadBundlesMapsThePlatformBundlesAssetsOnce()
+        {
+            using GameHost host = GameHost.Start();
+            using var server = new BundleServer("assets/heroes/knight.prefab", "assets/heroes/sword.png");
+            var model = new StaticModel();
+            foreach (string name in new[] { "heroes_android", "heroes_ios" })
+                model.bundles[name] = JsonConvert.DeserializeObject<BundleModel>(
+                    "{\"name\":\"" + name + "\",\"url\":\"" + server.Url.TrimEnd('/') + "\",\"hash\":\"0123456789abcdef0123456789abcdef\",\"crc\":\"0\"}");
+            var container = new Zenject.DiContainer(host.Container);
+            container.Bind<IGameStaticModel>().FromInstance(model);
+            var manager = GameHost.BuildTaskManager(new GameObject("Test").transform, "Tasks",
+                new System.Collections.Generic.List<TaskSpec> { new TaskSpec("TaskLoadBundles", typeof(zaltanix.kernel.TaskLoadBundles)) });
+            container.InjectGameObject(manager.gameObject);
+
+            manager.StartTasks();
+            Assert.True(host.WaitUntil(() => manager.bootCompleted, 5f));
+            Assert.Equal("heroes_android", PlayerPrefs.GetString("knight", ""));
+            Assert.Equal("heroes_android", PlayerPrefs.GetString("sword", ""));
+            Assert.Equal("0123456789abcdef0123456789abcdef", PlayerPrefs.GetString("heroes_android", ""));
+            Assert.Equal("", PlayerPrefs.GetString("heroes_ios", ""));
+        }
+
+        [Fact]
+        public void SignInReportsItsOutcome()
         {
             using GameHost host = GameHost.Start();
             var authentication = host.Container.Resolve<IAuthenticationSystem>();
@@ -116,6 +139,13 @@ namespace Game.Tests
             Assert.Contains("Force user social is false", error);
             Assert.False(authentication.IsAuthenticated());
             Assert.Null(authentication.GetUserId());
+
+            var googlePlay = host.Container.Instantiate<AndroidAuthenticationSystem>();
+            string user = null;
+            googlePlay.Authenticate(id => user = id, e => Assert.Fail(e));
+            Assert.Equal(Social.Active.localUser.id, user);
+            Assert.True(googlePlay.IsAuthenticated());
+            Assert.Equal(1, PlayerPrefs.GetInt("HasBeenAuthenticated", 0));
         }
     }
 }
