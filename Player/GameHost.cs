@@ -297,12 +297,12 @@ namespace Player
 
         public List<TaskSpec> BootSceneEnterTasks()
         {
-            var tasks = new List<TaskSpec>();
-            foreach (HostPart part in _parts) part.AddBootSceneEnterTasks(tasks);
-            tasks.Add(new TaskSpec("TaskEnterMarket", typeof(TaskEnterScene), tasks.Select(t => t.Name).ToArray())
+            // The task that takes the game on to the market; a part may put its own in its place.
+            var tasks = new List<TaskSpec>
             {
-                Setup = t => ((TaskEnterScene)t).sceneId = MarketSceneId,
-            });
+                new TaskSpec("TaskEnterMarket", typeof(TaskEnterScene)) { Setup = t => ((TaskEnterScene)t).sceneId = MarketSceneId },
+            };
+            foreach (HostPart part in _parts) part.AddBootSceneEnterTasks(tasks);
             return tasks;
         }
 

@@ -4,7 +4,9 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
+using zaltanix.game;
 using zaltanix.game.ui;
+using Zaltanix.IdleMarket.UI.Popups;
 using Zaltanix.IdleMarket.Selection;
 using Zaltanix.IdleMarket.Tasks;
 
@@ -31,6 +33,24 @@ namespace Player
             button.transform.SetParent(splashObject.transform, false);
             splash.enterButton = button.AddComponent<Button>();
             splash.sceneId = GameHost.MarketSceneId;
+
+            // The popup the splash shows when the server asks for a newer version.
+            var popupObject = new GameObject("NewVersionPopup");
+            popupObject.transform.SetParent(splashObject.transform, false);
+            popupObject.AddComponent<CanvasGroup>();
+            var popup = popupObject.AddComponent<NewVersionPopup>();
+            SetField(popup, "_versionLabel", AddText(popupObject.transform, "VersionLabel"));
+
+            var refresh = root.GetComponentInChildren<TaskRefreshSplashScreen>(true);
+            refresh.splashScreen = splash;
+            SetField(refresh, "_newVersionPopup", popup);
+        }
+
+        /// <summary>The splash's refresh presses its enter button: it takes the game to the market.</summary>
+        public override void AddBootSceneEnterTasks(List<TaskSpec> tasks)
+        {
+            tasks.RemoveAll(t => t.Name == "TaskEnterMarket");
+            tasks.Add(new TaskSpec("TaskRefreshSplashScreen", typeof(TaskRefreshSplashScreen)));
         }
 
         public override void AddMarketEnterTasks(List<TaskSpec> tasks)

@@ -116,7 +116,7 @@ namespace Game.Tests
             SceneController boot = host.Kernel.previousScene.sceneController;
             boot.enterTasks = Manager(host, new List<TaskSpec> { new TaskSpec("BootEnter", typeof(TaskRecord)) });
 
-            host.Kernel.EnterScene(GameHost.BootSceneId);
+            Manager(host, new List<TaskSpec> { new TaskSpec("EnterBoot", typeof(TaskEnterScene)) { Setup = t => ((TaskEnterScene)t).sceneName = GameHost.BootSceneName } }).StartTasks();
             Assert.True(host.WaitUntil(() => host.IsInScene(GameHost.BootSceneId), 5f));
             Assert.Equal(new[] { "MarketExit" }, TaskRecord.Started);
 

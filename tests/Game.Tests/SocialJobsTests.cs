@@ -150,9 +150,9 @@ namespace Game.Tests
             Assert.True(host.WaitUntil(() => chat.GetMessages().Count == 3, 5f));
             Assert.Equal("hello", chat.GetMessages()[0].Message.MessageText);
 
-            // Entering the market leaves the old one: its exit tasks clean the chat and end.
+            // Entering the market again leaves the old one: its exit tasks clean the chat and end.
             Assert.True(host.WaitUntil(() => host.MarketEntered, 30f));
-            Assert.True(host.Click("EnterButton"));
+            host.Kernel.RestartScene();
             Assert.True(host.WaitUntil(() => host.Kernel.previousScene != null && host.Kernel.previousScene.id == GameHost.MarketSceneId && host.MarketEntered, 30f));
             Assert.Null(chat.GetMessageHistory(chat.chatRegion));
         }

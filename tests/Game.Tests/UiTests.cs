@@ -15,20 +15,23 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SplashEnterButtonEntersTheMarket()
+        public void SplashRefreshPressesEnterAndShowsLoginErrors()
         {
             using GameHost host = BootToMarket();
             SplashScreen splash = host.Find<SplashScreen>();
             SelectSystem select = host.Find<SelectSystem>();
             // The boot's login gave the user its id.
             Assert.Contains("UserInfoText: ID: " + host.Container.Resolve<zaltanix.corebase.IGameStaticModel>().LocalUserId, host.ScreenTexts());
-
-            Assert.True(host.Click("EnterButton"));
+            // The splash's refresh pressed its enter button, which took the game from the boot scene.
             Assert.False(splash.enterButton.gameObject.activeSelf);
-            Assert.True(host.Kernel.changingMainScene);
-            Assert.True(host.WaitUntil(() => host.MarketEntered, 30f));
-            Assert.Equal(GameHost.MarketSceneId, host.Kernel.previousScene.id);
-            // Leaving the market ran its exit tasks: the old scene's selection is disabled.
+            Assert.Equal(GameHost.BootSceneId, host.Kernel.previousScene.id);
+
+            host.Container.Resolve<Zaltanix.Kernel.IMessageBusGlobalSubscriber>().Notify(new zaltanix.kernel.LoginErrorEvent(0, 4));
+            Assert.Contains("ErrorText: Connection error. Please try again.", host.ScreenTexts());
+
+            // Leaving the market runs its exit tasks: the old scene's selection is disabled.
+            host.Kernel.RestartScene();
+            Assert.True(host.WaitUntil(() => host.MarketEntered && host.Kernel.previousScene.id == GameHost.MarketSceneId, 30f));
             Assert.True(select.IsDisabled);
         }
     }
