@@ -221,7 +221,16 @@ namespace GameServer
         private JObject Register(Request r)
         {
             var user = new User { Id = Guid.NewGuid().ToString("N"), Country = (string)r.Data["country"] ?? "" };
-            user.Data = new JObject { ["players"] = new JObject { [user.Id] = new JObject() } };
+            // A new player starts with the main character (under the model's main_player_id) and
+            // its bag, which holds an amulet and the wood a second one is crafted from.
+            user.Data = new JObject
+            {
+                ["players"] = new JObject { [user.Id] = new JObject() },
+                ["characters"] = JObject.Parse("{\"MAIN_PLAYER\":{\"id\":\"MAIN_PLAYER\",\"templateId\":\"hero\",\"level\":1,\"inventories\":[\"bag1\"]}}"),
+                ["inventories"] = JObject.Parse("{\"bag1\":{\"id\":\"bag1\",\"templateId\":\"bag\",\"slots\":[{\"position\":0,\"itemId\":\"amulet1\"},{\"position\":1,\"itemId\":\"wood1\"}]}}"),
+                ["items"] = JObject.Parse("{\"amulet1\":{\"id\":\"amulet1\",\"templateId\":\"amulet\",\"quantity\":1,\"stats_modified\":[\"MAX_HP\"],\"stats_modified_values\":[\"%10\"]},"
+                    + "\"wood1\":{\"id\":\"wood1\",\"templateId\":\"wood\",\"quantity\":3,\"stats_modified\":[],\"stats_modified_values\":[]}}"),
+            };
             _users[user.Id] = user;
             return NewSession(user);
         }

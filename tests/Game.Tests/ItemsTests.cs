@@ -1,46 +1,68 @@
-using Newtonsoft.Json;
 using Player;
-using UnityEngine;
 using Xunit;
 using Zaltanix.Core.Game.Base.Warehouses;
 using zaltanix.corebase;
 using zaltanix.corebase.user;
-using zaltanix.coreserver.calls.inventoryService;
 
 namespace Game.Tests
 {
     /// <summary>
-    /// Items and inventory (job 43): ItemSystem swaps an item into an empty slot and tells the
-    /// server stand-in.
+    /// Items and inventory (job 43): ItemSystem over the warehouses the boot filled, telling the
+    /// server stand-in; the user controller's premium conversion.
     /// </summary>
     public class ItemsTests
     {
-        private class Warehouse<T> : DataWarehouse<T> { }
+        private static GameHost Boot(out Inventory bag)
+        {
+            GameHost host = GameHost.Start();
+            var inventories = host.Container.Resolve<IWarehouse<Inventory>>();
+            Assert.True(host.WaitUntil(() => inventories.Find("bag1") != null, 30f), "the warehouses were never filled");
+            bag = inventories.Find("bag1");
+            return host;
+        }
 
         [Fact]
         public void SwapIntoAnEmptySlotMovesTheItem()
         {
-            using GameHost host = GameHost.Start();
-            var item = new Item(JsonConvert.DeserializeObject<ItemStaticModel>("{\"id\":\"amulet\",\"type\":\"ITEM\",\"categories\":[\"NONE\"]}"),
-                new ItemDynamicModel { id = "a1", templateId = "amulet", quantity = 1, stats_modified = new string[0], stats_modified_values = new string[0] });
-            var items = new Warehouse<Item>();
-            items.Register("a1", item);
-            var bag = new Inventory(JsonConvert.DeserializeObject<InventoryStaticModel>("{\"id\":\"bag\",\"size\":[4],\"upgrade_cost\":[0],\"slot_groups\":[\"ALL\"]}"),
-                JsonConvert.DeserializeObject<InventoryDynamicModel>("{\"id\":\"inv1\",\"templateId\":\"bag\",\"slots\":[{\"position\":0,\"itemId\":\"a1\"}]}"), items, null);
-            var inventories = new Warehouse<Inventory>();
-            inventories.Register("inv1", bag);
+            using GameHost host = Boot(out Inventory bag);
+            var system = host.Container.Resolve<ItemSystem>();
 
-            var container = new Zenject.DiContainer(host.Container);
-            container.Bind<UserController>().FromInstance(new GameObject("User").AddComponent<UserController>());
-            container.Bind<IGameStaticModel>().FromInstance(new AssetsTests.StaticModel());
-            container.Bind<IWarehouse<Item>>().FromInstance(items);
-            container.Bind<IWarehouse<Inventory>>().FromInstance(inventories);
-            container.Bind<CallSwap>().AsTransient();
-            var system = container.Instantiate<ItemSystem>();
-
-            Assert.Equal(zaltanix.ErrorCodes.ItemsNone, system.Swap("inv1", 0, 1));
-            Assert.Equal("a1", bag.Data.GetSlotByPosition(1).itemId);
+            Assert.Equal(zaltanix.ErrorCodes.ItemsNone, system.Swap("bag1", 0, 2));
+            Assert.Equal("amulet1", bag.Data.GetSlotByPosition(2).itemId);
             Assert.Same(Slot.NullSlot, bag.Data.GetSlotByPosition(0));
+            Assert.True(host.WaitUntil(() => ServerPart.LocalServer.Received.Contains("Inventory/Swap"), 10f));
+        }
+
+        [Fact]
+        public void CraftSpendsItsPriceOnlyWhenTheMaterialsSuffice()
+        {
+            using GameHost host = Boot(out Inventory bag);
+            var system = host.Container.Resolve<ItemSystem>();
+            var user = host.Container.Resolve<UserController>();
+            user.AddResourceAmount("gold", 30);
+
+            Assert.Equal(zaltanix.ErrorCodes.ItemsNone, system.doCraftItem(null, "amulet", bag));
+            Assert.Equal(20, user.GetResourceAmount("gold"));
+            Assert.Equal(1, host.Container.Resolve<IWarehouse<Item>>().Find("wood1").Quantity);
+            Assert.True(host.WaitUntil(() => ServerPart.LocalServer.Received.Contains("Inventory/CraftItem"), 10f));
+
+            // One wood is left where two are needed: refused, and the gold stays.
+            Assert.Equal(zaltanix.ErrorCodes.ItemsCraftingInsufficientItems, system.doCraftItem(null, "amulet", bag));
+            Assert.Equal(20, user.GetResourceAmount("gold"));
+        }
+
+        [Fact]
+        public void PremiumBalanceEqualToThePriceConverts()
+        {
+            using GameHost host = Boot(out _);
+            var user = host.Container.Resolve<UserController>();
+            int price = host.Container.Resolve<zaltanix.buildings.BuildingSystem>().GetPremiumForResource("gold", 500);
+            Assert.True(price > 0);
+            user.AddResourceAmount("gems", price - user.GetResourceAmount("gems"));
+
+            Assert.True(user.ConvertResourcesFromPremium("gems", "gold", 500));
+            Assert.Equal(0, user.GetResourceAmount("gems"));
+            Assert.Equal(500, user.GetResourceAmount("gold"));
         }
     }
 }

@@ -10,7 +10,6 @@ namespace zaltanix.game
 	using buildings;
 	using core;
 	using core.model.character;
-	using core.model.character.template;
 	using inapp;
 
 	public class TaskInitWarehouses : taskmanager.Task

@@ -3,6 +3,7 @@ using zaltanix.core.model.character;
 using zaltanix.corebase;
 using Zaltanix.Core.Game.Base.Model.Progress;
 using Zaltanix.Core.Game.Base.Warehouses;
+using Zaltanix.Game.Warehouses;
 using Zenject;
 
 namespace Zaltanix.Core.Game.Base.Installers
@@ -15,13 +16,12 @@ namespace Zaltanix.Core.Game.Base.Installers
     {
         public override void InstallBindings()
         {
-            // Bound to itself, so concrete types must be supplied elsewhere for these to resolve.
-            Container.Bind<IWarehouse<Character>>().AsSingle();
-            Container.Bind<IWarehouse<Building>>().AsSingle();
-            Container.Bind<IWarehouse<Inventory>>().AsSingle();
-            Container.Bind<IWarehouse<Item>>().AsSingle();
-            Container.Bind<IWarehouse<Player>>().AsSingle();
-            Container.Bind<IWarehouse<Progress>>().AsSingle();
+            Container.Bind<IWarehouse<Character>>().To<CharacterWarehouse>().AsSingle();
+            Container.Bind<IWarehouse<Building>>().To<BuildingWarehouse>().AsSingle();
+            Container.Bind<IWarehouse<Inventory>>().To<InventoryWarehouse>().AsSingle();
+            Container.Bind<IWarehouse<Item>>().To<ItemWarehouse>().AsSingle();
+            Container.Bind<IWarehouse<Player>>().To<PlayerWarehouse>().AsSingle();
+            Container.Bind<IWarehouse<Progress>>().To<ProgressWarehouse>().AsSingle();
         }
     }   
 }

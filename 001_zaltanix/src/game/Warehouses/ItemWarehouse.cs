@@ -1,0 +1,11 @@
+using zaltanix.corebase;
+
+namespace Zaltanix.Game.Warehouses
+{
+    /// <summary>
+    /// The player's items, keyed by their dynamic id; they hold what they need, so they always resolve.
+    /// </summary>
+    public class ItemWarehouse : DataWarehouse<Item>
+    {
+    }
+}
