@@ -3,6 +3,7 @@ using UnityEngine;
 using Zenject;
 using zaltanix.corebase;
 using zaltanix.game;
+using zaltanix.coreserver.calls.inventoryService;
 using Zaltanix.Core.Game.Base.Installers;
 using Zaltanix.Core.Game.Base.Warehouses;
 using Zaltanix.Game.Warehouses;
@@ -29,6 +30,9 @@ namespace Player
             warehouses.InstallBindings();
             container.Bind<IWarehouse<ChestModel>>().To<ChestWarehouse>().AsSingle();
             container.Bind<IWarehouse<Zaltanix.Core.Game.Arenas.Arena>>().To<ArenasWarehouse>().AsSingle();
+            // The inventory calls ItemSystem resolves, one new call each time.
+            foreach (System.Type call in new[] { typeof(CallCraftItem), typeof(CallMove), typeof(CallSwap), typeof(CallRemove), typeof(CallImproveItem) })
+                container.Bind(call).AsTransient();
         }
 
         public override void AddProjectInstallers(ProjectContext context, Transform project)

@@ -18,6 +18,11 @@ namespace Game.Tests
             var inventories = host.Container.Resolve<IWarehouse<Inventory>>();
             Assert.True(host.WaitUntil(() => inventories.Find("bag1") != null, 30f), "the warehouses were never filled");
             bag = inventories.Find("bag1");
+            // The player's resources as the user view shows them.
+            host.Container.ResolveId<UserModel>("localplayer").resources = new System.Collections.Generic.Dictionary<string, UniRx.ReactiveProperty<int>>
+            {
+                ["gold"] = new UniRx.ReactiveProperty<int>(0), ["gems"] = new UniRx.ReactiveProperty<int>(0),
+            };
             return host;
         }
 
@@ -56,6 +61,9 @@ namespace Game.Tests
         {
             using GameHost host = Boot(out _);
             var user = host.Container.Resolve<UserController>();
+            // The city menu loads the static resources into the buildings rules.
+            Assert.True(host.WaitUntil(() => host.MarketEntered, 30f));
+            Assert.True(host.Click("CityButton"));
             int price = host.Container.Resolve<zaltanix.buildings.BuildingSystem>().GetPremiumForResource("gold", 500);
             Assert.True(price > 0);
             user.AddResourceAmount("gems", price - user.GetResourceAmount("gems"));
