@@ -222,7 +222,8 @@ namespace GameServer
         {
             var user = new User { Id = Guid.NewGuid().ToString("N"), Country = (string)r.Data["country"] ?? "" };
             // A new player starts with the main character (under the model's main_player_id) and
-            // its bag, which holds an amulet and the wood a second one is crafted from.
+            // its bag, which holds an amulet and the wood a second one is crafted from, and a
+            // closed wooden chest.
             user.Data = new JObject
             {
                 ["players"] = new JObject { [user.Id] = new JObject() },
@@ -230,6 +231,7 @@ namespace GameServer
                 ["inventories"] = JObject.Parse("{\"bag1\":{\"id\":\"bag1\",\"templateId\":\"bag\",\"slots\":[{\"position\":0,\"itemId\":\"amulet1\"},{\"position\":1,\"itemId\":\"wood1\"}]}}"),
                 ["items"] = JObject.Parse("{\"amulet1\":{\"id\":\"amulet1\",\"templateId\":\"amulet\",\"quantity\":1,\"stats_modified\":[\"MAX_HP\"],\"stats_modified_values\":[\"%10\"]},"
                     + "\"wood1\":{\"id\":\"wood1\",\"templateId\":\"wood\",\"quantity\":3,\"stats_modified\":[],\"stats_modified_values\":[]}}"),
+                ["playerChests"] = JObject.Parse("{\"chest1\":{\"id\":\"chest1\",\"templateId\":\"wood\"}}"),
             };
             _users[user.Id] = user;
             return NewSession(user);
