@@ -16,7 +16,7 @@ namespace GameServer
     /// as JSON) and data2 (hex MD5 of data + the server hash, as CallSecuritySigner signs). The
     /// reply is a JSON object with result (1 = ok), errorCode and the fields the client reads.
     /// </summary>
-    public class GameServer : IDisposable
+    public partial class GameServer : IDisposable
     {
         // The client's zaltanix.ErrorCodes that the server sends.
         public const int ResultCallError = 5;
@@ -81,6 +81,7 @@ namespace GameServer
                 { "Chests/FinishOpen", NoPrizes },
                 { "Chests/FinishOpenFree", NoPrizes },
                 { "Chests/FinishOpenInstantly", NoPrizes },
+                { "Quests/Claim", ClaimQuest },
                 { "Sales/Refresh", r => new JObject { ["noSales"] = true } },
                 { "Sales/Purchase", r => new JObject { ["noSales"] = true, ["prizes"] = new JArray() } },
             };
@@ -92,13 +93,14 @@ namespace GameServer
                 "Buildings/FinishLevelUpInstantly", "Buildings/Produce", "Buildings/Collect", "Buildings/Boost",
                 "Friends/Invite", "Friends/Accept", "Friends/Cancel", "Friends/Remove", "Friends/Refresh", "Friends/SendGift",
                 "Inventory/CraftItem", "Inventory/Move", "Inventory/Swap", "Inventory/Remove", "Inventory/ImproveItem",
-                "InBox/Refresh", "InBox/Claim", "InBox/Delete", "Progress/Set", "Quests/Claim", "Quests/Refresh",
+                "InBox/Refresh", "InBox/Claim", "InBox/Delete", "Progress/Set", "Quests/Refresh",
                 "Ranking/Refresh", "User/CheckLink", "User/UpdateLink", "User/ConvertResource", "User/UpdateToken",
                 "User/DroneClaim", "User/DroneKill", "Zensabex/RegisterClick", "Zensabex/RegisterClickInstall",
                 "Zensabex/RegisterImpression", "Clan/CreateClan", "Clan/FindClan", "Clan/FindSuggestions",
                 "Clan/GetClanInfo", "Clan/JoinClan", "Clan/KickPlayer", "Clan/LeaveClan", "Clan/UpdateClanVisuals",
                 "CombatLog/RefreshData" })
                 _handlers[command] = Ok;
+            AddSocialHandlers();
             // The bundles the game ships (Resources/Bundles/NAME.json beside the program).
             string bundles = Path.Combine(AppContext.BaseDirectory, "Resources", "Bundles");
             if (Directory.Exists(bundles))
@@ -219,9 +221,20 @@ namespace GameServer
         private JObject Register(Request r)
         {
             var user = new User { Id = Guid.NewGuid().ToString("N"), Country = (string)r.Data["country"] ?? "" };
-            user.Data = new JObject { ["players"] = new JObject { [user.Id] = new JObject() } };
-            // A new player starts in the market's quest group (its quests: none the data names yet).
-            user.Data["questGroups"] = new JObject { ["MARKET_QUESTS"] = new JObject { ["id"] = "MARKET_QUESTS", ["template_id"] = "MARKET_QUESTS", ["quests"] = new JArray() } };
+            // A new player starts with the main character (under the model's main_player_id) and
+            // its bag, which holds an amulet and the wood a second one is crafted from, and a
+            // closed wooden chest.
+            user.Data = new JObject
+            {
+                ["players"] = new JObject { [user.Id] = new JObject() },
+                ["characters"] = JObject.Parse("{\"MAIN_PLAYER\":{\"id\":\"MAIN_PLAYER\",\"templateId\":\"hero\",\"level\":1,\"inventories\":[\"bag1\"]}}"),
+                ["inventories"] = JObject.Parse("{\"bag1\":{\"id\":\"bag1\",\"templateId\":\"bag\",\"slots\":[{\"position\":0,\"itemId\":\"amulet1\"},{\"position\":1,\"itemId\":\"wood1\"}]}}"),
+                ["items"] = JObject.Parse("{\"amulet1\":{\"id\":\"amulet1\",\"templateId\":\"amulet\",\"quantity\":1,\"stats_modified\":[\"MAX_HP\"],\"stats_modified_values\":[\"%10\"]},"
+                    + "\"wood1\":{\"id\":\"wood1\",\"templateId\":\"wood\",\"quantity\":3,\"stats_modified\":[],\"stats_modified_values\":[]}}"),
+                // ... and in the market's quest group (its quests: none the data names yet).
+                ["questGroups"] = new JObject { ["MARKET_QUESTS"] = new JObject { ["id"] = "MARKET_QUESTS", ["template_id"] = "MARKET_QUESTS", ["quests"] = new JArray() } },
+                ["playerChests"] = JObject.Parse("{\"chest1\":{\"id\":\"chest1\",\"templateId\":\"wood\"}}"),
+            };
             _users[user.Id] = user;
             return NewSession(user);
         }
@@ -252,6 +265,23 @@ namespace GameServer
             return Ok(r);
         }
 
+        /// <summary>
+        /// A claimed quest leaves the player's data (its quests and its group's list); a claim
+        /// that names no group or quest is refused.
+        /// </summary>
+        private JObject ClaimQuest(Request r)
+        {
+            string group = (string)r.Data["questGroup"], quest = (string)r.Data["questId"];
+            if (string.IsNullOrEmpty(group) || string.IsNullOrEmpty(quest))
+                return Error(ResultCallError);
+            var player = r.User.Data["players"]?[r.User.Id] as JObject;
+            (player?["quests"] as JObject)?.Remove(quest);
+            if (player?["questGroups"]?[group]?["quests"] is JArray list)
+                foreach (var token in list.Where(t => (string)t == quest).ToList())
+                    token.Remove();
+            return Ok(r);
+        }
+
         private JObject AddMessage(Request r)
         {
             string channel = (string)r.Data["channel"] ?? "";
@@ -265,7 +295,7 @@ namespace GameServer
         {
             string channel = (string)r.Data["channel"] ?? "";
             var messages = _chat.TryGetValue(channel, out var list) ? list : new List<string>();
-            return new JObject { ["chat_history"] = new JObject { [channel] = new JArray(messages.ToArray()) } };
+            return new JObject { ["chat_history"] = new JArray(messages.ToArray()) };
         }
 
         private static JObject NoPrizes(Request r) => new JObject { ["prizes"] = new JArray() };

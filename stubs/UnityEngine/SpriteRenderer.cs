@@ -1,8 +1,8 @@
-// Stand-in for UnityEngine.SpriteRenderer: holds the sprite it draws (drawing itself is empty).
+// Stands in for UnityEngine.SpriteRenderer: a component that holds the sprite it would draw.
 namespace UnityEngine
 {
-    public class SpriteRenderer : Component
+    public partial class SpriteRenderer : Component
     {
-        public Sprite sprite;
+        public Sprite sprite { get; set; }
     }
 }

@@ -1,0 +1,76 @@
+using Player;
+using Xunit;
+using Zaltanix.Core.Game.Base.Warehouses;
+using zaltanix.corebase;
+using zaltanix.corebase.user;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Items and inventory (job 43): ItemSystem over the warehouses the boot filled, telling the
+    /// server stand-in; the user controller's premium conversion.
+    /// </summary>
+    public class ItemsTests
+    {
+        private static GameHost Boot(out Inventory bag)
+        {
+            GameHost host = GameHost.Start();
+            var inventories = host.Container.Resolve<IWarehouse<Inventory>>();
+            Assert.True(host.WaitUntil(() => inventories.Find("bag1") != null, 30f), "the warehouses were never filled");
+            bag = inventories.Find("bag1");
+            // The player's resources as the user view shows them.
+            host.Container.ResolveId<UserModel>("localplayer").resources = new System.Collections.Generic.Dictionary<string, UniRx.ReactiveProperty<int>>
+            {
+                ["gold"] = new UniRx.ReactiveProperty<int>(0), ["gems"] = new UniRx.ReactiveProperty<int>(0),
+            };
+            return host;
+        }
+
+        [Fact]
+        public void SwapIntoAnEmptySlotMovesTheItem()
+        {
+            using GameHost host = Boot(out Inventory bag);
+            var system = host.Container.Resolve<ItemSystem>();
+
+            Assert.Equal(zaltanix.ErrorCodes.ItemsNone, system.Swap("bag1", 0, 2));
+            Assert.Equal("amulet1", bag.Data.GetSlotByPosition(2).itemId);
+            Assert.Same(Slot.NullSlot, bag.Data.GetSlotByPosition(0));
+            Assert.True(host.WaitUntil(() => ServerPart.LocalServer.Received.Contains("Inventory/Swap"), 10f));
+        }
+
+        [Fact]
+        public void CraftSpendsItsPriceOnlyWhenTheMaterialsSuffice()
+        {
+            using GameHost host = Boot(out Inventory bag);
+            var system = host.Container.Resolve<ItemSystem>();
+            var user = host.Container.Resolve<UserController>();
+            user.AddResourceAmount("gold", 30);
+
+            Assert.Equal(zaltanix.ErrorCodes.ItemsNone, system.doCraftItem(null, "amulet", bag));
+            Assert.Equal(20, user.GetResourceAmount("gold"));
+            Assert.Equal(1, host.Container.Resolve<IWarehouse<Item>>().Find("wood1").Quantity);
+            Assert.True(host.WaitUntil(() => ServerPart.LocalServer.Received.Contains("Inventory/CraftItem"), 10f));
+
+            // One wood is left where two are needed: refused, and the gold stays.
+            Assert.Equal(zaltanix.ErrorCodes.ItemsCraftingInsufficientItems, system.doCraftItem(null, "amulet", bag));
+            Assert.Equal(20, user.GetResourceAmount("gold"));
+        }
+
+        [Fact]
+        public void PremiumBalanceEqualToThePriceConverts()
+        {
+            using GameHost host = Boot(out _);
+            var user = host.Container.Resolve<UserController>();
+            // The city menu loads the static resources into the buildings rules.
+            Assert.True(host.WaitUntil(() => host.MarketEntered, 30f));
+            Assert.True(host.Click("CityButton"));
+            int price = host.Container.Resolve<zaltanix.buildings.BuildingSystem>().GetPremiumForResource("gold", 500);
+            Assert.True(price > 0);
+            user.AddResourceAmount("gems", price - user.GetResourceAmount("gems"));
+
+            Assert.True(user.ConvertResourcesFromPremium("gems", "gold", 500));
+            Assert.Equal(0, user.GetResourceAmount("gems"));
+            Assert.Equal(500, user.GetResourceAmount("gold"));
+        }
+    }
+}
