@@ -47,6 +47,20 @@ namespace Player
         {
             if (!container.HasBinding<AssertionSystemSettings>())
                 container.Bind<AssertionSystemSettings>().FromInstance(new AssertionSystemSettings());
+
+            // The save system and the save calls, as DiMarketDataInstaller binds them (the market
+            // is loaded at boot, before its scene is built).
+            var save = new GameObject("SaveSystem");
+            save.transform.SetParent(project, false);
+            container.Bind<SaveSystem>().FromInstance(save.AddComponent<SaveSystem>());
+            container.BindFactory<CallSaveData, CallSaveData.Factory>();
+            container.BindFactory<CallLoadData, CallLoadData.Factory>();
+            container.BindFactory<CallClaimInapp, CallClaimInapp.Factory>();
+        }
+
+        public override void AddBootTasks(List<TaskSpec> tasks)
+        {
+            tasks.Add(new TaskSpec("TaskLoadSave", typeof(TaskLoadSave), "TaskLoginOrRegister"));
         }
 
         public override void AddProjectInstallers(ProjectContext context, Transform project)
@@ -87,12 +101,8 @@ namespace Player
             root.GetComponent<SceneContext>().ScriptableObjectInstallers.Add(tutorial);
             container.BindFactory<CarModel, CarView, CarController, CarController.Factory>();
             container.BindFactory<CarModel, CarVIPView, CarVIPController, CarVIPController.Factory>();
-            container.BindFactory<CallSaveData, CallSaveData.Factory>();
-            container.BindFactory<CallLoadData, CallLoadData.Factory>();
-            container.BindFactory<CallClaimInapp, CallClaimInapp.Factory>();
 
             // The scene's systems (MonoBehaviours).
-            container.BindInstance(Child(gameplay, "SaveSystem").gameObject.AddComponent<SaveSystem>());
             container.BindInstance(Child(gameplay, "CarSystem").gameObject.AddComponent<CarSystem>());
             container.BindInstance(Child(gameplay, "CheckoutSystem").gameObject.AddComponent<CheckoutSystem>());
             MoneyVanSystem vans = Child(gameplay, "MoneyVanSystem").gameObject.AddComponent<MoneyVanSystem>();

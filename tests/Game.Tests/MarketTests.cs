@@ -1,7 +1,12 @@
+using System.Collections.Generic;
 using Player;
 using Xunit;
 using Zaltanix.IdleMarket;
+using Zaltanix.IdleMarket.Checkout;
+using Zaltanix.IdleMarket.Events;
 using Zaltanix.IdleMarket.Market;
+using Zaltanix.IdleMarket.Saves;
+using Zaltanix.Messaging;
 
 namespace Game.Tests
 {
@@ -16,6 +21,14 @@ namespace Game.Tests
             GameplaySystem g = gameplay;
             Assert.True(host.WaitUntil(() => g.GetMarketModel() != null, 5f), "the market never started");
             return host;
+        }
+
+        /// <summary>The events of type T the market sends from now on.</summary>
+        private static List<IMessageBusEvent> Listen<T>(GameHost host)
+        {
+            var seen = new List<IMessageBusEvent>();
+            host.Container.Resolve<IMessageBus>().Subscribe<T>(e => seen.Add(e));
+            return seen;
         }
 
         [Fact]
@@ -33,6 +46,116 @@ namespace Game.Tests
             float before = model.elapsedTime;
             host.Wait(2f);
             Assert.True(model.elapsedTime > before + 1.5f);
+        }
+
+        [Fact]
+        public void BuildingAShopIsRefusedWhenMoneyIsShortThenBuildsAndSavesOnTheServer()
+        {
+            using GameHost host = Market(out GameplaySystem gameplay);
+            MarketSystem market = gameplay.MarketSystem;
+            MarketModel model = gameplay.GetMarketModel();
+            List<IMessageBusEvent> built = Listen<ShopBuildEvent>(host);
+            double cost = model.zones["FRUIT"].BuildCost;
+
+            model.money = cost - 1;
+            Assert.False(market.LevelUpGenerator("FRUIT"));
+            Assert.Equal(0, model.zones["FRUIT"].level);
+            Assert.Equal(cost - 1, model.money);
+            Assert.Empty(built);
+
+            model.money = cost + 5;
+            Assert.True(market.LevelUpGenerator("FRUIT"));
+            Assert.Equal(1, model.zones["FRUIT"].level);
+            Assert.Equal(1, model.shopsBuilded);
+            Assert.Equal(5, model.money);
+            Assert.Single(built);
+
+            // The first build saves the market; loading it back through the server restores it.
+            SaveSystem save = host.Container.Resolve<SaveSystem>();
+            bool loaded = false;
+            save.Load(() => loaded = true);
+            Assert.True(host.WaitUntil(() => loaded, 5f));
+            MarketModel restored = gameplay.LoadModel(save.LoadedSave);
+            Assert.Equal(1, restored.zones["FRUIT"].level);
+            Assert.Equal(1, restored.shopsBuilded);
+            Assert.Equal(5, restored.money);
+        }
+
+        [Fact]
+        public void UpgradingAShopRaisesItsProductionAndAnnouncesTheNewProduct()
+        {
+            using GameHost host = Market(out GameplaySystem gameplay);
+            MarketModel model = gameplay.GetMarketModel();
+            model.money = 1e9;
+            Assert.True(gameplay.MarketSystem.LevelUpGenerator("FRUIT"));
+            double production = model.zones["FRUIT"].GetCurrentProduction();
+            List<IMessageBusEvent> upgraded = Listen<ProductUpgradedEvent>(host);
+            List<IMessageBusEvent> products = Listen<ShopProductChangedEvent>(host);
+
+            for (int i = 0; i < 9; i++) Assert.True(gameplay.MarketSystem.LevelUpGenerator("FRUIT"));
+
+            Assert.Equal(10, model.zones["FRUIT"].level);
+            Assert.Equal(9, upgraded.Count);
+            Assert.Single(products); // level 10 starts the second product
+            Assert.True(model.zones["FRUIT"].GetCurrentProduction() > production);
+        }
+
+        [Fact]
+        public void HiringAnEmployeeAddsOneAndAnnouncesOnlyWhatWasBought()
+        {
+            using GameHost host = Market(out GameplaySystem gameplay);
+            MarketModel model = gameplay.GetMarketModel();
+            model.money = 1e9;
+            Assert.True(gameplay.MarketSystem.LevelUpGenerator("FRUIT"));
+            List<IMessageBusEvent> hired = Listen<HireEmployeeEvent>(host);
+            List<IMessageBusEvent> parking = Listen<ParkingUpgradedEvent>(host);
+
+            gameplay.MarketSystem.BuyEmployeeToGenerator("FRUIT");
+            gameplay.MarketSystem.BuyEmployeeToGenerator("PARKING");
+            Assert.Equal(2, model.zones["FRUIT"].TotalEmployees);
+            Assert.Equal(2, model.zones["PARKING"].TotalEmployees);
+            Assert.Single(hired);
+            Assert.Single(parking);
+
+            // With no money nothing is bought, and nothing is announced.
+            model.money = 0;
+            gameplay.MarketSystem.BuyEmployeeToGenerator("FRUIT");
+            gameplay.MarketSystem.BuyEmployeeToGenerator("PARKING");
+            Assert.Equal(2, model.zones["FRUIT"].TotalEmployees);
+            Assert.Single(hired);
+            Assert.Single(parking);
+        }
+
+        [Fact]
+        public void CashiersParkingMarketingAndResearchLevelTheirZones()
+        {
+            using GameHost host = Market(out GameplaySystem gameplay);
+            MarketSystem market = gameplay.MarketSystem;
+            MarketModel model = gameplay.GetMarketModel();
+            CheckoutSystem checkouts = host.SceneContainer(GameHost.MarketSceneName).Resolve<CheckoutSystem>();
+            model.money = 1e9;
+            List<IMessageBusEvent> hired = Listen<HireEmployeeEvent>(host);
+            List<IMessageBusEvent> marketing = Listen<ParkingMarketingUpgradedEvent>(host);
+
+            // The second desk waits on the bakery; once built every desk is counted.
+            Assert.Equal(1, checkouts.GetCurrentMaxCashiers());
+            Assert.True(market.LevelUpGenerator("FRUIT"));
+            Assert.True(market.LevelUpGenerator("BAKERY"));
+            Assert.Equal(2, checkouts.GetCurrentMaxCashiers());
+            Assert.True(market.LevelUpGenerator("CHECKOUT2"));
+            Assert.Single(hired);
+            Assert.Equal(2, checkouts.GetCurrentCountCashiers());
+
+            double carsPerMinute = model.zones["PARKING"].GetCurrentProduction();
+            Assert.True(market.LevelUpGenerator("PARKING"));
+            Assert.Single(marketing);
+            Assert.True(model.zones["PARKING"].GetCurrentProduction() > carsPerMinute);
+
+            double money = model.money;
+            double researchCost = model.zones["FRUIT"].NextLevelResearchCost;
+            Assert.True(market.LevelUpResearch("FRUIT"));
+            Assert.Equal(1, model.zones["FRUIT"].researchLevel);
+            Assert.Equal(money - researchCost, model.money);
         }
     }
 }

@@ -74,6 +74,7 @@ namespace Zaltanix.IdleMarket
 
         private void Start()
         {
+            _saveSystem.Gameplay = this;
             _model = _saveSystem.LoadedSave != null ? LoadModel(_saveSystem.LoadedSave) : NewModel();
             StartMarket();
         }

@@ -96,7 +96,7 @@ namespace Zaltanix.IdleMarket.Checkout
         public int GetCurrentMaxCashiers()
         {
             var total = 0;
-            for (int i = 1; i < MarketConfigurationStaticModel.maxCashiers; i++)
+            for (int i = 1; i <= MarketConfigurationStaticModel.maxCashiers; i++)
             {
                 var checkoutStatic = _gameStaticModel.GetGeneratorStaticModel($"CHECKOUT{i}");
                 if (checkoutStatic == null)
@@ -124,8 +124,7 @@ namespace Zaltanix.IdleMarket.Checkout
 
         public GeneratorStaticModel GetFirstRequerimentForNextCheckout()
         {
-            // Unlike GetCurrentMaxCashiers, this goes up to and including maxCashiers and skips
-            // missing ids instead of stopping.
+            // Unlike GetCurrentMaxCashiers, this skips missing ids instead of stopping.
             for (int i = 1; i <= MarketConfigurationStaticModel.maxCashiers; i++)
             {
                 var checkoutStatic = _gameStaticModel.GetGeneratorStaticModel($"CHECKOUT{i}");
@@ -166,9 +165,8 @@ namespace Zaltanix.IdleMarket.Checkout
 
             }
 
-            // Reached only when every desk up to maxCashiers is built, and then it returns 0, not
-            // maxCashiers.
-            return 0;
+            // Reached only when every desk up to maxCashiers is built.
+            return MarketConfigurationStaticModel.maxCashiers;
         }
     }
 }

@@ -379,7 +379,7 @@ namespace Zaltanix.IdleMarket.Market
             GeneratorModel generatorModel = _model.zones[zone];
             double employeeCost = generatorModel.GetCostNextEmployee();
             // Money must be strictly greater than the cost, unlike level-ups where equal is
-            // enough. The events below are sent even when nothing was bought.
+            // enough.
             if (_model.money > employeeCost)
             {
                 _model.money -= employeeCost;
@@ -387,6 +387,7 @@ namespace Zaltanix.IdleMarket.Market
                 _model.generatorControllers[zone].RefreshVisuals(true);
                 _model.generatorControllers[zone].Init(generatorModel);
             }
+            else return;
             if (zone == "PARKING")
             {
                 MessageBus.Notify(new ParkingUpgradedEvent());

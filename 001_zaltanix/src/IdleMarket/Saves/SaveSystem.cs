@@ -42,14 +42,18 @@ namespace Zaltanix.IdleMarket.Saves
         [Inject] private CallSaveData.Factory _callSaveDataFactory;
         [Inject] private CallLoadData.Factory _callLoadDataFactory;
         [Inject] private ServerTimeController _serverTimeController;
-        [InjectOptional] private GameplaySystem _gameplaySystem;
+        /// <summary>
+        /// The running market's GameplaySystem (it registers itself when it starts): the save
+        /// system outlives the market scene, as its data installer binds it with the project.
+        /// </summary>
+        public GameplaySystem Gameplay { private get; set; }
 
         /// <summary>The save Load fetched; null when there is none.</summary>
         public MarketSaveModel LoadedSave { get; private set; }
 
         public void Save()
         {
-            MarketModel model = _gameplaySystem != null ? _gameplaySystem.GetMarketModel() : null;
+            MarketModel model = Gameplay != null ? Gameplay.GetMarketModel() : null;
             if (model == null)
             {
                 return;
