@@ -68,6 +68,12 @@ namespace Player
             context.Installers.Add(project.gameObject.AddComponent<DiAssertionSystemInstaller>());
         }
 
+        /// <summary>Back in the market: what it earned while the player was away.</summary>
+        public override void AddMarketEnterTasks(List<TaskSpec> tasks)
+        {
+            tasks.Add(new TaskSpec("TaskShowWelcomeBackMenu", typeof(zaltanix.idlechoco.TaskShowWelcomeBackMenu)));
+        }
+
         public override void BuildMarketScene(Transform root, DiContainer container)
         {
             var gameplay = Child(root, "Gameplay");
@@ -124,6 +130,14 @@ namespace Player
             container.BindInstance(marketSystem);
 
             container.BindInstance(BuildUi(root));
+
+            // The tutorials' controller with its canvas, cover, dialog and pointers (no tutorial
+            // plays: their PlayMaker graphs belong to the tutorial).
+            var tutorials = Child(root, "TutorialsController");
+            TutorialsController tutorialsController = tutorials.gameObject.AddComponent<TutorialsController>();
+            SetField(tutorialsController, "_worldCamera", root.GetComponentInChildren<CameraMovementController>());
+            SetField(tutorialsController, "_settings", new TutorialsController.Setting[0]);
+            Fill(tutorialsController, typeof(TutorialDialog), typeof(TutorialPointer), typeof(TutorialWorldPointer));
 
             // The A* graph the people's seekers path on.
             Child(root, "AStar").gameObject.AddComponent<Pathfinding.AstarPath>();
@@ -389,6 +403,39 @@ namespace Player
             var go = new GameObject(name);
             go.transform.SetParent(parent, false);
             return go.transform;
+        }
+
+        /// <summary>
+        /// Gives each unset serialized component (or asset) field of the component an object of
+        /// its own under it, as a scene's prefab wires its children; components listed in
+        /// nested are filled the same way.
+        /// </summary>
+        private static void Fill(Component component, params Type[] nested)
+        {
+            for (Type type = component.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
+            {
+                foreach (FieldInfo info in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                {
+                    if (!info.IsPublic && info.GetCustomAttribute<SerializeField>() == null) continue;
+                    if (info.GetValue(component) as UnityEngine.Object != null) continue;
+                    Type fieldType = info.FieldType;
+                    if (typeof(Component).IsAssignableFrom(fieldType) && !fieldType.IsAbstract)
+                    {
+                        Transform child = Child(component.transform, component.GetType().Name + info.Name);
+                        Component value = child.gameObject.AddComponent(fieldType);
+                        info.SetValue(component, value);
+                        if (Array.IndexOf(nested, fieldType) >= 0) Fill(value, nested);
+                    }
+                    else if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(fieldType) && info.GetValue(component) == null)
+                    {
+                        info.SetValue(component, Activator.CreateInstance(fieldType));
+                    }
+                    else if (fieldType == typeof(Sprite) || fieldType == typeof(AudioClip) || fieldType == typeof(Mesh))
+                    {
+                        info.SetValue(component, Activator.CreateInstance(fieldType));
+                    }
+                }
+            }
         }
 
         private static void SetField(object target, string field, object value)

@@ -157,5 +157,64 @@ namespace Game.Tests
             Assert.Equal(1, model.zones["FRUIT"].researchLevel);
             Assert.Equal(money - researchCost, model.money);
         }
+
+        [Fact]
+        public void EvolvingStartsTheMarketAgainAtTheEvolutionsMultiplier()
+        {
+            using GameHost host = Market(out GameplaySystem gameplay);
+            MarketSystem market = gameplay.MarketSystem;
+            gameplay.GetMarketModel().money = 1e9;
+            Assert.True(market.LevelUpGenerator("FRUIT"));
+            double production = gameplay.GetMarketModel().zones["FRUIT"].GetCurrentProduction();
+
+            market.BuyEvolution();
+            Assert.Equal(1, gameplay.GetMarketModel().evolution);
+            Assert.Equal(0, gameplay.GetMarketModel().zones["FRUIT"].level);
+            Assert.Equal(0, gameplay.GetMarketModel().money);
+            Assert.Equal(2, gameplay.GetMarketModel().evolutionMultiplier);
+
+            // The second evolution's multiplier (x3) is the market's, not x3 once per evolution.
+            market.BuyEvolution();
+            MarketModel model = gameplay.GetMarketModel();
+            Assert.Equal(2, model.evolution);
+            Assert.Equal(3, model.evolutionMultiplier);
+            model.money = 1e9;
+            Assert.True(market.LevelUpGenerator("FRUIT"));
+            Assert.Equal(3 * production, model.zones["FRUIT"].GetCurrentProduction(), 6);
+        }
+
+        [Fact]
+        public void WelcomeBackMenuPaysWhatTheShopsSoldWhileAway()
+        {
+            using GameHost host = Market(out GameplaySystem gameplay);
+            MarketModel model = gameplay.GetMarketModel();
+            model.money = 1e9;
+            Assert.True(gameplay.MarketSystem.LevelUpGenerator("FRUIT"));
+            gameplay.MarketSystem.DisableCarSpawn();
+            // One employee, a sale every 30 s, 10 s left on the one in progress; away 150 s:
+            // sales end at 10, 40, 70, 100 and 130 s (the parking brings more customers: 10).
+            var fruit = model.zones["FRUIT"];
+            fruit.speedMultiplier = fruit.TimeToProduce / 30;
+            fruit.shopEmployees[0].timeToEndProduction = 10;
+            int now = host.Container.Resolve<zaltanix.coreserver.controllers.ServerTimeController>().GetServerTimestamp();
+            model.timestamp = now - 150;
+            model.money = 0;
+            double perSale = fruit.GetCurrentProductionWithNoVideo();
+
+            var task = new UnityEngine.GameObject("TaskShowWelcomeBackMenu").AddComponent<zaltanix.idlechoco.TaskShowWelcomeBackMenu>();
+            task.dependencies = new zaltanix.taskmanager.Task[0];
+            host.SceneContainer(GameHost.MarketSceneName).Inject(task);
+            task.WaitDependencies();
+            host.Wait(0.5f);
+            Assert.Equal(5 * perSale, model.moneyPending, 6);
+            Assert.Equal(10, fruit.shopEmployees[0].timeToEndProduction, 3); // the next sale ends at 160 s
+            Assert.False(task.completed);
+
+            Assert.True(host.Click("WelcomeBackCollect"));
+            host.Wait(0.5f);
+            Assert.Equal(5 * perSale, model.money, 6);
+            Assert.Equal(0, model.moneyPending);
+            Assert.True(task.completed);
+        }
     }
 }

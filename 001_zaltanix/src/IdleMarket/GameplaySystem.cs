@@ -3,6 +3,7 @@ using UnityEngine;
 using zaltanix.coreserver.controllers;
 using Zaltanix.IdleMarket.Boosters.Bus;
 using Zaltanix.IdleMarket.Cars;
+using Zaltanix.IdleMarket.Events;
 using Zaltanix.IdleMarket.Checkout;
 using Zaltanix.IdleMarket.Generators;
 using Zaltanix.IdleMarket.Market;
@@ -77,6 +78,31 @@ namespace Zaltanix.IdleMarket
             _saveSystem.Gameplay = this;
             _model = _saveSystem.LoadedSave != null ? LoadModel(_saveSystem.LoadedSave) : NewModel();
             StartMarket();
+            _messageBus.Subscribe<MarketEvolvedEvent>(OnMarketEvolved);
+        }
+
+        private void OnDestroy()
+        {
+            _messageBus.UnSubscribe<MarketEvolvedEvent>(OnMarketEvolved);
+        }
+
+        /// <summary>
+        /// An evolution bought: the market starts again from the static data at the new evolution
+        /// (its multiplier applies), keeping what the player carries (statistics, quest, customers
+        /// served, video power-up), and is saved.
+        /// </summary>
+        private void OnMarketEvolved(IMessageBusEvent eventData)
+        {
+            MarketModel old = _model;
+            MarketSystem.DeleteAllGenerators();
+            _model = NewModel();
+            _model.evolution = old.evolution;
+            _model.statistics = old.statistics;
+            _model.currentQuest = old.currentQuest;
+            _model.customersServed = old.customersServed;
+            _model.finishVideoPowerUpTimestamp = old.finishVideoPowerUpTimestamp;
+            StartMarket();
+            _saveSystem.Save();
         }
 
         /// <summary>A first game: every zone of the static data at its start, timestamp -1.</summary>

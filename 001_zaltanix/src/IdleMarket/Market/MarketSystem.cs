@@ -154,11 +154,11 @@ namespace Zaltanix.IdleMarket.Market
             _view.Init(model);
 
             _model.evolutionMultiplier = 1;
-            // Multiplies by the current level's multiplier once per level, so the result is
-            // multiplier^evolution. Level 0 gives 1.
-            for (int i = 0; i < _model.evolution; i++)
+            // The evolution's multiplier is the market's whole multiplier at that level (the
+            // evolution menu shows it as "xN"). Level 0 gives 1.
+            if (_model.evolution > 0)
             {
-                _model.evolutionMultiplier *= _marketStaticModel.GetMarketEvolutionFor(_model.evolution).multiplier;
+                _model.evolutionMultiplier = _marketStaticModel.GetMarketEvolutionFor(_model.evolution).multiplier;
             }
 
             _questController.Init(this, GameDynamicModel);
@@ -872,8 +872,8 @@ namespace Zaltanix.IdleMarket.Market
         }
 
         /// <summary>
-        /// Money earned by built shops over timeToProduce seconds. Each employee serves floor((time
-        /// - remaining) / cycle) customers and keeps the remainder as the new remaining time. A
+        /// Money earned by built shops over timeToProduce seconds. Each employee ends the sale in
+        /// progress, then serves one customer a cycle, and keeps the time left of the next. A
         /// shop never serves more than effectiveClientLeft allows for its zone, and that count goes
         /// down.
         /// </summary>
@@ -894,16 +894,16 @@ namespace Zaltanix.IdleMarket.Market
                         float currentTime = employeeModel.timeToEndProduction;
                         float totalTime = (float)generatorModel.TimeToProduce;
                         // How many clients this employee would serve
-                        int multiplier = Mathf.FloorToInt((timeToProduce - currentTime) / totalTime);
+                        // The sale in progress (currentTime left) ends first, then one a totalTime.
+                        int multiplier = Mathf.FloorToInt((timeToProduce - currentTime) / totalTime) + (currentTime > 0 ? 1 : 0);
                         if (multiplier > 0)
                         {
-                            employeeModel.timeToEndProduction = (timeToProduce - currentTime) % totalTime;
+                            employeeModel.timeToEndProduction = totalTime - (timeToProduce - currentTime) % totalTime;
                             sum += multiplier;
                         }
                         else
                         {
-                            // No full cycle was finished, so time is only subtracted. This value
-                            // can drop to 0 or below, and PopulateMarket then skips that employee.
+                            // The sale in progress did not end, so time is only subtracted.
                             employeeModel.timeToEndProduction -= timeToProduce;
                         }
                     }
