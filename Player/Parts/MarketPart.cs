@@ -231,6 +231,7 @@ namespace Player
             GeneratorView checkoutView = checkout.gameObject.AddComponent<GeneratorView>();
             SetField(checkoutView, "_productPrefabPaths", new[] { "SuperMarket/checkout/checkout" });
             SetField(checkout.gameObject.AddComponent<CheckoutController>(), "_view", checkoutView);
+            Child(checkout, "CheckoutAudio").gameObject.AddComponent<AudioSource>();
             prefabs.Add(checkout.gameObject);
 
             var parking = Child(holder, "ParkingController");
@@ -259,6 +260,7 @@ namespace Player
             SetField(movement, "_movable", car.gameObject.AddComponent<Zaltanix.IdleMarket.Behaviours.SplineMovable>());
             UnitWalkController walk = car.gameObject.AddComponent<UnitWalkController>();
             SetField(walk, "_seeker", car.gameObject.AddComponent<Pathfinding.Seeker>());
+            walk.speedForPath = 10f;
             SetField(movement, "_unitWalkController", walk);
             var body = Child(car, "Body");
             Animator animator = body.gameObject.AddComponent<Animator>();

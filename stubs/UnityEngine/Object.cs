@@ -157,6 +157,8 @@ namespace UnityEngine
                 {
                     if (pair.Key is Component) Remap(pair.Value, map);
                 }
+                // The clone's behaviours wake as Unity's do (Awake, OnEnable) once it is wired.
+                foreach (GameObject g in created) foreach (Component c in g.components.ToArray()) EngineLoop.ComponentAdded(c);
                 root.name = original.name + "(Clone)";
             }
             return root;

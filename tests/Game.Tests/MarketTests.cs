@@ -216,5 +216,22 @@ namespace Game.Tests
             Assert.Equal(0, model.moneyPending);
             Assert.True(task.completed);
         }
+
+        [Fact]
+        public void ACustomersPaymentAddsWhatTheShopsProducedForItOnce()
+        {
+            using GameHost host = Market(out GameplaySystem gameplay);
+            MarketSystem market = gameplay.MarketSystem;
+            MarketModel model = gameplay.GetMarketModel();
+            model.money = 0;
+            int id = market.CreateNormalCarWithPeople(1).Model.peopleInside[0].GetId();
+            market.PeopleDispatched(id, 30);
+            market.PeopleDispatched(id, 20);
+            double reached = market.GetStatistic("REACH_MONEY", 0);
+
+            market.AddMoney(id);
+            Assert.Equal(50, model.money);
+            Assert.Equal(reached + 50, market.GetStatistic("REACH_MONEY", 0));
+        }
     }
 }

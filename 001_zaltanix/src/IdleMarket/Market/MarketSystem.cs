@@ -522,15 +522,12 @@ namespace Zaltanix.IdleMarket.Market
 
         public void AddMoney(int peopleId)
         {
-            // REACH_MONEY is also added inside AddMoneyAmount, so one customer's payment counts
-            // twice toward it.
+            // REACH_MONEY is added inside AddMoneyAmount.
             double earnedValue = PeopleSystem.GetValueFor(peopleId);
             AddMoneyAmount(earnedValue);
 
             Vector3 pos = PeopleSystem.GetWorldPosition(peopleId);
             VisualFeedback.ShowMoneyFeedback(earnedValue, pos);
-
-            AddToStatistic("REACH_MONEY", earnedValue);
         }
 
         public void AddMoneyAmount(double money)
