@@ -48,6 +48,8 @@ namespace Pathfinding
 
         public Path StartPath(Vector3 start, Vector3 end, OnPathDelegate callback)
         {
+            // As the Seeker does, only the latest request is answered: one still pending is dropped.
+            CancelCurrentPathRequest();
             ABPath p = ABPath.Construct(start, end);
             _pending = StartCoroutine(Deliver(p, callback ?? pathCallback));
             return p;

@@ -184,6 +184,7 @@ namespace UnityEngine
                 if (c is Transform) continue;
                 var copy = (Component)ShallowCopy(c);
                 copy.ResetForClone(go);
+                if (copy is MonoBehaviour) MonoBehaviour.ResetUnserializedFields(copy);
                 go.components.Add(copy);
                 map[c] = copy;
             }

@@ -218,6 +218,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void CustomersComeBuyAtTheShopAndPay()
+        {
+            using GameHost host = Market(out GameplaySystem gameplay);
+            MarketModel model = gameplay.GetMarketModel();
+            model.money = model.zones["FRUIT"].BuildCost;
+            Assert.True(gameplay.MarketSystem.LevelUpGenerator("FRUIT"));
+
+            Assert.True(host.WaitUntil(() => model.money > 0, 120f), "no customer paid for what they bought");
+            // What each paid is what the shop's employee produced for them.
+            Assert.Equal(0, model.money % model.zones["FRUIT"].GetCurrentProduction(), 6);
+        }
+
+        [Fact]
         public void ACustomersPaymentAddsWhatTheShopsProducedForItOnce()
         {
             using GameHost host = Market(out GameplaySystem gameplay);
