@@ -30,7 +30,8 @@ namespace Game.Tests
                 resource_produced = new[] { "gold", "gold" }, resource_production = new double[] { 60, 120 },
                 resource_storage = new double[] { 100, 200 }, boost_cost = new[] { 5, 10 }, boost_duration = 600, boost_factor = 2,
             };
-            var statics = host.Container.Resolve<Zaltanix.Game.GameStaticModel>();
+            // the market's static model (a GameStaticModel over the market's own model types)
+            dynamic statics = host.Container.Resolve<zaltanix.corebase.IGameStaticModel>();
             statics.SetBuilding("TAVERN", tavern);
             var user = host.Container.ResolveId<UserModel>("localplayer");
             user.resources = new System.Collections.Generic.Dictionary<string, ReactiveProperty<int>>
@@ -110,7 +111,7 @@ namespace Game.Tests
         public void GachaSpinChecksTheResourceThenSpinsThroughTheServer()
         {
             using GameHost host = BootWithTavern(40);
-            host.Container.Resolve<Zaltanix.Game.GameStaticModel>().SetGachaSpin("DAILY", new GachaSpinStaticModel
+            ((dynamic)host.Container.Resolve<zaltanix.corebase.IGameStaticModel>()).SetGachaSpin("DAILY", new GachaSpinStaticModel
             {
                 id = "DAILY", active = true, gacha = "box", resource = "gold", amount = 50,
                 start_date = new System.DateTime(2000, 1, 1), end_date = new System.DateTime(2100, 1, 1),
