@@ -478,10 +478,9 @@ namespace Zaltanix.IdleMarket.VIP
         private static PeopleModel.RewardType SelectRandomReward(MoneyVanStaticModel vipTemplate)
         {
 	        float probability = vipTemplate.cashProbability;
-	        // Draws an integer from 0 to 99. Because the comparison is <=, a cashProbability of 30
-	        // gives cash on 31 of the 100 values.
+	        // Draws an integer from 0 to 99: a cashProbability of 30 gives cash on 30 of the 100 values.
 	        var rand = Random.Range(0, 100);
-            if(rand <= probability)
+            if(rand < probability)
             {
 	            return PeopleModel.RewardType.Money;
             }

@@ -121,9 +121,9 @@ namespace Zaltanix.IdleMarket.Boosters.Bus
 
 		public int CalculateRandomRewardAmount()
         {
-			// Returns a random reward from min_value to max_value using Unity's Random.Range; with
-			// int arguments, max_value itself is never returned.
-			return UnityEngine.Random.Range(BoosterStaticModel.min_value, BoosterStaticModel.max_value);
+			// Returns a random reward from min_value to max_value, both included (the int Random.Range
+			// excludes its max).
+			return UnityEngine.Random.Range(BoosterStaticModel.min_value, BoosterStaticModel.max_value + 1);
 		}
 
 		/// <summary>
