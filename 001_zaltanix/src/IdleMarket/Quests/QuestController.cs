@@ -49,8 +49,8 @@ namespace Zaltanix.IdleMarket.Quests
             }
             else
             {
-                UpdateQuestProgress();
                 _currentQuestModel = _questsWarehouse.Find(_marketModel.currentQuest.currentQuestId);
+                UpdateQuestProgress();
 
                 // A saved quest that is already claimed, or no longer found, is replaced by the
                 // next open quest.
@@ -87,12 +87,15 @@ namespace Zaltanix.IdleMarket.Quests
             call.QuestId = _marketModel.currentQuest.currentQuestId;
             call.Call((rq) =>
             {
+                // The claimed quest's prize, read before the next quest replaces it.
+                double moneyPrize = _marketModel.currentQuest.moneyPrize;
+                if (_currentQuestModel != null) _currentQuestModel.IsClaimed = true;
                 NextQuest();
                 OnOk?.Invoke((CallQuestsClaim)rq);
 
-                if (_marketModel.currentQuest.moneyPrize > 0)
+                if (moneyPrize > 0)
                 {
-                    _marketSystem.AddMoneyAmount(_marketModel.currentQuest.moneyPrize);
+                    _marketSystem.AddMoneyAmount(moneyPrize);
                 }
             },
             (rq) =>
