@@ -61,6 +61,9 @@ namespace Player
             container.BindAllInterfacesAndSelf<ServerTimeController>().To<ServerTimeController>().AsSingle();
             container.Bind<ICallUserController>().To<CallUserController>().AsSingle();
             container.Bind<ICallGeoIp>().To<CallGeoIp>().AsSingle();
+            // Sends the engine's call events (started, success, server and client errors) to analytics.
+            container.BindAllInterfacesAndSelf<Zaltanix.Server.Engine.Events.WebCallJsonEngineEventsHandler>()
+                .To<Zaltanix.Server.Engine.Events.WebCallJsonEngineEventsHandler>().AsSingle();
 
             var engineObject = new GameObject("WebCallJsonEngine");
             engineObject.transform.SetParent(project, false);

@@ -57,6 +57,8 @@ namespace DoozyUI
         /// <summary>Notifications shown (name, title and message lines), newest last.</summary>
         public static readonly List<string[]> notifications = new List<string[]>();
 
+        private static Transform _notificationContainer;
+
         internal static void Register(UIElement e) { if (!_elements.Contains(e)) _elements.Add(e); }
 
         internal static void Unregister(UIElement e) { _elements.Remove(e); }
@@ -86,8 +88,10 @@ namespace DoozyUI
         public static void ShowNotification(string notificationName, float lifetime, bool addToNotificationQueue, params string[] texts)
         {
             notifications.Add(new[] { notificationName }.Concat(texts).ToArray());
+            // As DoozyUI does, the notification is made under the UI's notification container.
+            if (_notificationContainer == null) _notificationContainer = new GameObject("NotificationContainer").transform;
             var go = new GameObject(notificationName);
-            go.transform.SetParent(new GameObject("Notifications").transform, false);
+            go.transform.SetParent(_notificationContainer, false);
             go.AddComponent<UINotification>().message = string.Join("\n", texts);
         }
 

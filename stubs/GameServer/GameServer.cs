@@ -30,6 +30,8 @@ namespace GameServer
             public readonly HashSet<string> Tids = new HashSet<string>();
             /// <summary>The player's data (the client's dynamic model) that the login reply carries.</summary>
             public JObject Data;
+            /// <summary>The player's resources (gold, gems...) that the login reply's user model carries.</summary>
+            public JObject Resources;
         }
 
         private class Request
@@ -249,6 +251,14 @@ namespace GameServer
             string session = Guid.NewGuid().ToString("N");
             _sessions[session] = user;
             var reply = new JObject { ["id_user"] = user.Id, ["session"] = session, ["time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), ["data"] = user.Data };
+            // The user model: the player's amount of each resource the data bundle lists (none yet for a new player).
+            if (user.Resources == null)
+            {
+                user.Resources = new JObject();
+                if (_bundles.TryGetValue(DataBundle, out string data) && JObject.Parse(data)["resources"] is JObject resources)
+                    foreach (var resource in resources.Properties()) user.Resources[resource.Name] = 0;
+            }
+            reply["player"] = new JObject { ["id_user"] = user.Id, ["resources"] = user.Resources };
             if (_bundles.TryGetValue(DataBundle, out string bundle))
             {
                 reply["gamedata"] = DataBundle;

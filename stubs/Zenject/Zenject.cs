@@ -220,7 +220,7 @@ namespace Zenject
 
     public class PlaceholderFactory<TValue> : Factory<TValue> { }
 
-    public class DiContainer
+    public partial class DiContainer
     {
         private readonly List<BindInfo> _bindings = new List<BindInfo>();
         private readonly Dictionary<Type, object> _singletons = new Dictionary<Type, object>();

@@ -18,12 +18,18 @@ namespace Game.Tests
             var inventories = host.Container.Resolve<IWarehouse<Inventory>>();
             Assert.True(host.WaitUntil(() => inventories.Find("bag1") != null, 30f), "the warehouses were never filled");
             bag = inventories.Find("bag1");
-            // The player's resources as the user view shows them.
-            host.Container.ResolveId<UserModel>("localplayer").resources = new System.Collections.Generic.Dictionary<string, UniRx.ReactiveProperty<int>>
-            {
-                ["gold"] = new UniRx.ReactiveProperty<int>(0), ["gems"] = new UniRx.ReactiveProperty<int>(0),
-            };
             return host;
+        }
+
+        [Fact]
+        public void TheLoginFillsThePlayersResources()
+        {
+            using GameHost host = Boot(out _);
+            var user = host.Container.Resolve<UserController>();
+            // The login reply's user model holds every resource of the data bundle (none yet).
+            Assert.Equal(new[] { "gems", "gold" }, new System.Collections.Generic.SortedSet<string>(host.Container.ResolveId<UserModel>("localplayer").resources.Keys));
+            Assert.Equal(30, user.AddResourceAmount("gold", 30));
+            Assert.Equal(30, user.GetResourceAmount("gold"));
         }
 
         [Fact]

@@ -7,7 +7,8 @@ namespace zaltanix.coreserver.calls.user
 {
     /// <summary>
     /// Opens a session for a known user id; the reply holds the session and the server time, the player's
-    /// data (the dynamic model) and the name and MD5 of the static data bundle to use.
+    /// data (the dynamic model) and the name and MD5 of the static data bundle to use; its "player"
+    /// fills the local user model (its resources), as the other calls' replies do.
     /// </summary>
     public class CallLogin : CallBase
     {
@@ -20,6 +21,7 @@ namespace zaltanix.coreserver.calls.user
         public JObject data;
         public string gamedata;
         public string gamedata_crc;
+        [Inject(Id = "localplayer")] public zaltanix.corebase.user.UserModel player;
 
         [Inject]
         public void OnInject()

@@ -7,7 +7,8 @@ namespace zaltanix.coreserver.calls.user
 {
     /// <summary>
     /// Creates a user; the reply holds its id, a session and the server time, the player's
-    /// data (the dynamic model) and the name and MD5 of the static data bundle to use.
+    /// data (the dynamic model) and the name and MD5 of the static data bundle to use; its "player"
+    /// fills the local user model (its resources), as the other calls' replies do.
     /// </summary>
     public class CallRegister : CallBase
     {
@@ -19,6 +20,7 @@ namespace zaltanix.coreserver.calls.user
         public JObject data;
         public string gamedata;
         public string gamedata_crc;
+        [Inject(Id = "localplayer")] public zaltanix.corebase.user.UserModel player;
 
         [Inject]
         public void OnInject()
