@@ -103,6 +103,7 @@ namespace GameServer
                 "CombatLog/RefreshData" })
                 _handlers[command] = Ok;
             AddSocialHandlers();
+            AddInventoryHandlers();
             // The bundles the game ships (Resources/Bundles/NAME.json beside the program).
             string bundles = Path.Combine(AppContext.BaseDirectory, "Resources", "Bundles");
             if (Directory.Exists(bundles))
@@ -224,14 +225,18 @@ namespace GameServer
         {
             var user = new User { Id = Guid.NewGuid().ToString("N"), Country = (string)r.Data["country"] ?? "" };
             // A new player starts with the main character (under the model's main_player_id) and
-            // its bag, which holds an amulet and the wood a second one is crafted from, and a
+            // its bag, which holds an amulet and the wood a second one is crafted from, its (empty)
+            // equipment, a base storage holding another amulet, and a
             // closed wooden chest.
             user.Data = new JObject
             {
                 ["players"] = new JObject { [user.Id] = new JObject() },
-                ["characters"] = JObject.Parse("{\"MAIN_PLAYER\":{\"id\":\"MAIN_PLAYER\",\"templateId\":\"hero\",\"level\":1,\"inventories\":[\"bag1\"]}}"),
-                ["inventories"] = JObject.Parse("{\"bag1\":{\"id\":\"bag1\",\"templateId\":\"bag\",\"slots\":[{\"position\":0,\"itemId\":\"amulet1\"},{\"position\":1,\"itemId\":\"wood1\"}]}}"),
+                ["characters"] = JObject.Parse("{\"MAIN_PLAYER\":{\"id\":\"MAIN_PLAYER\",\"templateId\":\"hero\",\"level\":1,\"inventories\":[\"bag1\",\"equipment1\"]}}"),
+                ["inventories"] = JObject.Parse("{\"bag1\":{\"id\":\"bag1\",\"templateId\":\"bag\",\"slots\":[{\"position\":0,\"itemId\":\"amulet1\"},{\"position\":1,\"itemId\":\"wood1\"}]},"
+                    + "\"equipment1\":{\"id\":\"equipment1\",\"templateId\":\"EQUIPMENT\",\"slots\":[]},"
+                    + "\"base1\":{\"id\":\"base1\",\"templateId\":\"PLAYERBASE\",\"slots\":[{\"position\":0,\"itemId\":\"amulet2\"}]}}"),
                 ["items"] = JObject.Parse("{\"amulet1\":{\"id\":\"amulet1\",\"templateId\":\"amulet\",\"quantity\":1,\"stats_modified\":[\"MAX_HP\"],\"stats_modified_values\":[\"%10\"]},"
+                    + "\"amulet2\":{\"id\":\"amulet2\",\"templateId\":\"amulet\",\"quantity\":1,\"stats_modified\":[\"MAX_HP\"],\"stats_modified_values\":[\"%10\"]},"
                     + "\"wood1\":{\"id\":\"wood1\",\"templateId\":\"wood\",\"quantity\":3,\"stats_modified\":[],\"stats_modified_values\":[]}}"),
                 ["playerChests"] = JObject.Parse("{\"chest1\":{\"id\":\"chest1\",\"templateId\":\"wood\"}}"),
             };

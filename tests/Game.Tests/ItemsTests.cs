@@ -78,5 +78,43 @@ namespace Game.Tests
             Assert.Equal(0, user.GetResourceAmount("gems"));
             Assert.Equal(500, user.GetResourceAmount("gold"));
         }
+
+        [Fact]
+        public void MoveRemoveAndImproveReachTheServer()
+        {
+            using GameHost host = Boot(out Inventory bag);
+            var system = host.Container.Resolve<ItemSystem>();
+            var inventories = host.Container.Resolve<IWarehouse<Inventory>>();
+            var items = host.Container.Resolve<IWarehouse<Item>>();
+            bool restarted = false;
+            var replied = new System.Collections.Generic.List<string>();
+            var bus = host.Container.Resolve<Zaltanix.Kernel.GlobalMessageBus>();
+            bus.Subscribe<zaltanix.corebase.SyncErrorEvent>(e => restarted = true);
+            bus.Subscribe<Zaltanix.Server.Engine.Events.CallSuccessEvent>(e => replied.Add(((Zaltanix.Server.Engine.Events.CallSuccessEvent)e).Call.command));
+
+            // The amulet goes from the bag into the equipment, a wood is thrown away and the amulet
+            // is improved with two more.
+            Assert.Equal(zaltanix.ErrorCodes.ItemsNone, system.MoveOrSwap("bag1", 0, "equipment1", 0));
+            Assert.Equal("amulet1", inventories.Find("equipment1").Data.GetSlotByPosition(0).itemId);
+            Assert.Equal(zaltanix.ErrorCodes.ItemsNone, system.Remove("bag1", 1, 1));
+            // Each reply is checked against the data as it then stands: the removal's first.
+            Assert.True(host.WaitUntil(() => replied.Contains("/Inventory/Remove"), 10f));
+            Assert.Equal(zaltanix.ErrorCodes.ItemsNone, system.ImproveItem("amulet1", bag));
+            Assert.Equal(0, items.Find("wood1").Quantity);
+            Assert.True(host.WaitUntil(() => replied.Contains("/Inventory/ImproveItem"), 10f));
+            Assert.False(restarted, "the server refused or the data went out of sync");
+        }
+
+        [Fact]
+        public void MoveRemoveAndImproveRefuseWhatTheInventoriesDontHold()
+        {
+            using GameHost host = Boot(out _);
+            var system = host.Container.Resolve<ItemSystem>();
+            Assert.Equal(zaltanix.ErrorCodes.InventoryInvalidSlot, system.Move("bag1", 3, "equipment1", 0));
+            Assert.Equal(zaltanix.ErrorCodes.InventoryInvalidInstanceId, system.Move("bag1", 0, "nowhere", 0));
+            Assert.Equal(zaltanix.ErrorCodes.ItemsNoQuantity, system.Remove("bag1", 1, 4));
+            // Wood has no recipe: it can't be improved.
+            Assert.Equal(zaltanix.ErrorCodes.ItemsInvalidOperation, system.ImproveItem("wood1", null));
+        }
     }
 }
