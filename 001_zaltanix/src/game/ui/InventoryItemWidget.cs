@@ -208,8 +208,9 @@ namespace zaltanix.game.ui
                 else
                 {
                     // The target slot takes this widget before the source slot is emptied.
+                    InventorySlotWidget oldSlot = this.slot;
                     newSlot.SetItem(this);
-                    this.slot.SetItem(null);
+                    oldSlot.SetItem(null);
                 }
             }
         }
