@@ -1,7 +1,7 @@
 namespace Zaltanix.Core.Analytics
 {
     /// <summary>
-    /// An event that analytics providers send.
+    /// Marker for every event an analytics provider sends.
     /// </summary>
     public interface IEvent
     {
