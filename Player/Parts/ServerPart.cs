@@ -88,6 +88,11 @@ namespace Player
             container.BindInstance(restart);
         }
 
+        public override void AddProjectInstallers(ProjectContext context, Transform project)
+        {
+            context.Installers.Add(project.gameObject.AddComponent<zaltanix.security.DISecurityInstaller>());
+        }
+
         public override void AddBootTasks(List<TaskSpec> tasks)
         {
             tasks.Add(new TaskSpec("TaskRestartOnSessionLost", typeof(TaskRestartOnSessionLost)));
