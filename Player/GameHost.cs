@@ -366,10 +366,10 @@ namespace Player
 
         public void Dispose()
         {
-            // The contexts go: Zenject disposes what they bound (static hooks such as the log's).
+            EngineLoop.Reset();
+            // Then the contexts go: Zenject disposes what they bound (static hooks such as the log's).
             foreach (DiContainer c in _sceneContainers.Values) c.Dispose();
             Container?.Dispose();
-            EngineLoop.Reset();
             ProjectContext.Instance = null;
             if (Current == this) Current = null;
         }
