@@ -367,6 +367,9 @@ namespace Player
         public void Dispose()
         {
             EngineLoop.Reset();
+            // Then the contexts go: Zenject disposes what they bound (static hooks such as the log's).
+            foreach (DiContainer c in _sceneContainers.Values) c.Dispose();
+            Container?.Dispose();
             ProjectContext.Instance = null;
             if (Current == this) Current = null;
         }

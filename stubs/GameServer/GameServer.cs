@@ -30,6 +30,8 @@ namespace GameServer
             public readonly HashSet<string> Tids = new HashSet<string>();
             /// <summary>The player's data (the client's dynamic model) that the login reply carries.</summary>
             public JObject Data;
+            /// <summary>The player's resources (gold, gems...) that the login reply's user model carries.</summary>
+            public JObject Resources;
         }
 
         private class Request
@@ -101,6 +103,7 @@ namespace GameServer
                 "CombatLog/RefreshData" })
                 _handlers[command] = Ok;
             AddSocialHandlers();
+            AddInventoryHandlers();
             // The bundles the game ships (Resources/Bundles/NAME.json beside the program).
             string bundles = Path.Combine(AppContext.BaseDirectory, "Resources", "Bundles");
             if (Directory.Exists(bundles))
@@ -222,14 +225,18 @@ namespace GameServer
         {
             var user = new User { Id = Guid.NewGuid().ToString("N"), Country = (string)r.Data["country"] ?? "" };
             // A new player starts with the main character (under the model's main_player_id) and
-            // its bag, which holds an amulet and the wood a second one is crafted from, and a
+            // its bag, which holds an amulet and the wood a second one is crafted from, its (empty)
+            // equipment, a base storage holding another amulet, and a
             // closed wooden chest.
             user.Data = new JObject
             {
                 ["players"] = new JObject { [user.Id] = new JObject() },
-                ["characters"] = JObject.Parse("{\"MAIN_PLAYER\":{\"id\":\"MAIN_PLAYER\",\"templateId\":\"hero\",\"level\":1,\"inventories\":[\"bag1\"]}}"),
-                ["inventories"] = JObject.Parse("{\"bag1\":{\"id\":\"bag1\",\"templateId\":\"bag\",\"slots\":[{\"position\":0,\"itemId\":\"amulet1\"},{\"position\":1,\"itemId\":\"wood1\"}]}}"),
+                ["characters"] = JObject.Parse("{\"MAIN_PLAYER\":{\"id\":\"MAIN_PLAYER\",\"templateId\":\"hero\",\"level\":1,\"inventories\":[\"bag1\",\"equipment1\"]}}"),
+                ["inventories"] = JObject.Parse("{\"bag1\":{\"id\":\"bag1\",\"templateId\":\"bag\",\"slots\":[{\"position\":0,\"itemId\":\"amulet1\"},{\"position\":1,\"itemId\":\"wood1\"}]},"
+                    + "\"equipment1\":{\"id\":\"equipment1\",\"templateId\":\"EQUIPMENT\",\"slots\":[]},"
+                    + "\"base1\":{\"id\":\"base1\",\"templateId\":\"PLAYERBASE\",\"slots\":[{\"position\":0,\"itemId\":\"amulet2\"}]}}"),
                 ["items"] = JObject.Parse("{\"amulet1\":{\"id\":\"amulet1\",\"templateId\":\"amulet\",\"quantity\":1,\"stats_modified\":[\"MAX_HP\"],\"stats_modified_values\":[\"%10\"]},"
+                    + "\"amulet2\":{\"id\":\"amulet2\",\"templateId\":\"amulet\",\"quantity\":1,\"stats_modified\":[\"MAX_HP\"],\"stats_modified_values\":[\"%10\"]},"
                     + "\"wood1\":{\"id\":\"wood1\",\"templateId\":\"wood\",\"quantity\":3,\"stats_modified\":[],\"stats_modified_values\":[]}}"),
                 // ... and in the market's quest group (its quests: none the data names yet).
                 ["questGroups"] = new JObject { ["MARKET_QUESTS"] = new JObject { ["id"] = "MARKET_QUESTS", ["template_id"] = "MARKET_QUESTS", ["quests"] = new JArray() } },
@@ -251,6 +258,14 @@ namespace GameServer
             string session = Guid.NewGuid().ToString("N");
             _sessions[session] = user;
             var reply = new JObject { ["id_user"] = user.Id, ["session"] = session, ["time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), ["data"] = user.Data };
+            // The user model: the player's amount of each resource the data bundle lists (none yet for a new player).
+            if (user.Resources == null)
+            {
+                user.Resources = new JObject();
+                if (_bundles.TryGetValue(DataBundle, out string data) && JObject.Parse(data)["resources"] is JObject resources)
+                    foreach (var resource in resources.Properties()) user.Resources[resource.Name] = 0;
+            }
+            reply["player"] = new JObject { ["id_user"] = user.Id, ["resources"] = user.Resources };
             if (_bundles.TryGetValue(DataBundle, out string bundle))
             {
                 reply["gamedata"] = DataBundle;
