@@ -238,8 +238,11 @@ namespace GameServer
                 ["items"] = JObject.Parse("{\"amulet1\":{\"id\":\"amulet1\",\"templateId\":\"amulet\",\"quantity\":1,\"stats_modified\":[\"MAX_HP\"],\"stats_modified_values\":[\"%10\"]},"
                     + "\"amulet2\":{\"id\":\"amulet2\",\"templateId\":\"amulet\",\"quantity\":1,\"stats_modified\":[\"MAX_HP\"],\"stats_modified_values\":[\"%10\"]},"
                     + "\"wood1\":{\"id\":\"wood1\",\"templateId\":\"wood\",\"quantity\":3,\"stats_modified\":[],\"stats_modified_values\":[]}}"),
-                // ... and in the market's quest group (its quests: none the data names yet).
-                ["questGroups"] = new JObject { ["MARKET_QUESTS"] = new JObject { ["id"] = "MARKET_QUESTS", ["template_id"] = "MARKET_QUESTS", ["quests"] = new JArray() } },
+                // ... and in the market's quest group, whose quests (the bundle's templates, in
+                // order) start with nothing reached.
+                ["questGroups"] = new JObject { ["MARKET_QUESTS"] = new JObject { ["id"] = "MARKET_QUESTS", ["template_id"] = "MARKET_QUESTS", ["quests"] = new JArray("quest1", "quest2") } },
+                ["quests"] = JObject.Parse("{\"quest1\":{\"id\":\"quest1\",\"template_id\":\"Q_BUILD_FRUIT\",\"progress\":[0],\"visual_progress\":[\"\"],\"goal_start_amount\":[0],\"goal_completed\":[false]},"
+                    + "\"quest2\":{\"id\":\"quest2\",\"template_id\":\"Q_REACH_MONEY\",\"progress\":[0],\"visual_progress\":[\"\"],\"goal_start_amount\":[0],\"goal_completed\":[false]}}"),
                 ["playerChests"] = JObject.Parse("{\"chest1\":{\"id\":\"chest1\",\"templateId\":\"wood\"}}"),
             };
             _users[user.Id] = user;

@@ -10,6 +10,7 @@ using Zaltanix.Core.Game.Base.Model.Statistics;
 using Zaltanix.Core.Game.Base.Systems;
 using Zaltanix.Core.Game.Base.Warehouses;
 using Zaltanix.Frameworks.Statistics;
+using Zaltanix.IdleMarket;
 using Zaltanix.IdleMarket.Market;
 using Zaltanix.IdleMarket.Model;
 using Zaltanix.IdleMarket.Quests;
@@ -91,62 +92,58 @@ namespace Game.Tests
         }
     
         /// <summary>
-        /// The market's quest chain (QuestController over MarketSystem's statistics): MARKET_QUESTS
-        /// holds Q1 (build the bakery once, 100 gold) then Q2 (reach 1000 money, 500 gold). The
-        /// market scene does not join the start yet, so the MarketSystem holds only its model.
+        /// The market's quest chain as the Player's market runs it: the new player's MARKET_QUESTS
+        /// hold quest1 (build the fruit shop, 50 gold) then quest2 (reach 1000 money, 200 gold).
         /// </summary>
-        private static QuestController BootMarketQuests(GameHost host, MarketModel market, out MarketSystem marketSystem)
+        private static GameHost Market(out MarketSystem market, out QuestController quests)
         {
+            GameHost host = GameHost.Start();
             Assert.True(host.WaitUntil(() => host.MarketEntered, 30f), "the boot never reached the market");
-            dynamic statics = host.Container.Resolve<IGameStaticModel>();
-            statics.SetQuest("Q_BUILD", new QuestStaticModel { id = "Q_BUILD", reward_resource = new[] { "gold" }, reward_amount = new[] { 100 },
-                goal_check = new[] { "CHECK_STATISTIC" }, goal_context = new[] { "DISPOSABLE" }, goal_parameter = new[] { "BUILD_BAKERY" }, goal_value_float = new[] { 1.0 } });
-            statics.SetQuest("Q_MONEY", new QuestStaticModel { id = "Q_MONEY", reward_resource = new[] { "gold" }, reward_amount = new[] { 500 },
-                goal_check = new[] { "CHECK_STATISTIC" }, goal_context = new[] { "ONGOING" }, goal_parameter = new[] { "REACH_MONEY" }, goal_value_float = new[] { 1000.0 } });
-            var model = host.Container.ResolveId<MarketGameDynamicModel>("localplayer");
-            model.SetQuest("Q1", new QuestDynamicModel { id = "Q1", template_id = "Q_BUILD", progress = new float[1], visual_progress = new string[1] });
-            model.SetQuest("Q2", new QuestDynamicModel { id = "Q2", template_id = "Q_MONEY", progress = new float[1], visual_progress = new string[1] });
-            model.SetQuestsGroup(QuestConstants.GAME_QUEST_GROUP, new QuestGroupDynamicModel { id = QuestConstants.GAME_QUEST_GROUP, quests = new[] { "Q1", "Q2" } });
-
-            var controller = host.Container.Instantiate<QuestController>();
-            marketSystem = new UnityEngine.GameObject("MarketSystem").AddComponent<MarketSystem>();
-            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-            typeof(MarketSystem).GetField("_model", flags).SetValue(marketSystem, market);
-            typeof(MarketSystem).GetField("_questController", flags).SetValue(marketSystem, controller);
-            typeof(MarketSystem).GetProperty("MessageBus", flags).SetValue(marketSystem, host.Container.Resolve<Zaltanix.Messaging.IMessageBus>());
-            controller.Init(marketSystem, model);
-            return controller;
+            var gameplay = host.Find<GameplaySystem>();
+            Assert.True(host.WaitUntil(() => gameplay.GetMarketModel() != null, 5f), "the market never started");
+            market = gameplay.MarketSystem;
+            quests = host.SceneContainer(GameHost.MarketSceneName).Resolve<QuestController>();
+            return host;
         }
 
         [Fact]
-        public void ASavedMarketQuestShowsItsProgressOnLoad()
+        public void AMarketQuestProgressesFromTheMarketAndItsClaimPaysItsOwnPrize()
         {
-            using GameHost host = GameHost.Start();
-            var market = new MarketModel();
-            market.statistics["BUILD_BAKERY"] = 1;
-            market.currentQuest = new CurrentQuestModel { currentQuestId = "Q1", context = Quest.EContext.DISPOSABLE, statistic = "BUILD_BAKERY", objective = 1 };
+            using GameHost host = Market(out MarketSystem market, out QuestController quests);
+            MarketModel model = market.GetModel();
+            Assert.Equal("quest1", model.currentQuest.currentQuestId);
+            Assert.False(quests.IsCurrentQuestCompleted());
+            model.money = 10;
 
-            BootMarketQuests(host, market, out _);
-
-            Assert.Equal(1, market.currentQuest.progress);
-        }
-
-        [Fact]
-        public void AMarketQuestClaimPaysItsOwnPrizeAndMovesToTheNextQuest()
-        {
-            using GameHost host = GameHost.Start();
-            var market = new MarketModel();
-            QuestController controller = BootMarketQuests(host, market, out MarketSystem marketSystem);
-            marketSystem.AddToStatistic("BUILD_BAKERY", 1);
-            Assert.True(controller.IsCurrentQuestCompleted());
+            Assert.True(market.LevelUpGenerator("FRUIT"));
+            Assert.True(quests.IsCurrentQuestCompleted());
+            Assert.Equal(1, model.currentQuest.progress);
 
             bool claimed = false;
-            controller.Claim(call => claimed = true, null);
-
+            quests.Claim(call => claimed = true, null);
             Assert.True(host.WaitUntil(() => claimed, 10f));
-            Assert.Equal(100, market.money);
-            Assert.Equal("Q2", market.currentQuest.currentQuestId);
-            Assert.Equal(500, market.currentQuest.moneyPrize);
+
+            // The claimed quest's 50 gold, and the next quest is current.
+            Assert.Equal(50, model.money, 6);
+            Assert.Equal("quest2", model.currentQuest.currentQuestId);
+            Assert.Equal(200, model.currentQuest.moneyPrize);
+        }
+
+        [Fact]
+        public void ASavedMarketQuestShowsItsProgressWhenTheMarketStarts()
+        {
+            using GameHost host = Market(out MarketSystem market, out QuestController quests);
+            MarketModel model = market.GetModel();
+            // A saved market whose current quest was reached before the save.
+            model.statistics["BUILD_FRUIT"] = 1;
+            model.currentQuest.progress = 0;
+
+            // The controller of a market started from that save.
+            var loaded = host.SceneContainer(GameHost.MarketSceneName).Instantiate<QuestController>();
+            loaded.Init(market, host.Container.ResolveId<MarketGameDynamicModel>("localplayer"));
+
+            Assert.Equal("quest1", model.currentQuest.currentQuestId);
+            Assert.Equal(1, model.currentQuest.progress);
         }
     }
 }
