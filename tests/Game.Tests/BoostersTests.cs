@@ -1,4 +1,5 @@
 using System.Linq;
+using Player;
 using System.Reflection;
 using Xunit;
 using Zaltanix.IdleMarket.Boosters;
@@ -11,10 +12,10 @@ using Zaltanix.IdleMarket.VIP;
 namespace Game.Tests
 {
     /// <summary>
-    /// The random rolls the bus booster and the VIP rewards rest on: a range's both ends can come
+    /// The bus booster on the market's timer, and the random rolls it and the VIP rewards rest on: a range's both ends can come
     /// out, and a probability in percent gives that many of the hundred draws.
     /// </summary>
-    public class RewardRollsTests
+    public class BoostersTests
     {
         [Fact]
         public void BusRewardRollsFromMinToMaxBothIncluded()
@@ -27,6 +28,21 @@ namespace Game.Tests
             var rolls = Enumerable.Range(0, 200).Select(i => bus.CalculateRandomRewardAmount()).Distinct().OrderBy(v => v);
 
             Assert.Equal(new[] { 3, 4 }, rolls);
+        }
+
+        [Fact]
+        public void BusBoosterOfferComesOnItsTimerWithTheMarket()
+        {
+            using GameHost host = GameHost.Start();
+            Assert.True(host.WaitUntil(() => host.MarketEntered, 30f), "the boot never reached the market");
+            var bus = host.SceneContainer(GameHost.MarketSceneName).Resolve<BusBoosterSystem>();
+            Assert.True(host.WaitUntil(() => bus.ElapsedTimeSinceLastSpawn > 0, 5f), "the market never ticked the booster");
+            // The bundle's BUS booster: the first offer after min_delay (300 s).
+            Assert.Equal(300, bus.DelayBetweenBuses);
+            Assert.False(bus.CanSpawnBus);
+            float before = bus.ElapsedTimeSinceLastSpawn;
+            host.Wait(1f);
+            Assert.True(bus.ElapsedTimeSinceLastSpawn > before + 0.5f);
         }
 
         [Fact]
