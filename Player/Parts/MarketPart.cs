@@ -47,11 +47,31 @@ namespace Player
         {
             if (!container.HasBinding<AssertionSystemSettings>())
                 container.Bind<AssertionSystemSettings>().FromInstance(new AssertionSystemSettings());
+
+            // The save system and the save calls, as DiMarketDataInstaller binds them (the market
+            // is loaded at boot, before its scene is built).
+            var save = new GameObject("SaveSystem");
+            save.transform.SetParent(project, false);
+            container.Bind<SaveSystem>().FromInstance(save.AddComponent<SaveSystem>());
+            container.BindFactory<CallSaveData, CallSaveData.Factory>();
+            container.BindFactory<CallLoadData, CallLoadData.Factory>();
+            container.BindFactory<CallClaimInapp, CallClaimInapp.Factory>();
+        }
+
+        public override void AddBootTasks(List<TaskSpec> tasks)
+        {
+            tasks.Add(new TaskSpec("TaskLoadSave", typeof(TaskLoadSave), "TaskLoginOrRegister"));
         }
 
         public override void AddProjectInstallers(ProjectContext context, Transform project)
         {
             context.Installers.Add(project.gameObject.AddComponent<DiAssertionSystemInstaller>());
+        }
+
+        /// <summary>Back in the market: what it earned while the player was away.</summary>
+        public override void AddMarketEnterTasks(List<TaskSpec> tasks)
+        {
+            tasks.Add(new TaskSpec("TaskShowWelcomeBackMenu", typeof(zaltanix.idlechoco.TaskShowWelcomeBackMenu)));
         }
 
         public override void BuildMarketScene(Transform root, DiContainer container)
@@ -87,12 +107,8 @@ namespace Player
             root.GetComponent<SceneContext>().ScriptableObjectInstallers.Add(tutorial);
             container.BindFactory<CarModel, CarView, CarController, CarController.Factory>();
             container.BindFactory<CarModel, CarVIPView, CarVIPController, CarVIPController.Factory>();
-            container.BindFactory<CallSaveData, CallSaveData.Factory>();
-            container.BindFactory<CallLoadData, CallLoadData.Factory>();
-            container.BindFactory<CallClaimInapp, CallClaimInapp.Factory>();
 
             // The scene's systems (MonoBehaviours).
-            container.BindInstance(Child(gameplay, "SaveSystem").gameObject.AddComponent<SaveSystem>());
             container.BindInstance(Child(gameplay, "CarSystem").gameObject.AddComponent<CarSystem>());
             container.BindInstance(Child(gameplay, "CheckoutSystem").gameObject.AddComponent<CheckoutSystem>());
             MoneyVanSystem vans = Child(gameplay, "MoneyVanSystem").gameObject.AddComponent<MoneyVanSystem>();
@@ -114,6 +130,14 @@ namespace Player
             container.BindInstance(marketSystem);
 
             container.BindInstance(BuildUi(root));
+
+            // The tutorials' controller with its canvas, cover, dialog and pointers (no tutorial
+            // plays: their PlayMaker graphs belong to the tutorial).
+            var tutorials = Child(root, "TutorialsController");
+            TutorialsController tutorialsController = tutorials.gameObject.AddComponent<TutorialsController>();
+            SetField(tutorialsController, "_worldCamera", root.GetComponentInChildren<CameraMovementController>());
+            SetField(tutorialsController, "_settings", new TutorialsController.Setting[0]);
+            Fill(tutorialsController, typeof(TutorialDialog), typeof(TutorialPointer), typeof(TutorialWorldPointer));
 
             // The A* graph the people's seekers path on.
             Child(root, "AStar").gameObject.AddComponent<Pathfinding.AstarPath>();
@@ -379,6 +403,39 @@ namespace Player
             var go = new GameObject(name);
             go.transform.SetParent(parent, false);
             return go.transform;
+        }
+
+        /// <summary>
+        /// Gives each unset serialized component (or asset) field of the component an object of
+        /// its own under it, as a scene's prefab wires its children; components listed in
+        /// nested are filled the same way.
+        /// </summary>
+        private static void Fill(Component component, params Type[] nested)
+        {
+            for (Type type = component.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
+            {
+                foreach (FieldInfo info in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                {
+                    if (!info.IsPublic && info.GetCustomAttribute<SerializeField>() == null) continue;
+                    if (info.GetValue(component) as UnityEngine.Object != null) continue;
+                    Type fieldType = info.FieldType;
+                    if (typeof(Component).IsAssignableFrom(fieldType) && !fieldType.IsAbstract)
+                    {
+                        Transform child = Child(component.transform, component.GetType().Name + info.Name);
+                        Component value = child.gameObject.AddComponent(fieldType);
+                        info.SetValue(component, value);
+                        if (Array.IndexOf(nested, fieldType) >= 0) Fill(value, nested);
+                    }
+                    else if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(fieldType) && info.GetValue(component) == null)
+                    {
+                        info.SetValue(component, Activator.CreateInstance(fieldType));
+                    }
+                    else if (fieldType == typeof(Sprite) || fieldType == typeof(AudioClip) || fieldType == typeof(Mesh))
+                    {
+                        info.SetValue(component, Activator.CreateInstance(fieldType));
+                    }
+                }
+            }
         }
 
         private static void SetField(object target, string field, object value)
