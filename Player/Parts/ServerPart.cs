@@ -61,6 +61,9 @@ namespace Player
             container.BindAllInterfacesAndSelf<ServerTimeController>().To<ServerTimeController>().AsSingle();
             container.Bind<ICallUserController>().To<CallUserController>().AsSingle();
             container.Bind<ICallGeoIp>().To<CallGeoIp>().AsSingle();
+            // Sends the engine's call events (started, success, server and client errors) to analytics.
+            container.BindAllInterfacesAndSelf<Zaltanix.Server.Engine.Events.WebCallJsonEngineEventsHandler>()
+                .To<Zaltanix.Server.Engine.Events.WebCallJsonEngineEventsHandler>().AsSingle();
 
             var engineObject = new GameObject("WebCallJsonEngine");
             engineObject.transform.SetParent(project, false);
@@ -86,6 +89,11 @@ namespace Player
                 new TaskSpec("TaskRestart", typeof(TaskRestart)),
             });
             container.BindInstance(restart);
+        }
+
+        public override void AddProjectInstallers(ProjectContext context, Transform project)
+        {
+            context.Installers.Add(project.gameObject.AddComponent<zaltanix.security.DISecurityInstaller>());
         }
 
         public override void AddBootTasks(List<TaskSpec> tasks)
