@@ -31,7 +31,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    bool serialized = (f.IsPublic && !f.IsInitOnly && !f.IsNotSerialized) || f.GetCustomAttribute<SerializeField>() != null;
+                    bool serialized = (f.IsPublic && !f.IsInitOnly && f.GetCustomAttribute<NonSerializedAttribute>() == null) || f.GetCustomAttribute<SerializeField>() != null;
                     if (!serialized) f.SetValue(copy, f.GetValue(fresh));
                 }
             }
