@@ -246,5 +246,21 @@ namespace Game.Tests
             Assert.Equal(50, model.money);
             Assert.Equal(reached + 50, market.GetStatistic("REACH_MONEY", 0));
         }
+
+        [Fact]
+        public void ACustomerMarkedTwiceAtAShopIsNotSentBackToIt()
+        {
+            using GameHost host = Market(out GameplaySystem gameplay);
+            MarketSystem market = gameplay.MarketSystem;
+            market.DisableCarSpawn();
+            var customer = market.CreateNormalCarWithPeople(1).Model.peopleInside[0];
+            int fruit = gameplay.GetMarketModel().zones["FRUIT"].bitId;
+            customer.MarkHasVisited(fruit);
+            customer.MarkHasVisited(fruit);
+            gameplay.GetMarketModel().queueNextZone.Add(customer.GetId());
+
+            Assert.True(customer.HasVisited(fruit));
+            Assert.Null(market.GetCustomer(fruit));
+        }
     }
 }

@@ -172,12 +172,11 @@ namespace Zaltanix.IdleMarket.People
         }
 
         /// <summary>
-        /// Uses XOR, so marking the same zone twice clears its bit, while the counter still goes up
-        /// each time.
+        /// Sets the zone's bit (marking it again keeps it set); the counter goes up each time.
         /// </summary>
         public void MarkHasVisited(int zoneId)
         {
-            _model.visitedZonesORed ^= zoneId;
+            _model.visitedZonesORed |= zoneId;
             _model.totalVisitedZones++;
         }
 
