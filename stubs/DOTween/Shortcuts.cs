@@ -68,6 +68,13 @@ namespace DG.Tweening
             return DOTween.Target(DOTween.To(t => target.position = Vector3.Lerp(start, endValue, t), duration), target);
         }
 
+        public static Tweener DOScale(this Transform target, float endValue, float duration)
+        {
+            Vector3 start = target.localScale;
+            Vector3 end = new Vector3(endValue, endValue, endValue);
+            return DOTween.Target(DOTween.To(t => target.localScale = Vector3.Lerp(start, end, t), duration), target);
+        }
+
         public static Tweener DOMoveY(this Transform target, float endValue, float duration)
         {
             Vector3 start = target.position;

@@ -7,6 +7,8 @@ namespace UnityEngine
         public static Color color { get; set; } = Color.white;
 
         public static void DrawLine(Vector3 from, Vector3 to) { }
+
+        public static void DrawWireCube(Vector3 center, Vector3 size) { }
     }
 
     public static class RenderSettings
