@@ -76,8 +76,8 @@ namespace Game.Tests
 
             Assert.Equal(EClanOperationError.None, Reply<EClanOperationError>(host, done => clans.Leave(clan.Id, done)));
             Assert.False(clans.IsMember());
-            // The bundle's configuration: 24 hours between leaving and joining.
-            Assert.InRange(clans.CalculateRemainigTimeToJoin(), 86000, 86400);
+            // The bundle's configuration: 24 hours between leaving and joining (the client clock may trail the server by a second).
+            Assert.InRange(clans.CalculateRemainigTimeToJoin(), 86000, 86401);
             Assert.Equal(EClanOperationError.ExitDelayNotExpired, Reply<(IClan, EClanOperationError)>(host, done => clans.Join(clan.Id, (c, e) => done((c, e)))).Item2);
         }
 
