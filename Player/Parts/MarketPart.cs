@@ -208,6 +208,8 @@ namespace Player
             {
                 SetField(component, label, Child(popup, name + label).gameObject.AddComponent<TextMeshProUGUI>());
             }
+            component.OnCloseButtonClicked = new UnityEngine.Events.UnityEvent();   // a serialized event is never null in a scene
+            popup.gameObject.SetActive(false);   // hidden until shown, as the scene holds it (a shown popup is initialized)
             return component;
         }
 

@@ -102,9 +102,6 @@ namespace Zaltanix.IdleMarket.Utils
                 return;
             }
 
-            // The count rises before the popup appears, so a shown popup uses up an attempt
-            // whether or not the player accepts.
-            AskCount++;
             AskForAndroidReview(onFinished);
         }
         
@@ -144,6 +141,9 @@ namespace Zaltanix.IdleMarket.Utils
         [Conditional("UNITY_ANDROID")]
         private void AskForAndroidReview(Action onFinished = null)
         {
+            // The count rises before the popup appears, so a shown popup uses up an attempt
+            // whether or not the player accepts; a build without the call counts no ask.
+            AskCount++;
             UISystem.Popups.ShowBinaryChoicePopup(ReviewTitleKey, ReviewMessageKey, () =>
             {
                 // Marked as reviewed before opening the store, so later requests are ignored even

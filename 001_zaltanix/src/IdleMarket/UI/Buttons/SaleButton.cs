@@ -58,7 +58,7 @@ namespace Zaltanix.IdleMarket.UI.Buttons
                 {
                     this.gameObject.SetActive(false);
                 }
-                _timeLeftLabel.text = ExtensionMethods.DateTimeExtensions.ToDateTime(timeLeft).ToLongTimeString();
+                _timeLeftLabel.text = Core.Game.Utils.ExtensionMethods.DateTimeExtensions.ToDateTime(timeLeft).ToLongTimeString();
             }
         }
     }

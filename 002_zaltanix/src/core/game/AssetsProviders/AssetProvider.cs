@@ -5,7 +5,7 @@ namespace Zaltanix.Core.Game.AssetsProviders
 {
     public enum CleanType
     {
-        ON_EXIT_SCENE, MANUAL
+        ON_EXIT_SCENE, MANUAL, sprite
     }
 
     /// <summary>

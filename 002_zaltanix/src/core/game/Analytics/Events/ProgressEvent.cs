@@ -11,6 +11,7 @@ namespace Zaltanix.Core.Game.Analytics.Events
         {
             Unknown,
             Start,
+            Started = Start,
             Fail,
             Completed
         }
