@@ -73,15 +73,16 @@ namespace DG.Tweening
     public static partial class DOTween
     {
         internal static readonly List<Tween> active = new List<Tween>();
-        private static bool _hooked;
+        private static float _lastStart;
 
         internal static T Start<T>(T tween) where T : Tween
         {
-            if (!_hooked)
-            {
-                _hooked = true;
-                EngineLoop.BeforeUpdate += Update;
-            }
+            // A reset of the engine loop (a new run of the program) drops its subscribers and
+            // restarts the clock: hook again, and forget the tweens of the run before.
+            if (Time.time < _lastStart) active.Clear();
+            _lastStart = Time.time;
+            EngineLoop.BeforeUpdate -= Update;
+            EngineLoop.BeforeUpdate += Update;
             active.Add(tween);
             return tween;
         }

@@ -30,8 +30,8 @@ namespace Game.Tests
 
             host.Click("ShopInAppBuy");
             Assert.Contains("gems_1", UnityEngine.Purchasing.Store.purchasesAsked);
-            var inApps = host.Container.Resolve<zaltanix.inapp.IInAppSystem>();
-            Assert.True(host.WaitUntil(() => inApps.LastPurchaseResult == zaltanix.inapp.PURCHASE_RESULT.ERROR, 5f), "the purchase never ended unpaid");
+            LabelPopup label = host.Find<Zaltanix.IdleMarket.UI.PopupsSystem>().GetComponentInChildren<LabelPopup>(true);
+            Assert.True(host.WaitUntil(() => label.TitleKey == "ERROR_TITLE" && label.gameObject.activeSelf, 5f), "the error popup was never shown");
             Assert.Equal(gems, Gems(host));
 
         }
