@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Reflection;
 using TMPro;
 using UnityEngine;
@@ -5,17 +7,24 @@ using UnityEngine.UI;
 using Zenject;
 using zaltanix.corebase;
 using zaltanix.inapp;
+using Zaltanix.IdleMarket;
+using Zaltanix.IdleMarket.Model;
+using Zaltanix.IdleMarket.PremiumResearch;
+using Zaltanix.IdleMarket.UI.Buttons;
 using Zaltanix.IdleMarket.UI.Widgets;
 using Zaltanix.IdleMarket.Utils;
 
 namespace Player
 {
     /// <summary>
-    /// The market's purchase widgets and the review prompt: the shop's in-app tile (the first
-    /// in-app of the game data, its buy button) and the review system listening to shop builds.
+    /// The market's purchase widgets and the review prompt: the shop's in-app tile (the game
+    /// data's first in-app, its buy button), one epic card per premium research of the game data
+    /// (its upgrade button, its price in gems), the premium research controller the cards and the
+    /// market apply researches with, and the review system listening to shop builds.
     /// </summary>
     public class ShopPart : HostPart
     {
+        /// <summary>After the market part: the scene's systems are bound.</summary>
         public override int Order { get { return 400; } }
 
         public override void BuildMarketScene(Transform root, DiContainer container)
@@ -26,27 +35,83 @@ namespace Player
             if (!container.HasBinding<InAppSystem>())
                 return;
 
-            // Asks for a review when a shop is first built (nothing in the scene holds it: bound as
-            // its users inject it, made with the scene).
+            // Plain classes the scene's objects inject (nothing in the scene holds them).
+            container.Bind<PremiumResearchController>().AsSingle();
             container.Bind<ReviewSystem>().AsSingle().NonLazy();
+            // The epic cards resolve a new level-up call from the scene for each purchase.
+            container.Bind<zaltanix.coreserver.calls.inapp.CallLevelUpPremium>().AsTransient();
 
             var shop = Child(root, "Shop");
+            ShopScreen screen = shop.gameObject.AddComponent<ShopScreen>();
+
             var tile = Child(shop, "ShopInAppWidget");
             ShopInAppWidget widget = tile.gameObject.AddComponent<ShopInAppWidget>();
             widget.Content = tile.gameObject.AddComponent<CanvasGroup>();
-            SetField(widget, "_amountLabel", Child(tile, "ShopInAppAmount").gameObject.AddComponent<TextMeshProUGUI>());
-            SetField(widget, "_priceLabel", Child(tile, "ShopInAppPrice").gameObject.AddComponent<TextMeshProUGUI>());
-            SetField(widget, "_icon", Child(tile, "ShopInAppIcon").gameObject.AddComponent<Image>());
-            SetField(widget, "_featuredFrame", Child(tile, "ShopInAppFeatured").gameObject.AddComponent<Image>());
-            SetField(widget, "_featuredLabel", Child(tile, "ShopInAppFeaturedLabel").gameObject.AddComponent<TextMeshProUGUI>());
+            Fill(widget, "ShopInApp");
             Button buy = Child(tile, "ShopInAppBuy").gameObject.AddComponent<Button>();
             buy.onClick.AddListener(widget.BuyInApp);
-            // The shop fills its tile from the game data's first in-app when it opens.
             IGameStaticModel data = container.Resolve<IGameStaticModel>();
             foreach (string id in data.InApps)
             {
-                widget.SetInApp(data.GetInApp(id));
+                screen.inApp = data.GetInApp(id);
                 break;
+            }
+            screen.tile = widget;
+
+            foreach (string id in container.Resolve<MarketGameStaticModel>().GetResearchesTemplateIds())
+            {
+                var cardObject = Child(shop, "EpicResearch_" + id);
+                EpicResearchWidget card = cardObject.gameObject.AddComponent<EpicResearchWidget>();
+                Fill(card, "EpicResearch_" + id);
+                ButtonPriceReactive price = (ButtonPriceReactive)GetField(card, "_priceReactive");
+                SetField(price, "_currency", ButtonPriceReactive.ECurrency.GEMS);
+                SetField(price, "_priceLabel", GetField(card, "_priceValueLabel"));
+                MarketButton upgrade = (MarketButton)GetField(card, "_upgradeButton");
+                SetField(price, "_button", upgrade);
+                upgrade.onClick.AddListener(card.OnUpgradeButtonClick);
+                screen.cards.Add(id, card);
+            }
+        }
+
+        /// <summary>
+        /// The shop screen of the scene: once the market runs it shows its in-app tile and its
+        /// epic cards, and refreshes every card after a card's purchase (the epic menu's part).
+        /// </summary>
+        public class ShopScreen : MonoBehaviour
+        {
+            public ShopInAppWidget tile;
+            public InAppStaticModel inApp;
+            public readonly Dictionary<string, EpicResearchWidget> cards = new Dictionary<string, EpicResearchWidget>();
+            private bool _shown;
+
+            private void Update()
+            {
+                if (_shown)
+                    return;
+                GameplaySystem gameplay = FindObjectOfType<GameplaySystem>();
+                if (gameplay == null || gameplay.GetMarketModel() == null)
+                    return;
+                _shown = true;
+                if (inApp != null)
+                {
+                    tile.SetInApp(inApp);
+                    tile.Refresh();
+                }
+                foreach (KeyValuePair<string, EpicResearchWidget> card in cards)
+                {
+                    card.Value.SetPurchaseCallback(RefreshCards);
+                    card.Value.SetResearch(card.Key);
+                    card.Value.RefreshVisuals();
+                }
+            }
+
+            public void RefreshCards()
+            {
+                foreach (EpicResearchWidget card in cards.Values)
+                {
+                    card.RefreshModels();
+                    card.RefreshVisuals();
+                }
             }
         }
 
@@ -55,6 +120,29 @@ namespace Player
             var o = new GameObject(name);
             o.transform.SetParent(parent, false);
             return o.transform;
+        }
+
+        /// <summary>
+        /// Gives each serialized field of a behaviour its object, as the scene holds them: a child
+        /// named prefix + field with the component the field asks for.
+        /// </summary>
+        private static void Fill(MonoBehaviour behaviour, string prefix)
+        {
+            foreach (FieldInfo info in behaviour.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (info.GetCustomAttribute<SerializeField>() == null)
+                    continue;
+                Transform child = Child(behaviour.transform, prefix + info.Name);
+                if (info.FieldType == typeof(GameObject))
+                    info.SetValue(behaviour, child.gameObject);
+                else if (typeof(Component).IsAssignableFrom(info.FieldType))
+                    info.SetValue(behaviour, child.gameObject.AddComponent(info.FieldType));
+            }
+        }
+
+        private static object GetField(object target, string field)
+        {
+            return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
         }
 
         /// <summary>Sets a serialized private field as the scene file would.</summary>

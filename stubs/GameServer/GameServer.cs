@@ -104,6 +104,7 @@ namespace GameServer
                 _handlers[command] = Ok;
             AddSocialHandlers();
             AddInventoryHandlers();
+            AddPurchaseHandlers();
             // The bundles the game ships (Resources/Bundles/NAME.json beside the program).
             string bundles = Path.Combine(AppContext.BaseDirectory, "Resources", "Bundles");
             if (Directory.Exists(bundles))

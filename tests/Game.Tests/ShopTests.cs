@@ -1,39 +1,127 @@
+using System.Reflection;
 using Player;
+using TMPro;
 using UnityEngine;
 using Xunit;
-using Zaltanix.IdleMarket.Market;
+using Zaltanix.IdleMarket;
+using Zaltanix.IdleMarket.Model;
+using Zaltanix.IdleMarket.PremiumResearch;
+using Zaltanix.IdleMarket.UI.Buttons;
 using Zaltanix.IdleMarket.UI.Popups;
+using Zaltanix.IdleMarket.UI.Widgets;
 using Zaltanix.IdleMarket.Utils;
 
 namespace Game.Tests
 {
-    /// <summary>The market's purchase widgets and the review prompt, as the Player's market scene holds them.</summary>
+    /// <summary>The market's purchase widgets, the premium researches and the review prompt, as the Player's market scene holds them.</summary>
     public class ShopTests
     {
         private static GameHost Market()
         {
             GameHost host = GameHost.Start();
             Assert.True(host.WaitUntil(() => host.MarketEntered, 30f), "the boot never reached the market");
+            GameplaySystem gameplay = host.Find<GameplaySystem>();
+            Assert.True(host.WaitUntil(() => gameplay.GetMarketModel() != null, 5f));
+            host.Wait(0.1f);
             return host;
         }
 
-        private static double Gems(GameHost host)
+        private static int Gems(GameHost host)
         {
             return host.Container.Resolve<zaltanix.corebase.user.UserModel>("localplayer").resources["gems"].Value;
         }
 
+        private static LabelPopup Label(GameHost host)
+        {
+            return host.Find<Zaltanix.IdleMarket.UI.PopupsSystem>().GetComponentInChildren<LabelPopup>(true);
+        }
+
+        private static string Text(Object card, string field)
+        {
+            return ((TextMeshProUGUI)card.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(card)).text;
+        }
+
         [Fact]
-        public void TheShopTileBuysThroughTheStoreAndAnUnpaidPurchaseShowsTheError()
+        public void TheShopTileBuysThroughTheStoreUnpaidShowsTheErrorAndPaidGrantsItsGems()
         {
             using GameHost host = Market();
-            double gems = Gems(host);
-
             host.Click("ShopInAppBuy");
             Assert.Contains("gems_1", UnityEngine.Purchasing.Store.purchasesAsked);
-            LabelPopup label = host.Find<Zaltanix.IdleMarket.UI.PopupsSystem>().GetComponentInChildren<LabelPopup>(true);
-            Assert.True(host.WaitUntil(() => label.TitleKey == "ERROR_TITLE" && label.gameObject.activeSelf, 5f), "the error popup was never shown");
-            Assert.Equal(gems, Gems(host));
+            Assert.True(host.WaitUntil(() => Label(host).TitleKey == "ERROR_TITLE" && Label(host).gameObject.activeSelf, 5f), "the error popup was never shown");
+            Assert.Equal(0, Gems(host));
+            host.Click("LabelPopupClose");
+            host.Wait(1f);
 
+            UnityEngine.Purchasing.Store.nextPaidReceipt = "receipt-shop";
+            host.Click("ShopInAppBuy");
+            Assert.True(host.WaitUntil(() => Gems(host) == 100, 5f), "the paid in-app's 100 gems never came");
+            host.Wait(2f);   // the gems' flight ends where it started
+            Assert.Equal(100, Gems(host));
+        }
+
+        [Fact]
+        public void AnEpicCardLevelsItsResearchWithGemsAndTheMarketAppliesItAgainAfterARestart()
+        {
+            using GameHost host = Market();
+            GameplaySystem gameplay = host.Find<GameplaySystem>();
+            gameplay.GetMarketModel().money = 1e6;
+            Assert.True(gameplay.MarketSystem.LevelUpGenerator("FRUIT"));   // the card of a shop shows once it is built
+            var dynamicModel = host.Container.Resolve<MarketGameDynamicModel>("localplayer");
+
+            // No gems: the card's button can't be pressed.
+            host.Find<ShopPart.ShopScreen>().RefreshCards();
+            Assert.False(GameHost.FindActive("EpicResearch_SHOP_SPEED_FRUIT_upgradeButton").GetComponent<MarketButton>().interactable);
+            Assert.Null(dynamicModel.GetPremiumResearch("SHOP_SPEED_FRUIT"));
+
+            UnityEngine.Purchasing.Store.nextPaidReceipt = "receipt-gems";
+            host.Click("ShopInAppBuy");
+            Assert.True(host.WaitUntil(() => Gems(host) == 100, 5f));
+            host.Wait(2f);
+            host.Click("EpicResearch_SHOP_SPEED_FRUIT_upgradeButton");
+            Assert.True(host.WaitUntil(() => dynamicModel.GetPremiumResearch("SHOP_SPEED_FRUIT") != null, 5f), "the level-up never came");
+            Assert.Equal(1, dynamicModel.GetPremiumResearch("SHOP_SPEED_FRUIT").level);
+            Assert.Equal(90, Gems(host));
+            Assert.Equal(0.9, host.SceneContainer(GameHost.MarketSceneName).Resolve<PremiumResearchRuntimeModel>().GetSpeedMultiplier("FRUIT"), 3);
+            Assert.Equal("1", Text(host.Find<ShopPart.ShopScreen>().cards["SHOP_SPEED_FRUIT"], "_levelValueLabel"));
+
+            // A restart logs in again: the new market applies the player's researches as it starts.
+            host.Container.Resolve<zaltanix.kernel.RestartManager>().Restart();
+            Assert.True(host.WaitUntil(() => host.Find<GameplaySystem>() != gameplay && host.Find<GameplaySystem>()?.GetMarketModel() != null, 30f), "the market never started again");
+            Assert.Equal(0.9, host.SceneContainer(GameHost.MarketSceneName).Resolve<PremiumResearchRuntimeModel>().GetSpeedMultiplier("FRUIT"), 3);
+        }
+
+        [Fact]
+        public void AnInAppEpicCardShowsTheStoresPriceAndItsUnpaidPurchaseShowsTheError()
+        {
+            using GameHost host = Market();
+            var screen = host.Find<ShopPart.ShopScreen>();
+            EpicResearchWidget card = screen.cards["MONEY_VAN_INAPP"];
+            UnityEngine.Purchasing.Store.SetPrice("gems_1", 0.99m, "USD");
+            ((zaltanix.inapp.NativeInAppSystem)host.Container.Resolve<zaltanix.inapp.INativeInAppSystem>()).RequestInAppsData();
+            screen.RefreshCards();
+            // The store's price of the card's in-app (looked up by its sku; by the in-app id it
+            // showed the pseudoprice, 99).
+            Assert.Equal("0.99", Text(card, "_priceValueInAppLabel"));
+
+            host.Click("EpicResearch_MONEY_VAN_INAPP_upgradeButton");
+            Assert.Contains("gems_1", UnityEngine.Purchasing.Store.purchasesAsked);
+            Assert.True(host.WaitUntil(() => Label(host).TitleKey == "ERROR_TITLE" && Label(host).gameObject.activeSelf, 5f), "the error popup was never shown");
+        }
+
+        [Fact]
+        public void ACardSetToAResearchThePlayerDoesNotOwnShowsLevelZero()
+        {
+            using GameHost host = Market();
+            var dynamicModel = host.Container.Resolve<MarketGameDynamicModel>("localplayer");
+            dynamicModel.premiumResearches["SHOP_SPEED_FRUIT"] = new PremiumResearchDynamicModel { templateId = "SHOP_SPEED_FRUIT", level = 2 };
+            EpicResearchWidget card = host.Find<ShopPart.ShopScreen>().cards["MONEY_VAN_INAPP"];
+            card.SetResearch("SHOP_SPEED_FRUIT");
+            card.RefreshVisuals();
+            Assert.Equal("2", Text(card, "_levelValueLabel"));
+            // Reused for another research: it kept the owned level 2.
+            card.SetResearch("MONEY_VAN_INAPP");
+            card.RefreshVisuals();
+            Assert.Equal("0", Text(card, "_levelValueLabel"));
         }
 
         [Fact]

@@ -44,6 +44,7 @@ namespace Zaltanix.IdleMarket
         [Inject] private PathFindingSystem _pathFindingSystem;
         [Inject] private UnitWalkSystem _unitWalkSystem;
         [InjectOptional] private BusBoosterSystem _busBoosterSystem;
+        [InjectOptional] private PremiumResearchController _researchController;
 
         private MarketModel _model;
         private bool _paused;
@@ -148,6 +149,9 @@ namespace Zaltanix.IdleMarket
         private void StartMarket()
         {
             MarketSystem.Init(_model);
+            // The player's premium researches write their multipliers before the market runs.
+            _researchController?.Initialize();
+            _researchController?.RefreshAll();
             MarketSystem.RefreshGeneratorControllers();
             MarketSystem.RefreshMarketVisuals();
             _peopleSystem.Init();

@@ -78,8 +78,8 @@ namespace Zaltanix.IdleMarket.UI.Widgets
         /// </summary>
         public void SetResearch(string id)
         {
-            // When the id is not owned, _dynamicModel is left as it was, not cleared. A card
-            // reused for a different research can therefore keep an earlier owned level.
+            // When the id is not owned, _dynamicModel is cleared, so a card reused for a different
+            // research does not keep an earlier owned level.
             if (_marketGameDynamicModel.premiumResearches.ContainsKey(id))
             {
                 _dynamicModel = _marketGameDynamicModel.premiumResearches[id];
@@ -87,6 +87,7 @@ namespace Zaltanix.IdleMarket.UI.Widgets
             }
             else
             {
+                _dynamicModel = null;
                 SetStaticModel(id);
             }
         }
@@ -391,13 +392,13 @@ namespace Zaltanix.IdleMarket.UI.Widgets
             NativeInApp nativeInApp = null;
             string priceString;
 
-            if (_nativeInAppSystem.nativeInApps.TryGetValue(_staticModel.in_app, out nativeInApp))
+            InAppStaticModel inApp = _marketGameStaticModel.GetInApp(_staticModel.in_app);
+            if (inApp != null && _nativeInAppSystem.nativeInApps.TryGetValue(inApp.sku, out nativeInApp))
             {
                 priceString = nativeInApp.priceValue != 0 ? nativeInApp.price : Language.Get("UI_SHOP_FREE", "UI");
             }
             else
             {
-                InAppStaticModel inApp = _marketGameStaticModel.GetInApp(_staticModel.in_app);
                 priceString = (inApp != null && inApp.pseudoprice != 0) ? inApp.pseudoprice.ToString() : Language.Get("UI_SHOP_FREE", "UI");
             }
 

@@ -5,7 +5,8 @@ using Zenject;
 namespace zaltanix.coreserver.calls.inapp
 {
     /// <summary>
-    /// Sends a store purchase and its receipt; the reply's tid is the server's transaction id.
+    /// Sends a store purchase and its receipt; the reply's tid is the server's transaction id, its
+    /// player the resources the purchase granted.
     /// </summary>
     public class CallInApp : CallSessionBinded
     {
@@ -19,6 +20,8 @@ namespace zaltanix.coreserver.calls.inapp
         [JsonIgnore] public string PackName { set => AddParameter("packName", value); }
 
         public string tid;
+        /// <summary>The reply's player: the resources the purchase granted.</summary>
+        [Inject(Id = "localplayer")] public zaltanix.corebase.user.UserModel player;
 
         [Inject]
         public virtual void OnInject()

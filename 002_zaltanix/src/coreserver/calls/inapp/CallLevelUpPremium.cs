@@ -12,6 +12,10 @@ namespace zaltanix.coreserver.calls.inapp
         [JsonIgnore] public string templateId { set => AddParameter("templateId", value); }
         [JsonIgnore] public int time { set => AddParameter("time", value); }
 
+        /// <summary>The reply's data (the research's new level) and player (the premium resource left).</summary>
+        [Inject(Id = "localplayer")] public zaltanix.corebase.IGameDynamicModel data;
+        [Inject(Id = "localplayer")] public zaltanix.corebase.user.UserModel player;
+
         [Inject]
         public void OnInject()
         {
