@@ -20,12 +20,20 @@ namespace Player
     /// The market's purchase widgets and the review prompt: the shop's in-app tile (the game
     /// data's first in-app, its buy button), one epic card per premium research of the game data
     /// (its upgrade button, its price in gems), the premium research controller the cards and the
-    /// market apply researches with, and the review system listening to shop builds.
+    /// market apply researches with, the review system listening to shop builds, the market's
+    /// analytics and local notifications, and the boot's app-launch tracking.
     /// </summary>
     public class ShopPart : HostPart
     {
         /// <summary>After the market part: the scene's systems are bound.</summary>
         public override int Order { get { return 400; } }
+
+        /// <summary>Tags analytics with the logged-in user and counts the resources once a day.</summary>
+        public override void AddBootTasks(List<TaskSpec> tasks)
+        {
+            if (Host.Container.HasBinding<zaltanix.corebase.user.UserController>())
+                tasks.Add(new TaskSpec("TaskTrackAppLaunch", typeof(Zaltanix.Core.Analytics.TaskTrackAppLaunch), "TaskLoginOrRegister"));
+        }
 
         public override void BuildMarketScene(Transform root, DiContainer container)
         {
@@ -38,6 +46,10 @@ namespace Player
             // Plain classes the scene's objects inject (nothing in the scene holds them).
             container.Bind<PremiumResearchController>().AsSingle();
             container.Bind<ReviewSystem>().AsSingle().NonLazy();
+            container.Bind<Zaltanix.IdleMarket.Market.MarketAnalytics>().AsSingle();
+
+            // Schedules the market's local notifications when the game goes to the background.
+            Child(root, "MarketLocalNotificationGenerator").gameObject.AddComponent<Zaltanix.IdleMarket.LocalNotification.MarketLocalNotificationGenerator>();
             // The epic cards resolve a new level-up call from the scene for each purchase.
             container.Bind<zaltanix.coreserver.calls.inapp.CallLevelUpPremium>().AsTransient();
 

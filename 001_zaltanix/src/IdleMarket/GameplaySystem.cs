@@ -45,6 +45,7 @@ namespace Zaltanix.IdleMarket
         [Inject] private UnitWalkSystem _unitWalkSystem;
         [InjectOptional] private BusBoosterSystem _busBoosterSystem;
         [InjectOptional] private PremiumResearchController _researchController;
+        [InjectOptional] private MarketAnalytics _marketAnalytics;
 
         private MarketModel _model;
         private bool _paused;
@@ -77,6 +78,8 @@ namespace Zaltanix.IdleMarket
         private void Start()
         {
             _saveSystem.Gameplay = this;
+            // The market's analytics hear the new market, its start and what follows.
+            _marketAnalytics?.SubscribeToEvents();
             _model = _saveSystem.LoadedSave != null ? LoadModel(_saveSystem.LoadedSave) : NewModel();
             StartMarket();
             _messageBus.Subscribe<MarketEvolvedEvent>(OnMarketEvolved);
@@ -85,6 +88,7 @@ namespace Zaltanix.IdleMarket
         private void OnDestroy()
         {
             _messageBus.UnSubscribe<MarketEvolvedEvent>(OnMarketEvolved);
+            _marketAnalytics?.UnSubscribeToEvents();
         }
 
         /// <summary>
