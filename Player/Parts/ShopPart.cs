@@ -21,7 +21,8 @@ namespace Player
     /// data's first in-app, its buy button), one epic card per premium research of the game data
     /// (its upgrade button, its price in gems), the premium research controller the cards and the
     /// market apply researches with, the review system listening to shop builds, the market's
-    /// analytics and local notifications, and the boot's app-launch tracking.
+    /// analytics and local notifications, the cross-promotion widgets, and the boot's app-launch
+    /// tracking.
     /// </summary>
     public class ShopPart : HostPart
     {
@@ -56,6 +57,23 @@ namespace Player
             var shop = Child(root, "Shop");
             ShopScreen screen = shop.gameObject.AddComponent<ShopScreen>();
 
+            // The cross-promotion: its system, and the screen's widgets with their controller; a
+            // widget's button opens the promoted game's store page.
+            container.BindInstance(Child(root, "ZensabexSystem").gameObject.AddComponent<Zaltanix.Zensabex.ZensabexSystem>());
+            container.Bind<Zaltanix.Zensabex.CallZensabexRegisterImpression>().AsTransient();
+            container.Bind<Zaltanix.Zensabex.CallZensabexRegisterClick>().AsTransient();
+            var promotion = Child(shop, "ZensabexWidgets");
+            screen.zensabex = promotion.gameObject.AddComponent<Zaltanix.Zensabex.ZensabexWidgetsController>();
+            screen.zensabex.widgets = new List<Zaltanix.Zensabex.ZensabexWidget>();
+            for (int i = 0; i < 2; i++)
+            {
+                var widgetObject = Child(promotion, "ZensabexWidget" + i);
+                var promoted = widgetObject.gameObject.AddComponent<Zaltanix.Zensabex.ZensabexWidget>();
+                Fill(promoted, "ZensabexWidget" + i);
+                Child(widgetObject, "ZensabexWidget" + i + "Button").gameObject.AddComponent<Button>().onClick.AddListener(promoted.OnWidgetClick);
+                screen.zensabex.widgets.Add(promoted);
+            }
+
             var tile = Child(shop, "ShopInAppWidget");
             ShopInAppWidget widget = tile.gameObject.AddComponent<ShopInAppWidget>();
             widget.Content = tile.gameObject.AddComponent<CanvasGroup>();
@@ -86,12 +104,13 @@ namespace Player
         }
 
         /// <summary>
-        /// The shop screen of the scene: once the market runs it shows its in-app tile and its
-        /// epic cards, and refreshes every card after a card's purchase (the epic menu's part).
+        /// The shop screen of the scene: once the market runs it shows its in-app tile, its
+        /// cross-promotion widgets and its epic cards, and refreshes every card after a card's purchase (the epic menu's part).
         /// </summary>
         public class ShopScreen : MonoBehaviour
         {
             public ShopInAppWidget tile;
+            public Zaltanix.Zensabex.ZensabexWidgetsController zensabex;
             public InAppStaticModel inApp;
             public readonly Dictionary<string, EpicResearchWidget> cards = new Dictionary<string, EpicResearchWidget>();
             private bool _shown;
@@ -109,6 +128,8 @@ namespace Player
                     tile.SetInApp(inApp);
                     tile.Refresh();
                 }
+                zensabex.Initialize();
+                zensabex.EnableZensabex();
                 foreach (KeyValuePair<string, EpicResearchWidget> card in cards)
                 {
                     card.Value.SetPurchaseCallback(RefreshCards);

@@ -105,6 +105,7 @@ namespace GameServer
             AddSocialHandlers();
             AddInventoryHandlers();
             AddPurchaseHandlers();
+            AddPromotionHandlers();
             // The bundles the game ships (Resources/Bundles/NAME.json beside the program).
             string bundles = Path.Combine(AppContext.BaseDirectory, "Resources", "Bundles");
             if (Directory.Exists(bundles))
@@ -215,6 +216,8 @@ namespace GameServer
                     _bundles.TryGetValue(path.Substring("Bundles/".Length), out content);
             }
             byte[] bytes = Encoding.UTF8.GetBytes(content ?? "");
+            if (path.StartsWith("Media/") && _media.TryGetValue(path.Substring("Media/".Length), out byte[] media))
+                (content, bytes) = ("", media);
             context.Response.StatusCode = content == null ? 404 : 200;
             context.Response.ContentType = "application/json";
             context.Response.ContentLength64 = bytes.Length;
@@ -245,6 +248,8 @@ namespace GameServer
                 ["quests"] = JObject.Parse("{\"quest1\":{\"id\":\"quest1\",\"template_id\":\"Q_BUILD_FRUIT\",\"progress\":[0],\"visual_progress\":[\"\"],\"goal_start_amount\":[0],\"goal_completed\":[false]},"
                     + "\"quest2\":{\"id\":\"quest2\",\"template_id\":\"Q_REACH_MONEY\",\"progress\":[0],\"visual_progress\":[\"\"],\"goal_start_amount\":[0],\"goal_completed\":[false]}}"),
                 ["playerChests"] = JObject.Parse("{\"chest1\":{\"id\":\"chest1\",\"templateId\":\"wood\"}}"),
+                // ... and is offered the cross-promotion's campaigns.
+                ["zensabex"] = NewPlayerCampaigns(),
             };
             _users[user.Id] = user;
             return NewSession(user);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using LocalNotifications;
 using Player;
@@ -50,6 +51,25 @@ namespace Game.Tests
             Assert.Equal(host.Container.Resolve<zaltanix.corebase.GameSettings>().APP_NAME, manager.title);
             Application.SendPause(false);
             Assert.Empty(LocalNotificationService.Scheduled);
+        }
+    
+        [Fact]
+        public void ThePromotedGamesWidgetRegistersItsImpressionAndItsClickWithTheServer()
+        {
+            var server = ServerPart.LocalServer;
+            server.Impressions.Remove("SUPERMARKET_2");
+            server.Clicks.Remove("SUPERMARKET_2");
+            using GameHost host = Market(out _);
+            host.Wait(0.1f);
+            // The new player's one campaign fills the first widget, which plays its video.
+            var widgets = host.Find<Zaltanix.Zensabex.ZensabexWidgetsController>().widgets;
+            Assert.True(widgets[0].gameObject.activeSelf && widgets[0].IsShowingVideo && widgets[0].HasRequiredVisuals);
+            Assert.False(widgets[1].gameObject.activeSelf);
+            Assert.True(host.WaitUntil(() => server.Impressions.GetValueOrDefault("SUPERMARKET_2") == 1, 5f), "no impression");
+
+            Assert.True(host.Click("ZensabexWidget0Button"));
+            Assert.True(host.WaitUntil(() => server.Clicks.GetValueOrDefault("SUPERMARKET_2") == 1, 5f), "no click");
+            Assert.Contains("market://details?id=supermarket2", Application.openedUrls);
         }
     }
 }

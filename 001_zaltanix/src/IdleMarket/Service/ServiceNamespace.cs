@@ -1,0 +1,4 @@
+// Namespace that ZensabexSystem imports; it uses nothing from it.
+namespace Zaltanix.IdleMarket.Service
+{
+}
