@@ -88,6 +88,30 @@ namespace Player
             }
             screen.tile = widget;
 
+            // The sale corner: the button of the player's sale and the sale's menu (hidden until
+            // the button opens it).
+            var saleButtonObject = Child(shop, "SaleButton");
+            screen.saleButton = saleButtonObject.gameObject.AddComponent<SaleButton>();
+            Fill(screen.saleButton, "SaleButton");
+            screen.saleButton.onClick.AddListener(screen.ShowSale);
+            saleButtonObject.gameObject.SetActive(false);
+            var saleMenuObject = Child(shop, "SaleMenu");
+            saleMenuObject.gameObject.AddComponent<CanvasGroup>();
+            screen.saleMenu = saleMenuObject.gameObject.AddComponent<Zaltanix.IdleMarket.UI.SaleMenu>();
+            Fill(screen.saleMenu, "SaleMenu");
+            var particles = new ParticleSystem[3];
+            for (int i = 0; i < particles.Length; i++)
+                particles[i] = Child(saleMenuObject, "SaleMenuCardParticles" + i).gameObject.AddComponent<ParticleSystem>();
+            SetField(screen.saleMenu, "_cardParticles", particles);
+            var views = new EpicResearchView[2];
+            for (int i = 0; i < views.Length; i++)
+            {
+                views[i] = Child(saleMenuObject, "SaleMenuResearch" + i).gameObject.AddComponent<EpicResearchView>();
+                Fill(views[i], "SaleMenuResearch" + i);
+            }
+            SetField(screen.saleMenu, "_epicResearchViews", views);
+            saleMenuObject.gameObject.SetActive(false);
+
             foreach (string id in container.Resolve<MarketGameStaticModel>().GetResearchesTemplateIds())
             {
                 var cardObject = Child(shop, "EpicResearch_" + id);
@@ -105,12 +129,19 @@ namespace Player
 
         /// <summary>
         /// The shop screen of the scene: once the market runs it shows its in-app tile, its
-        /// cross-promotion widgets and its epic cards, and refreshes every card after a card's purchase (the epic menu's part).
+        /// cross-promotion widgets, its sale button (the player's sale; it opens the sale's menu)
+        /// and its epic cards, and refreshes every card after a card's purchase (the epic menu's part).
         /// </summary>
         public class ShopScreen : MonoBehaviour
         {
             public ShopInAppWidget tile;
             public Zaltanix.Zensabex.ZensabexWidgetsController zensabex;
+            public SaleButton saleButton;
+            public Zaltanix.IdleMarket.UI.SaleMenu saleMenu;
+            [Inject(Id = "localplayer")] private IGameDynamicModel _dynamicModel;
+            [Inject] private MarketGameStaticModel _staticModel;
+            [Inject] private Zaltanix.IdleMarket.UI.UISystem _uiSystem;
+            private Zaltanix.Core.Game.Base.Model.Sales.SaleDynamicModel _sale;
             public InAppStaticModel inApp;
             public readonly Dictionary<string, EpicResearchWidget> cards = new Dictionary<string, EpicResearchWidget>();
             private bool _shown;
@@ -118,7 +149,10 @@ namespace Player
             private void Update()
             {
                 if (_shown)
+                {
+                    RefreshSale();
                     return;
+                }
                 GameplaySystem gameplay = FindObjectOfType<GameplaySystem>();
                 if (gameplay == null || gameplay.GetMarketModel() == null)
                     return;
@@ -136,6 +170,37 @@ namespace Player
                     card.Value.SetResearch(card.Key);
                     card.Value.RefreshVisuals();
                 }
+            }
+
+            /// <summary>The button shows the player's first sale the static data describes, and its time left.</summary>
+            private void RefreshSale()
+            {
+                Zaltanix.Core.Game.Base.Model.Sales.SaleDynamicModel sale = null;
+                foreach (string id in _dynamicModel.Sales)
+                {
+                    sale = _dynamicModel.GetSale(id);
+                    if (sale != null && _staticModel.GetSaleInfo(sale.id) != null)
+                        break;
+                    sale = null;
+                }
+                if (sale != _sale)
+                {
+                    _sale = sale;
+                    saleButton.gameObject.SetActive(sale != null);
+                    if (sale != null)
+                        saleButton.SetSale(sale, _staticModel.GetSaleInfo(sale.id));
+                }
+                if (_sale != null && saleButton.gameObject.activeSelf)
+                    saleButton.RefreshTimer();
+            }
+
+            /// <summary>The sale button opens the sale's menu.</summary>
+            public void ShowSale()
+            {
+                if (_sale == null)
+                    return;
+                saleMenu.SetSale(_sale);
+                _uiSystem.ShowMenu(saleMenu);
             }
 
             public void RefreshCards()

@@ -140,5 +140,27 @@ namespace Game.Tests
             Assert.True(finished);
             Assert.Equal(3, review.AskCount);
         }
+    
+
+        [Fact]
+        public void TheSaleButtonOpensTheSalesMenuWhosePurchaseTheStoreDeclinesWithTheError()
+        {
+            using GameHost host = Market();
+            var dynamicModel = host.Container.Resolve<zaltanix.corebase.IGameDynamicModel>("localplayer");
+            int now = host.Container.Resolve<zaltanix.coreserver.controllers.ServerTimeController>().GetServerTimestamp();
+            dynamicModel.SetSale("SALE_1", new Zaltanix.Core.Game.Base.Model.Sales.SaleDynamicModel { id = "SALE_1", in_app = "GEMS_1", end_time = now + 3600 });
+            host.Container.Resolve<zaltanix.inapp.ISalesSystem>().RefreshWarehouses();
+            host.Wait(0.1f);
+            Assert.True(host.Click("SaleButton"));
+            var menu = host.Find<Zaltanix.IdleMarket.UI.SaleMenu>();
+            Assert.True(host.WaitUntil(() => menu.IsVisible, 2f));
+            Assert.Equal("+100 " + Language.Get("gems", "RESOURCES"), Text(menu, "_gemsLabel"));
+            Assert.Equal("x1", Text(host.Find<EpicResearchView>(), "_amountLabel"));
+
+            host.Click("SaleMenu_buyButton");
+            Assert.Contains("gems_1", UnityEngine.Purchasing.Store.purchasesAsked);
+            Assert.True(host.WaitUntil(() => Label(host).TitleKey == "ERROR_TITLE" && Label(host).gameObject.activeSelf, 5f), "the error popup was never shown");
+            Assert.NotNull(dynamicModel.GetSale("SALE_1"));
+        }
     }
 }

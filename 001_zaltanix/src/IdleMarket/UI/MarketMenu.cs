@@ -92,6 +92,27 @@ namespace Zaltanix.IdleMarket.UI
             return sequence;
         }
 
+        /// <summary>Refreshes what a shown menu displays (its countdowns), once a second.</summary>
+        protected virtual void Refresh()
+        {
+        }
+
+        private float _refreshElapsed;
+
+        private void Update()
+        {
+            if (!IsVisible)
+            {
+                return;
+            }
+            _refreshElapsed += Time.deltaTime;
+            if (_refreshElapsed >= 1f)
+            {
+                _refreshElapsed = 0f;
+                Refresh();
+            }
+        }
+
         protected virtual void SubscribeToEventsInternal()
         {
         }

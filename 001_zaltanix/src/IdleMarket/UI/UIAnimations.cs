@@ -57,5 +57,30 @@ namespace Zaltanix.IdleMarket.UI
             }
             return sequence;
         }
+
+        /// <summary>How far above its place a menu's header starts its entrance (pixels).</summary>
+        private const float MenuHeaderOffset = 100f;
+
+        /// <summary>A menu's entrance: its header slides down into place while its contents fade in.</summary>
+        public static Sequence ShowMenu(CanvasGroup header, CanvasGroup[] contents, float duration)
+        {
+            Sequence sequence = ShowVerticalIn(header, duration, MenuHeaderOffset);
+            foreach (CanvasGroup content in contents)
+            {
+                sequence.Join(ShowGroupFadeIn(content, duration));
+            }
+            return sequence;
+        }
+
+        /// <summary>A menu's exit: its header slides up (back in place once hidden) while its contents fade out.</summary>
+        public static Sequence HideMenu(CanvasGroup header, CanvasGroup[] contents, float duration)
+        {
+            Sequence sequence = HideVerticalOut(header, duration, MenuHeaderOffset, true);
+            foreach (CanvasGroup content in contents)
+            {
+                sequence.Join(HideGroupFadeOut(content, duration));
+            }
+            return sequence;
+        }
     }
 }

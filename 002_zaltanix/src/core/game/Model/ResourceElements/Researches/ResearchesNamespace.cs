@@ -1,0 +1,4 @@
+// Namespace that SaleMenu imports; it uses nothing from it.
+namespace Zaltanix.Core.Game.Model.ResourceElements.Researches
+{
+}
