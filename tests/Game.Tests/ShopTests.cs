@@ -124,23 +124,34 @@ namespace Game.Tests
             Assert.Equal("0", Text(card, "_levelValueLabel"));
         }
 
+        /// <summary>An FSM whose one state runs the review action.</summary>
+        private static Zaltanix.IdleMarket.Utils.Android.AskForGooglePlayReview Ask(Zenject.DiContainer scene)
+        {
+            var ask = new Zaltanix.IdleMarket.Utils.Android.AskForGooglePlayReview();
+            scene.Inject(ask);
+            var fsm = new GameObject("ReviewFsm").AddComponent<PlayMakerFSM>();
+            fsm.Fsm.States = new[] { new HutongGames.PlayMaker.FsmState("Ask", new HutongGames.PlayMaker.FsmStateAction[] { ask }) };
+            fsm.Fsm.Start();
+            return ask;
+        }
+
         [Fact]
-        public void TheReviewIsAskedAtMostThreeTimesAndABuildWithoutThePlatformCallCountsNoAsk()
+        public void TheReviewActionAsksAtMostThreeTimesAndABuildWithoutThePlatformCallCountsNoAsk()
         {
             using GameHost host = Market();
-            var review = host.SceneContainer(GameHost.MarketSceneName).Resolve<ReviewSystem>();
-            bool finished = false;
-            review.AskForReview(() => finished = true);
+            var scene = host.SceneContainer(GameHost.MarketSceneName);
+            var review = scene.Resolve<ReviewSystem>();
+            // The tutorial's PlayMaker action asks for the review (and for one on the next shop builds).
+            var ask = Ask(scene);
+            Assert.True(review.HasToAskForReviewOnShopBuild);
             // No UNITY_ANDROID: no popup is shown and no ask is counted (it counted one).
             Assert.Equal(0, review.AskCount);
-            Assert.False(finished);
+            Assert.False(ask.Finished);
 
             PlayerPrefs.SetInt("REVIEW_ASK_COUNT", 3);
-            review.AskForReview(() => finished = true);
-            Assert.True(finished);
+            Assert.True(Ask(scene).Finished);
             Assert.Equal(3, review.AskCount);
         }
-    
 
         [Fact]
         public void TheSaleButtonOpensTheSalesMenuWhosePurchaseTheStoreDeclinesWithTheError()
