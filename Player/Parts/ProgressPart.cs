@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Zenject;
 using Zaltanix.Core.Game.Base.Warehouses;
@@ -5,13 +6,15 @@ using Zaltanix.Frameworks.Achievements.Model;
 using Zaltanix.Frameworks.Achievements.Systems;
 using Zaltanix.Frameworks.Statistics;
 using Zaltanix.Game.Warehouses;
+using Zaltanix.IdleMarket.Tasks;
 
 namespace Player
 {
     /// <summary>
     /// Progress: the server-defined statistics (StatisticsSystem over the statistics warehouse)
     /// and the platform achievements (the Android system, as the achievement installer binds it
-    /// on that platform, over the Social stand-in).
+    /// on that platform, over the Social stand-in); the market's enter task that raises the reached
+    /// evolution statistic.
     /// </summary>
     public class ProgressPart : HostPart
     {
@@ -34,6 +37,11 @@ namespace Player
             // DiAchievementSystemInstaller.InstallAndroidSystem's binding (its platform symbol is
             // not defined off the device).
             container.BindAllInterfacesAndSelf<AndroidAchievementSystem>().To<AndroidAchievementSystem>().AsSingle();
+        }
+
+        public override void AddMarketEnterTasks(List<TaskSpec> tasks)
+        {
+            tasks.Add(new TaskSpec("TaskCheckStatistics", typeof(TaskCheckStatistics)));
         }
 
         public override void AddProjectInstallers(ProjectContext context, Transform project)

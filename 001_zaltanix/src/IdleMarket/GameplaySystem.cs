@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using zaltanix.coreserver.controllers;
 using Zaltanix.IdleMarket.Boosters.Bus;
+using Zaltanix.IdleMarket.Boosters.Checkouts;
 using Zaltanix.IdleMarket.Cars;
 using Zaltanix.IdleMarket.Events;
 using Zaltanix.IdleMarket.Checkout;
@@ -14,6 +15,7 @@ using Zaltanix.IdleMarket.People;
 using Zaltanix.IdleMarket.PremiumResearch;
 using Zaltanix.IdleMarket.Saves;
 using Zaltanix.IdleMarket.UI;
+using Zaltanix.IdleMarket.UI.Buttons;
 using Zaltanix.IdleMarket.VIP;
 using Zaltanix.Messaging;
 using Zaltanix.UnitWalk;
@@ -44,6 +46,10 @@ namespace Zaltanix.IdleMarket
         [Inject] private PathFindingSystem _pathFindingSystem;
         [Inject] private UnitWalkSystem _unitWalkSystem;
         [InjectOptional] private BusBoosterSystem _busBoosterSystem;
+        [InjectOptional] private CheckoutsBoosterSystem _checkoutsBoosterSystem;
+
+        /// <summary>The HUD button that shows while the bus booster's offer is open.</summary>
+        [SerializeField] private BoosterButton _busBoosterButton;
 
         private MarketModel _model;
         private bool _paused;
@@ -79,6 +85,11 @@ namespace Zaltanix.IdleMarket
             _model = _saveSystem.LoadedSave != null ? LoadModel(_saveSystem.LoadedSave) : NewModel();
             StartMarket();
             _messageBus.Subscribe<MarketEvolvedEvent>(OnMarketEvolved);
+            if (_busBoosterButton != null)
+            {
+                _busBoosterButton.Initialize();
+                _busBoosterButton.onClick.AddListener(OnBusBoosterButtonClick);
+            }
         }
 
         private void OnDestroy()
@@ -157,6 +168,47 @@ namespace Zaltanix.IdleMarket
             _pathFindingSystem.Init();
             _unitWalkSystem.Initialize(Time.time);
             _busBoosterSystem?.Init();
+            _checkoutsBoosterSystem?.Init();
+        }
+
+        /// <summary>
+        /// The boosters on their timers: the checkouts are boosted once their queues grow, the
+        /// bus's offer opens when it can (its button shows while the offer is open).
+        /// </summary>
+        private void TickBoosters(float deltaTime)
+        {
+            if (_checkoutsBoosterSystem != null)
+            {
+                _checkoutsBoosterSystem.Tick(deltaTime);
+                if (_checkoutsBoosterSystem.CanBoost)
+                {
+                    _checkoutsBoosterSystem.Boost();
+                }
+            }
+
+            if (_busBoosterSystem == null)
+            {
+                return;
+            }
+            _busBoosterSystem.Tick(deltaTime);
+            if (_busBoosterSystem.CanBecomeAvailable)
+            {
+                _busBoosterSystem.MakeAvailable();
+            }
+            if (_busBoosterButton != null)
+            {
+                if (_busBoosterSystem.IsBoosterAvailable) _busBoosterButton.Show();
+                else _busBoosterButton.Hide();
+            }
+        }
+
+        /// <summary>The bus booster's button: the popup offering a video for the bus.</summary>
+        private void OnBusBoosterButtonClick()
+        {
+            if (_busBoosterSystem.IsBoosterAvailable)
+            {
+                UiSystem?.Popups.ShowWatchVideoForBusBoosterPopup();
+            }
         }
 
         private void Update()
@@ -182,7 +234,7 @@ namespace Zaltanix.IdleMarket
             _carSystem.ProcessDeletedCars();
             MoneyVanSystem.Tick(deltaTime);
             _vipSystem.Tick(deltaTime);
-            _busBoosterSystem?.Tick(deltaTime);
+            TickBoosters(deltaTime);
             _unitWalkSystem.StartJob(deltaTime);
             _unitWalkSystem.EndJob();
         }

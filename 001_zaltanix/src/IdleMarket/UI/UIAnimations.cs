@@ -57,5 +57,38 @@ namespace Zaltanix.IdleMarket.UI
             }
             return sequence;
         }
+
+        /// <summary>Fades the group in while it slides from offset (pixels left/right) to its place.</summary>
+        public static Sequence ShowHorizontalIn(CanvasGroup group, float duration, float offset)
+        {
+            Sequence sequence = ShowGroupFadeIn(group, duration);
+            var rect = group.transform as RectTransform;
+            if (rect != null)
+            {
+                Vector2 end = rect.anchoredPosition;
+                Vector2 start = end + new Vector2(offset, 0);
+                rect.anchoredPosition = start;
+                sequence.Join(DOTween.To(t => rect.anchoredPosition = Vector2.Lerp(start, end, t), duration));
+            }
+            return sequence;
+        }
+
+        /// <summary>Fades the group out while it slides sideways by offset; resetPosition puts it back once hidden.</summary>
+        public static Sequence HideHorizontalOut(CanvasGroup group, float duration, float offset, bool resetPosition)
+        {
+            Sequence sequence = HideGroupFadeOut(group, duration);
+            var rect = group.transform as RectTransform;
+            if (rect != null)
+            {
+                Vector2 start = rect.anchoredPosition;
+                Vector2 end = start + new Vector2(offset, 0);
+                sequence.Join(DOTween.To(t => rect.anchoredPosition = Vector2.Lerp(start, end, t), duration));
+                if (resetPosition)
+                {
+                    sequence.AppendCallback(() => rect.anchoredPosition = start);
+                }
+            }
+            return sequence;
+        }
     }
 }
