@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Zenject;
+using Zaltanix.Core.Game.Authentication;
 using Zaltanix.Core.Game.Base.Warehouses;
 using Zaltanix.Frameworks.Achievements.Model;
 using Zaltanix.Frameworks.Achievements.Systems;
@@ -37,6 +38,13 @@ namespace Player
             // DiAchievementSystemInstaller.InstallAndroidSystem's binding (its platform symbol is
             // not defined off the device).
             container.BindAllInterfacesAndSelf<AndroidAchievementSystem>().To<AndroidAchievementSystem>().AsSingle();
+            // On Android the boot's TaskAuthenticate signs in through Google Play (the Social
+            // platform the achievements are reported to); elsewhere the editor's sign-in stays.
+            if (Application.platform == RuntimePlatform.Android)
+            {
+                container.Unbind<IAuthenticationSystem>();
+                container.Bind<IAuthenticationSystem>().To<AndroidAuthenticationSystem>().AsSingle();
+            }
         }
 
         public override void AddMarketEnterTasks(List<TaskSpec> tasks)

@@ -73,12 +73,15 @@ namespace DG.Tweening
     public static partial class DOTween
     {
         internal static readonly List<Tween> active = new List<Tween>();
+        private static bool _hooked;
 
         internal static T Start<T>(T tween) where T : Tween
         {
-            // Hooked again after the engine loop is reset (a new game clears its frame hooks).
-            EngineLoop.BeforeUpdate -= Update;
-            EngineLoop.BeforeUpdate += Update;
+            if (!_hooked)
+            {
+                _hooked = true;
+                EngineLoop.BeforeUpdate += Update;
+            }
             active.Add(tween);
             return tween;
         }

@@ -9,6 +9,9 @@ using Zaltanix.Core.Game.Base.Model.Statistics;
 using Zaltanix.Frameworks.Achievements.Events;
 using Zaltanix.Frameworks.Achievements.Systems;
 using Zaltanix.Frameworks.Statistics;
+using Zaltanix.IdleMarket;
+using Zaltanix.IdleMarket.Market;
+using Zaltanix.IdleMarket.Quests;
 using Zaltanix.Messaging;
 
 namespace Game.Tests
@@ -47,6 +50,40 @@ namespace Game.Tests
 
             Assert.True(achievements.IsUnlocked("EVOLUTION_1"));
             Assert.Equal(new[] { "EVOLUTION_1" }, unlocked);
+        }
+
+        [Fact]
+        public void MarketEventsMoveItsStatistics()
+        {
+            using GameHost host = GameHost.Start();
+            Assert.True(host.WaitUntil(() => host.MarketEntered, 30f), "the boot never reached the market");
+            MarketSystem market = host.Find<GameplaySystem>().MarketSystem;
+            // The market's enter task wrote the evolution reached.
+            Assert.Equal(market.GetModel().evolution, market.GetStatistic("REACH_EVOLUTION", -1));
+
+            market.GetModel().money = 1e9;
+            market.LevelUpGenerator("FRUIT");
+            market.LevelUpGenerator("FRUIT");
+            Assert.Equal(1, market.GetStatistic(QuestConstants.GetBuildStatistic("FRUIT"), 0));
+            Assert.Equal(2, market.GetStatistic(QuestConstants.GetReachLevelStatistic("FRUIT"), 0));
+        }
+
+        [Fact]
+        public void AchievementUnlocksWhenTheMarketBuildsAShopForThePlayerSignedInAtBoot()
+        {
+            using GameHost host = GameHost.Start(new HostOptions { Platform = RuntimePlatform.Android });
+            Assert.True(host.WaitUntil(() => host.MarketEntered, 30f), "the boot never reached the market");
+            Assert.True(Social.Active.localUser.authenticated);
+            var unlocked = new List<string>();
+            host.Container.Resolve<IMessageBus>().Subscribe<AchievementUnlockedEvent>(e => unlocked.Add(((AchievementUnlockedEvent)e).Id));
+            MarketSystem market = host.Find<GameplaySystem>().MarketSystem;
+
+            market.GetModel().money = 1e9;
+            market.LevelUpGenerator("FRUIT");
+            market.LevelUpGenerator("FRUIT");
+
+            Assert.Equal(new[] { "FRUIT" }, unlocked);
+            Assert.True(host.Container.Resolve<IAchievementSystem>().IsUnlocked("FRUIT"));
         }
     }
 }
