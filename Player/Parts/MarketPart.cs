@@ -180,7 +180,7 @@ namespace Player
 
             var mainMenu = Child(ui, "MainMenu");
             mainMenu.gameObject.AddComponent<CanvasGroup>();
-            SetField(uiSystem, "_mainMenu", mainMenu.gameObject.AddComponent<MarketMenu>());
+            SetField(uiSystem, "_mainMenu", mainMenu.gameObject.AddComponent<MainMenu>());
 
             var welcome = Child(ui, "WelcomeBackMenu");
             welcome.gameObject.AddComponent<CanvasGroup>().alpha = 0;

@@ -46,6 +46,7 @@ namespace Zaltanix.IdleMarket.UI
             }
 
             gameObject.SetActive(true);
+            GetFocus();
             Sequence sequence = DOTween.Sequence();
             sequence.SetId("UI");
             sequence.AppendCallback(() => CanvasGroup.blocksRaycasts = false);
@@ -70,6 +71,11 @@ namespace Zaltanix.IdleMarket.UI
         {
             UnSubscribeToEventsInternal();
             IsInitialized = false;
+        }
+
+        /// <summary>The menu comes on screen: it fills itself with the current data.</summary>
+        public virtual void GetFocus()
+        {
         }
 
         protected virtual void InitializeInternal()

@@ -44,6 +44,7 @@ namespace Zaltanix.IdleMarket.UI
 
         #region Private variables
         private Sequence _backgroundSequence;
+        private readonly System.Collections.Generic.Queue<System.Collections.Generic.KeyValuePair<MarketPopup, float>> _pendingPopups = new System.Collections.Generic.Queue<System.Collections.Generic.KeyValuePair<MarketPopup, float>>();
         #endregion
 
         #region Public methods
@@ -206,14 +207,14 @@ namespace Zaltanix.IdleMarket.UI
         } // HideBackground()
         private void ShowPopup(MarketPopup popup, float duration)
         {
-            // Only one popup may be open; a second request is logged and dropped, not queued.
-            if (HasPopupVisible)
+            // A null popup or one already showing is ignored silently.
+            if (popup == null || popup.IsVisible || popup == CurrentPopup) return;
+            // Only one popup may be open; a second request waits until the current one hides.
+            if (CurrentPopup != null)
             {
-                Debug.LogError("There is already a popup visible. Close the current one before opening a new one.");
+                _pendingPopups.Enqueue(new System.Collections.Generic.KeyValuePair<MarketPopup, float>(popup, duration));
                 return;
             }
-            // A null popup or one already showing is ignored silently.
-            if (popup == null || popup.IsVisible) return;
 
             Debug.Log($"#Popups# Showing popup {popup}");
 
@@ -263,6 +264,11 @@ namespace Zaltanix.IdleMarket.UI
             // Cleared immediately, so another popup may open while this one is still animating
             // out.
             CurrentPopup = null;
+            if (_pendingPopups.Count > 0)
+            {
+                var next = _pendingPopups.Dequeue();
+                ShowPopup(next.Key, next.Value);
+            }
         } // HidePopup()
 
         /// <summary>

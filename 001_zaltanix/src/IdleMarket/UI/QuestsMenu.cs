@@ -145,12 +145,8 @@ namespace Zaltanix.IdleMarket.UI
                 }
                 else if (rewardResource == "gold")
                 {
-                    double moneyAmount = model.reward_amount[0];
-                    // Gold is added straight to the market model's money. The gems branch only
-                    // triggers effects here.
-                    _marketSystem.GetModel().money += moneyAmount;
+                    // QuestController.Claim pays the gold prize; the menu only shows the effect.
                     UiSystem.Effects.ShowMoneyExplosion();
-                    UiSystem.Effects.AddMoneyAnimated(moneyAmount, Vector2.zero);
                 }
             }
             // After a claim the controller's current quest has changed, so the model is fetched

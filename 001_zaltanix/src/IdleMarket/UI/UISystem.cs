@@ -14,7 +14,7 @@ namespace Zaltanix.IdleMarket.UI
     {
         [SerializeField] private PopupsSystem _popups;
         [SerializeField] private UiEffectsSystem _effects;
-        [SerializeField] private MarketMenu _mainMenu;
+        [SerializeField] private MainMenu _mainMenu;
         [SerializeField] private WelcomeBackMenu _welcomeBackMenu;
         [SerializeField] private CameraMovementController _worldCameraMovement;
 
@@ -27,7 +27,13 @@ namespace Zaltanix.IdleMarket.UI
         public bool HasMenuVisible => _currentMenu != null && _currentMenu.IsVisible;
         public bool HasPopupVisible => _popups != null && _popups.HasPopupVisible;
 
-        public MarketMenu GetMainMenu()
+        /// <summary>The popups start hidden, over no background.</summary>
+        private void Start()
+        {
+            _popups?.Initialize();
+        }
+
+        public MainMenu GetMainMenu()
         {
             return _mainMenu;
         }
@@ -45,9 +51,9 @@ namespace Zaltanix.IdleMarket.UI
             });
         }
 
-        public void HideMainMenu()
+        public void HideMainMenu(float duration = 0.2f)
         {
-            _mainMenu?.Hide();
+            _mainMenu?.Hide(duration);
         }
 
         /// <summary>The main menu stays on screen but takes no input.</summary>

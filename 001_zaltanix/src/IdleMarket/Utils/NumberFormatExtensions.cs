@@ -32,6 +32,12 @@ namespace Zaltanix.IdleMarket.Utils
             return number + unit;
         }
 
+        /// <summary>An integer with its thousands separated by dots: 1234567 as "1.234.567".</summary>
+        public static string ToDotSeparated(this int value)
+        {
+            return value.ToString("#,0", System.Globalization.CultureInfo.InvariantCulture).Replace(',', '.');
+        }
+
         /// <summary>Seconds as "1h 05m", "4m 02s" or "12s".</summary>
         public static string ToShortReadableTime(this float seconds)
         {

@@ -60,8 +60,8 @@ namespace Zaltanix.IdleMarket.UI.Widgets
             // fades in. Each step runs after the previous one, so the fade follows the move.
             Sequence seq = DOTween.Sequence();
             seq.SetId("UI");
-            seq.Append(rectTransform.DOAnchorPosY(0,0));
-            seq.Append(canvasGroup.DOFade(POSITION_Y - OFFSET_Y, 0));
+            seq.Append(rectTransform.DOAnchorPosY(POSITION_Y - OFFSET_Y, 0));
+            seq.Append(canvasGroup.DOFade(0, 0));
             seq.AppendInterval(0.05f);
             seq.Append(rectTransform.DOAnchorPosY(POSITION_Y, DURATION));
             seq.Append(canvasGroup.DOFade(1, DURATION));
