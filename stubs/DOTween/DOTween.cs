@@ -74,14 +74,17 @@ namespace DG.Tweening
     {
         internal static readonly List<Tween> active = new List<Tween>();
         private static bool _hooked;
+        private static float _hookTime;
 
         internal static T Start<T>(T tween) where T : Tween
         {
-            if (!_hooked)
-            {
-                _hooked = true;
-                EngineLoop.BeforeUpdate += Update;
-            }
+            // A new run of the engine (its clock back to an earlier time) drops the hooks and the
+            // objects of the run before: the tweens of that run go with them.
+            if (_hooked && Time.time < _hookTime) active.Clear();
+            _hooked = true;
+            _hookTime = Time.time;
+            EngineLoop.BeforeUpdate -= Update;
+            EngineLoop.BeforeUpdate += Update;
             active.Add(tween);
             return tween;
         }
