@@ -239,8 +239,8 @@ namespace Player
             SetField(parking.gameObject.AddComponent<ParkingController>(), "_view", parkingView);
             prefabs.Add(parking.gameObject);
 
-            prefabs.Add(CarPrefab(holder, "CarView").gameObject);
-            prefabs.Add(PeoplePrefab(holder, "PeopleView").gameObject);
+            prefabs.Add(CarPrefab<CarView>(holder, "CarView").gameObject);
+            prefabs.Add(PeoplePrefab<PeopleView>(holder, "PeopleView").gameObject);
 
             var feedback = Child(holder, "MoneyFeedback");
             SetField(feedback.gameObject.AddComponent<MoneyFeedback>(), "_label", Child(feedback, "MoneyFeedbackLabel").gameObject.AddComponent<TextMeshPro>());
@@ -251,10 +251,10 @@ namespace Player
 
         /// <summary>A car: its view and movement (spline, walk controller with a seeker), and the
         /// animated body whose park-in and park-out clips end with the binder's events.</summary>
-        private static CarView CarPrefab(Transform holder, string name)
+        internal static T CarPrefab<T>(Transform holder, string name) where T : CarView
         {
             var car = Child(holder, name);
-            CarView view = car.gameObject.AddComponent<CarView>();
+            T view = car.gameObject.AddComponent<T>();
             CarMovementView movement = car.gameObject.AddComponent<CarMovementView>();
             SetField(view, "_movementView", movement);
             SetField(movement, "_movable", car.gameObject.AddComponent<Zaltanix.IdleMarket.Behaviours.SplineMovable>());
@@ -277,10 +277,10 @@ namespace Player
 
         /// <summary>A customer: the view, the walking man (walk controller with a seeker, idle and
         /// walk clips, a mesh) and the pay effects.</summary>
-        private static PeopleView PeoplePrefab(Transform holder, string name)
+        internal static T PeoplePrefab<T>(Transform holder, string name) where T : PeopleView
         {
             var person = Child(holder, name);
-            PeopleView view = person.gameObject.AddComponent<PeopleView>();
+            T view = person.gameObject.AddComponent<T>();
             var manObject = Child(person, "Man");
             Man man = manObject.gameObject.AddComponent<Man>();
             UnitWalkController walk = manObject.gameObject.AddComponent<UnitWalkController>();

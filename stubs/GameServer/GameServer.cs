@@ -97,13 +97,14 @@ namespace GameServer
                 "Inventory/CraftItem", "Inventory/Move", "Inventory/Swap", "Inventory/Remove", "Inventory/ImproveItem",
                 "InBox/Refresh", "InBox/Claim", "InBox/Delete", "Progress/Set", "Quests/Refresh",
                 "Ranking/Refresh", "User/CheckLink", "User/UpdateLink", "User/ConvertResource", "User/UpdateToken",
-                "User/DroneClaim", "User/DroneKill", "Zensabex/RegisterClick", "Zensabex/RegisterClickInstall",
+                "Zensabex/RegisterClick", "Zensabex/RegisterClickInstall",
                 "Zensabex/RegisterImpression", "Clan/CreateClan", "Clan/FindClan", "Clan/FindSuggestions",
                 "Clan/GetClanInfo", "Clan/JoinClan", "Clan/KickPlayer", "Clan/LeaveClan", "Clan/UpdateClanVisuals",
                 "CombatLog/RefreshData" })
                 _handlers[command] = Ok;
             AddSocialHandlers();
             AddInventoryHandlers();
+            AddVipHandlers();
             // The bundles the game ships (Resources/Bundles/NAME.json beside the program).
             string bundles = Path.Combine(AppContext.BaseDirectory, "Resources", "Bundles");
             if (Directory.Exists(bundles))

@@ -1,5 +1,5 @@
-// Stand-in for Unity's Animator, AnimationCurve and AnimationClip: parameters are kept; a trigger
-// or Play starts the state of that name, and when its clip ends the clip's event function is sent
+// Stand-in for Unity's Animator, AnimationCurve and AnimationClip: parameters are kept; a trigger,
+// a bool's transition or Play starts the state of that name, and when its clip ends the clip's event function is sent
 // to the animator's GameObject, as Unity raises animation events. Clips are set by the scene.
 using System;
 using System.Collections.Generic;
@@ -28,7 +28,15 @@ namespace UnityEngine
 
         public float GetFloat(string name) { return _floats.TryGetValue(name, out float v) ? v : 0f; }
 
-        public void SetBool(string name, bool value) { _bools[name] = value; }
+        /// <summary>The controller's transitions on a bool: "name=True"/"name=False" to the state entered when it changes so.</summary>
+        public Dictionary<string, string> boolTransitions = new Dictionary<string, string>();
+
+        public void SetBool(string name, bool value)
+        {
+            bool changed = GetBool(name) != value;
+            _bools[name] = value;
+            if (changed && boolTransitions.TryGetValue(name + "=" + value, out string state)) Play(state, 0, 0f);
+        }
 
         public bool GetBool(string name) { return _bools.TryGetValue(name, out bool v) && v; }
 

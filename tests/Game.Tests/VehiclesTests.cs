@@ -1,0 +1,93 @@
+using Player;
+using Xunit;
+using Zaltanix.IdleMarket;
+using Zaltanix.IdleMarket.Market;
+using Zaltanix.IdleMarket.Parking.MoneyVans;
+using Zaltanix.IdleMarket.People;
+using Zaltanix.IdleMarket.PremiumResearch;
+using Zaltanix.IdleMarket.VIP;
+using zaltanix.corebase;
+
+namespace Game.Tests
+{
+    /// <summary>Money vans and VIP cars as the Player's market scene runs them.</summary>
+    public class VehiclesTests
+    {
+        /// <summary>The market with the fruit shop built and no customers' cars.</summary>
+        private static GameHost Market(out GameplaySystem gameplay, out MarketModel model)
+        {
+            GameHost host = GameHost.Start();
+            Assert.True(host.WaitUntil(() => host.MarketEntered, 30f), "the boot never reached the market");
+            gameplay = host.Find<GameplaySystem>();
+            GameplaySystem g = gameplay;
+            Assert.True(host.WaitUntil(() => g.GetMarketModel() != null, 5f));
+            model = gameplay.GetMarketModel();
+            model.money = model.zones["FRUIT"].BuildCost;
+            Assert.True(gameplay.MarketSystem.LevelUpGenerator("FRUIT"));
+            gameplay.MarketSystem.DisableCarSpawn();
+            return host;
+        }
+
+        [Fact]
+        public void AVanComesOnItsTimerAndATapPaysProductionTimesItsMultiplier()
+        {
+            using GameHost host = Market(out GameplaySystem gameplay, out MarketModel model);
+            Assert.False(host.Click("MoneyVan0"));   // no van yet
+            Assert.True(host.WaitUntil(() => UnityEngine.GameObject.Find("MoneyVan0") != null, 200f), "no van came");
+            MoneyVanView van = UnityEngine.GameObject.Find("MoneyVan0").GetComponent<MoneyVanView>();
+            host.Click("MoneyVan0");                 // still parking in: not tappable
+            Assert.True(host.WaitUntil(() => van.IsInteractable, 5f));
+            model.money = 0;
+            double expected = model.TotalProductionPerSecond * van.model.Multiplier
+                * host.SceneContainer(GameHost.MarketSceneName).Resolve<PremiumResearchRuntimeModel>().moneyVanMultiplier;
+
+            Assert.True(host.Click("MoneyVan0"));
+            Assert.True(host.Click("MoneyVan0"));    // leaving: a second tap pays nothing
+            Assert.Equal(expected, model.money, 6);
+            Assert.True(host.WaitUntil(() => UnityEngine.GameObject.Find("MoneyVan0") == null, 5f), "the van never left");
+        }
+
+        /// <summary>The market with a video available, until a VIP car has come with its guest.</summary>
+        private static PeopleVIPController AwaitVip(GameHost host, out VIPSystem vips)
+        {
+            IronSource.Agent.SetVideoAvailable(true);
+            VIPSystem system = vips = host.SceneContainer(GameHost.MarketSceneName).Resolve<VIPSystem>();
+            Assert.True(host.WaitUntil(() => system.NewestVIPCarId != 0, 400f), "no VIP car came");
+            return system.FindPerson(system.NewestVIPClientId);
+        }
+
+        [Fact]
+        public void AVipClaimPaysCashWhenTheServerHasNoGems()
+        {
+            ServerPart.LocalServer.VipGemsPrize = 0;
+            using GameHost host = Market(out GameplaySystem gameplay, out MarketModel model);
+            Assert.Equal(0, host.SceneContainer(GameHost.MarketSceneName).Resolve<VIPSystem>().NewestVIPCarId);   // no video: no VIP
+            host.Wait(150f);
+            Assert.Equal(0, host.SceneContainer(GameHost.MarketSceneName).Resolve<VIPSystem>().NewestVIPCarId);
+            PeopleVIPController guest = AwaitVip(host, out VIPSystem vips);
+            Assert.True(host.WaitUntil(() => guest.GetModel().reward != PeopleModel.RewardType.Gems, 5f));
+            model.money = 0;
+
+            vips.ClaimCarReward(vips.NewestVIPCarId);
+            host.Wait(2f);
+            Assert.Equal(model.TotalProductionPerSecond * guest.GetModel().rewardVIPMoneyMultiplier, model.money, 6);
+        }
+
+        [Fact]
+        public void AVipClaimPaysTheGemsTheServerDrew()
+        {
+            ServerPart.LocalServer.VipGemsPrize = 7;
+            using GameHost host = Market(out GameplaySystem gameplay, out MarketModel model);
+            string userId = host.Container.Resolve<IGameStaticModel>().LocalUserId;
+            double gems = ServerPart.LocalServer.UserResource(userId, "gems");
+            PeopleVIPController guest = AwaitVip(host, out VIPSystem vips);
+            Assert.True(host.WaitUntil(() => guest.GetModel().rewardVIPGems == 7, 5f));
+            model.money = 0;
+
+            vips.ClaimCarReward(vips.NewestVIPCarId);
+            Assert.True(host.WaitUntil(() => ServerPart.LocalServer.UserResource(userId, "gems") == gems + 7, 5f));
+            host.Wait(2f);
+            Assert.Equal(0, model.money);
+        }
+    }
+}
