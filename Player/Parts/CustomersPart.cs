@@ -27,6 +27,13 @@ namespace Player
 
         public override void BuildMarketScene(Transform root, DiContainer container)
         {
+            // The scene's event system (taps over the UI are told from taps on the world); Unity
+            // makes the enabled one current.
+            if (UnityEngine.EventSystems.EventSystem.current == null)
+            {
+                UnityEngine.EventSystems.EventSystem.current = Child(root, "EventSystem").gameObject.AddComponent<UnityEngine.EventSystems.EventSystem>();
+            }
+
             MoneyVanSystem system = root.GetComponentInChildren<MoneyVanSystem>(true);
             var vans = Child(system.transform, "MoneyVans");
             var views = new MoneyVanView[Vans];

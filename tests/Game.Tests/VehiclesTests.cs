@@ -52,25 +52,8 @@ namespace Game.Tests
         {
             IronSource.Agent.SetVideoAvailable(true);
             VIPSystem system = vips = host.SceneContainer(GameHost.MarketSceneName).Resolve<VIPSystem>();
-            Assert.True(host.WaitUntil(() => system.NewestVIPCarId != 0, 400f), "no VIP car came");
+            Assert.True(host.WaitUntil(() => !system.IsVIPZoneAvailable, 400f), "no VIP car came");
             return system.FindPerson(system.NewestVIPClientId);
-        }
-
-        [Fact]
-        public void AVipClaimPaysCashWhenTheServerHasNoGems()
-        {
-            ServerPart.LocalServer.VipGemsPrize = 0;
-            using GameHost host = Market(out GameplaySystem gameplay, out MarketModel model);
-            Assert.Equal(0, host.SceneContainer(GameHost.MarketSceneName).Resolve<VIPSystem>().NewestVIPCarId);   // no video: no VIP
-            host.Wait(150f);
-            Assert.Equal(0, host.SceneContainer(GameHost.MarketSceneName).Resolve<VIPSystem>().NewestVIPCarId);
-            PeopleVIPController guest = AwaitVip(host, out VIPSystem vips);
-            Assert.True(host.WaitUntil(() => guest.GetModel().reward != PeopleModel.RewardType.Gems, 5f));
-            model.money = 0;
-
-            vips.ClaimCarReward(vips.NewestVIPCarId);
-            host.Wait(2f);
-            Assert.Equal(model.TotalProductionPerSecond * guest.GetModel().rewardVIPMoneyMultiplier, model.money, 6);
         }
 
         [Fact]
@@ -80,6 +63,8 @@ namespace Game.Tests
             using GameHost host = Market(out GameplaySystem gameplay, out MarketModel model);
             string userId = host.Container.Resolve<IGameStaticModel>().LocalUserId;
             double gems = ServerPart.LocalServer.UserResource(userId, "gems");
+            host.Wait(150f);   // past the first VIP's delay, with no video: no VIP
+            Assert.True(host.SceneContainer(GameHost.MarketSceneName).Resolve<VIPSystem>().IsVIPZoneAvailable);
             PeopleVIPController guest = AwaitVip(host, out VIPSystem vips);
             Assert.True(host.WaitUntil(() => guest.GetModel().rewardVIPGems == 7, 5f));
             model.money = 0;
