@@ -52,6 +52,25 @@ namespace Player
             prefabs.Add(MarketPart.PeoplePrefab<PeopleVIPView>(holder, "PeopleVIPView").gameObject);
             SetField(pool, "_prefabs", prefabs.ToArray());
 
+            // The parking art's queue: two places by the entry where cars wait for a slot.
+            for (int level = 0; level <= 3; level++)
+            {
+                string path = Zaltanix.IdleMarket.Utils.ResourcesUtils.GenerateParkingPrefabPath(string.Empty, level);
+                if (!Resources.registered.TryGetValue(path, out var art)) continue;
+                Resources.registered[path] = () =>
+                {
+                    var parking = (GameObject)art();
+                    var queue = Child(parking.transform, "Queue");
+                    for (int i = 0; i < 2; i++)
+                    {
+                        Transform place = Child(queue, "QueueSlot" + i);
+                        place.localPosition = new Vector3(-25 + i * 3, 0, -20);
+                        place.gameObject.AddComponent<Zaltanix.IdleMarket.Parking.ParkingQueueSlot>();
+                    }
+                    return parking;
+                };
+            }
+
             foreach (var installer in root.GetComponent<SceneContext>().ScriptableObjectInstallers.OfType<TutorialInstaller>())
             {
                 var settings = (TutorialSystem.Settings)GetField(installer, "_settings");

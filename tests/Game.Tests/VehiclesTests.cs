@@ -1,6 +1,7 @@
 using Player;
 using Xunit;
 using Zaltanix.IdleMarket;
+using Zaltanix.IdleMarket.Cars;
 using Zaltanix.IdleMarket.Market;
 using Zaltanix.IdleMarket.Parking.MoneyVans;
 using Zaltanix.IdleMarket.People;
@@ -45,6 +46,37 @@ namespace Game.Tests
             Assert.True(host.Click("MoneyVan0"));    // leaving: a second tap pays nothing
             Assert.Equal(expected, model.money, 6);
             Assert.True(host.WaitUntil(() => UnityEngine.GameObject.Find("MoneyVan0") == null, 5f), "the van never left");
+        }
+
+        [Fact]
+        public void AVanSpawnedParkedAsTheTutorialDoesCanBeTappedAtOnce()
+        {
+            using GameHost host = Market(out GameplaySystem gameplay, out MarketModel model);
+            MoneyVanView van = gameplay.MoneyVanSystem.SpawnVan();
+            van.FinishTravelToParkingSlotInstantly();
+            model.money = 0;
+
+            Assert.True(host.Click(van.name));
+            Assert.True(model.money > 0);
+        }
+
+        [Fact]
+        public void AFullParkingQueuesTheNextCarsThenLetsOneDriveBy()
+        {
+            using GameHost host = Market(out GameplaySystem gameplay, out MarketModel model);
+            MarketSystem market = gameplay.MarketSystem;
+            int free = market.parkingController.AvailableSlotsCount;
+            for (int i = 0; i < free; i++)
+            {
+                Assert.True(market.CreateNormalCarWithPeople(1).Model.HasParkingSlot);
+            }
+
+            var queued = new[] { market.CreateNormalCarWithPeople(1), market.CreateNormalCarWithPeople(1) };
+            CarController passing = market.CreateNormalCarWithPeople(1);
+            Assert.All(queued, car => Assert.Equal(CarMovementView.Phase.TravelingToParkingQueue, car.Model.TravelPhase));
+            Assert.Equal(new[] { 0, 1 }, new[] { queued[0].Model.QueueSlotIndex, queued[1].Model.QueueSlotIndex });
+            Assert.True(market.parkingController.HasCarsInQueue);
+            Assert.Equal(CarMovementView.Phase.DrivingBy, passing.Model.TravelPhase);
         }
 
         /// <summary>The market with a video available, until a VIP car has come with its guest.</summary>

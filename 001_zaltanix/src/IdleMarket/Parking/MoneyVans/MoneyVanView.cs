@@ -107,9 +107,10 @@ namespace Zaltanix.IdleMarket.Parking.MoneyVans
 
 		public void FinishTravelToParkingSlotInstantly()
 		{
-			// Jumps to the end of "ParkIn" and runs the stored callback directly. This path does
-			// not itself set IsInteractable.
+			// Jumps to the end of "ParkIn" and runs the stored callback directly; the van is parked
+			// and can be tapped.
 			_animatorBinder.Animator.Play("ParkIn", 0, 1);
+			IsInteractable = true;
 			OnParkInFinishedAction?.Invoke();
 		}
 
