@@ -116,12 +116,12 @@ namespace Player
             {
                 var cardObject = Child(shop, "EpicResearch_" + id);
                 EpicResearchWidget card = cardObject.gameObject.AddComponent<EpicResearchWidget>();
+                // The price sits on the upgrade button it governs, with the card's price label.
+                MarketButton upgrade = Child(cardObject, "EpicResearch_" + id + "_upgradeButton").gameObject.AddComponent<MarketButton>();
+                SetField(card, "_upgradeButton", upgrade);
+                SetField(card, "_priceReactive", upgrade.gameObject.AddComponent<ButtonPriceReactive>());
                 Fill(card, "EpicResearch_" + id);
-                ButtonPriceReactive price = (ButtonPriceReactive)GetField(card, "_priceReactive");
-                SetField(price, "_currency", ButtonPriceReactive.ECurrency.GEMS);
-                SetField(price, "_priceLabel", GetField(card, "_priceValueLabel"));
-                MarketButton upgrade = (MarketButton)GetField(card, "_upgradeButton");
-                SetField(price, "_button", upgrade);
+                SetField(GetField(card, "_priceReactive"), "_priceLabel", GetField(card, "_priceValueLabel"));
                 upgrade.onClick.AddListener(card.OnUpgradeButtonClick);
                 screen.cards.Add(id, card);
             }
@@ -222,13 +222,13 @@ namespace Player
 
         /// <summary>
         /// Gives each serialized field of a behaviour its object, as the scene holds them: a child
-        /// named prefix + field with the component the field asks for.
+        /// named prefix + field with the component the field asks for (fields already set are kept).
         /// </summary>
         private static void Fill(MonoBehaviour behaviour, string prefix)
         {
             foreach (FieldInfo info in behaviour.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
-                if (info.GetCustomAttribute<SerializeField>() == null)
+                if (info.GetCustomAttribute<SerializeField>() == null || info.GetValue(behaviour) as UnityEngine.Object != null)
                     continue;
                 Transform child = Child(behaviour.transform, prefix + info.Name);
                 if (info.FieldType == typeof(GameObject))

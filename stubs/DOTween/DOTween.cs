@@ -73,14 +73,16 @@ namespace DG.Tweening
     public static partial class DOTween
     {
         internal static readonly List<Tween> active = new List<Tween>();
-        private static float _lastStart;
+        private static bool _hooked;
+        private static float _hookTime;
 
         internal static T Start<T>(T tween) where T : Tween
         {
-            // A reset of the engine loop (a new run of the program) drops its subscribers and
-            // restarts the clock: hook again, and forget the tweens of the run before.
-            if (Time.time < _lastStart) active.Clear();
-            _lastStart = Time.time;
+            // A new run of the engine (its clock back to an earlier time) drops the hooks and the
+            // objects of the run before: the tweens of that run go with them.
+            if (_hooked && Time.time < _hookTime) active.Clear();
+            _hooked = true;
+            _hookTime = Time.time;
             EngineLoop.BeforeUpdate -= Update;
             EngineLoop.BeforeUpdate += Update;
             active.Add(tween);

@@ -97,7 +97,7 @@ namespace GameServer
                 "Inventory/CraftItem", "Inventory/Move", "Inventory/Swap", "Inventory/Remove", "Inventory/ImproveItem",
                 "InBox/Refresh", "InBox/Claim", "InBox/Delete", "Progress/Set", "Quests/Refresh",
                 "Ranking/Refresh", "User/CheckLink", "User/UpdateLink", "User/ConvertResource", "User/UpdateToken",
-                "User/DroneClaim", "User/DroneKill", "Zensabex/RegisterClick", "Zensabex/RegisterClickInstall",
+                "Zensabex/RegisterClick", "Zensabex/RegisterClickInstall",
                 "Zensabex/RegisterImpression", "Clan/CreateClan", "Clan/FindClan", "Clan/FindSuggestions",
                 "Clan/GetClanInfo", "Clan/JoinClan", "Clan/KickPlayer", "Clan/LeaveClan", "Clan/UpdateClanVisuals",
                 "CombatLog/RefreshData" })
@@ -106,6 +106,7 @@ namespace GameServer
             AddInventoryHandlers();
             AddPurchaseHandlers();
             AddPromotionHandlers();
+            AddVipHandlers();
             // The bundles the game ships (Resources/Bundles/NAME.json beside the program).
             string bundles = Path.Combine(AppContext.BaseDirectory, "Resources", "Bundles");
             if (Directory.Exists(bundles))

@@ -68,10 +68,13 @@ namespace Game.Tests
             Assert.True(gameplay.MarketSystem.LevelUpGenerator("FRUIT"));   // the card of a shop shows once it is built
             var dynamicModel = host.Container.Resolve<MarketGameDynamicModel>("localplayer");
 
-            // No gems: the card's button can't be pressed.
+            // No gems: the server refuses the level-up.
             host.Find<ShopPart.ShopScreen>().RefreshCards();
-            Assert.False(GameHost.FindActive("EpicResearch_SHOP_SPEED_FRUIT_upgradeButton").GetComponent<MarketButton>().interactable);
+            Assert.True(host.Click("EpicResearch_SHOP_SPEED_FRUIT_upgradeButton"));
+            Assert.True(host.WaitUntil(() => { lock (ServerPart.LocalServer.Received) return ServerPart.LocalServer.Received.Contains("InApp/LevelUpPremium"); }, 5f));
+            host.Wait(0.5f);
             Assert.Null(dynamicModel.GetPremiumResearch("SHOP_SPEED_FRUIT"));
+            Assert.Equal(0, Gems(host));
 
             UnityEngine.Purchasing.Store.nextPaidReceipt = "receipt-gems";
             host.Click("ShopInAppBuy");

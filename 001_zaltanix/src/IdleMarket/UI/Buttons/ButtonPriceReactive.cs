@@ -1,5 +1,5 @@
 using Zaltanix.IdleMarket.Market;
-using zaltanix.corebase.user;
+using Zaltanix.IdleMarket.Utils;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -8,75 +8,53 @@ using Zenject;
 namespace Zaltanix.IdleMarket.UI.Buttons
 {
     /// <summary>
-    /// A price shown on a buy button: the button can be pressed while the player holds the price
-    /// in its currency (the market's money, or the user's gems), and shows the max state once
-    /// nothing more can be bought.
+    /// The price shown on a buy button: the button it sits on takes input only while the market's
+    /// money covers requiredPrice (checked on each Refresh); at the maximum level the label shows
+    /// the max text and the button takes no input.
     /// </summary>
     public class ButtonPriceReactive : MonoBehaviour
     {
-        public enum ECurrency { MONEY, GEMS }
-
-        [Inject] private MarketSystem _marketSystem;
-        [Inject(Id = "localplayer")] private UserModel _userModel;
-
-        [SerializeField] private ECurrency _currency;
         [SerializeField] private TextMeshProUGUI _priceLabel;
-        [SerializeField] private Button _button;
+        [SerializeField] private string _maxReachedKey = "MAX";
+
+        [Inject] protected MarketSystem MarketSystem { get; private set; }
 
         private double _requiredPrice;
-        private bool _maxReached;
+        private bool _isMaxReached;
 
-        /// <summary>Setting the price refreshes the label and whether the button can be pressed.</summary>
         public double requiredPrice
         {
             get { return _requiredPrice; }
             set
             {
                 _requiredPrice = value;
-                Refresh();
+                if (!_isMaxReached) _priceLabel.text = value.ToShortUnitWithUnits();
             }
         }
 
-        public bool interactable { get; private set; }
-
-        public void ShowAsNormal()
+        public bool interactable
         {
-            _maxReached = false;
-            Refresh();
-        }
-
-        public void ShowAsMaxReached()
-        {
-            _maxReached = true;
-            Refresh();
-        }
-
-        /// <summary>Reacts to the player's money or gems as they change.</summary>
-        private void Update()
-        {
-            Refresh();
+            get { return GetComponent<Button>().interactable; }
+            set { GetComponent<Button>().interactable = value; }
         }
 
         public void Refresh()
         {
-            interactable = !_maxReached && GetAvailable() >= _requiredPrice;
-            if (_priceLabel != null)
-            {
-                _priceLabel.text = _maxReached ? Language.Get("UI_MAX", "UI") : ((long)_requiredPrice).ToString();
-            }
-            if (_button != null)
-            {
-                _button.interactable = interactable;
-            }
+            if (_isMaxReached) return;
+            interactable = MarketSystem.GetMoney() >= _requiredPrice;
         }
 
-        private double GetAvailable()
+        public void ShowAsNormal()
         {
-            if (_currency == ECurrency.GEMS)
-            {
-                return _userModel != null && _userModel.resources.TryGetValue("gems", out var gems) ? gems.Value : 0;
-            }
-            return _marketSystem != null ? _marketSystem.GetMoney() : 0;
+            _isMaxReached = false;
+            _priceLabel.text = _requiredPrice.ToShortUnitWithUnits();
+        }
+
+        public void ShowAsMaxReached()
+        {
+            _isMaxReached = true;
+            _priceLabel.text = Language.Get(_maxReachedKey, "UI");
+            interactable = false;
         }
     }
 }
