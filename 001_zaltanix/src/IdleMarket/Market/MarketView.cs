@@ -99,7 +99,7 @@ namespace Zaltanix.IdleMarket.Market
             }
             
             var waitZone = _currentViewModel.waitZone;
-            var position = waitZone.transform.position - waitZone.center;
+            var position = waitZone.transform.position + waitZone.center;
             
             position.x += UnityEngine.Random.Range(-waitZone.size.x / 2, waitZone.size.x / 2);
             position.z += UnityEngine.Random.Range(-waitZone.size.z / 2, waitZone.size.z / 2);
@@ -112,7 +112,7 @@ namespace Zaltanix.IdleMarket.Market
         /// </summary>
         public Vector3 GetRandomCheckoutWaitingPosition()
         {
-            var position = _currentViewModel.checkoutWaitZone.transform.position - _currentViewModel.checkoutWaitZone.center;
+            var position = _currentViewModel.checkoutWaitZone.transform.position + _currentViewModel.checkoutWaitZone.center;
             position.x += UnityEngine.Random.Range(-_currentViewModel.checkoutWaitZone.size.x / 2, _currentViewModel.checkoutWaitZone.size.x / 2);
             position.z += UnityEngine.Random.Range(-_currentViewModel.checkoutWaitZone.size.z / 2, _currentViewModel.checkoutWaitZone.size.z / 2);
             return position;
