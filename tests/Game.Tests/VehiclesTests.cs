@@ -106,5 +106,22 @@ namespace Game.Tests
             host.Wait(2f);
             Assert.Equal(0, model.money);
         }
+    
+
+        [Fact]
+        public void AVipCashClaimPaysProductionTimesTheGuestsMultiplier()
+        {
+            ServerPart.LocalServer.VipGemsPrize = 0;   // the server draws no gems: the guest pays cash
+            using GameHost host = Market(out GameplaySystem gameplay, out MarketModel model);
+            PeopleVIPController guest = AwaitVip(host, out VIPSystem vips);
+            ServerPart.LocalServer.VipGemsPrize = 5;
+            Assert.True(host.WaitUntil(() => guest.GetModel().reward != PeopleModel.RewardType.Gems, 5f));
+            model.money = 0;
+            double expected = model.TotalProductionPerSecond * guest.GetModel().rewardVIPMoneyMultiplier;
+
+            vips.ClaimCarReward(vips.NewestVIPCarId);
+            Assert.True(host.WaitUntil(() => model.money > 0, 5f), "the cash never came");
+            Assert.Equal(expected, model.money, 6);
+        }
     }
 }

@@ -27,10 +27,11 @@ namespace Zaltanix.IdleMarket.UI
         public bool HasMenuVisible => _currentMenu != null && _currentMenu.IsVisible;
         public bool HasPopupVisible => _popups != null && _popups.HasPopupVisible;
 
-        /// <summary>The popups start hidden, over no background.</summary>
+        /// <summary>The popups start hidden, over no background; the effects take the canvas's size.</summary>
         private void Start()
         {
             _popups?.Initialize();
+            _effects?.Initialize();
         }
 
         public MainMenu GetMainMenu()
