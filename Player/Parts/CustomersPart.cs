@@ -14,7 +14,7 @@ namespace Player
     /// <summary>
     /// The market scene's vehicles beside the customers' cars: the money vans the scene holds
     /// (each a view with its animated body, parking in and out on its "IsParked" bool), the
-    /// pool's VIP car and VIP person prefabs, and the money-van tutorial's entry (the scene ships
+    /// pool's VIP car and VIP person prefabs, the VIP video popup's watch button, and the money-van tutorial's entry (the scene ships
     /// no graph for it, so it stands completed and the vans and VIPs come on their timers).
     /// Runs after MarketPart, whose systems and pool it fills.
     /// </summary>
@@ -47,6 +47,12 @@ namespace Player
             var holder = root.Find("Prefabs");
             CarVIPView car = MarketPart.CarPrefab<CarVIPView>(holder, "CarVIPView");
             SetField(car, "_bodyMeshFilter", car.GetComponentInChildren<MeshFilter>(true));
+            // The VIP slot's park in and out, on the "ParkedInVIP" bool.
+            Animator vipAnimator = car.GetComponentInChildren<Animator>(true);
+            vipAnimator.states["ParkInVIP"] = new AnimationClip { name = "ParkInVIP", length = 1f, endEventFunction = "FinishParkIn" };
+            vipAnimator.states["ParkOutVIP"] = new AnimationClip { name = "ParkOutVIP", length = 1f, endEventFunction = "FinishParkOut" };
+            vipAnimator.boolTransitions["ParkedInVIP=True"] = "ParkInVIP";
+            vipAnimator.boolTransitions["ParkedInVIP=False"] = "ParkOutVIP";
             var prefabs = ((GameObject[])GetField(pool, "_prefabs")).ToList();
             prefabs.Add(car.gameObject);
             prefabs.Add(MarketPart.PeoplePrefab<PeopleVIPView>(holder, "PeopleVIPView").gameObject);
@@ -70,6 +76,10 @@ namespace Player
                     return parking;
                 };
             }
+
+            // The VIP video popup's watch button.
+            var vipPopup = root.GetComponentInChildren<Zaltanix.IdleMarket.UI.Popups.WatchVIPVideoPopup>(true);
+            SetField(vipPopup, "_watchButton", Child(vipPopup.transform, "WatchVIPVideoPopupWatch").gameObject.AddComponent<Zaltanix.IdleMarket.UI.Buttons.MarketButton>());
 
             foreach (var installer in root.GetComponent<SceneContext>().ScriptableObjectInstallers.OfType<TutorialInstaller>())
             {

@@ -109,7 +109,7 @@ namespace Game.Tests
     
 
         [Fact]
-        public void AVipCashClaimPaysProductionTimesTheGuestsMultiplier()
+        public void ATapOnAVipCarOffersTheVideoWhoseRewardPaysProductionTimesTheGuestsMultiplier()
         {
             ServerPart.LocalServer.VipGemsPrize = 0;   // the server draws no gems: the guest pays cash
             using GameHost host = Market(out GameplaySystem gameplay, out MarketModel model);
@@ -119,7 +119,13 @@ namespace Game.Tests
             model.money = 0;
             double expected = model.TotalProductionPerSecond * guest.GetModel().rewardVIPMoneyMultiplier;
 
-            vips.ClaimCarReward(vips.NewestVIPCarId);
+            CarVIPController car = vips.FindCar(vips.NewestVIPCarId);
+            Assert.True(host.WaitUntil(() => car.View.IsParkingFinished(), 60f), "the VIP car never parked");
+            Assert.True(host.Click(car.View.name + "/Body"));
+            var popups = host.SceneContainer(GameHost.MarketSceneName).Resolve<Zaltanix.IdleMarket.UI.UISystem>().Popups;
+            Assert.True(host.WaitUntil(() => popups.HasPopupVisible, 2f), "no video offered");
+            IronSource.Agent.rewardNextVideo = true;
+            Assert.True(host.Click("WatchVIPVideoPopupWatch"));
             Assert.True(host.WaitUntil(() => model.money > 0, 5f), "the cash never came");
             Assert.Equal(expected, model.money, 6);
         }
