@@ -75,5 +75,21 @@ namespace Game.Tests
                 }
             }
         }
+    
+
+        [Fact]
+        public void EvolvingWithCustomersInTheMarketStartsTheNewMarketWhereCustomersPayAgain()
+        {
+            using GameHost host = Market(out GameplaySystem gameplay, out MarketModel model);
+            model.money = model.zones["FRUIT"].BuildCost;
+            Assert.True(gameplay.MarketSystem.LevelUpGenerator("FRUIT"));
+            Assert.True(host.WaitUntil(() => gameplay.MarketSystem.PeopleSystem.PeoplePurchasingCount > 0, 60f), "no customer came");
+
+            gameplay.MarketSystem.BuyEvolution();
+            model = gameplay.GetMarketModel();
+            model.money = model.zones["FRUIT"].BuildCost;
+            Assert.True(gameplay.MarketSystem.LevelUpGenerator("FRUIT"));
+            Assert.True(host.WaitUntil(() => model.money > 0, 120f), "no customer paid in the new market");
+        }
     }
 }

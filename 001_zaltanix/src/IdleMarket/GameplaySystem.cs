@@ -88,12 +88,14 @@ namespace Zaltanix.IdleMarket
 
         /// <summary>
         /// An evolution bought: the market starts again from the static data at the new evolution
-        /// (its multiplier applies), keeping what the player carries (statistics, quest, customers
-        /// served, video power-up), and is saved.
+        /// (its multiplier applies) with no customers or cars, keeping what the player carries
+        /// (statistics, quest, customers served, video power-up), and is saved.
         /// </summary>
         private void OnMarketEvolved(IMessageBusEvent eventData)
         {
             MarketModel old = _model;
+            _peopleSystem.DeleteAll();
+            _carSystem.DeleteAll();
             MarketSystem.DeleteAllGenerators();
             _model = NewModel();
             _model.evolution = old.evolution;
