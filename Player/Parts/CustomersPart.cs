@@ -58,7 +58,8 @@ namespace Player
             prefabs.Add(MarketPart.PeoplePrefab<PeopleVIPView>(holder, "PeopleVIPView").gameObject);
             SetField(pool, "_prefabs", prefabs.ToArray());
 
-            // The parking art's queue: two places by the entry where cars wait for a slot.
+            // The parking art's queue: two places by the entry where cars wait for a slot; its
+            // underground level.
             for (int level = 0; level <= 3; level++)
             {
                 string path = Zaltanix.IdleMarket.Utils.ResourcesUtils.GenerateParkingPrefabPath(string.Empty, level);
@@ -73,6 +74,13 @@ namespace Player
                         place.localPosition = new Vector3(-25 + i * 3, 0, -20);
                         place.gameObject.AddComponent<Zaltanix.IdleMarket.Parking.ParkingQueueSlot>();
                     }
+                    // The underground level (sized by the parking's staff), its ramp and walkway.
+                    Transform underground = Child(parking.transform, "Underground");
+                    underground.localPosition = new Vector3(20, 0, -20);
+                    var lane = underground.gameObject.AddComponent<Zaltanix.IdleMarket.Parking.ParkingUndergroundLane>();
+                    lane.EntryPath = new[] { Child(underground, "UndergroundEntry") };
+                    lane.ExitPath = new[] { Child(underground, "UndergroundExit") };
+                    lane.Walkway = new[] { Child(underground, "UndergroundWalkway") };
                     return parking;
                 };
             }

@@ -91,5 +91,26 @@ namespace Game.Tests
             Assert.True(gameplay.MarketSystem.LevelUpGenerator("FRUIT"));
             Assert.True(host.WaitUntil(() => model.money > 0, 120f), "no customer paid in the new market");
         }
+    
+
+        [Fact]
+        public void ACarFindingTheSurfaceFullParksUndergroundAndAnEvolutionFreesThePlace()
+        {
+            using GameHost host = Market(out GameplaySystem gameplay, out MarketModel model);
+            MarketSystem market = gameplay.MarketSystem;
+            market.DisableCarSpawn();
+            model.money = 1e15;
+            for (int i = 0; i < 8; i++) market.BuyEmployeeToGenerator("PARKING");   // 9 staff: 6 places underground
+            Assert.Equal(6, market.parkingController.UndergroundAvailableSlotsCount);
+            int surface = market.parkingController.SurfaceAvailableSlotsCount;
+            for (int i = 0; i <= surface; i++) market.CreateNormalCarWithPeople(1);
+            Assert.Equal(5, market.parkingController.UndergroundAvailableSlotsCount);
+
+            market.BuyEvolution();
+            model = gameplay.GetMarketModel();
+            model.money = 1e15;
+            for (int i = 0; i < 8; i++) market.BuyEmployeeToGenerator("PARKING");
+            Assert.Equal(6, market.parkingController.UndergroundAvailableSlotsCount);
+        }
     }
 }
