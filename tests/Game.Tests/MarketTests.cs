@@ -190,6 +190,9 @@ namespace Game.Tests
             MarketModel model = gameplay.GetMarketModel();
             model.money = 1e9;
             Assert.True(gameplay.MarketSystem.LevelUpGenerator("FRUIT"));
+            // The first shop runs the tutorials through (the menu waits for them).
+            var tutorials = host.SceneContainer(GameHost.MarketSceneName).Resolve<Zaltanix.IdleMarket.Tutorial.TutorialSystem>();
+            Assert.True(host.WaitUntil(() => tutorials.IsCompleted(Zaltanix.IdleMarket.Tutorial.ETutorial.MoneyVans), 3f));
             gameplay.MarketSystem.DisableCarSpawn();
             // One employee, a sale every 30 s, 10 s left on the one in progress; away 150 s:
             // sales end at 10, 40, 70, 100 and 130 s (the parking brings more customers: 10).

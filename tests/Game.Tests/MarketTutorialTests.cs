@@ -49,5 +49,53 @@ namespace Game.Tests
             Assert.False(controller.IsPlayingAnyTutorial);
             Assert.False(tutorials.ShouldStartTutorial(ETutorial.Basic));
         }
+
+        [Fact]
+        public void CompletingTheLastStepTwiceSendsCallProgressSetOnce()
+        {
+            using GameHost host = Market(out GameplaySystem gameplay, out TutorialSystem tutorials);
+            int before = ProgressCalls(host);
+            tutorials.CompleteStep(ETutorial.Basic, 2);
+            tutorials.CompleteStep(ETutorial.Basic, 2);
+            Assert.Equal(before + 1, ProgressCalls(host));
+            Assert.True(tutorials.IsCompleted(ETutorial.Basic));
+            Assert.Equal(2, PlayerPrefs.GetInt("Basic"));
+        }
+
+        [Fact]
+        public void AStartedTutorialsBakeryVariableHoldsTheBuiltBakery()
+        {
+            using GameHost host = Market(out GameplaySystem gameplay, out TutorialSystem tutorials);
+            gameplay.GetMarketModel().money = 1e12;
+            Assert.True(gameplay.MarketSystem.LevelUpGenerator("BAKERY"));
+            tutorials.StartTutorial(ETutorial.BuildBackery);
+            Assert.Same(gameplay.MarketSystem.FindController("BAKERY").View.VisualElement,
+                tutorials.Controller.GetSceneObjectReference("BAKERY_SHOP"));
+        }
+
+        [Fact]
+        public void TutorialActionsRunFromTheirFsmStates()
+        {
+            using GameHost host = Market(out GameplaySystem gameplay, out TutorialSystem tutorials);
+            MarketModel model = gameplay.GetMarketModel();
+            model.money = 320;
+            var fsm = tutorials.Controller.GetComponentsInChildren<PlayMakerFSM>(true).Single(f => f.name == "UpgradeCheckoutTutorial");
+            var money = new FsmState("Money", new EnsureMinimumMoney { Money = 500 }, new PauseSystems())
+            {
+                Transitions = new[] { new FsmTransition(Fsm.FinishedEvent, "Dialog") },
+            };
+            var dialog = new FsmState("Dialog", new ShowDialog { MessageKey = "k", MessageSheet = "s", HideOnExit = false, UnlockInputOnExit = true, UnlockCameraOnExit = true });
+            fsm.Fsm.States = new[] { money, dialog };
+
+            tutorials.StartTutorial(ETutorial.UpgradeCheckout);
+            host.Wait(1f);
+            Assert.Equal(500, model.money);
+            float elapsed = model.elapsedTime;
+            host.Wait(0.5f);
+            Assert.Equal(elapsed, model.elapsedTime);
+            Assert.Equal("Dialog", fsm.ActiveStateName);
+            Assert.Equal("TutorialBackgroundButton", host.Container.Resolve<FilteredInputModule>().clickableObject);
+            Assert.True(tutorials.Controller.IsCameraLocked);
+        }
     }
 }

@@ -415,9 +415,8 @@ namespace Zaltanix.IdleMarket.Tutorial
         }
 
         /// <summary>
-        /// Starts at LastCompletedStep because IsStepCompleted uses a strict greater-than. That
-        /// step is therefore not yet counted as done and is completed again, along with every step
-        /// after it.
+        /// Starts at LastCompletedStep; that step already counts as done, so only the steps after
+        /// it are completed.
         /// </summary>
         public void Complete(ETutorial tutorialId)
         {
@@ -447,8 +446,7 @@ namespace Zaltanix.IdleMarket.Tutorial
         {
             var tutorial    = FindTutorial(tutorialId);
 
-            // Repeated calls for the same step are ignored only once a later step is recorded,
-            // because IsStepCompleted uses a strict greater-than.
+            // Repeated calls for a recorded step are ignored.
             if (!IsStepCompleted(tutorial, step))
             {
                 CompleteStepLocal(tutorial, step);
@@ -514,12 +512,11 @@ namespace Zaltanix.IdleMarket.Tutorial
         }
 
         /// <summary>
-        /// A step counts as done only when a later step has been recorded. With LastCompletedStep
-        /// 3, step 3 reads as not completed, but steps 1 and 2 read as completed.
+        /// A step counts as done once it or a later step has been recorded.
         /// </summary>
         private static bool IsStepCompleted(Tutorial tutorial, int step)
         {
-            return tutorial.LastCompletedStep > step;
+            return tutorial.LastCompletedStep >= step;
         }
 
         private static bool IsLastStep(Tutorial tutorial, int step) { return step == tutorial.Steps; }

@@ -213,7 +213,7 @@ namespace Zaltanix.IdleMarket.Tutorial
         private void SetVariables(PlayMakerFSM controller)
         {
             SetShopReference(controller, "FRUIT");
-            SetShopReference(controller, "BACKERY");
+            SetShopReference(controller, "BAKERY");
             SetShopReference(controller, "MEAT");
             SetShopReference(controller, "FISH");
             SetShopReference(controller, "CLOTHING");
