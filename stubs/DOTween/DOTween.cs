@@ -75,13 +75,17 @@ namespace DG.Tweening
         internal static readonly List<Tween> active = new List<Tween>();
         private static bool _hooked;
 
+        private static int _lastStartFrame;
+
         internal static T Start<T>(T tween) where T : Tween
         {
-            if (!_hooked)
-            {
-                _hooked = true;
-                EngineLoop.BeforeUpdate += Update;
-            }
+            // The hook is made again each time: a reset engine loop (a new game) drops it; the old
+            // game's tweens are dropped when its frames are seen to count from 0 again.
+            if (_hooked && Time.frameCount < _lastStartFrame) active.Clear();
+            _hooked = true;
+            EngineLoop.BeforeUpdate -= Update;
+            EngineLoop.BeforeUpdate += Update;
+            _lastStartFrame = Time.frameCount;
             active.Add(tween);
             return tween;
         }

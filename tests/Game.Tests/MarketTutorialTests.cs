@@ -7,6 +7,7 @@ using Xunit;
 using Zaltanix.IdleMarket;
 using Zaltanix.IdleMarket.Market;
 using Zaltanix.IdleMarket.Tutorial;
+using Zaltanix.IdleMarket.Utils;
 using zaltanix.input;
 
 namespace Game.Tests
@@ -96,6 +97,42 @@ namespace Game.Tests
             Assert.Equal("Dialog", fsm.ActiveStateName);
             Assert.Equal("TutorialBackgroundButton", host.Container.Resolve<FilteredInputModule>().clickableObject);
             Assert.True(tutorials.Controller.IsCameraLocked);
+        }
+
+        [Fact]
+        public void TutorialActionsSpawnACarPointAndMoveTheCamera()
+        {
+            using GameHost host = Market(out GameplaySystem gameplay, out TutorialSystem tutorials);
+            var fsm = tutorials.Controller.GetComponentsInChildren<PlayMakerFSM>(true).Single(f => f.name == "UpgradeParkingTutorial");
+            FsmGameObject car = fsm.FsmVariables.GetFsmGameObject("Car"), manager = fsm.FsmVariables.GetFsmGameObject("CHECKOUT");
+            var spawn = new FsmState("Car", new SpawnCar { SpawnedCar = car }, new LockCameraOnElement { SceneObject = manager },
+                new ShowUiPointerOverElement { ElementName = "TutorialLauncher", Offset = Vector2.zero })
+            {
+                Transitions = new[] { new FsmTransition(Fsm.FinishedEvent, "World") },
+            };
+            var world = new FsmState("World", new ShowWorldPointerOverElement { SceneElement = manager, Offset = Vector3.up },
+                new MoveCameraOverElement { SceneObject = manager, Duration = 0.5f })
+            {
+                Transitions = new[] { new FsmTransition("NEXT", "Release") },
+            };
+            var release = new FsmState("Release", new UnlockCameraFromSceneElement(), new HideUiPointer(), new HideWorldPointer());
+            fsm.Fsm.States = new[] { spawn, world, release };
+
+            host.Wait(1f); // the controller's start hides the pointer a second later
+            tutorials.StartTutorial(ETutorial.UpgradeParking);
+            host.Wait(1f);
+            Assert.Equal("World", fsm.ActiveStateName);
+            Assert.NotNull(car.Value);
+            var camera = host.Find<CameraMovementController>();
+            Assert.Same(manager.Value, camera.LockedElement);
+            Assert.True(tutorials.Controller.GetComponentInChildren<TutorialPointer>(true).gameObject.activeSelf);
+            Assert.True(tutorials.Controller.GetComponentInChildren<TutorialWorldPointer>(true).gameObject.activeSelf);
+
+            fsm.SendEvent("NEXT");
+            host.Wait(1.5f);
+            Assert.False(camera.IsLocked);
+            Assert.False(tutorials.Controller.GetComponentInChildren<TutorialPointer>(true).gameObject.activeSelf);
+            Assert.False(tutorials.Controller.GetComponentInChildren<TutorialWorldPointer>(true).gameObject.activeSelf);
         }
     }
 }
