@@ -40,6 +40,12 @@ namespace Player
             var settings = tutorials.Select(t => new TutorialsController.Setting { Tutorial = t.Id, Controller = Fsm(controller.transform, t.Id) }).ToArray();
             SetField(controller, "_settings", settings);
 
+            // The dialog as its prefab holds it: a line's reveal rate, and the background button
+            // under the name the tutorial's input lock lets through.
+            TutorialDialog dialog = controller.GetComponentInChildren<TutorialDialog>(true);
+            SetField(dialog, "_charactersPerSecond", 30);
+            ((Component)GetField(dialog, "_backgroundButton")).gameObject.name = "TutorialBackgroundButton";
+
             // The scene's launcher (after the controller, which hides every FSM on Start).
             var launcher = new GameObject("TutorialLauncher");
             launcher.transform.SetParent(root, false);
@@ -73,6 +79,11 @@ namespace Player
                 fsm.Fsm.States = new[] { new FsmState("Done", new CompleteTutorialStep { Tutorial = tutorial, Step = 1 }, last) };
             }
             return fsm;
+        }
+
+        private static object GetField(object target, string field)
+        {
+            return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
         }
 
         private static void SetField(object target, string field, object value)

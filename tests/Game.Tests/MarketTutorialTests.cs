@@ -88,6 +88,7 @@ namespace Game.Tests
             var dialog = new FsmState("Dialog", new ShowDialog { MessageKey = "k", MessageSheet = "s", HideOnExit = false, UnlockInputOnExit = true, UnlockCameraOnExit = true });
             fsm.Fsm.States = new[] { money, dialog };
 
+            host.Wait(1f); // the controller's start hides the dialog (an animation)
             tutorials.StartTutorial(ETutorial.UpgradeCheckout);
             host.Wait(1f);
             Assert.Equal(500, model.money);
@@ -97,6 +98,15 @@ namespace Game.Tests
             Assert.Equal("Dialog", fsm.ActiveStateName);
             Assert.Equal("TutorialBackgroundButton", host.Container.Resolve<FilteredInputModule>().clickableObject);
             Assert.True(tutorials.Controller.IsCameraLocked);
+            Assert.True(tutorials.Controller.GetComponentInChildren<TutorialDialog>(true).IsVisible);
+
+            // The line read, a tap on the dialog dismisses it: input and camera are free again.
+            host.Wait(1f);
+            new GameObject("OtherButton").AddComponent<UnityEngine.UI.Button>();
+            Assert.False(host.Click("OtherButton"));
+            Assert.True(host.Click("TutorialBackgroundButton"));
+            Assert.Null(host.Container.Resolve<FilteredInputModule>().clickableObject);
+            Assert.False(tutorials.Controller.IsCameraLocked);
         }
 
         [Fact]
