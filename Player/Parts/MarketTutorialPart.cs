@@ -19,7 +19,7 @@ namespace Player
     /// </summary>
     public class MarketTutorialPart : HostPart
     {
-        public override int Order { get { return 320; } }
+        public override int Order { get { return 315; } }
 
         /// <summary>Steps of each tutorial, as the settings asset holds them.</summary>
         public static readonly ETutorial[] Chain =

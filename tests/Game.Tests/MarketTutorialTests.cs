@@ -81,7 +81,8 @@ namespace Game.Tests
             MarketModel model = gameplay.GetMarketModel();
             model.money = 320;
             var fsm = tutorials.Controller.GetComponentsInChildren<PlayMakerFSM>(true).Single(f => f.name == "UpgradeCheckoutTutorial");
-            var money = new FsmState("Money", new EnsureMinimumMoney { Money = 500 }, new PauseSystems())
+            FsmGameObject van = fsm.FsmVariables.GetFsmGameObject("MONEY_VAN");
+            var money = new FsmState("Money", new EnsureMinimumMoney { Money = 500 }, new SpawnMoneyVanParked { VanReferenceOutput = van }, new PauseSystems())
             {
                 Transitions = new[] { new FsmTransition(Fsm.FinishedEvent, "Dialog") },
             };
@@ -92,6 +93,7 @@ namespace Game.Tests
             tutorials.StartTutorial(ETutorial.UpgradeCheckout);
             host.Wait(1f);
             Assert.Equal(500, model.money);
+            Assert.True(van.Value.GetComponentInParent<Zaltanix.IdleMarket.Parking.MoneyVans.MoneyVanView>().IsInteractable);
             float elapsed = model.elapsedTime;
             host.Wait(0.5f);
             Assert.Equal(elapsed, model.elapsedTime);
