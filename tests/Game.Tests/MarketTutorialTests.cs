@@ -146,5 +146,25 @@ namespace Game.Tests
             Assert.False(tutorials.Controller.GetComponentInChildren<TutorialPointer>(true).gameObject.activeSelf);
             Assert.False(tutorials.Controller.GetComponentInChildren<TutorialWorldPointer>(true).gameObject.activeSelf);
         }
+
+        [Fact]
+        public void StartingATutorialWhoseFsmStillRunsRestartsItsGraph()
+        {
+            using GameHost host = Market(out GameplaySystem gameplay, out TutorialSystem tutorials);
+            TutorialsController controller = tutorials.Controller;
+            var fsm = controller.GetComponentsInChildren<PlayMakerFSM>(true).Single(f => f.name == "UpgradeShopTutorial");
+            fsm.Fsm.States = new[] { new FsmState("A") { Transitions = new[] { new FsmTransition("GO", "B") } }, new FsmState("B") };
+            controller.StartTutorial(ETutorial.UpgradeShop);
+            host.Wait(0.1f);
+            fsm.SendEvent("GO");
+            // Finishing another tutorial by its id clears the current one but leaves its FSM running.
+            controller.FinishTutorial(ETutorial.Evolution);
+            Assert.Equal("B", fsm.ActiveStateName);
+
+            controller.StartTutorial(ETutorial.UpgradeShop);
+            host.Wait(0.1f);
+            Assert.Equal("A", fsm.ActiveStateName);
+            Assert.Equal(ETutorial.UpgradeShop, controller.CurrentTutorial);
+        }
     }
 }

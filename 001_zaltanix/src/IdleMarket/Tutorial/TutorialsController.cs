@@ -151,7 +151,7 @@ namespace Zaltanix.IdleMarket.Tutorial
             if (IsPlaying(tutorial))
             {
                 Debug.LogWarning($"#Tutorial# Tutorial {tutorial} is already playing. Finishing it first.");
-                FinishTutorial(CurrentTutorial);
+                FinishTutorial(tutorial);
             }
 
             Debug.Log($"#Tutorial# Starting controller of the tutorial {tutorial}");
