@@ -74,18 +74,17 @@ namespace DG.Tweening
     {
         internal static readonly List<Tween> active = new List<Tween>();
         private static bool _hooked;
-
-        private static int _lastStartFrame;
+        private static float _hookTime;
 
         internal static T Start<T>(T tween) where T : Tween
         {
-            // The hook is made again each time: a reset engine loop (a new game) drops it; the old
-            // game's tweens are dropped when its frames are seen to count from 0 again.
-            if (_hooked && Time.frameCount < _lastStartFrame) active.Clear();
+            // A new run of the engine (its clock back to an earlier time) drops the hooks and the
+            // objects of the run before: the tweens of that run go with them.
+            if (_hooked && Time.time < _hookTime) active.Clear();
             _hooked = true;
+            _hookTime = Time.time;
             EngineLoop.BeforeUpdate -= Update;
             EngineLoop.BeforeUpdate += Update;
-            _lastStartFrame = Time.frameCount;
             active.Add(tween);
             return tween;
         }
