@@ -103,6 +103,9 @@ namespace Game.Tests
             MarketModel model = market.GetModel();
             model.money = model.zones["FRUIT"].BuildCost;
             Assert.True(market.LevelUpGenerator("FRUIT"));
+            // The first shop runs the tutorials through (a tutorial's start closes the menus).
+            var tutorials = host.SceneContainer(GameHost.MarketSceneName).Resolve<Zaltanix.IdleMarket.Tutorial.TutorialSystem>();
+            Assert.True(host.WaitUntil(() => tutorials.IsCompleted(Zaltanix.IdleMarket.Tutorial.ETutorial.MoneyVans), 3f));
             double prize = model.currentQuest.moneyPrize;
             Assert.True(prize > 0);
 
