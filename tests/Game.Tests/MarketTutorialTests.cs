@@ -166,5 +166,30 @@ namespace Game.Tests
             Assert.Equal("A", fsm.ActiveStateName);
             Assert.Equal(ETutorial.UpgradeShop, controller.CurrentTutorial);
         }
+
+        [Fact]
+        public void MainMenuActionsHideAndShowTheMainMenu()
+        {
+            using GameHost host = Market(out GameplaySystem gameplay, out TutorialSystem tutorials);
+            host.Wait(1f);
+            var menu = gameplay.UiSystem.GetMainMenu();
+            Assert.True(menu.IsVisible);
+            var fsm = tutorials.Controller.GetComponentsInChildren<PlayMakerFSM>(true).Single(f => f.name == "EvolutionTutorial");
+            var hide = new FsmState("Hide", new Zaltanix.IdleMarket.UI.DisableMainMenu(), new Zaltanix.IdleMarket.UI.HideMainMenu())
+            {
+                Transitions = new[] { new FsmTransition("NEXT", "Show") },
+            };
+            fsm.Fsm.States = new[] { hide, new FsmState("Show", new Zaltanix.IdleMarket.UI.EnableMainMenu(), new Zaltanix.IdleMarket.UI.ShowMainMenu()) };
+
+            tutorials.StartTutorial(ETutorial.Evolution);
+            host.Wait(0.5f);
+            Assert.False(menu.IsVisible);
+            Assert.False(menu.GetComponent<CanvasGroup>().interactable);
+
+            fsm.SendEvent("NEXT");
+            host.Wait(0.5f);
+            Assert.True(menu.IsVisible);
+            Assert.True(menu.GetComponent<CanvasGroup>().interactable);
+        }
     }
 }
