@@ -1,17 +1,21 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Zenject;
+using Zaltanix.Core.Game.Authentication;
 using Zaltanix.Core.Game.Base.Warehouses;
 using Zaltanix.Frameworks.Achievements.Model;
 using Zaltanix.Frameworks.Achievements.Systems;
 using Zaltanix.Frameworks.Statistics;
 using Zaltanix.Game.Warehouses;
+using Zaltanix.IdleMarket.Tasks;
 
 namespace Player
 {
     /// <summary>
     /// Progress: the server-defined statistics (StatisticsSystem over the statistics warehouse)
     /// and the platform achievements (the Android system, as the achievement installer binds it
-    /// on that platform, over the Social stand-in).
+    /// on that platform, over the Social stand-in); the market's enter task that raises the reached
+    /// evolution statistic.
     /// </summary>
     public class ProgressPart : HostPart
     {
@@ -34,6 +38,18 @@ namespace Player
             // DiAchievementSystemInstaller.InstallAndroidSystem's binding (its platform symbol is
             // not defined off the device).
             container.BindAllInterfacesAndSelf<AndroidAchievementSystem>().To<AndroidAchievementSystem>().AsSingle();
+            // On Android the boot's TaskAuthenticate signs in through Google Play (the Social
+            // platform the achievements are reported to); elsewhere the editor's sign-in stays.
+            if (Application.platform == RuntimePlatform.Android)
+            {
+                container.Unbind<IAuthenticationSystem>();
+                container.Bind<IAuthenticationSystem>().To<AndroidAuthenticationSystem>().AsSingle();
+            }
+        }
+
+        public override void AddMarketEnterTasks(List<TaskSpec> tasks)
+        {
+            tasks.Add(new TaskSpec("TaskCheckStatistics", typeof(TaskCheckStatistics)));
         }
 
         public override void AddProjectInstallers(ProjectContext context, Transform project)
