@@ -151,7 +151,7 @@ namespace Zaltanix.IdleMarket.Tutorial
             if (IsPlaying(tutorial))
             {
                 Debug.LogWarning($"#Tutorial# Tutorial {tutorial} is already playing. Finishing it first.");
-                FinishTutorial(CurrentTutorial);
+                FinishTutorial(tutorial);
             }
 
             Debug.Log($"#Tutorial# Starting controller of the tutorial {tutorial}");
@@ -213,7 +213,7 @@ namespace Zaltanix.IdleMarket.Tutorial
         private void SetVariables(PlayMakerFSM controller)
         {
             SetShopReference(controller, "FRUIT");
-            SetShopReference(controller, "BACKERY");
+            SetShopReference(controller, "BAKERY");
             SetShopReference(controller, "MEAT");
             SetShopReference(controller, "FISH");
             SetShopReference(controller, "CLOTHING");
