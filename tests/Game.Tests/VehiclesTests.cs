@@ -106,5 +106,28 @@ namespace Game.Tests
             host.Wait(2f);
             Assert.Equal(0, model.money);
         }
+    
+
+        [Fact]
+        public void ATapOnAVipCarOffersTheVideoWhoseRewardPaysProductionTimesTheGuestsMultiplier()
+        {
+            ServerPart.LocalServer.VipGemsPrize = 0;   // the server draws no gems: the guest pays cash
+            using GameHost host = Market(out GameplaySystem gameplay, out MarketModel model);
+            PeopleVIPController guest = AwaitVip(host, out VIPSystem vips);
+            ServerPart.LocalServer.VipGemsPrize = 5;
+            Assert.True(host.WaitUntil(() => guest.GetModel().reward != PeopleModel.RewardType.Gems, 5f));
+            model.money = 0;
+            double expected = model.TotalProductionPerSecond * guest.GetModel().rewardVIPMoneyMultiplier;
+
+            CarVIPController car = vips.FindCar(vips.NewestVIPCarId);
+            Assert.True(host.WaitUntil(() => car.View.IsParkingFinished(), 60f), "the VIP car never parked");
+            Assert.True(host.Click(car.View.name + "/Body"));
+            var popups = host.SceneContainer(GameHost.MarketSceneName).Resolve<Zaltanix.IdleMarket.UI.UISystem>().Popups;
+            Assert.True(host.WaitUntil(() => popups.HasPopupVisible, 2f), "no video offered");
+            IronSource.Agent.rewardNextVideo = true;
+            Assert.True(host.Click("WatchVIPVideoPopupWatch"));
+            Assert.True(host.WaitUntil(() => model.money > 0, 5f), "the cash never came");
+            Assert.Equal(expected, model.money, 6);
+        }
     }
 }
