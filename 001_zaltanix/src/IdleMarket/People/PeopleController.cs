@@ -116,7 +116,7 @@ namespace Zaltanix.IdleMarket.People
         /// The market learns of the shopper only when the walk to the sidewalk finishes, not at
         /// spawn.
         /// </summary>
-        public void StartFromCar(int parkingSlotIndex, CarController car)
+        public virtual void StartFromCar(int parkingSlotIndex, CarController car)
         {
             EnablePerson(parkingSlotIndex, car);
 

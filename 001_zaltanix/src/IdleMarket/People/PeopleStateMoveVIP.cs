@@ -63,7 +63,11 @@ namespace Zaltanix.IdleMarket.People
 
         public override void Tick(float deltaTime)
         {
-
+            if (!fxShow && _view.TargetReached)
+            {
+                fxShow = true;
+                _marketSystem.StartCoroutine(WaitAndGoNextPoint());
+            }
         }
 
         private IEnumerator WaitAndGoNextPoint()

@@ -1,3 +1,4 @@
+using Zaltanix.IdleMarket.Cars;
 using Zaltanix.IdleMarket.Market;
 using Zaltanix.IdleMarket.People;
 
@@ -15,6 +16,15 @@ namespace Zaltanix.IdleMarket.VIP
             : base(marketSystem, model, view, peopleSystem, vipSystem)
         {
             this.view = view;
+        }
+
+        /// <summary>
+        /// A VIP steps out of its car straight onto the VIP path, not into the shops.
+        /// </summary>
+        public override void StartFromCar(int parkingSlotIndex, CarController car)
+        {
+            EnablePerson(parkingSlotIndex, car);
+            GoToVIPPath();
         }
 
         public void GoToVIPPath()
