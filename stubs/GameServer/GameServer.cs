@@ -84,7 +84,6 @@ namespace GameServer
                 { "Chests/FinishOpenFree", NoPrizes },
                 { "Chests/FinishOpenInstantly", NoPrizes },
                 { "Quests/Claim", ClaimQuest },
-                { "Sales/Refresh", r => new JObject { ["noSales"] = true } },
                 { "Sales/Purchase", r => new JObject { ["noSales"] = true, ["prizes"] = new JArray() } },
             };
             // Commands whose replies the client reads nothing from but result and errorCode.
@@ -107,6 +106,7 @@ namespace GameServer
             AddPurchaseHandlers();
             AddPromotionHandlers();
             AddVipHandlers();
+            AddSalesHandlers();
             // The bundles the game ships (Resources/Bundles/NAME.json beside the program).
             string bundles = Path.Combine(AppContext.BaseDirectory, "Resources", "Bundles");
             if (Directory.Exists(bundles))

@@ -41,5 +41,21 @@ namespace Game.Tests
             }
             Assert.Empty(errors);
         }
+    
+        [Fact]
+        public void ASalesRefreshBringsTheServersSaleAndIncrementalSale()
+        {
+            using GameHost host = GameHost.Start();
+            Assert.True(host.WaitUntil(() => host.MarketEntered, 30f));
+            var dynamicModel = host.Container.Resolve<zaltanix.corebase.IGameDynamicModel>("localplayer");
+            bool refreshed = false;
+            host.Container.Resolve<zaltanix.inapp.ISalesSystem>().Refresh(() => refreshed = true, () => { });
+            Assert.True(host.WaitUntil(() => refreshed, 5f));
+
+            var warehouse = host.Container.Resolve<Zaltanix.Core.Game.Base.Warehouses.IWarehouse<Zaltanix.Core.Game.Base.Model.Sales.ISale>>();
+            Assert.Equal("gems_1", warehouse.Find("SALE_1").InApp.sku);
+            var incremental = dynamicModel.GetIncrementalSale("SALE_1_SHOP_SPEED_FRUIT");
+            Assert.Equal(("SHOP_SPEED_FRUIT", "gems", 100, 2, 0), (incremental.prize, incremental.resource, incremental.base_price, incremental.by_purchase_multiplier, incremental.times_purchased));
+        }
     }
 }

@@ -125,8 +125,10 @@ namespace Game.Tests
             Assert.Equal(SalesSystem.EError.NATIVE_ERROR, ((SalesSystem)sales).LastOperationError);
 
             bool refreshed = false;
+            ServerPart.LocalServer.NoSales = true;   // the server runs no sale
             sales.Refresh(() => refreshed = true, () => { });
             Assert.True(host.WaitUntil(() => refreshed, 5f));
+            ServerPart.LocalServer.NoSales = false;
             Assert.Null(dynamicModel.GetSale("SALE_1"));
             Assert.Null(warehouse.Find("SALE_1"));
         }
