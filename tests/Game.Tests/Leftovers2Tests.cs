@@ -57,5 +57,34 @@ namespace Game.Tests
             var incremental = dynamicModel.GetIncrementalSale("SALE_1_SHOP_SPEED_FRUIT");
             Assert.Equal(("SHOP_SPEED_FRUIT", "gems", 100, 2, 0), (incremental.prize, incremental.resource, incremental.base_price, incremental.by_purchase_multiplier, incremental.times_purchased));
         }
+    
+        [Fact]
+        public void EveryPopupOfTheMarketAndTheSplashOpensAndCloses()
+        {
+            using GameHost host = GameHost.Start();
+            Assert.True(host.WaitUntil(() => host.MarketEntered, 30f));
+            var popups = host.SceneContainer(GameHost.MarketSceneName).Resolve<Zaltanix.IdleMarket.UI.UISystem>().Popups;
+            var shows = new System.Action[]
+            {
+                () => popups.ShowWaitingServerResponsePopup(), popups.ShowFAQPopup, popups.ShowUserPopup, popups.ShowPrivacyPopup,
+                () => popups.ShowQuantitiesPopup(), () => popups.ShowLabelPopup("ERROR_TITLE", "ERROR_DESCRIPTION"),
+            };
+            foreach (System.Action show in shows)
+            {
+                show();
+                Assert.True(host.WaitUntil(() => popups.HasPopupVisible, 2f));
+                popups.HideCurrentPopup();
+                Assert.True(host.WaitUntil(() => !popups.HasPopupVisible, 2f));
+            }
+            bool accepted = false;
+            popups.ShowBinaryChoicePopup("ERROR_TITLE", "ERROR_DESCRIPTION", () => accepted = true);
+            Assert.True(host.WaitUntil(() => popups.HasPopupVisible, 2f));
+            Assert.True(host.Click("BinaryChoicePopup_acceptButton"));
+            Assert.True(accepted);
+            Assert.True(host.WaitUntil(() => !popups.HasPopupVisible, 2f));
+
+            host.Container.Resolve<Zaltanix.Kernel.IMessageBusGlobalSubscriber>().Notify(new zaltanix.kernel.LoginErrorEvent(0, zaltanix.ErrorCodes.ClientVersionRequireUpdate));
+            Assert.True(host.WaitUntil(() => host.Find<Zaltanix.IdleMarket.UI.Popups.NewVersionPopup>().IsVisible, 2f));
+        }
     }
 }
