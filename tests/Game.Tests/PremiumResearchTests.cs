@@ -17,6 +17,7 @@ namespace Game.Tests
             var model = new PremiumResearchRuntimeModel();
             var container = new DiContainer();
             container.BindInstance(model);
+            container.Bind<Zaltanix.IdleMarket.Market.MarketSystem>().FromMethod(ctx => null);
             container.Inject(applicator);
             applicator.Apply(new PremiumResearchDynamicModel { templateId = "r", level = level },
                 new PremiumResearchStaticModel { id = "r", type = type, shop = "BAKERY", bonus_per_level = bonus });
@@ -38,6 +39,13 @@ namespace Game.Tests
             Assert.Equal(2, Apply(new ApplicatorVideoPowerUp(), T.MAX_VIDEO_POWER_UP, 5, 0.5f).maxVideoPowerUp);
             Assert.True(Apply(new ApplicatorGeneralManager(), T.GENERAL_MANAGER, 1, 0f).generalManagerAvaiable);
             Assert.True(Apply(new ApplicatorQualitySeal(), T.QUALITY_SEAL, 1, 0f).qualitySeal);
+            Assert.Equal(0.5, Apply(new ApplicatorShopSpeed(), T.SHOP_SPEED_MULT, 5, 0.1f).GetSpeedMultiplier("BAKERY"), 4);
+        }
+
+        [Fact]
+        public void AShopSpeedBonusThatWouldReachZeroIsRefused()
+        {
+            Assert.Equal(1.0, Apply(new ApplicatorShopSpeed(), T.SHOP_SPEED_MULT, 10, 0.1f).GetSpeedMultiplier("BAKERY"));
         }
     }
 }
