@@ -60,7 +60,8 @@ namespace UnityEngine.Networking
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            try
+            if (IsFileUrl) ReadFile();
+            else try
             {
                 var request = new HttpRequestMessage(new HttpMethod(method), url);
                 if (_form != null) request.Content = new FormUrlEncodedContent(_form.fields);

@@ -1,0 +1,83 @@
+using System.Collections.Generic;
+using System.Linq;
+using Player;
+using UnityEngine;
+using Xunit;
+using Zaltanix.Kernel;
+using Zaltanix.Messaging;
+using zaltanix.corebase;
+using zaltanix.coreserver.controllers;
+using zaltanix.kernel;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Jobs joined to the start by GapsPart: the boot's local bundles, the restart triggers, the
+    /// server clock's seconds.
+    /// </summary>
+    public class GapsTests
+    {
+        private static GameHost BootToMarket()
+        {
+            GameHost host = GameHost.Start();
+            Assert.True(host.WaitUntil(() => host.MarketEntered, 30f), "the boot never reached the market");
+            return host;
+        }
+
+        private static bool Restarted(GameHost host)
+        {
+            var restart = host.Container.Resolve<RestartManager>();
+            return restart.restartTasks.taskContainer.GetComponentsInChildren<zaltanix.taskmanager.Task>().First(t => t is TaskStopKernel).completed;
+        }
+
+        [Fact]
+        public void BootMapsTheAssetsOfTheLocalPlatformBundle()
+        {
+            PlayerPrefs.DeleteAll();
+            using GameHost host = BootToMarket();
+            Assert.Equal("market_android", PlayerPrefs.GetString("marketsign", ""));
+            Assert.Equal("5c1e6f0a2b3d4e5f60718293a4b5c6d7", PlayerPrefs.GetString("market_android", ""));
+        }
+
+        [Fact]
+        public void ServerClockSendsASecondElapsedEventEachSecond()
+        {
+            using GameHost host = BootToMarket();
+            var clock = host.Container.Resolve<ServerTimeController>();
+            int seconds = 0;
+            host.Container.Resolve<IMessageBus>().Subscribe<ServerTimeController.SecondElapsedEvent>(e => seconds++);
+            System.DateTime before = clock.GetServerTime();
+            host.Wait(3f);
+            Assert.InRange(seconds, 2, 3);
+            Assert.Equal(seconds, (int)(clock.GetServerTime() - before).TotalSeconds);
+        }
+
+        [Fact]
+        public void BackFromTheBackgroundPastTheMaximumRestartsTheGame()
+        {
+            using GameHost host = BootToMarket();
+            host.KernelSettings.maxMinimizedDuration = 2;
+            Application.SendPause(true);
+            host.Wait(1f);
+            Application.SendPause(false);
+            host.Wait(0.5f);
+            Assert.False(Restarted(host));
+
+            Application.SendPause(true);
+            host.Wait(3f);
+            Application.SendPause(false);
+            host.Wait(0.5f);
+            Assert.True(Restarted(host));
+            Assert.True(host.WaitUntil(() => host.MarketEntered, 30f), "the restart never reached the market");
+        }
+
+        [Fact]
+        public void SyncErrorRestartsTheGame()
+        {
+            using GameHost host = BootToMarket();
+            host.Container.Resolve<IMessageBusGlobalSubscriber>().Notify(new SyncErrorEvent(1));
+            host.Wait(0.5f);
+            Assert.True(Restarted(host));
+        }
+    }
+}
