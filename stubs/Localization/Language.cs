@@ -1,5 +1,6 @@
 // Stand-in for the localization plug-in: Language.Get answers from the table the game ships
-// (Resources/Localization/<code>.json: {"sheet": {"key": "text"}}), else with the key itself.
+// (Resources/Localization/<code>.json: {"sheet": {"key": "text"}}), else with the key itself;
+// SwitchLanguage sends the SwitchLanguage(LanguageCode) message to the active behaviours.
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
@@ -26,6 +27,8 @@ public static class Language
         _table = table;
         _current = code;
         OnLanguageChanged?.Invoke(code);
+        foreach (MonoBehaviour mb in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
+            if (mb.isActiveAndEnabled) mb.InvokeMessage("SwitchLanguage", code);
         return true;
     }
 

@@ -79,5 +79,46 @@ namespace Game.Tests
             host.Wait(0.5f);
             Assert.True(Restarted(host));
         }
+
+        [Fact]
+        public void SceneTextsFollowTheLanguage()
+        {
+            using GameHost host = BootToMarket();
+            Assert.True(host.Click("OfficeManagerButton"));
+            host.Wait(0.2f);
+            TMPro.TMP_Text research = GameObject.Find("FruitTitle").GetComponent<TMPro.TextMeshProUGUI>();
+            TMPro.TMP_Text sign = GameObject.Find("MarketSign").GetComponent<TMPro.TextMeshPro>();
+            Assert.Equal("Fruit research", research.text);
+            Assert.Equal("Corner shop", sign.text);
+            try
+            {
+                Assert.True(Language.SwitchLanguage(LanguageCode.ES));
+                Assert.Equal("Investigación de fruta", research.text);
+                Assert.Equal("Tienda de barrio", sign.text);
+            }
+            finally
+            {
+                Language.SwitchLanguage(LanguageCode.EN);
+            }
+        }
+
+        [Fact]
+        public void BootInitializesThePooledViewsByType()
+        {
+            using GameHost host = BootToMarket();
+            var controller = host.Container.Resolve<Zaltanix.Frameworks.MVC.PooledByTypeController>();
+            var pool = controller.FindPool("user");
+            Assert.Single(pool.Pool.pooledElements);
+
+            var user = host.Container.Resolve<zaltanix.corebase.user.UserModel>("localplayer");
+            var view = (zaltanix.corebase.user.UserView)controller.Show("user", user);
+            Assert.Same(user, view.Model);
+            Assert.True(view.gameObject.activeSelf);
+            Assert.Single(pool.Pool.pooledElements);
+            Assert.Null(controller.Show("chest", user));
+
+            Assert.True(controller.FreeView(user));
+            Assert.False(view.gameObject.activeSelf);
+        }
     }
 }
