@@ -13,11 +13,22 @@ namespace Player
     /// bundles for this platform, a "local" one read from the app's files) and the market's
     /// TaskEnableInactivityCheck (the RestartManager's inactivity check is on in the market); the
     /// project's pooled views by type (DIControllerInstaller, initialized by the boot's
-    /// TaskInitControllers); the market's world sign (TextLocalizeWorldLabel).
+    /// TaskInitControllers); the market's world sign (TextLocalizeWorldLabel); the world camera's touch input
+    /// (CameraInputHandler); the default loading screen.
     /// </summary>
     public class GapsPart : HostPart
     {
         public override int Order { get { return 400; } }
+
+        public override void BindProject(DiContainer container, Transform project)
+        {
+            // The default loading screen (KernelSettings.defaultLoadingScreenName), a DoozyUI
+            // element of the project's UI that the Kernel shows between two non-initial scenes.
+            var loading = new GameObject(Host.KernelSettings.defaultLoadingScreenName);
+            loading.transform.SetParent(project.Find("UI"), false);
+            loading.AddComponent<DoozyUI.UIElement>().startHidden = true;
+            loading.AddComponent<zaltanix.game.ui.DefaultLoadingScreen>();
+        }
 
         public override void AddProjectInstallers(ProjectContext context, Transform project)
         {
@@ -52,6 +63,21 @@ namespace Player
             sign.transform.SetParent(root, false);
             sign.AddComponent<TextMeshPro>();
             sign.AddComponent<zaltanix.ui.TextLocalizeWorldLabel>().key = "TITLE_0";
+
+            // The world camera pans on a swipe and zooms on a pinch, inside the market's corners.
+            Transform camera = root.GetComponentInChildren<Zaltanix.IdleMarket.Utils.CameraMovementController>(true).transform;
+            camera.GetComponent<Camera>().orthographicSize = 18f;
+            var input = camera.gameObject.AddComponent<Zaltanix.IdleMarket.Utils.CameraInputHandler>();
+            input.BottomLeftPoint = Corner(root, "CameraBottomLeft", new Vector3(-30f, 0f, -30f));
+            input.TopRightPoint = Corner(root, "CameraTopRight", new Vector3(30f, 0f, 30f));
+        }
+
+        private static Transform Corner(Transform root, string name, Vector3 position)
+        {
+            var corner = new GameObject(name);
+            corner.transform.SetParent(root, false);
+            corner.transform.position = position;
+            return corner.transform;
         }
 
         public override void AddBootTasks(List<TaskSpec> tasks)

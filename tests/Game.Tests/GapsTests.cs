@@ -120,5 +120,38 @@ namespace Game.Tests
             Assert.True(controller.FreeView(user));
             Assert.False(view.gameObject.activeSelf);
         }
+
+        [Fact]
+        public void SwipeMovesAndPinchZoomsTheWorldCamera()
+        {
+            using GameHost host = BootToMarket();
+            var camera = host.Find<Zaltanix.IdleMarket.Utils.CameraInputHandler>().GetComponent<Camera>();
+            Vector3 start = camera.transform.position;
+            HedgehogTeam.EasyTouch.EasyTouch.Swipe(new Vector2(100, 100), new Vector2(200, 100));
+            host.Wait(1f);
+            Assert.True(camera.transform.position.x < start.x);
+            Assert.Equal(start.z, camera.transform.position.z, 3);
+
+            HedgehogTeam.EasyTouch.EasyTouch.Pinch(50f);
+            Assert.True(camera.orthographicSize < 18f);
+            float zoomed = camera.orthographicSize;
+            HedgehogTeam.EasyTouch.EasyTouch.Pinch(-100f);
+            Assert.True(camera.orthographicSize > zoomed);
+        }
+
+        [Fact]
+        public void SwitchingBetweenNonInitialScenesShowsTheLoadingScreenUntilTheEnterTasksEnd()
+        {
+            using GameHost host = BootToMarket();
+            var loading = host.KernelSettings.defaultLoadingScreen;
+            Assert.NotNull(loading);
+            Assert.False(loading.gameObject.activeSelf);
+
+            host.Kernel.RestartScene();
+            Assert.True(loading.GetComponent<DoozyUI.UIElement>().isVisible);
+            Assert.True(host.WaitUntil(() => host.MarketEntered, 30f), "the market was never entered again");
+            Assert.False(loading.gameObject.activeSelf);
+            Assert.Equal(GameHost.MarketSceneId, host.Kernel.previousScene.id);
+        }
     }
 }
