@@ -14,7 +14,8 @@ namespace Player
     /// TaskEnableInactivityCheck (the RestartManager's inactivity check is on in the market); the
     /// project's pooled views by type (DIControllerInstaller, initialized by the boot's
     /// TaskInitControllers); the market's world sign (TextLocalizeWorldLabel); the world camera's touch input
-    /// (CameraInputHandler); the default loading screen.
+    /// (CameraInputHandler); the default loading screen; the evolution animation and the
+    /// evolutions' decorations scenes (TaskLoadDecorations in the market's enter tasks).
     /// </summary>
     public class GapsPart : HostPart
     {
@@ -28,6 +29,24 @@ namespace Player
             loading.transform.SetParent(project.Find("UI"), false);
             loading.AddComponent<DoozyUI.UIElement>().startHidden = true;
             loading.AddComponent<zaltanix.game.ui.DefaultLoadingScreen>();
+
+            // The evolutions' decorations scenes (evolutions[n].scene), loaded beside the market.
+            System.Action<string> buildScene = UnityEngine.SceneManagement.SceneManager.sceneBuilder;
+            UnityEngine.SceneManagement.SceneManager.sceneBuilder = name =>
+            {
+                if (name.StartsWith(DecorationsScenePrefix)) BuildDecorationsScene(name);
+                else buildScene(name);
+            };
+        }
+
+        public const string DecorationsScenePrefix = "decorations_";
+
+        /// <summary>A decorations scene: its art root and the camera bounds MarketView looks up.</summary>
+        private static void BuildDecorationsScene(string name)
+        {
+            var root = new GameObject(name);
+            Corner(root.transform, "cameraBound1", new Vector3(-25f, 0f, -25f));
+            Corner(root.transform, "cameraBound2", new Vector3(25f, 0f, 25f));
         }
 
         public override void AddProjectInstallers(ProjectContext context, Transform project)
@@ -64,12 +83,51 @@ namespace Player
             sign.AddComponent<TextMeshPro>();
             sign.AddComponent<zaltanix.ui.TextLocalizeWorldLabel>().key = "TITLE_0";
 
+            BuildEvolutionAnimation(root);
+
             // The world camera pans on a swipe and zooms on a pinch, inside the market's corners.
             Transform camera = root.GetComponentInChildren<Zaltanix.IdleMarket.Utils.CameraMovementController>(true).transform;
             camera.GetComponent<Camera>().orthographicSize = 18f;
             var input = camera.gameObject.AddComponent<Zaltanix.IdleMarket.Utils.CameraInputHandler>();
             input.BottomLeftPoint = Corner(root, "CameraBottomLeft", new Vector3(-30f, 0f, -30f));
             input.TopRightPoint = Corner(root, "CameraTopRight", new Vector3(30f, 0f, 30f));
+        }
+
+        /// <summary>The evolution animation: a timeline (PlayableDirector) over the sky, the city
+        /// rows and the labels, with each evolution's visuals.</summary>
+        private static void BuildEvolutionAnimation(Transform root)
+        {
+            var animation = new GameObject("EvolutionAnimation");
+            animation.transform.SetParent(root, false);
+            animation.AddComponent<UnityEngine.Playables.PlayableDirector>();
+            var controller = animation.AddComponent<Zaltanix.IdleMarket.Evolution.EvolutionAnimationController>();
+            var rows = new MeshFilter[3];
+            for (int i = 0; i < rows.Length; i++) rows[i] = Named(animation.transform, "CityRow" + i).AddComponent<MeshFilter>();
+            var visuals = new Zaltanix.IdleMarket.Evolution.EvolutionAnimationController.EvolutionLevelVisuals[3];
+            for (int level = 0; level < visuals.Length; level++)
+            {
+                visuals[level].Level = level;
+                visuals[level].Sky = Resources.Load<Sprite>("Evolution/sky_" + level);
+                visuals[level].Mesh = new Mesh { name = "city_" + level };
+            }
+            Set(controller, "_sky", Named(animation.transform, "Sky").AddComponent<SpriteRenderer>());
+            Set(controller, "_cityRows", rows);
+            Set(controller, "_cityNameLabel", Named(animation.transform, "EvolutionCityName").AddComponent<TextMeshProUGUI>());
+            Set(controller, "_multiplierLabel", Named(animation.transform, "EvolutionMultiplier").AddComponent<TextMeshProUGUI>());
+            Set(controller, "_openingLabel", Named(animation.transform, "EvolutionOpening").AddComponent<TextMeshPro>());
+            Set(controller, "_visuals", visuals);
+        }
+
+        private static GameObject Named(Transform parent, string name)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent, false);
+            return go;
+        }
+
+        private static void Set(object target, string field, object value)
+        {
+            target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
         }
 
         private static Transform Corner(Transform root, string name, Vector3 position)
@@ -89,6 +147,7 @@ namespace Player
 
         public override void AddMarketEnterTasks(List<TaskSpec> tasks)
         {
+            tasks.Add(new TaskSpec("TaskLoadDecorations", typeof(Zaltanix.IdleMarket.Tasks.TaskLoadDecorations)));
             tasks.Add(new TaskSpec("TaskEnableInactivityCheck", typeof(TaskEnableInactivityCheck)));
         }
     }

@@ -153,5 +153,39 @@ namespace Game.Tests
             Assert.False(loading.gameObject.activeSelf);
             Assert.Equal(GameHost.MarketSceneId, host.Kernel.previousScene.id);
         }
+
+        [Fact]
+        public void MarketEntryLoadsTheEvolutionsDecorationsWithTheirCameraBounds()
+        {
+            using GameHost host = BootToMarket();
+            var market = host.Find<Zaltanix.IdleMarket.Market.MarketSystem>();
+            var camera = host.Find<Zaltanix.IdleMarket.Utils.CameraMovementController>();
+            Assert.True(UnityEngine.SceneManagement.SceneManager.GetSceneByName("decorations_0").isLoaded);
+            Assert.Equal("cameraBound1", camera.priorityBound1.name);
+
+            market.BuyEvolution();
+            host.Kernel.RestartScene();
+            Assert.True(host.WaitUntil(() => host.MarketEntered && UnityEngine.SceneManagement.SceneManager.GetSceneByName("decorations_1").isLoaded, 30f));
+            Assert.False(UnityEngine.SceneManagement.SceneManager.GetSceneByName("decorations_0").isLoaded);
+            Assert.NotNull(camera.priorityBound2);
+        }
+
+        [Fact]
+        public void EvolutionAnimationShowsTheNewLevelSwapsVisualsMidwayAndEnds()
+        {
+            using GameHost host = BootToMarket();
+            var animation = host.Find<Zaltanix.IdleMarket.Evolution.EvolutionAnimationController>();
+            int changed = 0, finished = 0;
+            animation.StartAnimation(host.Find<Zaltanix.IdleMarket.Market.MarketSystem>(), 1, () => changed++, () => finished++);
+            Assert.Equal("Supermarket", GameObject.Find("EvolutionCityName").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.Equal("x2", GameObject.Find("EvolutionMultiplier").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.Equal("city_1", GameObject.Find("CityRow0").GetComponent<MeshFilter>().mesh.name);
+
+            host.Wait(0.5f);
+            Assert.Equal(1, finished);
+            Assert.Equal(0, changed);
+            host.Wait(2f);
+            Assert.Equal(1, changed);
+        }
     }
 }
