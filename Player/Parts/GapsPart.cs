@@ -138,6 +138,18 @@ namespace Player
             return corner.transform;
         }
 
+        /// <summary>Leaving the market unloads the evolutions' decorations scenes beside it (the
+        /// enter tasks load the current one again).</summary>
+        public override void AddMarketExitTasks(List<TaskSpec> tasks)
+        {
+            var evolutions = Host.Container.TryResolve<Zaltanix.IdleMarket.Model.MarketGameStaticModel>();
+            for (int i = 0; evolutions != null && i < evolutions.EvolutionCounts; i++)
+            {
+                string scene = evolutions.GetMarketEvolutionFor(i).scene;
+                tasks.Add(new TaskSpec("TaskUnload_" + scene, typeof(TaskUnloadScene)) { Setup = t => ((TaskUnloadScene)t).sceneName = scene });
+            }
+        }
+
         public override void AddBootTasks(List<TaskSpec> tasks)
         {
             tasks.Add(new TaskSpec("TaskInitControllers", typeof(zaltanix.game.TaskInitControllers)));

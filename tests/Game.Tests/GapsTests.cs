@@ -164,9 +164,13 @@ namespace Game.Tests
             Assert.Equal("cameraBound1", camera.priorityBound1.name);
 
             market.BuyEvolution();
+            var unloaded = new List<string>();
+            zaltanix.taskmanager.TaskManager exitTasks = host.Kernel.currentScene.sceneController.exitTasks;
+            UnityEngine.SceneManagement.SceneManager.sceneUnloaded += scene => unloaded.Add(scene.name + (exitTasks.bootCompleted ? "" : " on exit"));
             host.Kernel.RestartScene();
             Assert.True(host.WaitUntil(() => host.MarketEntered && UnityEngine.SceneManagement.SceneManager.GetSceneByName("decorations_1").isLoaded, 30f));
             Assert.False(UnityEngine.SceneManagement.SceneManager.GetSceneByName("decorations_0").isLoaded);
+            Assert.Equal(new[] { "decorations_0 on exit" }, unloaded);
             Assert.NotNull(camera.priorityBound2);
         }
 
