@@ -191,5 +191,31 @@ namespace Game.Tests
             host.Wait(2f);
             Assert.Equal(1, changed);
         }
+
+        [Fact]
+        public void EnumBaseParsesNamesIgnoringCaseAndFallsBackToTheDefault()
+        {
+            Assert.Same(ItemCategory.WEAPON, Zaltanix.Lang.EnumBaseType.Parse<ItemCategory>(" weapon "));
+            Assert.Same(ItemCategory.NONE, Zaltanix.Lang.EnumBaseType.Parse<ItemCategory>("TAIL"));
+            var sorted = new List<ItemCategory> { ItemCategory.NONE, ItemCategory.HEAD, ItemCategory.WEAPON };
+            sorted.Sort();
+            Assert.Equal(new[] { ItemCategory.HEAD, ItemCategory.WEAPON, ItemCategory.NONE }, sorted);
+        }
+
+        private class Ping : IMessageBusEvent { }
+
+        [Fact]
+        public void BusDropsAHandlerThatThrowsAndStillRunsTheOthers()
+        {
+            using GameHost host = GameHost.Start();
+            var bus = host.Container.Resolve<IMessageBus>();
+            int failing = 0, other = 0;
+            bus.Subscribe<Ping>(e => { failing++; throw new System.InvalidOperationException(); });
+            bus.Subscribe<Ping>(e => other++);
+            bus.Notify<Ping>(new Ping());
+            bus.Notify<Ping>(new Ping());
+            Assert.Equal(1, failing);
+            Assert.Equal(2, other);
+        }
     }
 }
