@@ -86,6 +86,7 @@ namespace Game.Tests
             Assert.True(host.WaitUntil(() => gameplay.MarketSystem.PeopleSystem.PeoplePurchasingCount > 0, 60f), "no customer came");
 
             gameplay.MarketSystem.BuyEvolution();
+            host.Wait(2.5f);
             model = gameplay.GetMarketModel();
             model.money = model.zones["FRUIT"].BuildCost;
             Assert.True(gameplay.MarketSystem.LevelUpGenerator("FRUIT"));
@@ -107,6 +108,7 @@ namespace Game.Tests
             Assert.Equal(5, market.parkingController.UndergroundAvailableSlotsCount);
 
             market.BuyEvolution();
+            host.Wait(2.5f);
             model = gameplay.GetMarketModel();
             model.money = 1e15;
             for (int i = 0; i < 8; i++) market.BuyEmployeeToGenerator("PARKING");

@@ -163,14 +163,17 @@ namespace Game.Tests
             Assert.True(UnityEngine.SceneManagement.SceneManager.GetSceneByName("decorations_0").isLoaded);
             Assert.Equal("cameraBound1", camera.priorityBound1.name);
 
+            // The evolution animation swaps to the new market, whose decorations replace the old ones.
             market.BuyEvolution();
+            Assert.True(host.WaitUntil(() => UnityEngine.SceneManagement.SceneManager.GetSceneByName("decorations_1").isLoaded, 5f));
+            Assert.False(UnityEngine.SceneManagement.SceneManager.GetSceneByName("decorations_0").isLoaded);
+
             var unloaded = new List<string>();
             zaltanix.taskmanager.TaskManager exitTasks = host.Kernel.currentScene.sceneController.exitTasks;
             UnityEngine.SceneManagement.SceneManager.sceneUnloaded += scene => unloaded.Add(scene.name + (exitTasks.bootCompleted ? "" : " on exit"));
             host.Kernel.RestartScene();
             Assert.True(host.WaitUntil(() => host.MarketEntered && UnityEngine.SceneManagement.SceneManager.GetSceneByName("decorations_1").isLoaded, 30f));
-            Assert.False(UnityEngine.SceneManagement.SceneManager.GetSceneByName("decorations_0").isLoaded);
-            Assert.Equal(new[] { "decorations_0 on exit" }, unloaded);
+            Assert.Equal(new[] { "decorations_1 on exit" }, unloaded);
             Assert.NotNull(camera.priorityBound2);
         }
 

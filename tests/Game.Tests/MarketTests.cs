@@ -168,6 +168,8 @@ namespace Game.Tests
             double production = gameplay.GetMarketModel().zones["FRUIT"].GetCurrentProduction();
 
             market.BuyEvolution();
+            // The evolution animation swaps to the new market halfway through.
+            host.Wait(2.5f);
             Assert.Equal(1, gameplay.GetMarketModel().evolution);
             Assert.Equal(0, gameplay.GetMarketModel().zones["FRUIT"].level);
             Assert.Equal(0, gameplay.GetMarketModel().money);
@@ -175,6 +177,7 @@ namespace Game.Tests
 
             // The second evolution's multiplier (x3) is the market's, not x3 once per evolution.
             market.BuyEvolution();
+            host.Wait(2.5f);
             MarketModel model = gameplay.GetMarketModel();
             Assert.Equal(2, model.evolution);
             Assert.Equal(3, model.evolutionMultiplier);

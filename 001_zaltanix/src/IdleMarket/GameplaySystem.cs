@@ -109,6 +109,20 @@ namespace Zaltanix.IdleMarket
         /// </summary>
         private void OnMarketEvolved(IMessageBusEvent eventData)
         {
+            // The evolution animation plays over the market and swaps to the new market halfway.
+            var animation = FindObjectOfType<Evolution.EvolutionAnimationController>();
+            if (animation != null)
+            {
+                animation.StartAnimation(MarketSystem, _model.evolution, StartEvolvedMarket);
+            }
+            else
+            {
+                StartEvolvedMarket();
+            }
+        }
+
+        private void StartEvolvedMarket()
+        {
             MarketModel old = _model;
             _peopleSystem.DeleteAll();
             _carSystem.DeleteAll();
@@ -121,6 +135,7 @@ namespace Zaltanix.IdleMarket
             _model.finishVideoPowerUpTimestamp = old.finishVideoPowerUpTimestamp;
             StartMarket();
             _saveSystem.Save();
+            MarketSystem.RefreshDecorations(null);
         }
 
         /// <summary>A first game: every zone of the static data at its start, timestamp -1.</summary>
