@@ -50,7 +50,9 @@ namespace Player
         public override void AddBootSceneEnterTasks(List<TaskSpec> tasks)
         {
             tasks.RemoveAll(t => t.Name == "TaskEnterMarket");
-            tasks.Add(new TaskSpec("TaskRefreshSplashScreen", typeof(TaskRefreshSplashScreen)));
+            // The splash stays on screen a moment before its refresh takes the game on.
+            tasks.Add(new TaskSpec("TaskWaitSplash", typeof(zaltanix.kernel.TaskWait)) { Setup = t => ((zaltanix.kernel.TaskWait)t).secondsToWait = 1f });
+            tasks.Add(new TaskSpec("TaskRefreshSplashScreen", typeof(TaskRefreshSplashScreen), "TaskWaitSplash"));
         }
 
         public override void AddMarketEnterTasks(List<TaskSpec> tasks)

@@ -15,9 +15,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SplashRefreshPressesEnterAndShowsLoginErrors()
+        public void SplashRefreshPressesEnterAfterItsWaitAndShowsLoginErrors()
         {
-            using GameHost host = BootToMarket();
+            GameHost started = GameHost.Start();
+            // Right after the boot the splash's wait runs and its enter button is still there.
+            Assert.True(started.WaitUntil(() => started.Kernel.tasks.bootCompleted, 30f));
+            Assert.True(started.Find<SplashScreen>().enterButton.gameObject.activeSelf);
+            Assert.True(started.WaitUntil(() => started.MarketEntered, 30f));
+            using GameHost host = started;
             SplashScreen splash = host.Find<SplashScreen>();
             SelectSystem select = host.Find<SelectSystem>();
             // The boot's login gave the user its id.
