@@ -18,28 +18,23 @@ namespace Player
 
         public override void BindProject(DiContainer container, Transform project)
         {
-            // The static model injects the server settings, the signer (MD5 of the bundle) and the
-            // analytics provider: until the server and analytics parts bind them, the Kernel's
-            // static model stays empty.
-            if (container.HasBinding<zaltanix.coreserver.CoreServerSettings>()
-                && container.HasBinding<zaltanix.security.ISecuritySigner>()
-                && container.HasBinding<Zaltanix.Core.Analytics.IAnalyticsProvider>())
-            {
-                container.Bind<Zaltanix.IdleMarket.Model.MarketGameStaticModel>().AsSingle();
-                container.Bind<IGameStaticModel>().To<Zaltanix.IdleMarket.Model.MarketGameStaticModel>().FromResolve();
-            }
-            else
-            {
-                container.Bind<IGameStaticModel>().FromMethod(ctx => null);
-            }
-
-            // The player's dynamic model, one instance under "localplayer" as the data installers
-            // bind it, and the untagged lookups resolving to it (filled from the login reply).
-            container.Bind<Zaltanix.IdleMarket.Model.MarketGameDynamicModel>().WithId("localplayer").AsSingle();
+            // What DiMarketDataInstaller binds for the player's model only as its own type and
+            // interfaces: the game's dynamic model class under "localplayer".
             container.Bind<Zaltanix.Game.GameDynamicModel>().WithId("localplayer").To<Zaltanix.IdleMarket.Model.MarketGameDynamicModel>().FromResolve("localplayer");
-            container.Bind<Zaltanix.Game.GameDynamicModel>().FromResolve("localplayer");
-            container.Bind<IGameDynamicModel>().WithId("localplayer").To<Zaltanix.Game.GameDynamicModel>().FromResolve("localplayer");
-            container.Bind<IGameDynamicModel>().To<Zaltanix.Game.GameDynamicModel>().FromResolve("localplayer");
+        }
+
+        /// <summary>
+        /// The project's data installer on the project object: the static and dynamic models, the
+        /// save system and the save calls (the Kernel's boot tasks load the data and the save
+        /// before the market scene is built).
+        /// </summary>
+        public override void AddProjectInstallers(ProjectContext context, Transform project)
+        {
+            var save = new GameObject("SaveSystem");
+            save.transform.SetParent(project, false);
+            var installer = project.gameObject.AddComponent<Zaltanix.IdleMarket.Model.DiMarketDataInstaller>();
+            installer.saveSystem = save.AddComponent<Zaltanix.IdleMarket.Saves.SaveSystem>();
+            context.Installers.Add(installer);
         }
     }
 }

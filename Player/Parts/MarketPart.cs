@@ -48,14 +48,6 @@ namespace Player
             if (!container.HasBinding<AssertionSystemSettings>())
                 container.Bind<AssertionSystemSettings>().FromInstance(new AssertionSystemSettings());
 
-            // The save system and the save calls, as DiMarketDataInstaller binds them (the market
-            // is loaded at boot, before its scene is built).
-            var save = new GameObject("SaveSystem");
-            save.transform.SetParent(project, false);
-            container.Bind<SaveSystem>().FromInstance(save.AddComponent<SaveSystem>());
-            container.BindFactory<CallSaveData, CallSaveData.Factory>();
-            container.BindFactory<CallLoadData, CallLoadData.Factory>();
-            container.BindFactory<CallClaimInapp, CallClaimInapp.Factory>();
         }
 
         public override void AddBootTasks(List<TaskSpec> tasks)

@@ -56,7 +56,6 @@ namespace Player
         {
             // The sales and their warehouses, with the factories of the calls the sales system
             // makes (bound as the scenes' installers bind call factories).
-            if (context.Container.HasBinding<IGameDynamicModel>())
             {
                 context.Installers.Add(project.gameObject.AddComponent<Zaltanix.Game.Installers.DISalesInstaller>());
                 context.Container.BindFactory<zaltanix.coreserver.calls.inapp.CallTestTid, zaltanix.coreserver.calls.inapp.CallTestTid.Factory>();

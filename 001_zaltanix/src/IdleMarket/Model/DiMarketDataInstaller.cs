@@ -40,7 +40,7 @@ namespace Zaltanix.IdleMarket.Model
             
             // One shared dynamic model is created under the id "localplayer".
             Container.BindAllInterfacesAndSelf<MarketGameDynamicModel>().WithId("localplayer").To<MarketGameDynamicModel>().AsSingle().NonLazy();
-            Container.BindAllInterfacesAndSelf<MarketGameDynamicModel>().To<MarketGameDynamicModel>().FromResolve();
+            Container.BindAllInterfacesAndSelf<MarketGameDynamicModel>().To<MarketGameDynamicModel>().FromResolve("localplayer");
 
             // Binds the SaveSystem instance assigned in the inspector.
             Container.Bind<SaveSystem>().FromInstance(saveSystem).AsSingle();
