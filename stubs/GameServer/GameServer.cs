@@ -78,7 +78,6 @@ namespace GameServer
                 { "Chat/GetHistory", GetHistory },
                 { "InApp/Buy", r => { var tid = Guid.NewGuid().ToString("N"); r.User.Tids.Add(tid); return new JObject { ["tid"] = tid }; } },
                 { "InApp/TestTid", r => new JObject { ["v"] = r.User.Tids.Contains((string)r.Data["tid"] ?? "") } },
-                { "Gacha/Spin", NoPrizes },
                 { "Chests/OpenInstantly", NoPrizes },
                 { "Chests/FinishOpen", NoPrizes },
                 { "Chests/FinishOpenFree", NoPrizes },
@@ -107,6 +106,7 @@ namespace GameServer
             AddPurchaseHandlers();
             AddPromotionHandlers();
             AddVipHandlers();
+            AddGachaHandlers();
             // The bundles the game ships (Resources/Bundles/NAME.json beside the program).
             string bundles = Path.Combine(AppContext.BaseDirectory, "Resources", "Bundles");
             if (Directory.Exists(bundles))

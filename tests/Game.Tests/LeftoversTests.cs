@@ -1,4 +1,8 @@
+using System.Linq;
+using UnityEngine;
 using Xunit;
+using zaltanix.coreserver.calls.gachas;
+using zaltanix.coreserver.gachas;
 using Zaltanix.IdleMarket.Model;
 using zaltanix.corebase;
 using Player;
@@ -17,6 +21,35 @@ namespace Game.Tests
             Assert.Same(local, host.Container.Resolve<MarketGameDynamicModel>());
             Assert.Same(local, host.Container.Resolve<IGameDynamicModel>());
             Assert.Same(local, host.Container.ResolveId<IGameDynamicModel>("localplayer"));
+        }
+
+        /// <summary>The data's daily spin, rolled by the server from its gacha definition, shows its
+        /// prizes in the market's gacha panel.</summary>
+        [Fact]
+        public void SpinPrizesRolledByTheServerShowInTheGachaPanel()
+        {
+            using GameHost host = GameHost.Start();
+            Assert.True(host.WaitUntil(() => host.MarketEntered, 30f), "the boot never reached the market");
+            host.Container.Resolve<zaltanix.corebase.user.UserController>().AddResourceAmount("gold", 100);
+            GachaPanel panel = Object.FindObjectOfType<Zaltanix.IdleMarket.UI.UISystem>().GetComponentInChildren<GachaPanel>(true);
+            GachaPrizesModel[] prizes = null;
+            host.Container.Resolve<zaltanix.gacha.GachaSpinSystem>().LaunchSpin("DAILY", p =>
+            {
+                prizes = p;
+                panel.Show();
+                panel.OnShow();
+                panel.Setup(p);
+            }, e => Assert.Fail("spin error " + e));
+            Assert.True(host.WaitUntil(() => prizes != null, 10f), "no spin reply");
+
+            // The definition's chests: 100-200 gold (weight 3), or 200-400 gold and 5 gems (weight 1).
+            Assert.Equal("gold", prizes[0].json);
+            Assert.Equal(GachaType.RESOURCES, prizes[0].Type);
+            Assert.InRange(prizes[0].value, 100, 400);
+            Assert.True(prizes.Length == 1 || (prizes[1].json == "gems" && prizes[1].value == 5 && prizes[1].highlight));
+            IconGachaView[] views = panel.GetComponentsInChildren<IconGachaView>();
+            Assert.Equal(prizes.Select(p => p.json + "Icon"), views.Select(v => v.imgHolder.sprite.name));
+            Assert.Equal(prizes.Select(p => "GachaPrizeValue: " + p.value), host.ScreenTexts().Where(t => t.StartsWith("GachaPrizeValue")));
         }
     }
 }
