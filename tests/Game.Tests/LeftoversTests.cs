@@ -3,6 +3,9 @@ using UnityEngine;
 using Xunit;
 using zaltanix.coreserver.calls.gachas;
 using zaltanix.coreserver.gachas;
+using Zaltanix.Core.Game.Base.Warehouses;
+using Zaltanix.Frameworks.CombatLog.Model;
+using Zaltanix.Frameworks.CombatLog.Systems;
 using Zaltanix.IdleMarket.Model;
 using zaltanix.corebase;
 using Player;
@@ -50,6 +53,36 @@ namespace Game.Tests
             IconGachaView[] views = panel.GetComponentsInChildren<IconGachaView>();
             Assert.Equal(prizes.Select(p => p.json + "Icon"), views.Select(v => v.imgHolder.sprite.name));
             Assert.Equal(prizes.Select(p => "GachaPrizeValue: " + p.value), host.ScreenTexts().Where(t => t.StartsWith("GachaPrizeValue")));
+        }
+
+        /// <summary>The combat log's entries, made by its factory into its warehouse, filtered by
+        /// outcome, by attack or defense and by context.</summary>
+        [Fact]
+        public void CombatLogFindsEntriesByVictoryTypeAndContext()
+        {
+            using GameHost host = GameHost.Start();
+            Assert.True(host.WaitUntil(() => host.Kernel.tasks.bootCompleted, 30f), "the boot never completed");
+            var factory = host.Container.Resolve<CombatLogEntryFactory>();
+            var entries = host.Container.Resolve<IWarehouse<ICombatLogEntry>>();
+            foreach (var data in new[]
+            {
+                new CombatLogEntryDynamicModel { id = "won-attack", isVictory = true, context = "arena" },
+                new CombatLogEntryDynamicModel { id = "lost-defense", isDefense = true, context = "arena" },
+                new CombatLogEntryDynamicModel { id = "won-defense", isVictory = true, isDefense = true, context = "raid" },
+            })
+            {
+                var entry = (CombatLogEntry)factory.Create();
+                entry.AssociateWith(data);
+                entries.Register(data.id, entry);
+            }
+            var log = host.Container.Resolve<ICombatLogSystem>();
+            string[] Ids(string context, EVictoryFilter victory, ETypeFilter type) => log.FindEntries(context, victory, type).Select(e => e.Id).OrderBy(i => i).ToArray();
+
+            Assert.Equal(new[] { "lost-defense", "won-attack", "won-defense" }, Ids("", EVictoryFilter.None, ETypeFilter.None));
+            Assert.Equal(new[] { "won-attack", "won-defense" }, Ids("", EVictoryFilter.Victory, ETypeFilter.None));
+            Assert.Equal(new[] { "lost-defense" }, Ids("", EVictoryFilter.Defeat, ETypeFilter.None));
+            Assert.Equal(new[] { "won-attack" }, Ids("", EVictoryFilter.None, ETypeFilter.Attack));
+            Assert.Equal(new[] { "won-defense" }, Ids("raid", EVictoryFilter.Victory, ETypeFilter.Defense));
         }
     }
 }
