@@ -50,6 +50,14 @@ namespace Player
             // The palette asset the installer's field points at.
             var colors = project.gameObject.AddComponent<DIColorLibraryInstaller>();
             colors.colorLibrary = ScriptableObject.CreateInstance<ColorLibrary>();
+            // The palette's entries the research cards name.
+            colors.colorLibrary.colors = new[]
+            {
+                new ColorLibrary.ColorEntry { key = "researchGreyLabel", color = new Color(0.6f, 0.6f, 0.6f) },
+                new ColorLibrary.ColorEntry { key = "researchGoldLabel", color = new Color(1f, 0.8f, 0.2f) },
+                new ColorLibrary.ColorEntry { key = "researchBrownLabel", color = new Color(0.45f, 0.3f, 0.15f) },
+                new ColorLibrary.ColorEntry { key = "researchLightBrownLabel", color = new Color(0.7f, 0.5f, 0.3f) },
+            };
             context.Installers.Add(colors);
             // Characters, players and chests (their warehouses come with the game data).
             context.Installers.Add(project.gameObject.AddComponent<DICharacterInstaller>());
