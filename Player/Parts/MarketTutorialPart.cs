@@ -68,7 +68,9 @@ namespace Player
                 : new FinishTutorial { Tutorial = tutorial };
             if (tutorial == ETutorial.Basic)
             {
-                var build = new FsmState("BuildShop", new CompleteTutorialStep { Tutorial = tutorial, Step = 1 })
+                // A new game has no money: the player is given the first shop's build cost (FRUIT's
+                // 10 in gamedata.json) to build it by tapping.
+                var build = new FsmState("BuildShop", new CompleteTutorialStep { Tutorial = tutorial, Step = 1 }, new Zaltanix.IdleMarket.Market.EnsureMinimumMoney { Money = 10 })
                 {
                     Transitions = new[] { new FsmTransition("Shop/BUILD", "Done") },
                 };

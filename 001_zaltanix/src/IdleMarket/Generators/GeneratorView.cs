@@ -23,6 +23,16 @@ namespace Zaltanix.IdleMarket.Generators
                 _widget.SetLevel(model.level);
                 _widget.SetPrice(model.GetLevelUpPrice());
                 _widget.SetProduction(model.TotalProductionPerMinute / 60);
+                _widget.SetZone(model.id, model.StaticModel.employeeCosts.Length > 0);
+            }
+        }
+
+        /// <summary>Shown while the zone is selected.</summary>
+        public void ShowWidget(bool show)
+        {
+            if (_widget != null)
+            {
+                _widget.gameObject.SetActive(show);
             }
         }
 

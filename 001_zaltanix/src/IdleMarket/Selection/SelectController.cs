@@ -1,4 +1,7 @@
 using UnityEngine;
+using UnityEngine.Events;
+using Zaltanix.IdleMarket.Generators;
+using Zenject;
 
 namespace Zaltanix.IdleMarket.Selection
 {
@@ -18,5 +21,30 @@ namespace Zaltanix.IdleMarket.Selection
         /// Kind of selectable object, set per instance in the inspector.
         /// </summary>
         public eType type;
+
+        /// <summary>What the object does when selected (the office opens the office manager), set in the scene.</summary>
+        public UnityEvent onSelected = new UnityEvent();
+
+        [Inject] private SelectSystem _selectSystem;
+
+        /// <summary>A tap on the object asks the select system to select it.</summary>
+        private void OnMouseDown()
+        {
+            _selectSystem.Select(this);
+        }
+
+        /// <summary>A zone shows its widget while selected.</summary>
+        public void SetSelected(bool selected)
+        {
+            GeneratorView view = GetComponent<GeneratorView>();
+            if (view != null)
+            {
+                view.ShowWidget(selected);
+            }
+            if (selected)
+            {
+                onSelected.Invoke();
+            }
+        }
     }
 }

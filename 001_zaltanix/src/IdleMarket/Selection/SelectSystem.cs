@@ -13,6 +13,27 @@ namespace Zaltanix.IdleMarket.Selection
 
         public bool IsDisabled { get; private set; }
 
+        public SelectController Selected { get; private set; }
+
+        /// <summary>
+        /// Selects the object, deselecting the one before, unless the system is disabled or its
+        /// filter refuses the object's type. False when refused.
+        /// </summary>
+        public bool Select(SelectController controller)
+        {
+            if (IsDisabled || (CurrentFilter != SelectController.eType.NONE && CurrentFilter != controller.type))
+            {
+                return false;
+            }
+            if (Selected != null && Selected != controller)
+            {
+                Selected.SetSelected(false);
+            }
+            Selected = controller;
+            controller.SetSelected(true);
+            return true;
+        }
+
         public void Filter(SelectController.eType type)
         {
             CurrentFilter = type;

@@ -1,7 +1,9 @@
 using System;
 using Zaltanix.IdleMarket.Generators;
+using Zaltanix.IdleMarket.Market;
 using UnityEngine;
 using UnityEngine.UI;
+using Zenject;
 
 namespace Zaltanix.IdleMarket.UI
 {
@@ -12,10 +14,36 @@ namespace Zaltanix.IdleMarket.UI
         [SerializeField] private Text _textLevel;
         [SerializeField] private Text _textPrice;
         [SerializeField] private Text _textProduction;
+        [SerializeField] private GameObject _hireButton;
         
         #endregion
 
+        [Inject] private MarketSystem _marketSystem;
+
+        private string _zone;
+
         #region Public
+
+        /// <summary>The zone the buttons act on; the hire button shows only where the zone has employees.</summary>
+        public void SetZone(string zone, bool hasEmployees)
+        {
+            _zone = zone;
+            if (_hireButton != null)
+            {
+                _hireButton.SetActive(hasEmployees);
+            }
+        }
+
+        /// <summary>The build/upgrade button: builds the zone at level 0, else levels it up.</summary>
+        public void OnBuildButtonClicked()
+        {
+            _marketSystem.LevelUpGenerator(_zone);
+        }
+
+        public void OnHireButtonClicked()
+        {
+            _marketSystem.BuyEmployeeToGenerator(_zone);
+        }
 
         public void SetLevel(int level)
         {
