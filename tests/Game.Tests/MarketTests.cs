@@ -175,15 +175,16 @@ namespace Game.Tests
             Assert.Equal(0, gameplay.GetMarketModel().money);
             Assert.Equal(2, gameplay.GetMarketModel().evolutionMultiplier);
 
-            // The second evolution's multiplier (x3) is the market's, not x3 once per evolution.
+            // The second evolution multiplies by its own x3 on top of the first's x2 (not x3 once
+            // per evolution).
             market.BuyEvolution();
             host.Wait(2.5f);
             MarketModel model = gameplay.GetMarketModel();
             Assert.Equal(2, model.evolution);
-            Assert.Equal(3, model.evolutionMultiplier);
+            Assert.Equal(6, model.evolutionMultiplier);
             model.money = 1e9;
             Assert.True(market.LevelUpGenerator("FRUIT"));
-            Assert.Equal(3 * production, model.zones["FRUIT"].GetCurrentProduction(), 6);
+            Assert.Equal(6 * production, model.zones["FRUIT"].GetCurrentProduction(), 6);
         }
 
         [Fact]

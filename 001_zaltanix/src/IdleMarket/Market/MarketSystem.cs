@@ -154,11 +154,11 @@ namespace Zaltanix.IdleMarket.Market
             _view.Init(model);
 
             _model.evolutionMultiplier = 1;
-            // The evolution's multiplier is the market's whole multiplier at that level (the
-            // evolution menu shows it as "xN"). Level 0 gives 1.
-            if (_model.evolution > 0)
+            // Multiplies by each reached level's multiplier, so the result is the product of
+            // levels 1 to evolution. Level 0 gives 1.
+            for (int i = 0; i < _model.evolution; i++)
             {
-                _model.evolutionMultiplier = _marketStaticModel.GetMarketEvolutionFor(_model.evolution).multiplier;
+                _model.evolutionMultiplier *= _marketStaticModel.GetMarketEvolutionFor(i + 1).multiplier;
             }
 
             _questController.Init(this, GameDynamicModel);
