@@ -31,19 +31,18 @@ namespace zaltanix.coreserver.controllers
 
         public void Register(Action onOk, Action<int, int> onFail, GeoIpResult geoData)
         {
-            CallRegister call = _callFactory.Create<CallRegister>();
-            call.country = geoData?.country ?? "";
-            call.Call(reply =>
-            {
-                KeepLogin(call.id_user, call.session, call.time);
-                LoadGameData(call.data, call.gamedata, call.gamedata_crc, onOk, onFail);
-            }, reply => onFail?.Invoke(reply.result, reply.errorCode));
+            OpenSession(_callFactory.Create<CallRegister>(), onOk, onFail, geoData);
         }
 
         public void Login(Action onOk, Action<int, int> onFail, GeoIpResult geoData)
         {
             CallLogin call = _callFactory.Create<CallLogin>();
             call.idUser = _serverSettings.ForceUserId ? _serverSettings.UserId : _gameData.LocalUserId;
+            OpenSession(call, onOk, onFail, geoData);
+        }
+
+        private void OpenSession(CallUserSession call, Action onOk, Action<int, int> onFail, GeoIpResult geoData)
+        {
             call.country = geoData?.country ?? "";
             call.Call(reply =>
             {

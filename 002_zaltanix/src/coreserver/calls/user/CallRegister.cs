@@ -1,27 +1,12 @@
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
-using zaltanix.coreserver.calls;
 using Zenject;
 
 namespace zaltanix.coreserver.calls.user
 {
     /// <summary>
-    /// Creates a user; the reply holds its id, a session and the server time, the player's
-    /// data (the dynamic model) and the name and MD5 of the static data bundle to use; its "player"
-    /// fills the local user model (its resources), as the other calls' replies do.
+    /// Creates a user and opens its first session.
     /// </summary>
-    public class CallRegister : CallBase
+    public class CallRegister : CallUserSession
     {
-        [JsonIgnore] public string country { set => AddParameter("country", value); }
-
-        public string id_user;
-        public string session;
-        public int time;
-        public JObject data;
-        public string gamedata;
-        public string gamedata_crc;
-        [Inject(Id = "localplayer")] public zaltanix.corebase.user.UserModel player;
-
         [Inject]
         public void OnInject()
         {
