@@ -15,6 +15,12 @@ namespace Player
         /// <summary>The game server the client calls (the stand-in on this machine).</summary>
         public string ServerUrl;
 
+        /// <summary>The file PlayerPrefs are kept in (null: in memory, a new device each start).</summary>
+        public string PrefsFile;
+
+        /// <summary>The file the server stand-in started in this process keeps its users, sessions and saves in (null: in memory).</summary>
+        public string ServerStateFile;
+
         /// <summary>The game's platform as Unity would report it.</summary>
         public RuntimePlatform Platform = RuntimePlatform.LinuxPlayer;
     }
@@ -84,6 +90,7 @@ namespace Player
         public static GameHost Start(HostOptions options = null)
         {
             Current?.Dispose();
+            PlayerPrefs.file = options?.PrefsFile;
             EngineLoop.Reset();
             var host = new GameHost(options);
             Current = host;
@@ -362,6 +369,14 @@ namespace Player
         public T Find<T>() where T : UnityEngine.Object
         {
             return UnityEngine.Object.FindObjectOfType<T>();
+        }
+
+        /// <summary>The game quits: Unity sends OnApplicationQuit, the calls it made are sent, then the game ends.</summary>
+        public void Quit()
+        {
+            Application.SendQuit();
+            Wait(1f);
+            Dispose();
         }
 
         public void Dispose()

@@ -12,11 +12,18 @@ namespace Player
     {
         public static int Main(string[] args)
         {
-            var options = new HostOptions();
+            // Unity keeps PlayerPrefs on disk; the server stand-in keeps its users and saves beside them.
+            var options = new HostOptions
+            {
+                PrefsFile = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(GameServer.GameServer.DefaultStateFile), "playerprefs.json"),
+                ServerStateFile = GameServer.GameServer.DefaultStateFile,
+            };
             float runSeconds = 30f;
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--server" && i + 1 < args.Length) options.ServerUrl = args[++i];
+                else if (args[i] == "--prefs" && i + 1 < args.Length) options.PrefsFile = args[++i];
+                else if (args[i] == "--server-state" && i + 1 < args.Length) options.ServerStateFile = args[++i];
                 else if (args[i] == "--seconds" && i + 1 < args.Length) runSeconds = float.Parse(args[++i], CultureInfo.InvariantCulture);
             }
 
@@ -43,7 +50,7 @@ namespace Player
                         foreach (string text in host.ScreenTexts()) Console.WriteLine("> " + text);
                         break;
                     case "quit":
-                        host.Dispose();
+                        host.Quit();
                         return 0;
                     default:
                         Console.WriteLine("> commands: click NAME, wait SECONDS, screen, quit");
@@ -57,7 +64,7 @@ namespace Player
                 host.Wait(runSeconds);
             }
             Console.WriteLine("> scene: " + (host.Kernel.currentScene != null ? host.Kernel.currentScene.sceneName : "none"));
-            host.Dispose();
+            host.Quit();
             return 0;
         }
     }

@@ -24,12 +24,16 @@ namespace Player
         {
             public void PointAt(string url)
             {
-                serverList[eSelectedServer.local] = url;
+                // The client joins the command to the URL: http://127.0.0.1:N stands for its root.
+                serverList[eSelectedServer.local] = url.EndsWith("/") ? url : url + "/";
                 _curServerIndex = eSelectedServer.local;
             }
         }
 
         private static GameServer.GameServer _localServer;
+
+        /// <summary>The file the local stand-in keeps its state in, from the first host that starts it.</summary>
+        private static string _localServerStateFile;
 
         /// <summary>The stand-in this process runs when no --server URL is given (one per process).</summary>
         public static GameServer.GameServer LocalServer
@@ -38,7 +42,7 @@ namespace Player
             {
                 if (_localServer == null)
                 {
-                    _localServer = new GameServer.GameServer(GameServer.GameServer.FreePort());
+                    _localServer = new GameServer.GameServer(GameServer.GameServer.FreePort()) { StateFile = _localServerStateFile };
                     _localServer.Start();
                 }
                 return _localServer;
@@ -47,7 +51,11 @@ namespace Player
 
         public override void CreateSettings(DiContainer container)
         {
-            if (string.IsNullOrEmpty(Host.Options.ServerUrl)) Host.Options.ServerUrl = LocalServer.Url;
+            if (string.IsNullOrEmpty(Host.Options.ServerUrl))
+            {
+                _localServerStateFile ??= Host.Options.ServerStateFile;
+                Host.Options.ServerUrl = LocalServer.Url;
+            }
             var settings = ScriptableObject.CreateInstance<LocalCoreServerSettings>();
             settings.PointAt(Host.Options.ServerUrl);
             container.Bind<CoreServerSettings>().FromInstance(settings);

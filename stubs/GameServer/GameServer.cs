@@ -1,4 +1,4 @@
-// Stands in for the game's server (the web service behind CoreServerSettings.serverURL): users, sessions and saves in memory, one handler per command the client posts.
+// Stands in for the game's server (the web service behind CoreServerSettings.serverURL): users, sessions and saves in memory (kept in StateFile when one is named), one handler per command the client posts.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -54,6 +54,12 @@ namespace GameServer
 
         /// <summary>The static data bundle the login reply names (with its MD5); GET Bundles/NAME serves it.</summary>
         public string DataBundle { get; set; } = "gamedata";
+
+        /// <summary>The file users, sessions and saves are kept in, read at Start and written after each command (null: memory only).</summary>
+        public string StateFile { get; set; }
+
+        /// <summary>The state file's default place: the user's local application data.</summary>
+        public static string DefaultStateFile => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Zaltanix", "IdleMarket", "gameserver.json");
 
         public int Port { get; }
         public string Url => "http://127.0.0.1:" + Port + "/";
@@ -122,6 +128,7 @@ namespace GameServer
 
         public void Start()
         {
+            LoadState();
             _listener.Start();
             _thread = new Thread(Listen) { IsBackground = true, Name = "GameServer" };
             _thread.Start();
@@ -191,6 +198,7 @@ namespace GameServer
                         reply = Error(ResultSessionNotFound);
                     else
                         reply = handler(request) ?? Error(ResultCallError);
+                    SaveState();
                 }
             }
             if (reply["result"] == null)
@@ -224,6 +232,32 @@ namespace GameServer
             context.Response.ContentLength64 = bytes.Length;
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
             context.Response.Close();
+        }
+
+        private void SaveState()
+        {
+            if (StateFile == null) return;
+            var state = new JObject
+            {
+                ["users"] = JObject.FromObject(_users),
+                ["sessions"] = new JObject(_sessions.Select(s => new JProperty(s.Key, s.Value.Id))),
+            };
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(StateFile)));
+            File.WriteAllText(StateFile, state.ToString(Newtonsoft.Json.Formatting.None));
+        }
+
+        private void LoadState()
+        {
+            if (StateFile == null || !File.Exists(StateFile)) return;
+            var state = JObject.Parse(File.ReadAllText(StateFile));
+            foreach (var user in ((JObject)state["users"]).Properties())
+            {
+                _users[user.Name] = user.Value.ToObject<User>();
+                // The campaigns' video is served at this run's address.
+                if (_users[user.Name].Data?["zensabex"] != null) _users[user.Name].Data["zensabex"] = NewPlayerCampaigns();
+            }
+            foreach (var session in ((JObject)state["sessions"]).Properties())
+                if (_users.TryGetValue((string)session.Value, out var user)) _sessions[session.Name] = user;
         }
 
         private JObject Register(Request r)

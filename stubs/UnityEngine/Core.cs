@@ -1,11 +1,12 @@
 // Stand-in for Unity's core services: Debug (writes to the console), Application, Screen,
-// PlayerPrefs (in memory), Resources (reads the game's Resources/ folder; a missing prefab is a
+// PlayerPrefs (in memory, kept in PlayerPrefs.file when the host names one), Resources (reads the game's Resources/ folder; a missing prefab is a
 // blank placeholder), TextAsset, Input (no device: what the host sets), Profiler and the
 // inspector attributes.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
 {
@@ -126,19 +127,42 @@ namespace UnityEngine
     {
         private static readonly Dictionary<string, object> _values = new Dictionary<string, object>();
 
-        public static void SetInt(string key, int value) { _values[key] = value; }
+        /// <summary>The file the values are kept in, as Unity keeps them on disk (null: memory only).</summary>
+        public static string file;
+
+        public static void SetInt(string key, int value) { _values[key] = value; Save(); }
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { return _values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-        public static void SetFloat(string key, float value) { _values[key] = value; }
+        public static void SetFloat(string key, float value) { _values[key] = value; Save(); }
         public static float GetFloat(string key) { return GetFloat(key, 0f); }
         public static float GetFloat(string key, float defaultValue) { return _values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
-        public static void SetString(string key, string value) { _values[key] = value; }
+        public static void SetString(string key, string value) { _values[key] = value; Save(); }
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { return _values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
         public static bool HasKey(string key) { return _values.ContainsKey(key); }
-        public static void DeleteKey(string key) { _values.Remove(key); }
-        public static void DeleteAll() { _values.Clear(); }
-        public static void Save() { }
+        public static void DeleteKey(string key) { _values.Remove(key); Save(); }
+        public static void DeleteAll() { _values.Clear(); Save(); }
+        public static void Save()
+        {
+            if (file == null) return;
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(file)));
+            // Each value under its type's name: {"key": {"Int32": 1}}.
+            var kept = new JObject();
+            foreach (var pair in _values) kept[pair.Key] = new JObject { [pair.Value.GetType().Name] = JToken.FromObject(pair.Value) };
+            File.WriteAllText(file, kept.ToString());
+        }
+
+        /// <summary>A new run of the program: the values the file holds, else none.</summary>
+        internal static void Reload()
+        {
+            _values.Clear();
+            if (file == null || !File.Exists(file)) return;
+            foreach (JProperty pair in JObject.Parse(File.ReadAllText(file)).Properties())
+            {
+                JProperty value = ((JObject)pair.Value).Properties().First();
+                _values[pair.Name] = value.Name == "Int32" ? (int)value.Value : value.Name == "Single" ? (float)value.Value : (object)(string)value.Value;
+            }
+        }
     }
 
     public partial class TextAsset : Object

@@ -13,8 +13,8 @@ namespace Zaltanix.IdleMarket.Saves
 {
     /// <summary>
     /// Keeps the market on the game server: Save sends the market's fields and each zone as a
-    /// GeneratorSaveModel (CallSaveData); Load fetches them back (CallLoadData). An empty body
-    /// means there is no save yet.
+    /// GeneratorSaveModel (CallSaveData), also when the game goes to the background or quits;
+    /// Load fetches them back (CallLoadData). An empty body means there is no save yet.
     /// </summary>
     public class SaveSystem : MonoBehaviour
     {
@@ -65,6 +65,21 @@ namespace Zaltanix.IdleMarket.Saves
             call.dataTime = model.timestamp;
             call.body = JsonConvert.SerializeObject(ToSaveModel(model));
             call.Call(c => Debug.Log("#Save# Market saved."), c => Debug.LogError("#Save# Market save failed " + c.errorCode));
+        }
+
+        /// <summary>The game goes to the background: the market is saved with the time the player left.</summary>
+        private void OnApplicationPause(bool paused)
+        {
+            if (paused)
+            {
+                Save();
+            }
+        }
+
+        /// <summary>The game quits: the market is saved with the time the player left.</summary>
+        private void OnApplicationQuit()
+        {
+            Save();
         }
 
         public void Load(Action onDone)
