@@ -11,7 +11,8 @@ namespace Player
     {
         /// <summary>
         /// A tap on the named object: a button's onClick, else a pointer-click handler, else the
-        /// world object's OnMouseDown. The tutorial's input filter may refuse it.
+        /// world object's OnMouseDown. The tutorial's input filter may refuse it. The touch reaches
+        /// the engine's input on the next frame.
         /// </summary>
         public bool Click(string name)
         {
@@ -21,6 +22,8 @@ namespace Player
                 Debug.LogWarning("Nothing to click named " + name);
                 return false;
             }
+            // The finger touches the screen whatever takes the tap (the device's input).
+            Input.Tap(0);
 
             var filter = UnityEngine.Object.FindObjectOfType<zaltanix.input.FilteredInputModule>();
             if (filter != null && !filter.Accept(name))

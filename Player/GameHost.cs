@@ -15,8 +15,8 @@ namespace Player
         /// <summary>The game server the client calls (the stand-in on this machine).</summary>
         public string ServerUrl;
 
-        /// <summary>The game's platform as Unity would report it.</summary>
-        public RuntimePlatform Platform = RuntimePlatform.LinuxPlayer;
+        /// <summary>The game's platform as Unity would report it: the Android build the game ships as.</summary>
+        public RuntimePlatform Platform = RuntimePlatform.Android;
     }
 
     /// <summary>One task of a task graph as a scene would hold it: a child object with its Task.</summary>

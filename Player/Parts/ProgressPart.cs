@@ -3,6 +3,7 @@ using UnityEngine;
 using Zenject;
 using Zaltanix.Core.Game.Authentication;
 using Zaltanix.Core.Game.Base.Warehouses;
+using Zaltanix.Frameworks.Achievements.Installer;
 using Zaltanix.Frameworks.Achievements.Model;
 using Zaltanix.Frameworks.Achievements.Systems;
 using Zaltanix.Frameworks.Statistics;
@@ -13,8 +14,8 @@ namespace Player
 {
     /// <summary>
     /// Progress: the server-defined statistics (StatisticsSystem over the statistics warehouse)
-    /// and the platform achievements (the Android system, as the achievement installer binds it
-    /// on that platform, over the Social stand-in); the market's enter task that raises the reached
+    /// and the platform achievements (the Android system, which the achievement installer binds
+    /// in the Android build, over the Social stand-in); the market's enter task that raises the reached
     /// evolution statistic.
     /// </summary>
     public class ProgressPart : HostPart
@@ -31,13 +32,26 @@ namespace Player
             }
         }
 
+        /// <summary>
+        /// The project's achievement installer: the platform's achievement system (the
+        /// framework's installer binds the Android one in the Android build) and the map of ids.
+        /// </summary>
+        public class AchievementsInstaller : DiAchievementSystemInstaller
+        {
+            protected override void InstallAndroidContainer()
+            {
+                Container.Bind<IAchievementsContainer>().To<LocalAchievementsContainer>().AsSingle();
+            }
+
+            protected override void InstalliOSContainer()
+            {
+                Container.Bind<IAchievementsContainer>().To<LocalAchievementsContainer>().AsSingle();
+            }
+        }
+
         public override void BindProject(DiContainer container, Transform project)
         {
             container.Bind<IWarehouse<Statistic>>().To<StatisticsWarehouse>().AsSingle();
-            container.Bind<IAchievementsContainer>().To<LocalAchievementsContainer>().AsSingle();
-            // DiAchievementSystemInstaller.InstallAndroidSystem's binding (its platform symbol is
-            // not defined off the device).
-            container.BindAllInterfacesAndSelf<AndroidAchievementSystem>().To<AndroidAchievementSystem>().AsSingle();
             // On Android the boot's TaskAuthenticate signs in through Google Play (the Social
             // platform the achievements are reported to); elsewhere the editor's sign-in stays.
             if (Application.platform == RuntimePlatform.Android)
@@ -55,6 +69,7 @@ namespace Player
         public override void AddProjectInstallers(ProjectContext context, Transform project)
         {
             context.Installers.Add(project.gameObject.AddComponent<DIStatisticsSystemInstaller>());
+            context.Installers.Add(project.gameObject.AddComponent<AchievementsInstaller>());
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for Unity's core services: Debug (writes to the console), Application, Screen,
 // PlayerPrefs (in memory), Resources (reads the game's Resources/ folder; a missing prefab is a
-// blank placeholder), TextAsset, Input (no device: what the host sets), Profiler and the
+// blank placeholder), TextAsset, Input (no device: what the host sets; a host's tap is the
+// touch, down and up in the next frame), Profiler and the
 // inspector attributes.
 using System;
 using System.Collections.Generic;
@@ -274,8 +275,23 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return false; }
         public static bool GetMouseButton(int button) { return mouseHeld.Contains(button); }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
+        public static bool GetMouseButtonDown(int button) { return _tapsNow.Contains(button); }
+        public static bool GetMouseButtonUp(int button) { return _tapsNow.Contains(button); }
+
+        private static readonly HashSet<int> _taps = new HashSet<int>();
+        private static readonly HashSet<int> _tapsNow = new HashSet<int>();
+
+        /// <summary>A tap on the screen (the host's click): the button goes down and up in the next frame.</summary>
+        public static void Tap(int button) { _taps.Add(button); }
+
+        internal static void NextFrame()
+        {
+            _tapsNow.Clear();
+            _tapsNow.UnionWith(_taps);
+            _taps.Clear();
+        }
+
+        internal static void ResetTaps() { _taps.Clear(); _tapsNow.Clear(); }
         public static Touch GetTouch(int index) { return touches[index]; }
         public static float GetAxis(string axisName) { return 0f; }
         public static bool GetButtonDown(string buttonName) { return false; }

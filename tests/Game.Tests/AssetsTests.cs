@@ -132,7 +132,8 @@ namespace Game.Tests
         [Fact]
         public void SignInReportsItsOutcome()
         {
-            using GameHost host = GameHost.Start();
+            // Off Android the editor's sign-in stays.
+            using GameHost host = GameHost.Start(new HostOptions { Platform = RuntimePlatform.LinuxPlayer });
             var authentication = host.Container.Resolve<IAuthenticationSystem>();
             string error = null;
             authentication.Authenticate(id => Assert.Fail("signed in"), e => error = e);

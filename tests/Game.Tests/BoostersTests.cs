@@ -75,7 +75,9 @@ namespace Game.Tests
             host.Container.Resolve<IMessageBus>().Subscribe<BoosterStartedEvent>(e => events.Add(e));
             host.Container.Resolve<IMessageBus>().Subscribe<BoosterFinishedEvent>(e => events.Add(e));
 
-            // The offer opens on its timer (the bundle's min_delay, 300 s) and shows the button.
+            // The offer opens on its timer (the bundle's min_delay, 300 s) and shows the button;
+            // the player waits for it without a touch, past the device's inactivity limit.
+            host.KernelSettings.maxInactivityDuration = 1000;
             Assert.True(host.WaitUntil(() => bus.IsBoosterAvailable, 310f), "the bus offer never came");
             IronSource.Agent.SetVideoAvailable(true);
             IronSource.Agent.rewardNextVideo = true;
@@ -110,7 +112,8 @@ namespace Game.Tests
             var booster = scene.Resolve<CheckoutsBoosterSystem>();
             MarketSystem market = scene.Resolve<MarketSystem>();
             GeneratorModel desk = market.GetModel().zones["CHECKOUT1"];
-
+            // The player watches for longer than the device's inactivity limit without a touch.
+            host.KernelSettings.maxInactivityDuration = 1000;
             Assert.True(host.WaitUntil(() => booster.ElapsedTimeSinceLastBoost > booster.DelayBetweenBoosts + 1, 320f));
             Assert.False(desk.IsBoosted);   // short queues: no boost
 

@@ -90,6 +90,7 @@ namespace Game.Tests
             Assert.True(host.Click("CreateButton"));
             Assert.True(host.WaitUntil(() => analytics.Sent.Count == 1, 10f), "the create's check failed");
             Assert.Equal(("Build", "Tavern", 100, "gold"), (analytics.Sent[0].ItemType, analytics.Sent[0].ItemId, analytics.Sent[0].ResourceAmount, analytics.Sent[0].ResourceType));
+            host.KernelSettings.maxInactivityDuration = 1000;   // the player waits for the build without a touch
             host.Wait(65f);
             Assert.Equal(0, system.buildings[0].Level);
 

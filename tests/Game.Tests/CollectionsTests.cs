@@ -75,7 +75,7 @@ namespace Game.Tests
         [Fact]
         public void AssertionsCompareBoxedValuesByValue()
         {
-            var assertions = new AssertionSystem(new AssertionSystemSettings(), null);
+            var assertions = new AssertionSystem(new AssertionSystemSettings(), new Zaltanix.Core.Analytics.EditorAnalyticsProvider());
             Assert.True(assertions.IsEqual((object)5, (object)5));
             Assert.False(assertions.IsNotEqual((object)5, (object)5));
             Assert.True(assertions.IsNotEqual(new object(), null));

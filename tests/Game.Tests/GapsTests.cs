@@ -72,6 +72,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void NoTouchForLongerThanTheInactivityLimitRestartsTheGame()
+        {
+            using GameHost host = BootToMarket();
+            host.KernelSettings.maxInactivityDuration = 3;
+            host.Wait(2f);
+            Assert.True(host.Click("FRUIT"));   // a touch starts the count again
+            host.Wait(2f);
+            Assert.False(Restarted(host));
+            host.Wait(1.5f);
+            Assert.True(Restarted(host));
+            Assert.True(host.WaitUntil(() => host.MarketEntered, 30f), "the restart never reached the market");
+        }
+
+        [Fact]
         public void SyncErrorRestartsTheGame()
         {
             using GameHost host = BootToMarket();

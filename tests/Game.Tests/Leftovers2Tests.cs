@@ -26,6 +26,8 @@ namespace Game.Tests
             market.DisableCarSpawn();
             ServerPart.LocalServer.VipGemsPrize = 0;   // a cash reward: the shops' path
             IronSource.Agent.SetVideoAvailable(true);
+            // The player watches for longer than the device's inactivity limit without a touch.
+            host.KernelSettings.maxInactivityDuration = 1000;
             VIPSystem vips = host.SceneContainer(GameHost.MarketSceneName).Resolve<VIPSystem>();
             Assert.True(host.WaitUntil(() => !vips.IsVIPZoneAvailable, 400f), "no VIP car came");
             PeopleModel guest = vips.FindPerson(vips.NewestVIPClientId).GetModel();

@@ -71,7 +71,7 @@ namespace Game.Tests
         [Fact]
         public void AchievementUnlocksWhenTheMarketBuildsAShopForThePlayerSignedInAtBoot()
         {
-            using GameHost host = GameHost.Start(new HostOptions { Platform = RuntimePlatform.Android });
+            using GameHost host = GameHost.Start();   // the Player runs the Android build
             Assert.True(host.WaitUntil(() => host.MarketEntered, 30f), "the boot never reached the market");
             Assert.True(Social.Active.localUser.authenticated);
             var unlocked = new List<string>();

@@ -139,21 +139,44 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheReviewActionAsksAtMostThreeTimesAndABuildWithoutThePlatformCallCountsNoAsk()
+        public void TheReviewPromptAsksWithItsChoicePopupAfterAShopBuildOpensTheStoreWhenAcceptedAndIsThenRefused()
         {
             using GameHost host = Market();
             var scene = host.SceneContainer(GameHost.MarketSceneName);
             var review = scene.Resolve<ReviewSystem>();
+            var popups = host.Find<Zaltanix.IdleMarket.UI.PopupsSystem>();
             // The tutorial's PlayMaker action asks for the review (and for one on the next shop builds).
             var ask = Ask(scene);
             Assert.True(review.HasToAskForReviewOnShopBuild);
-            // No UNITY_ANDROID: no popup is shown and no ask is counted (it counted one).
-            Assert.Equal(0, review.AskCount);
+            Assert.True(host.WaitUntil(() => popups.HasPopupVisible, 2f), "the choice popup was never shown");
+            Assert.Equal(1, review.AskCount);
             Assert.False(ask.Finished);
+            Assert.True(host.Click("BinaryChoicePopup_cancelButton"));
+            Assert.True(ask.Finished);
+            host.Wait(1f);   // the popup fades out
 
-            PlayerPrefs.SetInt("REVIEW_ASK_COUNT", 3);
-            Assert.True(Ask(scene).Finished);
-            Assert.Equal(3, review.AskCount);
+            // The first shops are built in their tutorials (no ask); the next one built asks again.
+            GameplaySystem gameplay = host.Find<GameplaySystem>();
+            gameplay.GetMarketModel().money = 1e6;
+            Assert.True(gameplay.MarketSystem.LevelUpGenerator("FRUIT"));
+            Assert.True(gameplay.MarketSystem.LevelUpGenerator("BAKERY"));
+            var tutorials = scene.Resolve<Zaltanix.IdleMarket.Tutorial.TutorialSystem>();
+            Assert.True(host.WaitUntil(() => !tutorials.IsAnyTutorialRunning, 5f));
+            Assert.Equal(1, review.AskCount);
+            Assert.True(gameplay.MarketSystem.LevelUpGenerator("MEAT"));
+            Assert.True(host.WaitUntil(() => popups.HasPopupVisible, 2f), "the shop build never asked");
+            Assert.Equal(2, review.AskCount);
+            Assert.True(host.Click("BinaryChoicePopup_acceptButton"));
+            Assert.Equal("market://details?id=YOUR_APP_PACKAGE_ID", Application.openedUrls[^1]);
+            Assert.True(host.WaitUntil(() => !popups.HasPopupVisible, 2f));
+
+            // Reviewed: a third ask is refused at once.
+            bool finished = false;
+            review.AskForReview(() => finished = true);
+            Assert.True(finished);
+            host.Wait(0.5f);
+            Assert.False(popups.HasPopupVisible);
+            Assert.Equal(2, review.AskCount);
         }
 
         [Fact]

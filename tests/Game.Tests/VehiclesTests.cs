@@ -26,6 +26,8 @@ namespace Game.Tests
             model.money = model.zones["FRUIT"].BuildCost;
             Assert.True(gameplay.MarketSystem.LevelUpGenerator("FRUIT"));
             gameplay.MarketSystem.DisableCarSpawn();
+            // The player watches for longer than the device's inactivity limit without a touch.
+            host.KernelSettings.maxInactivityDuration = 1000;
             return host;
         }
 
