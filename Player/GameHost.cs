@@ -21,8 +21,8 @@ namespace Player
         /// <summary>The file the server stand-in started in this process keeps its users, sessions and saves in (null: in memory).</summary>
         public string ServerStateFile;
 
-        /// <summary>The game's platform as Unity would report it.</summary>
-        public RuntimePlatform Platform = RuntimePlatform.LinuxPlayer;
+        /// <summary>The game's platform as Unity would report it: the Android build the game ships as.</summary>
+        public RuntimePlatform Platform = RuntimePlatform.Android;
     }
 
     /// <summary>One task of a task graph as a scene would hold it: a child object with its Task.</summary>
