@@ -32,6 +32,10 @@ namespace GameServer
             public JObject Data;
             /// <summary>The player's resources (gold, gems...) that the login reply's user model carries.</summary>
             public JObject Resources;
+            /// <summary>When the player registered (unix seconds), the user model's first_session.</summary>
+            public int FirstSession;
+            /// <summary>When the player last left a clan, the user model's clanLeaveDate.</summary>
+            public int ClanLeaveDate;
         }
 
         private class Request
@@ -107,6 +111,7 @@ namespace GameServer
             AddVipHandlers();
             AddSalesHandlers();
             AddGachaHandlers();
+            AddPlayerDataHandlers();
             // The bundles the game ships (Resources/Bundles/NAME.json beside the program).
             string bundles = Path.Combine(AppContext.BaseDirectory, "Resources", "Bundles");
             if (Directory.Exists(bundles))
@@ -228,15 +233,17 @@ namespace GameServer
 
         private JObject Register(Request r)
         {
-            var user = new User { Id = Guid.NewGuid().ToString("N"), Country = (string)r.Data["country"] ?? "" };
-            // A new player starts with the main character (under the model's main_player_id) and
+            var user = new User { Id = Guid.NewGuid().ToString("N"), Country = (string)r.Data["country"] ?? "", FirstSession = Now };
+            // A new player starts with the main character (under the model's main_player_id; its id,
+            // which the warehouse keeps it under, is "MAIN_PLAYER-" plus the user id) and
             // its bag, which holds an amulet and the wood a second one is crafted from, its (empty)
             // equipment, a base storage holding another amulet, and a
             // closed wooden chest.
             user.Data = new JObject
             {
                 ["players"] = new JObject { [user.Id] = new JObject() },
-                ["characters"] = JObject.Parse("{\"MAIN_PLAYER\":{\"id\":\"MAIN_PLAYER\",\"templateId\":\"hero\",\"level\":1,\"inventories\":[\"bag1\",\"equipment1\"]}}"),
+                ["main_player_id"] = "MAIN_PLAYER",
+                ["characters"] = new JObject { ["MAIN_PLAYER"] = JObject.Parse("{\"id\":\"MAIN_PLAYER-" + user.Id + "\",\"templateId\":\"hero\",\"level\":1,\"inventories\":[\"bag1\",\"equipment1\"]}") },
                 ["inventories"] = JObject.Parse("{\"bag1\":{\"id\":\"bag1\",\"templateId\":\"bag\",\"slots\":[{\"position\":0,\"itemId\":\"amulet1\"},{\"position\":1,\"itemId\":\"wood1\"}]},"
                     + "\"equipment1\":{\"id\":\"equipment1\",\"templateId\":\"EQUIPMENT\",\"slots\":[]},"
                     + "\"base1\":{\"id\":\"base1\",\"templateId\":\"PLAYERBASE\",\"slots\":[{\"position\":0,\"itemId\":\"amulet2\"}]}}"),
@@ -275,7 +282,9 @@ namespace GameServer
                 if (_bundles.TryGetValue(DataBundle, out string data) && JObject.Parse(data)["resources"] is JObject resources)
                     foreach (var resource in resources.Properties()) user.Resources[resource.Name] = 0;
             }
-            reply["player"] = new JObject { ["id_user"] = user.Id, ["resources"] = user.Resources };
+            _clanOf.TryGetValue(user.Id, out var clanId);
+            reply["player"] = new JObject { ["id_user"] = user.Id, ["nick"] = user.Id, ["resources"] = user.Resources, ["first_session"] = user.FirstSession,
+                ["clanId"] = clanId ?? "none", ["clanLeaveDate"] = user.ClanLeaveDate };
             if (_bundles.TryGetValue(DataBundle, out string bundle))
             {
                 reply["gamedata"] = DataBundle;
@@ -299,7 +308,7 @@ namespace GameServer
             string group = (string)r.Data["questGroup"], quest = (string)r.Data["questId"];
             if (string.IsNullOrEmpty(group) || string.IsNullOrEmpty(quest))
                 return Error(ResultCallError);
-            var player = r.User.Data["players"]?[r.User.Id] as JObject;
+            var player = r.User.Data;
             (player?["quests"] as JObject)?.Remove(quest);
             if (player?["questGroups"]?[group]?["quests"] is JArray list)
                 foreach (var token in list.Where(t => (string)t == quest).ToList())

@@ -109,7 +109,7 @@ namespace GameServer
             var clan = _clans[clanId];
             RemoveMember(clan, r.User.Id);
             var reply = ClanReply(r, clan);
-            reply["player"]["clanLeaveDate"] = Now;
+            reply["player"]["clanLeaveDate"] = r.User.ClanLeaveDate = Now;
             return reply;
         }
 

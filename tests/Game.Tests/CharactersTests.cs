@@ -18,8 +18,10 @@ namespace Game.Tests
         {
             using GameHost host = GameHost.Start();
             var characters = host.Container.Resolve<IWarehouse<Character>>();
-            Assert.True(host.WaitUntil(() => characters.Find("MAIN_PLAYER") != null, 30f), "the warehouses were never filled");
-            Character hero = characters.Find("MAIN_PLAYER");
+            // The login's data keeps the main character under "MAIN_PLAYER-" plus the user id.
+            Character Hero() => characters.Find("MAIN_PLAYER-" + host.Container.Resolve<zaltanix.corebase.user.UserController>().GetIdUser());
+            Assert.True(host.WaitUntil(() => Hero() != null, 30f), "the warehouses were never filled");
+            Character hero = Hero();
 
             Assert.Equal(110, hero.GetStat(StatType.MAX_HP).GetValue(EStatValueType.Equipped));
             Assert.Equal(100, hero.GetStatValue(StatType.HP));

@@ -38,16 +38,6 @@ namespace Game.Tests
             return host;
         }
 
-        /// <summary>The main character in the warehouse, as the data's warehouses hold it.</summary>
-        private static void AddMainCharacter(GameHost host)
-        {
-            var template = new CharacterStaticModel();
-            host.Container.Resolve<IJsonSystem>().PopulateObject("{\"hp\":[1,10]}", template);
-            var character = new Character(template, new CharacterDynamicModel { level = 1 }, null, new Dictionary<string, zaltanix.corebase.Inventory>());
-            string id = host.Container.Resolve<UserController>().GetIdUser();
-            host.Container.Resolve<IWarehouse<Character>>().Register("MAIN_PLAYER-" + id, character);
-        }
-
         private static T Reply<T>(GameHost host, Action<Action<T>> call)
         {
             T result = default(T);
@@ -61,7 +51,6 @@ namespace Game.Tests
         public void ClanIsCreatedFoundLeftAndTheLeaverWaitsBeforeJoining()
         {
             using GameHost host = Boot();
-            AddMainCharacter(host);
             var clans = host.Container.Resolve<ClanSystem>();
             string name = "Grocers" + Guid.NewGuid().ToString("N").Substring(0, 6);
 
@@ -85,7 +74,6 @@ namespace Game.Tests
         public void ClanLeaderUpdatesItsDescriptionAndKicksAMember()
         {
             using GameHost host = Boot();
-            AddMainCharacter(host);
             var clans = host.Container.Resolve<ClanSystem>();
             var clan = Reply<IClan>(host, done => clans.Create("Kick" + Guid.NewGuid().ToString("N").Substring(0, 8), "old", null, (c, e) => done(c)));
             string member = ServerPart.LocalServer.RegisterUser();
@@ -102,7 +90,6 @@ namespace Game.Tests
         public void ClanNameTooShortOrTooLongIsRefusedWithItsError()
         {
             using GameHost host = Boot();
-            AddMainCharacter(host);
             var clans = host.Container.Resolve<ClanSystem>();
             Assert.Equal(EClanOperationError.NameTooShort, Reply<EClanOperationError>(host, done => clans.Create("ab", "", null, (c, e) => done(e))));
             Assert.Equal(EClanOperationError.NameTooLong, Reply<EClanOperationError>(host, done => clans.Create(new string('x', 21), "", null, (c, e) => done(e))));
@@ -127,7 +114,6 @@ namespace Game.Tests
         {
             ChatService.Reset();
             using GameHost host = Boot();
-            AddMainCharacter(host);
             var chat = host.Container.Resolve<ChatController>();
             Assert.True(host.WaitUntil(() => chat.IsConnected && chat.GetChannel(chat.chatRegion) != null, 10f), "the region channel was never subscribed");
 
@@ -147,8 +133,8 @@ namespace Game.Tests
             var sent = ServerPart.LocalServer.Received.Count(c => c == "Chat/AddMessage");
             Assert.True(sent > 0);
             chat.GetChatHistoryFromServer(chat.chatRegion);
-            Assert.True(host.WaitUntil(() => chat.GetMessages().Count == 3, 5f));
-            Assert.Equal("hello", chat.GetMessages()[0].Message.MessageText);
+            // (The server also keeps what other tests' players said in the region.)
+            Assert.True(host.WaitUntil(() => chat.GetMessages().Count(m => m.Message.MessageText == "hello") == 2, 5f));
 
             // Entering the market again leaves the old one: its exit tasks clean the chat and end.
             Assert.True(host.WaitUntil(() => host.MarketEntered, 30f));

@@ -14,7 +14,7 @@ namespace Zaltanix.Game
     /// Closes the generic base model over this game's concrete dynamic types, so the rest of the
     /// game can name one type instead of repeating fourteen type arguments.
     /// </summary>
-    public class GameDynamicModel : zaltanix.corebase.GameDynamicModel<PlayerDynamicModel, CharacterDynamicModel, ItemDynamicModel, zaltanix.buildings.BuildingDynamicModel, InventoryDynamicModel, ProgressDynamicModel, QuestDynamicModel, QuestGroupDynamicModel, StatisticsDynamicModel, InBoxModel, SaleDynamicModel, IncrementalSaleDynamicModel, FriendModel, SuggestedFriendsModel>, Zaltanix.Frameworks.Clans.Model.IClansContainer
+    public class GameDynamicModel : zaltanix.corebase.GameDynamicModel<PlayerDynamicModel, CharacterDynamicModel, ItemDynamicModel, zaltanix.buildings.BuildingDynamicModel, InventoryDynamicModel, ProgressDynamicModel, QuestDynamicModel, QuestGroupDynamicModel, StatisticsDynamicModel, InBoxModel, SaleDynamicModel, IncrementalSaleDynamicModel, FriendModel, SuggestedFriendsModel>, Zaltanix.Frameworks.Clans.Model.IClansContainer, Zaltanix.Frameworks.CombatLog.Model.ICombatLogContainer
     {
         private readonly System.Collections.Generic.Dictionary<string, Zaltanix.Frameworks.Clans.Model.ClanDynamicModel> _clans = new System.Collections.Generic.Dictionary<string, Zaltanix.Frameworks.Clans.Model.ClanDynamicModel>();
 
@@ -58,6 +58,19 @@ namespace Zaltanix.Game
             Zaltanix.Frameworks.Clans.Model.ClanDynamicModel clan;
             _clans.TryGetValue(clanId, out clan);
             return clan;
+        }
+
+        /// <summary>The player's fights the server sent (the combat log's warehouse is filled from them), by id.</summary>
+        public System.Collections.Generic.Dictionary<string, Zaltanix.Frameworks.CombatLog.Model.CombatLogEntryDynamicModel> combatLog =
+            new System.Collections.Generic.Dictionary<string, Zaltanix.Frameworks.CombatLog.Model.CombatLogEntryDynamicModel>();
+
+        public System.Collections.Generic.IEnumerable<string> CombatLogEntries => combatLog.Keys;
+
+        public Zaltanix.Frameworks.CombatLog.Model.CombatLogEntryDynamicModel GetCombatLogEntry(string entryId)
+        {
+            Zaltanix.Frameworks.CombatLog.Model.CombatLogEntryDynamicModel entry;
+            combatLog.TryGetValue(entryId, out entry);
+            return entry;
         }
     }
 }

@@ -7,8 +7,8 @@ namespace Zaltanix.Frameworks.CombatLog.Calls
 {
     public class CallRefreshCombatLog : CallBase, IInitializable
     {
-        [Inject(Id = "localplayer")] protected UserModel player;
-        [Inject(Id = "localplayer")] protected zaltanix.corebase.IGameDynamicModel gameData;
+        [Inject(Id = "localplayer")] public UserModel player;
+        [Inject(Id = "localplayer")] public zaltanix.corebase.IGameDynamicModel gameData;
         [Inject] private ServerTimeController _timeController;
 
         public string UserId

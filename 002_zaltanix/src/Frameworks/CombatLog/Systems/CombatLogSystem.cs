@@ -14,6 +14,10 @@ namespace Zaltanix.Frameworks.CombatLog.Systems
         private IWarehouse<ICombatLogEntry> _combatLogEntries;
         [Inject]
         private CallRefreshCombatLog.Factory _refreshCallFactory;
+        [Inject]
+        private CombatLogEntryFactory _entryFactory;
+        [Inject(Id = "localplayer")]
+        private zaltanix.corebase.IGameDynamicModel _gameDynamicModel;
 
         public void RefreshData(Action<bool> onServerReply = null)
         {
@@ -21,6 +25,7 @@ namespace Zaltanix.Frameworks.CombatLog.Systems
             // onServerReply is null the reply is dropped.
             _refreshCallFactory.Create().Call(call =>
                 {
+                    RefreshWarehouses();
                     if (onServerReply != null)
                     {
                         onServerReply(true);
@@ -33,6 +38,32 @@ namespace Zaltanix.Frameworks.CombatLog.Systems
                         onServerReply(false);
                     }
                 });
+        }
+
+        /// <summary>
+        /// Every entry of the dynamic model that is not yet in the warehouse is made by the factory,
+        /// associated with its data and registered; pending references are resolved once after.
+        /// </summary>
+        private void RefreshWarehouses()
+        {
+            var container = _gameDynamicModel as ICombatLogContainer;
+            if (container == null)
+            {
+                return;
+            }
+
+            foreach (var entryId in container.CombatLogEntries)
+            {
+                var data = container.GetCombatLogEntry(entryId);
+                if (data != null && _combatLogEntries.Find(entryId) == null)
+                {
+                    var entry = _entryFactory.Create();
+                    entry.AssociateWith(data);
+                    _combatLogEntries.Register(entryId, entry);
+                }
+            }
+
+            _combatLogEntries.ResolvePending();
         }
 
         /// <summary>

@@ -149,7 +149,7 @@ namespace zaltanix.core.game.chat {
 			iChatMessage.Elo = _userController.GetElo();
 			iChatMessage.Level = _user.Level;
 			if (_clanSystem.IsMember()) {
-				iChatMessage.ClanId = _userController.View.Model.clanName;
+				iChatMessage.ClanId = _userController.View.Model.clanId;
 			} else {
 				iChatMessage.ClanId = string.Empty;
 			}

@@ -9,6 +9,13 @@ namespace zaltanix.coreserver.calls.quests
     /// </summary>
     public class CallQuestsRefresh : CallSessionBinded
     {
+        /// <summary>
+        /// The reply's dynamicData (the player's quests, quest groups and statistics) fills the
+        /// local player's dynamic model.
+        /// </summary>
+        [Inject(Id = "localplayer")]
+        public zaltanix.corebase.IGameDynamicModel dynamicData;
+
         [Inject]
         public void OnInject()
         {
