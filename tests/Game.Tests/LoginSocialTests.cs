@@ -8,8 +8,6 @@ using UnityEngine;
 using Xunit;
 using zaltanix.core.game.chat;
 using zaltanix.corebase.user;
-using Zaltanix.Core.Analytics;
-using Zaltanix.Core.Analytics.Events;
 using Zaltanix.Core.Game.Base.Model.Quests;
 using Zaltanix.Core.Game.Base.Systems;
 using Zaltanix.Core.Game.Base.Warehouses;
@@ -113,10 +111,21 @@ namespace Game.Tests
         [Fact]
         public void ANewGameSendsNoRetentionMilestone()
         {
-            using GameHost host = Boot();
-            Assert.True(host.WaitUntil(() => host.MarketEntered, 30f));
-            host.Wait(1f);
-            Assert.True(host.Container.Resolve<IAnalyticsProvider>().SendEvent(new MilestoneEvent("DAY", new[] { "Retention" }, 3)), "the 3-day milestone was sent already");
+            // MarketAnalytics logs the days since the registration, and sends every retention milestone (3 days or more) passed.
+            const string prefix = "#Analytic# Days since register: ";
+            var days = new List<string>();
+            Application.LogCallback keep = (text, stack, type) => { if (text.StartsWith(prefix)) days.Add(text.Substring(prefix.Length)); };
+            Application.logMessageReceived += keep;
+            try
+            {
+                using GameHost host = Boot();
+                Assert.True(host.WaitUntil(() => days.Count > 0, 30f), "the game never started");
+                Assert.InRange(double.Parse(days[0], System.Globalization.CultureInfo.InvariantCulture), 0, 0.01);
+            }
+            finally
+            {
+                Application.logMessageReceived -= keep;
+            }
         }
 
         [Fact]
