@@ -39,14 +39,14 @@ namespace zaltanix.game
         [Inject]
         private void OnInject()
         {
-            _messageBus.Subscribe<LoginErrorEvent>(OnLoginError);
+            _messageBus.SubscribeToGlobalBus<LoginErrorEvent>(OnLoginError);
             _newVersionPopup.Initialize();
             _newVersionPopup.Hide(0);
         }
 
         void OnDestroy()
         {
-            _messageBus.UnSubscribe<LoginErrorEvent>(OnLoginError);
+            _messageBus.UnSubscribeFromGlobalBus<LoginErrorEvent>(OnLoginError);
         }
 
         protected override void DoStart()

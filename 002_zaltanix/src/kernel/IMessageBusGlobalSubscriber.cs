@@ -1,11 +1,13 @@
 using System;
+using System.Collections.Generic;
 using Zaltanix.Messaging;
 
 namespace Zaltanix.Kernel
 {
     /// <summary>
-    /// The kernel-wide bus: it lives as long as the Kernel, so its subscriptions outlive scene
-    /// changes until TaskStopKernel clears them.
+    /// The kernel-wide bus: it lives as long as the Kernel. Subscriptions made through
+    /// SubscribeToGlobalBus are the kernel's own and hold across a restart; ClearAll (TaskStopKernel)
+    /// removes the others.
     /// </summary>
     public interface IMessageBusGlobalSubscriber : IMessageBus
     {
@@ -19,14 +21,26 @@ namespace Zaltanix.Kernel
     /// </summary>
     public class GlobalMessageBus : MessageBus, IMessageBusGlobalSubscriber
     {
+        /// <summary>The kernel-wide subscriptions, subscribed again after ClearAll.</summary>
+        private readonly List<(Type type, Action<IMessageBusEvent> handler, Action subscribe)> _global = new List<(Type, Action<IMessageBusEvent>, Action)>();
+
         public void SubscribeToGlobalBus<T>(Action<IMessageBusEvent> handlerToAdd)
         {
             Subscribe<T>(handlerToAdd);
+            _global.Add((typeof(T), handlerToAdd, () => Subscribe<T>(handlerToAdd)));
         }
 
         public void UnSubscribeFromGlobalBus<T>(Action<IMessageBusEvent> handlerToRemove)
         {
             UnSubscribe<T>(handlerToRemove);
+            int i = _global.FindLastIndex(g => g.type == typeof(T) && g.handler == handlerToRemove);
+            if (i >= 0) _global.RemoveAt(i);
+        }
+
+        public new void ClearAll()
+        {
+            base.ClearAll();
+            foreach (var g in _global) g.subscribe();
         }
     }
 }

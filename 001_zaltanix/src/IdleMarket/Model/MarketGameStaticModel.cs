@@ -63,10 +63,10 @@ namespace Zaltanix.IdleMarket.Model
         private Dictionary<string, MoneyVanStaticModel> _moneyVans = new Dictionary<string, MoneyVanStaticModel>();
         
         /// <summary>
-        /// With Reuse, loaded items are appended to the existing list. The list index is the
-        /// evolution number.
+        /// Replaced on each load, so a later login does not append the evolutions again. The list
+        /// index is the evolution number.
         /// </summary>
-        [JsonProperty("evolutions", ObjectCreationHandling = ObjectCreationHandling.Reuse)]
+        [JsonProperty("evolutions", ObjectCreationHandling = ObjectCreationHandling.Replace)]
         private List<MarketEvolutionModel> _evolutions = new List<MarketEvolutionModel>();
         
         [JsonProperty("premiumResearches")]

@@ -1,0 +1,68 @@
+using System.Linq;
+using Player;
+using UnityEngine;
+using Xunit;
+using Zaltanix.IdleMarket;
+using Zaltanix.IdleMarket.Model;
+using Zaltanix.Kernel;
+using zaltanix.corebase;
+using zaltanix.corebase.user;
+
+namespace Game.Tests
+{
+    /// <summary>The restart (job 3) from the Player: every trigger restarts the game, not only the first.</summary>
+    public class RestartTests
+    {
+        /// <summary>Waits for the restarted market (a new GameplaySystem whose model is up) and checks what came back.</summary>
+        private static GameplaySystem Back(GameHost host, GameplaySystem before, string user, ref int logins, string after)
+        {
+            GameplaySystem now = null;
+            Assert.True(host.WaitUntil(() => host.MarketEntered && (now = host.Find<GameplaySystem>()) != before && now.GetMarketModel() != null, 60f),
+                "the market never came back after " + after);
+            int count = ServerPart.LocalServer.Received.ToArray().Count(c => c == "User/Login");
+            Assert.True(count > logins, "no login after " + after);
+            logins = count;
+            Assert.Equal(user, host.Container.ResolveId<UserModel>("localplayer").id_user);
+            Assert.Equal(3, host.Container.Resolve<MarketGameStaticModel>().EvolutionCounts);
+            Assert.Equal(1, now.GetMarketModel().zones["FRUIT"].level);
+            host.Wait(3f);   // the splash fades and its scene unloads
+            return now;
+        }
+
+        [Fact]
+        public void PauseSyncErrorLostSessionAndPauseAgainEachRestartTheSameGame()
+        {
+            using GameHost host = GameHost.Start();
+            Assert.True(host.WaitUntil(() => host.MarketEntered, 30f), "the boot never reached the market");
+            GameplaySystem market = host.Find<GameplaySystem>();
+            Assert.True(host.WaitUntil(() => market.GetMarketModel() != null && GameHost.FindActive("FRUIT") != null, 5f));
+            // The fruit shop, built with the tutorial's money, is saved on the server.
+            Assert.True(host.Click("FRUIT"));
+            Assert.True(host.Click("ZoneBuildButton"));
+            host.Wait(3f);
+            string user = host.Container.ResolveId<UserModel>("localplayer").id_user;
+            int logins = ServerPart.LocalServer.Received.ToArray().Count(c => c == "User/Login");
+            host.KernelSettings.maxMinimizedDuration = 2;
+
+            Application.SendPause(true);
+            host.Wait(3f);
+            Application.SendPause(false);
+            market = Back(host, market, user, ref logins, "the first pause");
+
+            host.Container.Resolve<IMessageBusGlobalSubscriber>().Notify(new SyncErrorEvent(1));
+            market = Back(host, market, user, ref logins, "the sync error");
+
+            // The server forgets its sessions; claiming the quest the shop completed calls it.
+            ServerPart.LocalServer.ExpireSessions();
+            Assert.True(host.Click("QuestsButton"));
+            host.Wait(1f);
+            Assert.True(host.Click("QuestClaimButton"));
+            market = Back(host, market, user, ref logins, "the lost session");
+
+            Application.SendPause(true);
+            host.Wait(3f);
+            Application.SendPause(false);
+            Back(host, market, user, ref logins, "the second pause");
+        }
+    }
+}
