@@ -651,6 +651,7 @@ namespace zaltanix.buildings
 		}
 
 		protected void SendSyncErrorEvent() {
+			this._messageBus.Notify(new SyncErrorEvent());
 		}
 	}
 }
