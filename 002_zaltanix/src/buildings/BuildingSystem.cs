@@ -369,8 +369,8 @@ namespace zaltanix.buildings
 		}
 
 		/// <summary>
-		/// The level is taken before finishing. Finishing does not change the level, only the
-		/// construction flag.
+		/// The level is taken before finishing. Finishing raises it by one (a created building's -1
+		/// becomes 0) and clears the construction flag.
 		/// </summary>
 		public int FinishBuild(string id, bool spendResources = true) {
 			BuildingDynamicModel building = this._gameDynamicModel.GetBuilding(id);
@@ -403,7 +403,7 @@ namespace zaltanix.buildings
 
 		protected bool ValidateFinishBuild(string id, int level) {
 			BuildingDynamicModel building = this._gameDynamicModel.GetBuilding(id);
-			if (!(building != null && building.level == level) || building.bIsBuilding != 0) {
+			if (!(building != null && building.level == level + 1) || building.bIsBuilding != 0) {
 				return false;
 			}
 			return true;
