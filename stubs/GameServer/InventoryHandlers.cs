@@ -1,4 +1,4 @@
-// Stands in for the game server's inventory commands: moves, swaps, removals and improvements
+// Stands in for the game server's inventory commands: crafts, moves, swaps, removals and improvements
 // applied to the player's data kept in memory (what the next login carries); a request naming an
 // inventory, slot or item the player hasn't, or more than a stack holds, is refused.
 using System.Linq;
@@ -9,10 +9,11 @@ namespace GameServer
     public partial class GameServer
     {
         // The client's ErrorCodes values the server sends.
-        private const int InventoryInvalidInstanceId = 4200, InventoryInvalidSlot = 4201, ItemsInvalidInstanceId = 4101, ItemsNoQuantity = 4103;
+        private const int InventoryInvalidInstanceId = 4200, InventoryInvalidSlot = 4201, ItemsInvalidInstanceId = 4101, ItemsNoQuantity = 4103, ItemsCraftingInsufficientItems = 4105;
 
         private void AddInventoryHandlers()
         {
+            _handlers["Inventory/CraftItem"] = CraftItem;
             _handlers["Inventory/Move"] = r => MoveItem(r, (string)r.Data["sourceInventoryId"], (string)r.Data["targetInventoryId"]);
             _handlers["Inventory/Swap"] = r => MoveItem(r, (string)r.Data["sourceInventoryId"], (string)r.Data["sourceInventoryId"]);
             _handlers["Inventory/Remove"] = RemoveItem;
@@ -27,6 +28,36 @@ namespace GameServer
         private static JObject SlotAt(JArray slots, int position)
         {
             return slots.OfType<JObject>().FirstOrDefault(s => (int)s["position"] == position);
+        }
+
+        /// <summary>
+        /// The recipe's materials (the data bundle's item) are taken from the target inventory and
+        /// the new item takes its lowest free slot, or joins the stack of a stackable template, as
+        /// the client places it. The crafting price is the client's to check.
+        /// </summary>
+        private JObject CraftItem(Request r)
+        {
+            JArray slots = Slots(r, (string)r.Data["targetInventory"]);
+            var template = BundleSection("items")?[(string)r.Data["staticItemId"] ?? ""] as JObject;
+            var items = (JObject)r.User.Data["items"];
+            string itemId = (string)r.Data["dynamicItemId"] ?? "";
+            if (slots == null) return Error(InventoryInvalidInstanceId);
+            if (template == null || items[itemId] != null) return Error(ItemsInvalidInstanceId);
+            JObject Stack(string templateId) => slots.OfType<JObject>().Select(s => items[(string)s["itemId"] ?? ""] as JObject)
+                .FirstOrDefault(i => i != null && (string)i["templateId"] == templateId);
+            var materials = template["crafting_materials"].Select(m => (string)m).Zip(template["crafting_amount"].Select(a => (int)a)).Where(m => m.Second > 0).ToList();
+            if (materials.Any(m => ((int?)Stack(m.First)?["quantity"] ?? 0) < m.Second)) return Error(ItemsCraftingInsufficientItems);
+            foreach (var (material, amount) in materials)
+            {
+                JObject stack = Stack(material);
+                stack["quantity"] = (int)stack["quantity"] - amount;
+                if ((int)stack["quantity"] == 0) { slots.OfType<JObject>().First(s => (string)s["itemId"] == (string)stack["id"]).Remove(); stack.Remove(); }
+            }
+            items[itemId] = new JObject { ["id"] = itemId, ["templateId"] = template["id"], ["quantity"] = 1, ["stats_modified"] = new JArray(), ["stats_modified_values"] = new JArray() };
+            JObject joined = (bool?)template["is_stackable"] == true ? Stack((string)template["id"]) : null;
+            if (joined != null) joined["quantity"] = (int)joined["quantity"] + 1;
+            else slots.Add(new JObject { ["position"] = Enumerable.Range(0, slots.Count + 1).First(p => SlotAt(slots, p) == null), ["itemId"] = itemId });
+            return Ok(r);
         }
 
         /// <summary>The source slot's item goes to the target slot; the target's item, if any, comes back.</summary>

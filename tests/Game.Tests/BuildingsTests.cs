@@ -20,18 +20,7 @@ namespace Game.Tests
         {
             GameHost host = GameHost.Start();
             Assert.True(host.WaitUntil(() => host.MarketEntered, 30f), "the boot never reached the market");
-            var tavern = new BuildingStaticModel
-            {
-                id = "TAVERN", name = "Tavern",
-                build_resource_1 = new[] { "gold", "gold" }, build_cost_1 = new double[] { 100, 200 },
-                build_resource_2 = new[] { "gems", "gems" }, build_cost_2 = new double[] { 0, 0 },
-                build_duration = new double[] { 60, 120 }, experience_reward = new[] { 10, 20 },
-                main_building_requeriment = new[] { 0, 0 }, max_per_main_building_level = new[] { 1, 1 },
-                resource_produced = new[] { "gold", "gold" }, resource_production = new double[] { 60, 120 },
-                resource_storage = new double[] { 100, 200 }, boost_cost = new[] { 5, 10 }, boost_duration = 600, boost_factor = 2,
-            };
-            var statics = host.Container.Resolve<Zaltanix.IdleMarket.Model.MarketGameStaticModel>();
-            statics.SetBuilding("TAVERN", tavern);
+            // The data's TAVERN is the menu's one template.
             var user = host.Container.ResolveId<UserModel>("localplayer");
             user.resources = new System.Collections.Generic.Dictionary<string, ReactiveProperty<int>>
             {

@@ -27,7 +27,7 @@ namespace Game.Tests
             using GameHost host = Boot(out _);
             var user = host.Container.Resolve<UserController>();
             // The login reply's user model holds every resource of the data bundle (none yet).
-            Assert.Equal(new[] { "gems", "gold" }, new System.Collections.Generic.SortedSet<string>(host.Container.ResolveId<UserModel>("localplayer").resources.Keys));
+            Assert.Equal(new[] { "gems", "gold", "time" }, new System.Collections.Generic.SortedSet<string>(host.Container.ResolveId<UserModel>("localplayer").resources.Keys));
             Assert.Equal(30, user.AddResourceAmount("gold", 30));
             Assert.Equal(30, user.GetResourceAmount("gold"));
         }

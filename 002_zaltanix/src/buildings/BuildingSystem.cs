@@ -475,10 +475,11 @@ namespace zaltanix.buildings
 			else {
 				this._buildingsController.ProduceCombinedResources(id);
 			}
-			// The collected amount is returned as soon as it is known locally. The server call is
-			// not validated afterwards.
+			// The collected amount is returned as soon as it is known locally, and added to the
+			// player's stock. The server call is not validated afterwards.
 			int amountCollected = this._buildingsController.CollectResources(id);
 			BuildingOperationRecord lastOperation = this._buildingsController.lastOperation;
+			this.ApplyResourceRewards(lastOperation);
 			CallCollect callCollect = this._zenject.Resolve<CallCollect>();
 			callCollect.Id = id;
 			callCollect.Time = this._buildingsController.time;

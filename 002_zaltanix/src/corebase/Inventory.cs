@@ -124,7 +124,7 @@ namespace zaltanix.corebase
 
 		/// <summary>
 		/// A slot accepts an item when its category matches or is ALL, and the slot is either empty
-		/// or holds the same template. Throws if slotIndex is outside CategoriesAllowed.
+		/// or holds the same stackable template. Throws if slotIndex is outside CategoriesAllowed.
 		/// </summary>
 		public bool IsValidSlot(int slotIndex, Item item)
 		{
@@ -136,7 +136,7 @@ namespace zaltanix.corebase
 				{
 					return true;
 				}
-				if (item.Template.id == itemBySlotPosition.Template.id)
+				if (item.IsStackable && item.Template.id == itemBySlotPosition.Template.id)
 				{
 					return true;
 				}
@@ -206,7 +206,7 @@ namespace zaltanix.corebase
 		}
 
 		/// <summary>
-		/// Stacking goes by template: an existing item of the same template absorbs the quantity,
+		/// Stacking goes by stackable template: an existing item of the same template absorbs the quantity,
 		/// adding at least 1, and the new item gets no slot of its own. Because of this, the chosen
 		/// slotPosition may be ignored.
 		/// </summary>
@@ -217,7 +217,7 @@ namespace zaltanix.corebase
 				return false;
 			}
 			Item itemByTemplate = GetitemByTemplate(item.TemplateId);
-			if (itemByTemplate != null)
+			if (itemByTemplate != null && item.IsStackable)
 			{
 				itemByTemplate.Quantity += Math.Max(item.Quantity, 1);
 			}

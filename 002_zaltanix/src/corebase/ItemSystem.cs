@@ -418,6 +418,13 @@ namespace zaltanix.corebase
             // after the server reply.
             sourceInventory.SetOrRemoveSlot(sourceSlotId, targetItemId); //source inventori suelta o pone el slot del objeto antiguo
             targetInventory.SetOrRemoveSlot(targetSlotId, sourceItemId);//target inventory setea el nuevo slot de la posicion donde fue movido. 
+            // An item that leaves or enters an inventory affecting its owner changes the owner's
+            // equipment: the characters are made again from the data.
+            if (sourceInventory.IsOwnerAffected || targetInventory.IsOwnerAffected)
+            {
+                zaltanix.game.TaskInitWarehouses.InitCharacterWarehouse(_gameDynamicModel, _gameStaticModel, _zenject.Resolve<IWarehouse<zaltanix.core.model.character.Character>>(),
+                    _zenject.Resolve<zaltanix.core.model.character.ICharacterFactory<zaltanix.core.model.character.Character, zaltanix.core.model.character.CharacterStaticModel, zaltanix.core.model.character.CharacterDynamicModel>>());
+            }
             int time = _serverTime.GetServerTimestamp();
 
             //Create server request

@@ -127,7 +127,9 @@ namespace Zaltanix.Core.Game.AssetsProviders
             if (!bundleName.Equals(""))
             {
                 var bundleModel = gameModel.GetBundleModel(bundleName);
-                UnityWebRequest www = UnityWebRequestAssetBundle.GetAssetBundle(bundleModel.URL, bundleModel.HASH,
+                // A "local" bundle ships with the game, where TaskLoadBundles reads it.
+                string url = bundleModel.URL.ToLower().Contains("local") ? "file:///" + Application.dataPath + "/Bundles/Build/Android/" + bundleModel.name : bundleModel.URL;
+                UnityWebRequest www = UnityWebRequestAssetBundle.GetAssetBundle(url, bundleModel.HASH,
                     bundleModel.CRC);
 
                 var res = www.Send();

@@ -1,0 +1,126 @@
+using Player;
+using UnityEngine;
+using Xunit;
+using Zaltanix.Core.Game.AssetsProviders;
+using Zaltanix.Core.Game.Base.Warehouses;
+using Zaltanix.RPG.Stats;
+using zaltanix.buildings;
+using zaltanix.chests;
+using zaltanix.core.model.character;
+using zaltanix.corebase;
+using zaltanix.corebase.user;
+using zaltanix.game.ui;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The 002 frameworks from the start, on the shipped data and the player the server made:
+    /// buildings (job 39), chests (42), items (43), characters (44) and assets (54).
+    /// </summary>
+    public class FrameworksFromStartTests
+    {
+        private static GameHost BootToMarket()
+        {
+            GameHost host = GameHost.Start();
+            Assert.True(host.WaitUntil(() => host.MarketEntered, 30f), "the boot never reached the market");
+            return host;
+        }
+
+        [Fact]
+        public void CityMenuBuildsFromTheDataFinishesInstantlyForTheTimeLeftAndCollectsGold()
+        {
+            using GameHost host = BootToMarket();
+            var user = host.Container.Resolve<UserController>();
+            var system = host.Container.Resolve<BuildingSystem>();
+            user.AddResourceAmount("gold", 200);
+            user.AddResourceAmount("gems", 10);
+            Assert.True(host.Click("CityButton"));
+            Assert.True(host.Click("CreateButton"));
+            Assert.True(host.Click("CreateButton"));
+            Assert.Equal("SUCCESS", host.Find<CityBuildingMenu>().resultLabel.text);
+            Assert.Equal(0, user.GetResourceAmount("gold"));
+
+            // The second one is finished for the gems its time left is worth (0.1 a second).
+            host.Wait(30f);
+            Assert.True(host.Click("Cell 1"));
+            int left = system.CalculateBuildRemainingTime(system.buildings[1].Id, 0);
+            Assert.InRange(left, 1, 59);
+            Assert.True(host.Click("FinishBuildInstantlyButton"));
+            Assert.Equal(10 - (int)System.Math.Ceiling(left * 0.1), user.GetResourceAmount("gems"));
+            Assert.False(system.buildings[1].IsBuilding);
+
+            // The first one finishes by itself, produces, and its gold reaches the player.
+            host.Wait(45f);
+            Assert.False(system.buildings[0].IsBuilding);
+            Assert.True(host.Click("Cell 0"));
+            Assert.True(host.Click("CollectResourcesButton"));
+            int gold = user.GetResourceAmount("gold");
+            Assert.True(gold > 0, "no gold was collected");
+            Assert.StartsWith("SUCCESS, resources collected: " + gold + ",", host.Find<CityBuildingMenu>().resultLabel.text);
+        }
+
+        [Fact]
+        public void TheBootsChestCostsGemsForItsTimeToOpen()
+        {
+            using GameHost host = BootToMarket();
+            var system = host.Container.Resolve<ChestSystem>();
+            ChestModel chest = host.Container.Resolve<IWarehouse<ChestModel>>().Find("chest1");
+            Assert.Equal(360, system.GetOpenInstantlyPriceQuantity(chest, out _));
+            int error = 0;
+            system.OpenInstantly("chest1", "chest1", null, e => error = e);
+            Assert.Equal(zaltanix.ErrorCodes.ChestsNotEnoughResources, error);
+        }
+
+        [Fact]
+        public void ACraftedItemTakesAFreeSlotAndMovesIntoTheEquipmentInSync()
+        {
+            using GameHost host = BootToMarket();
+            var system = host.Container.Resolve<ItemSystem>();
+            var inventories = host.Container.Resolve<IWarehouse<Inventory>>();
+            Inventory bag = inventories.Find("bag1");
+            bool restarted = false;
+            var replied = new System.Collections.Generic.List<string>();
+            var bus = host.Container.Resolve<Zaltanix.Kernel.GlobalMessageBus>();
+            bus.Subscribe<SyncErrorEvent>(e => restarted = true);
+            bus.Subscribe<Zaltanix.Server.Engine.Events.CallSuccessEvent>(e => replied.Add(((Zaltanix.Server.Engine.Events.CallSuccessEvent)e).Call.command));
+            host.Container.Resolve<UserController>().AddResourceAmount("gold", 10);
+
+            Assert.Equal(zaltanix.ErrorCodes.ItemsNone, system.doCraftItem(null, "amulet", bag));
+            string crafted = bag.Data.GetSlotByPosition(2).itemId;
+            Assert.NotNull(crafted);
+            Assert.NotEqual("amulet1", crafted);
+            Assert.Equal(1, bag.GetItemById("amulet1").Quantity);
+            Assert.True(host.WaitUntil(() => replied.Contains("/Inventory/CraftItem"), 10f));
+
+            Assert.Equal(zaltanix.ErrorCodes.ItemsNone, system.Swap("bag1", 2, 3));
+            Assert.True(host.WaitUntil(() => replied.Contains("/Inventory/Swap"), 10f));
+            Assert.Equal(zaltanix.ErrorCodes.ItemsNone, system.MoveOrSwap("bag1", 3, "equipment1", 1));
+            Assert.True(host.WaitUntil(() => replied.Contains("/Inventory/Move"), 10f));
+            Assert.Equal(crafted, inventories.Find("equipment1").Data.GetSlotByPosition(1).itemId);
+            Assert.False(restarted, "the craft, swap or move went out of sync");
+        }
+
+        [Fact]
+        public void MovingAnItemBetweenTheBaseAndTheEquipmentChangesTheOwnersStats()
+        {
+            using GameHost host = BootToMarket();
+            var system = host.Container.Resolve<ItemSystem>();
+            var characters = host.Container.Resolve<IWarehouse<Character>>();
+            Assert.Equal(110, characters.Find("MAIN_PLAYER").GetStatValue(StatType.MAX_HP));
+
+            Assert.Equal(zaltanix.ErrorCodes.ItemsNone, system.MoveOrSwap("base1", 0, "equipment1", 0));
+            Assert.Equal(120, characters.Find("MAIN_PLAYER").GetStatValue(StatType.MAX_HP));
+            Assert.Equal(zaltanix.ErrorCodes.ItemsNone, system.MoveOrSwap("equipment1", 0, "base1", 1));
+            Assert.Equal(110, characters.Find("MAIN_PLAYER").GetStatValue(StatType.MAX_HP));
+        }
+
+        [Fact]
+        public void TheGamesOwnBundleServesTheMarketSignThroughTheAssetManager()
+        {
+            using GameHost host = BootToMarket();
+            GameObject sign = host.Container.Resolve<AssetManager>().ProvideResourceByName<GameObject>("MarketSign");
+            Assert.NotNull(sign);
+            Assert.Equal("marketsign", sign.name);
+        }
+    }
+}
