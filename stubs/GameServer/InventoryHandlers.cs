@@ -51,7 +51,7 @@ namespace GameServer
             {
                 JObject stack = Stack(material);
                 stack["quantity"] = (int)stack["quantity"] - amount;
-                if ((int)stack["quantity"] == 0) { slots.OfType<JObject>().First(s => (string)s["itemId"] == (string)stack["id"]).Remove(); stack.Remove(); }
+                if ((int)stack["quantity"] == 0) { slots.OfType<JObject>().First(s => (string)s["itemId"] == (string)stack["id"]).Remove(); items.Remove((string)stack["id"]); }
             }
             items[itemId] = new JObject { ["id"] = itemId, ["templateId"] = template["id"], ["quantity"] = 1, ["stats_modified"] = new JArray(), ["stats_modified_values"] = new JArray() };
             JObject joined = (bool?)template["is_stackable"] == true ? Stack((string)template["id"]) : null;
