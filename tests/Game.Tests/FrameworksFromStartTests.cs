@@ -106,12 +106,13 @@ namespace Game.Tests
             using GameHost host = BootToMarket();
             var system = host.Container.Resolve<ItemSystem>();
             var characters = host.Container.Resolve<IWarehouse<Character>>();
-            Assert.Equal(110, characters.Find("MAIN_PLAYER").GetStatValue(StatType.MAX_HP));
+            string hero = "MAIN_PLAYER-" + host.Container.Resolve<zaltanix.corebase.user.UserController>().GetIdUser();
+            Assert.Equal(110, characters.Find(hero).GetStatValue(StatType.MAX_HP));
 
             Assert.Equal(zaltanix.ErrorCodes.ItemsNone, system.MoveOrSwap("base1", 0, "equipment1", 0));
-            Assert.Equal(120, characters.Find("MAIN_PLAYER").GetStatValue(StatType.MAX_HP));
+            Assert.Equal(120, characters.Find(hero).GetStatValue(StatType.MAX_HP));
             Assert.Equal(zaltanix.ErrorCodes.ItemsNone, system.MoveOrSwap("equipment1", 0, "base1", 1));
-            Assert.Equal(110, characters.Find("MAIN_PLAYER").GetStatValue(StatType.MAX_HP));
+            Assert.Equal(110, characters.Find(hero).GetStatValue(StatType.MAX_HP));
         }
 
         [Fact]
