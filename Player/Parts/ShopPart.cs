@@ -130,7 +130,8 @@ namespace Player
         /// <summary>
         /// The shop screen of the scene: once the market runs it shows its in-app tile, its
         /// cross-promotion widgets, its sale button (the player's sale; it opens the sale's menu)
-        /// and its epic cards, and refreshes every card after a card's purchase (the epic menu's part).
+        /// and its epic cards, and refreshes every card after a card's purchase, a shop's build and
+        /// when shown (the epic menu's part).
         /// </summary>
         public class ShopScreen : MonoBehaviour
         {
@@ -141,6 +142,7 @@ namespace Player
             [Inject(Id = "localplayer")] private IGameDynamicModel _dynamicModel;
             [Inject] private MarketGameStaticModel _staticModel;
             [Inject] private Zaltanix.IdleMarket.UI.UISystem _uiSystem;
+            [Inject] private Zaltanix.Messaging.IMessageBus _messageBus;
             private Zaltanix.Core.Game.Base.Model.Sales.SaleDynamicModel _sale;
             public InAppStaticModel inApp;
             public readonly Dictionary<string, EpicResearchWidget> cards = new Dictionary<string, EpicResearchWidget>();
@@ -170,6 +172,23 @@ namespace Player
                     card.Value.SetResearch(card.Key);
                     card.Value.RefreshVisuals();
                 }
+                // A shop's card shows once the shop is built.
+                _messageBus.Subscribe<Zaltanix.IdleMarket.Events.ShopBuildEvent>(OnShopBuilt);
+            }
+
+            private void OnShopBuilt(Zaltanix.Messaging.IMessageBusEvent e) => RefreshCards();
+
+            /// <summary>The cards are refreshed each time the screen is shown.</summary>
+            private void OnEnable()
+            {
+                if (_shown)
+                    RefreshCards();
+            }
+
+            private void OnDestroy()
+            {
+                if (_shown)
+                    _messageBus.UnSubscribe<Zaltanix.IdleMarket.Events.ShopBuildEvent>(OnShopBuilt);
             }
 
             /// <summary>The button shows the player's first sale the static data describes, and its time left.</summary>

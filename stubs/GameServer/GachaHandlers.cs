@@ -3,7 +3,9 @@
 // GachaController.SetDefinition reads), and the prizes are rolled from it as GachaController.Launch
 // rolls them: a chest by weight, each of its slots drawn while its qty lasts and its probability
 // holds, a prize of the slot's category (one not already won, within 15 tries), a value within
-// force_qty, and the force_total spread over the force_total_columns slots.
+// force_qty, and the force_total spread over the force_total_columns slots. The spin's cost is taken
+// and its resource prizes added to the player; a chest opens over its template's time and its
+// prizes are rolled from its template's gacha.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,19 +28,72 @@ namespace GameServer
             string file = Path.Combine(AppContext.BaseDirectory, "Gachas", "gachas.json");
             _gachas = File.Exists(file) ? JObject.Parse(File.ReadAllText(file)) : new JObject();
             _handlers["Gacha/Spin"] = Spin;
+            _handlers["Chests/StartOpen"] = StartOpenChest;
+            _handlers["Chests/FinishOpen"] = FinishOpenChest;
         }
 
         private JObject Spin(Request r)
         {
-            string gacha;
+            JToken spin;
             lock (_lock)
             {
                 _bundles.TryGetValue("gamedata", out string bundle);
-                gacha = (string)(bundle == null ? null : JObject.Parse(bundle)["spins"]?[(string)r.Data["spin"] ?? ""]?["gacha"]);
+                spin = bundle == null ? null : JObject.Parse(bundle)["spins"]?[(string)r.Data["spin"] ?? ""];
             }
-            string prizes = gacha == null ? null : Launch(gacha);
-            if (prizes == null) return Error(SpinNotFound);
-            return new JObject { ["prizes"] = JArray.Parse(prizes) };
+            string gacha = (string)spin?["gacha"], resource = (string)spin?["resource"] ?? "";
+            int cost = (int?)spin?["amount"] ?? 0;
+            if (gacha == null || !(_gachas["gachas"]?[gacha] is JArray)) return Error(SpinNotFound);
+            // The spin costs its amount of its resource (refused when the player holds less); its
+            // resource prizes are added to the player.
+            if (((int?)r.User.Resources[resource] ?? 0) < cost) return Error(ResultCallError);
+            string prizes = Launch(gacha);
+            r.User.Resources[resource] = ((int?)r.User.Resources[resource] ?? 0) - cost;
+            return GivePrizes(r, JArray.Parse(prizes));
+        }
+
+        private JObject GivePrizes(Request r, JArray prizes)
+        {
+            foreach (JToken prize in prizes.Where(p => (string)p["type"] == "RESOURCES"))
+                r.User.Resources[(string)prize["json"]] = ((int?)r.User.Resources[(string)prize["json"]] ?? 0) + (int)prize["value"];
+            return new JObject { ["prizes"] = prizes, ["player"] = PlayerReply(r) };
+        }
+
+        /// <summary>The player's chest (of its chests or free chests) and the bundle's template of it.</summary>
+        private (JObject chest, JToken template) Chest(Request r)
+        {
+            string id = (string)r.Data["id"] ?? "";
+            var chest = (r.User.Data["playerChests"]?[id] ?? r.User.Data["freeChests"]?[id]) as JObject;
+            return (chest, chest == null ? null : BundleSection("chests")?[(string)chest["templateId"] ?? ""]);
+        }
+
+        /// <summary>
+        /// A chest starts opening at the request's time (the client's server-synced clock) and
+        /// finishes its template's time_to_open seconds later; the reply carries the chest in the
+        /// player's data.
+        /// </summary>
+        private JObject StartOpenChest(Request r)
+        {
+            var (chest, template) = Chest(r);
+            if (template == null || (bool?)chest["isOpening"] == true) return Error(ResultCallError);
+            var start = DateTimeOffset.FromUnixTimeSeconds((int?)r.Data["time"] ?? Now).UtcDateTime;
+            chest["isOpening"] = true;
+            chest["startOpenTime"] = start;
+            chest["finishOpenTime"] = start.AddSeconds((int?)template["time_to_open"] ?? 0);
+            string list = ((JProperty)chest.Parent.Parent.Parent).Name, id = ((JProperty)chest.Parent).Name;
+            return new JObject { ["data"] = new JObject { [list] = new JObject { [id] = chest.DeepClone() } } };
+        }
+
+        /// <summary>An opening chest whose finish time the request's time has reached leaves the player, who gets the prizes of its template's gacha.</summary>
+        private JObject FinishOpenChest(Request r)
+        {
+            var (chest, template) = Chest(r);
+            if (template == null || (bool?)chest["isOpening"] != true
+                || DateTimeOffset.FromUnixTimeSeconds((int?)r.Data["time"] ?? Now).UtcDateTime < (DateTime)chest["finishOpenTime"])
+                return Error(ResultCallError);
+            string prizes = Launch((string)template["gacha"] ?? "");
+            if (prizes == null) return Error(ResultCallError);
+            chest.Parent.Remove();
+            return GivePrizes(r, JArray.Parse(prizes));
         }
 
         /// <summary>The prizes of one roll of the named gacha (a JSON array), null for an unknown gacha.</summary>

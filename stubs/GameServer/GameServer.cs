@@ -252,6 +252,7 @@ namespace GameServer
                 // ... and is offered the cross-promotion's campaigns.
                 ["zensabex"] = NewPlayerCampaigns(),
             };
+            DrawSale(user);
             _users[user.Id] = user;
             return NewSession(user);
         }

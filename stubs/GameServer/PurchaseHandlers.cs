@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the store purchases and the premium research level-ups, computed from the request and the data bundle.
+// Stand-in for the game's server: the store purchases, the premium research level-ups, the in-game offers and the premium conversions, computed from the request and the data bundle.
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -10,6 +10,8 @@ namespace GameServer
         {
             _handlers["InApp/Buy"] = BuyInApp;
             _handlers["InApp/LevelUpPremium"] = LevelUpPremium;
+            _handlers["InApp/InGame"] = BuyInGame;
+            _handlers["User/ConvertResource"] = ConvertResource;
         }
 
         private JObject BundleSection(string section)
@@ -24,7 +26,8 @@ namespace GameServer
 
         /// <summary>
         /// A store purchase with its receipt: the in-app's resources (resource1..3, amount1..3 of
-        /// the bundle) are added to the player, and a transaction id is kept for TestTid.
+        /// the bundle) are added to the player, each premium research sold by this in-app gains a
+        /// level, and a transaction id is kept for TestTid.
         /// </summary>
         private JObject BuyInApp(Request r)
         {
@@ -38,9 +41,55 @@ namespace GameServer
                     continue;
                 r.User.Resources[resource] = ((int?)r.User.Resources[resource] ?? 0) + ((int?)inApp["amount" + i] ?? 0);
             }
+            var researches = new JObject();
+            foreach (var research in BundleSection("premiumResearches")?.Properties() ?? Enumerable.Empty<JProperty>())
+                if ((bool?)research.Value["is_in_app"] == true && (string)research.Value["in_app"] == (string)r.Data["inApp"])
+                    researches[research.Name] = LevelResearch(r.User, research.Name, 1);
             var tid = System.Guid.NewGuid().ToString("N");
             r.User.Tids.Add(tid);
-            return new JObject { ["tid"] = tid, ["player"] = PlayerReply(r) };
+            return new JObject { ["tid"] = tid, ["player"] = PlayerReply(r), ["data"] = new JObject { ["premiumResearches"] = researches } };
+        }
+
+        /// <summary>Raises a premium research the player owns (or not yet) by levels, up to its max level; returns its entry.</summary>
+        private JToken LevelResearch(User user, string id, int levels)
+        {
+            if (!(user.Data["premiumResearches"] is JObject owned))
+                user.Data["premiumResearches"] = owned = new JObject();
+            int max = (int?)BundleSection("premiumResearches")?[id]?["max_level"] ?? 0;
+            owned[id] = new JObject { ["templateId"] = id, ["level"] = System.Math.Min(max, ((int?)owned[id]?["level"] ?? 0) + levels) };
+            return owned[id].DeepClone();
+        }
+
+        private int Held(Request r, string resource) => (int?)r.User.Resources[resource] ?? 0;
+
+        /// <summary>An in-game offer of the bundle's inGames: its amount of resource is exchanged for its amount_result of result_resource; refused when the player holds too little.</summary>
+        private JObject BuyInGame(Request r)
+        {
+            var offer = BundleSection("inGames")?[(string)r.Data["inGame"] ?? ""];
+            string paid = (string)offer?["resource"], got = (string)offer?["result_resource"];
+            int amount = (int?)offer?["amount"] ?? 0;
+            if (offer == null || string.IsNullOrEmpty(paid) || string.IsNullOrEmpty(got) || Held(r, paid) < amount)
+                return Error(ResultCallError);
+            r.User.Resources[paid] = Held(r, paid) - amount;
+            r.User.Resources[got] = Held(r, got) + ((int?)offer["amount_result"] ?? 0);
+            return new JObject { ["player"] = PlayerReply(r) };
+        }
+
+        /// <summary>An amount of a resource bought with the premium resource, at the resource's conversion_to_premium (rounded up), as the client prices it.</summary>
+        private JObject ConvertResource(Request r)
+        {
+            string resource = (string)r.Data["resource"] ?? "";
+            int amount = (int?)r.Data["amount"] ?? 0;
+            var resources = BundleSection("resources");
+            string premium = resources?.Properties().FirstOrDefault(p => (bool?)p.Value["premium"] == true)?.Name;
+            if (amount <= 0 || premium == null || resources[resource] == null)
+                return Error(ResultCallError);
+            int price = (int)System.Math.Ceiling(amount * ((double?)resources[resource]["conversion_to_premium"] ?? 0));
+            if (Held(r, premium) < price)
+                return Error(ResultCallError);
+            r.User.Resources[premium] = Held(r, premium) - price;
+            r.User.Resources[resource] = Held(r, resource) + amount;
+            return new JObject { ["player"] = PlayerReply(r) };
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-// Stands in for the game server's Sales/Refresh: the player's running sale and incremental sale, drawn from the data bundle's first sale info and in-app and kept per player.
+// Stands in for the game server's Sales/Refresh and Sales/Purchase: the player's running sale and incremental sale, drawn from the data bundle's first sale info and in-app and kept per player (a new player is given it), and its purchase.
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -49,6 +49,34 @@ namespace GameServer
                     ["dynamicData"] = new JObject { ["sales"] = r.User.Data["sales"].DeepClone(), ["incrementalSales"] = r.User.Data["incrementalSales"].DeepClone() },
                 };
             };
+            _handlers["Sales/Purchase"] = PurchaseSale;
+        }
+
+        /// <summary>A new player is given the server's running sale (as a refresh draws it), which the register reply's data carries.</summary>
+        private void DrawSale(User user) => _handlers["Sales/Refresh"](new Request { User = user, Data = new JObject() });
+
+        /// <summary>
+        /// A paid sale of the player: its in-app is bought as the store's (its resources, a tid), each
+        /// of its cards raises its research by the card's amount, and the sale leaves the player.
+        /// </summary>
+        private JObject PurchaseSale(Request r)
+        {
+            string id = (string)r.Data["saleId"] ?? "";
+            var sales = r.User.Data["sales"] as JObject;
+            var info = BundleSection("salesInfo")?[id];
+            if (sales?[id] == null || info == null || (string)sales[id]["in_app"] != (string)r.Data["inApp"])
+                return Error(ResultCallError);
+            JObject reply = BuyInApp(r);
+            if (reply["result"] != null)
+                return reply;
+            var researches = (JObject)reply["data"]["premiumResearches"];
+            var cards = info["card_ids"] as JArray ?? new JArray();
+            for (int i = 0; i < cards.Count; i++)
+                researches[(string)cards[i]] = LevelResearch(r.User, (string)cards[i], (int?)info["card_amounts"]?[i] ?? 1);
+            sales.Remove(id);
+            reply["noSales"] = !sales.HasValues;
+            reply["prizes"] = new JArray();
+            return reply;
         }
     }
 }

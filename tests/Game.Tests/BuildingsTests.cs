@@ -122,12 +122,12 @@ namespace Game.Tests
             spins.LaunchSpin("DAILY", p => prizes = p, e => error = e);
             Assert.Equal(zaltanix.ErrorCodes.SpinNotEnoughResources, error);
 
-            host.Container.Resolve<UserController>().AddResourceAmount("gold", 10);
+            PurchaseRewardsTests.GoldFromTheServer(host);
             spins.LaunchSpin("DAILY", p => prizes = p, e => error = e);
             Assert.True(host.WaitUntil(() => prizes != null, 10f));
             Assert.Contains("Gacha/Spin", ServerPart.LocalServer.Received);
             // The spin spends nothing locally: the server's reply carries the result.
-            Assert.Equal(50, host.Container.Resolve<UserController>().GetResourceAmount("gold"));
+            Assert.Equal(1000 - 50 + prizes.Where(p => p.json == "gold").Sum(p => p.value), host.Container.Resolve<UserController>().GetResourceAmount("gold"));
         }
     }
 }

@@ -33,7 +33,7 @@ namespace Game.Tests
         {
             using GameHost host = GameHost.Start();
             Assert.True(host.WaitUntil(() => host.MarketEntered, 30f), "the boot never reached the market");
-            host.Container.Resolve<zaltanix.corebase.user.UserController>().AddResourceAmount("gold", 100);
+            PurchaseRewardsTests.GoldFromTheServer(host);
             GachaPanel panel = Object.FindObjectOfType<Zaltanix.IdleMarket.UI.UISystem>().GetComponentInChildren<GachaPanel>(true);
             GachaPrizesModel[] prizes = null;
             host.Container.Resolve<zaltanix.gacha.GachaSpinSystem>().LaunchSpin("DAILY", p =>

@@ -104,7 +104,7 @@ namespace Game.Tests
                 "SHOP", new OnInGamePurchaseEnds(c => ended = c));
             Assert.Equal(PURCHASE_RESULT.IN_PROCESS, inGame.LastPurchaseResult);
             Assert.True(host.WaitUntil(() => ended != null, 5f));
-            Assert.Equal(PURCHASE_RESULT.SUCCESS, inGame.LastPurchaseResult);
+            Assert.Equal(PURCHASE_RESULT.ERROR, inGame.LastPurchaseResult);   // an offer the data does not hold
         }
     
 

@@ -99,15 +99,15 @@ namespace Game.Tests
             using GameHost host = Market();
             var screen = host.Find<ShopPart.ShopScreen>();
             EpicResearchWidget card = screen.cards["MONEY_VAN_INAPP"];
-            UnityEngine.Purchasing.Store.SetPrice("gems_1", 0.99m, "USD");
+            UnityEngine.Purchasing.Store.SetPrice("money_van_card", 0.99m, "USD");
             ((zaltanix.inapp.NativeInAppSystem)host.Container.Resolve<zaltanix.inapp.INativeInAppSystem>()).RequestInAppsData();
             screen.RefreshCards();
             // The store's price of the card's in-app (looked up by its sku; by the in-app id it
-            // showed the pseudoprice, 99).
+            // showed the pseudoprice, 199).
             Assert.Equal("0.99", Text(card, "_priceValueInAppLabel"));
 
             host.Click("EpicResearch_MONEY_VAN_INAPP_upgradeButton");
-            Assert.Contains("gems_1", UnityEngine.Purchasing.Store.purchasesAsked);
+            Assert.Contains("money_van_card", UnityEngine.Purchasing.Store.purchasesAsked);
             Assert.True(host.WaitUntil(() => Label(host).TitleKey == "ERROR_TITLE" && Label(host).gameObject.activeSelf, 5f), "the error popup was never shown");
         }
 

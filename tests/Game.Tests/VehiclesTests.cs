@@ -103,6 +103,7 @@ namespace Game.Tests
 
             vips.ClaimCarReward(vips.NewestVIPCarId);
             Assert.True(host.WaitUntil(() => ServerPart.LocalServer.UserResource(userId, "gems") == gems + 7, 5f));
+            Assert.True(host.WaitUntil(() => host.Container.Resolve<zaltanix.corebase.user.UserModel>("localplayer").resources["gems"].Value == gems + 7, 5f), "the client's gems never came");
             host.Wait(2f);
             Assert.Equal(0, model.money);
         }

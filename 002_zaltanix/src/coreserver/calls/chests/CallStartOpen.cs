@@ -13,6 +13,9 @@ namespace zaltanix.coreserver.calls.chests
         [JsonIgnore] public string Id { set => AddParameter("id", value); }
         [JsonIgnore] public int Time { set => AddParameter("time", value); }
 
+        /// <summary>The reply's data: the chest, opening, with its start and finish times.</summary>
+        [Inject(Id = "localplayer")] public zaltanix.corebase.IGameDynamicModel data;
+
         [Inject]
         public void OnInject()
         {

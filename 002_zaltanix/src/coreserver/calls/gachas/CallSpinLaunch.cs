@@ -12,6 +12,8 @@ namespace zaltanix.coreserver.calls.gachas
         [JsonIgnore] public string spin { set => AddParameter("spin", value); }
 
         public GachaPrizesModel[] prizes;
+        /// <summary>The reply's player: the resources after the cost and the prizes.</summary>
+        [Inject(Id = "localplayer")] public zaltanix.corebase.user.UserModel player;
 
         [Inject]
         public void OnInject()

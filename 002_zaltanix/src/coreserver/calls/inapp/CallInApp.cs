@@ -6,7 +6,7 @@ namespace zaltanix.coreserver.calls.inapp
 {
     /// <summary>
     /// Sends a store purchase and its receipt; the reply's tid is the server's transaction id, its
-    /// player the resources the purchase granted.
+    /// player the resources the purchase granted, its data the researches it levelled.
     /// </summary>
     public class CallInApp : CallSessionBinded
     {
@@ -22,6 +22,8 @@ namespace zaltanix.coreserver.calls.inapp
         public string tid;
         /// <summary>The reply's player: the resources the purchase granted.</summary>
         [Inject(Id = "localplayer")] public zaltanix.corebase.user.UserModel player;
+        /// <summary>The reply's data: the premium researches the purchase levelled.</summary>
+        [Inject(Id = "localplayer")] public zaltanix.corebase.IGameDynamicModel data;
 
         [Inject]
         public virtual void OnInject()

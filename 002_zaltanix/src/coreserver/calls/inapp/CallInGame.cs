@@ -11,6 +11,9 @@ namespace zaltanix.coreserver.calls.inapp
     {
         [JsonIgnore] public string inGame { set => AddParameter("inGame", value); }
 
+        /// <summary>The reply's player: the resources after the exchange.</summary>
+        [Inject(Id = "localplayer")] public zaltanix.corebase.user.UserModel player;
+
         [Inject]
         public void OnInject()
         {
