@@ -1,4 +1,4 @@
-// Stands in for the game server's VIP gem commands: User/DroneKill draws the player's gem prize and keeps it; User/DroneClaim pays the kept prize into the player's gems.
+// Stands in for the game server's VIP gem commands: User/DroneKill draws the player's gem prize and keeps it; User/DroneClaim pays the kept prize into the player's gems and replies with the player.
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 
@@ -24,7 +24,7 @@ namespace GameServer
                 if (!_vipPrizes.TryGetValue(r.User.Id, out int gems) || gems <= 0) return Error(ResultCallError);
                 _vipPrizes.Remove(r.User.Id);
                 r.User.Resources["gems"] = ((int?)r.User.Resources["gems"] ?? 0) + gems;
-                return new JObject();
+                return new JObject { ["player"] = PlayerReply(r) };
             };
         }
 

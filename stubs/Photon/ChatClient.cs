@@ -155,8 +155,12 @@ namespace ExitGames.Client.Photon.Chat
                 var history = ChatService.Subscribe(this, name, messagesFromHistory);
                 var results = new[] { true };
                 Enqueue(() => _listener.OnSubscribed(new[] { name }, results));
-                // The history batch (empty when the channel has none), as the listener expects first.
-                Deliver(name, history.ConvertAll(m => m.Sender).ToArray(), history.ConvertAll(m => m.Message).ToArray());
+                if (history.Count > 0)
+                {
+                    var senders = history.ConvertAll(m => m.Sender).ToArray();
+                    var messages = history.ConvertAll(m => m.Message).ToArray();
+                    Deliver(name, senders, messages);
+                }
             }
             return true;
         }
