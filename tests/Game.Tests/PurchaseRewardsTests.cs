@@ -141,6 +141,7 @@ namespace Game.Tests
             system.FinishOpen("chest1", "chest1", p => { }, e => error = e);
             Assert.Equal(zaltanix.ErrorCodes.ChestsInvalidTime, error);
             EngineLoop.frameStep = 1f;
+            host.KernelSettings.maxInactivityDuration = 7200;   // the player waits for the chest without a touch
             try { host.Wait(3600f); }
             finally { EngineLoop.frameStep = 1f / 60f; }
             GachaPrizesModel[] prizes = null;
