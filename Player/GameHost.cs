@@ -102,6 +102,7 @@ namespace Player
             SceneManager.buildScenes = new List<string> { BootSceneName, MarketSceneName };
             SceneManager.sceneBuilder = BuildScene;
             SceneManager.sceneUnloaded += OnSceneUnloaded;
+            SceneManager.sceneLoaded += OnSceneLoaded;
             SceneManager.OpenStartScene(BootSceneName);
 
             Container = new DiContainer();
@@ -271,6 +272,14 @@ namespace Player
         private static SceneContext context(GameObject root)
         {
             return root.GetComponent<SceneContext>();
+        }
+
+        /// <summary>The market scene, once loaded over the boot scene, is the active one, as in the
+        /// game's build: what its objects instantiate with no parent (the market art) lives in it and
+        /// not in the boot scene, which is unloaded under it.</summary>
+        private void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+        {
+            if (scene.name == MarketSceneName) SceneManager.SetActiveScene(scene);
         }
 
         private void OnSceneUnloaded(Scene scene)

@@ -70,7 +70,17 @@ namespace Player
         {
             var gameplay = Child(root, "Gameplay");
 
-            container.BindInstance(Child(gameplay, "AudioSystem").gameObject.AddComponent<AudioSystem>());
+            AudioSystem audio = Child(gameplay, "AudioSystem").gameObject.AddComponent<AudioSystem>();
+            // Missing art is a blank placeholder: a blank clip under each name the code plays, and a music track.
+            var clips = new List<AudioClip>();
+            foreach (string clip in new[] { "bus_horn", "ui_open_popup", "ui_close_popup", "ui_win_resource", "ui_count_resource", "dialog_text_write" }) clips.Add(new AudioClip { name = clip });
+            for (int i = 1; i <= 4; i++)
+            {
+                foreach (string clip in new[] { "cash_register_", "happy_client_", "collect_truck_" }) clips.Add(new AudioClip { name = clip + i });
+            }
+            SetField(audio, "_clips", clips.ToArray());
+            SetField(audio, "_music", new[] { new AudioClip { name = "music" } });
+            container.BindInstance(audio);
 
             GameObjectPool pool = Child(gameplay, "GameplayPool").gameObject.AddComponent<GameObjectPool>();
             container.Bind<GameObjectPool>().WithId("gameplay").FromInstance(pool);

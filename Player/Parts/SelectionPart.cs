@@ -13,7 +13,7 @@ namespace Player
 {
     /// <summary>
     /// Selection of the market's zones: the pool's shop, checkout and parking prefabs carry a
-    /// SelectController of their type, the shop and checkout a GeneratorWidget (hidden until the
+    /// SelectController of their type and a GeneratorWidget (hidden until the
     /// zone is selected) with its ZoneBuildButton and ZoneHireButton (BuildingsPart has a BuildButton); the office (`OFFICE`, a scene object)
     /// opens the office manager when selected. Each zone's object takes its zone's name (`FRUIT`).
     /// </summary>
@@ -26,7 +26,7 @@ namespace Player
             Transform prefabs = root.Find("Prefabs");
             Selectable(prefabs.Find("GeneratorController"), SelectController.eType.ZONE, true);
             Selectable(prefabs.Find("CheckoutController"), SelectController.eType.CHECKOUT, true);
-            Selectable(prefabs.Find("ParkingController"), SelectController.eType.PARKING, false);
+            Selectable(prefabs.Find("ParkingController"), SelectController.eType.PARKING, true);
 
             UISystem ui = root.GetComponentInChildren<UISystem>(true);
             MarketMenu office = ui.transform.Find("OfficeManagerMenu").GetComponent<MarketMenu>();
@@ -56,7 +56,7 @@ namespace Player
             hireButton.hire = true;
             SetField(generatorWidget, "_hireButton", hire.gameObject);
             widgetObject.gameObject.SetActive(false);
-            SetField(prefab.GetComponent<GeneratorView>(), "_widget", generatorWidget);
+            SetField(prefab.GetComponent<GeneratorViewBase>(), "_widget", generatorWidget);
         }
 
         private static Transform Child(Transform parent, string name)

@@ -1,16 +1,14 @@
 using UnityEngine;
-using Zaltanix.IdleMarket.UI;
 
 namespace Zaltanix.IdleMarket.Generators
 {
     /// <summary>
     /// A shop's or checkout's look: one visual prefab per product (by the model's product index),
-    /// the employees' objects in it, and the widget with level, price and production.
+    /// the employees' objects in it.
     /// </summary>
     public class GeneratorView : GeneratorViewBase
     {
         [SerializeField] private string[] _productPrefabPaths = new string[0];
-        [SerializeField] private GeneratorWidget _widget;
 
         private float[] _progress = new float[0];
 
@@ -18,22 +16,6 @@ namespace Zaltanix.IdleMarket.Generators
         {
             base.Init(model);
             _progress = new float[model.TotalEmployees];
-            if (_widget != null)
-            {
-                _widget.SetLevel(model.level);
-                _widget.SetPrice(model.GetLevelUpPrice());
-                _widget.SetProduction(model.TotalProductionPerMinute / 60);
-                _widget.SetZone(model.id, model.StaticModel.employeeCosts.Length > 0);
-            }
-        }
-
-        /// <summary>Shown while the zone is selected.</summary>
-        public void ShowWidget(bool show)
-        {
-            if (_widget != null)
-            {
-                _widget.gameObject.SetActive(show);
-            }
         }
 
         protected override string GetVisualPrefabPath()

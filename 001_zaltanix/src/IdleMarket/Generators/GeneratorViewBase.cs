@@ -1,14 +1,17 @@
 using UnityEngine;
+using Zaltanix.IdleMarket.UI;
 using Zaltanix.IdleMarket.Utils;
 
 namespace Zaltanix.IdleMarket.Generators
 {
     /// <summary>
     /// The look of a zone: the visual prefab for the model's state, loaded from Resources under the
-    /// view. An unbuilt zone (empty path) shows nothing.
+    /// view. An unbuilt zone (empty path) shows nothing. The widget shows level, price and production.
     /// </summary>
     public class GeneratorViewBase : MonoBehaviour
     {
+        [SerializeField] private GeneratorWidget _widget;
+
         protected GeneratorModel _model;
 
         private string _loadedPath;
@@ -19,6 +22,22 @@ namespace Zaltanix.IdleMarket.Generators
         {
             _model = model;
             RefreshVisuals();
+            if (_widget != null)
+            {
+                _widget.SetLevel(model.level);
+                _widget.SetPrice(model.GetLevelUpPrice());
+                _widget.SetProduction(model.TotalProductionPerMinute / 60);
+                _widget.SetZone(model.id, model.StaticModel.employeeCosts.Length > 0);
+            }
+        }
+
+        /// <summary>Shown while the zone is selected.</summary>
+        public void ShowWidget(bool show)
+        {
+            if (_widget != null)
+            {
+                _widget.gameObject.SetActive(show);
+            }
         }
 
         public virtual void Reset()

@@ -36,7 +36,7 @@ namespace Zaltanix.IdleMarket.Selection
         /// <summary>A zone shows its widget while selected.</summary>
         public void SetSelected(bool selected)
         {
-            GeneratorView view = GetComponent<GeneratorView>();
+            GeneratorViewBase view = GetComponent<GeneratorViewBase>();
             if (view != null)
             {
                 view.ShowWidget(selected);
