@@ -41,10 +41,20 @@ namespace Player
 
         public const string DecorationsScenePrefix = "decorations_";
 
-        /// <summary>A decorations scene: its art root and the camera bounds MarketView looks up.</summary>
-        private static void BuildDecorationsScene(string name)
+        /// <summary>A decorations scene: its art root, the camera bounds MarketView looks up and its
+        /// evolution's visual setup (the data's prefab prefix of the evolution whose scene it is).</summary>
+        private void BuildDecorationsScene(string name)
         {
             var root = new GameObject(name);
+            var evolutions = Host.Container.Resolve<Zaltanix.IdleMarket.Model.MarketGameStaticModel>();
+            for (int i = 0; i < evolutions.EvolutionCounts; i++)
+            {
+                if (evolutions.GetMarketEvolutionFor(i).scene != name) continue;
+                var setup = new GameObject("EvolutionVisualsSetup");
+                setup.transform.SetParent(root.transform, false);
+                setup.AddComponent<Zaltanix.IdleMarket.Evolution.EvolutionVisualsSetup>().PrefabPrefix = evolutions.GetMarketEvolutionFor(i).prefabPrefix;
+                break;
+            }
             Corner(root.transform, "cameraBound1", new Vector3(-25f, 0f, -25f));
             Corner(root.transform, "cameraBound2", new Vector3(25f, 0f, 25f));
         }

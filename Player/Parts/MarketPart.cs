@@ -63,7 +63,8 @@ namespace Player
         /// <summary>Back in the market: what it earned while the player was away.</summary>
         public override void AddMarketEnterTasks(List<TaskSpec> tasks)
         {
-            tasks.Add(new TaskSpec("TaskShowWelcomeBackMenu", typeof(zaltanix.idlechoco.TaskShowWelcomeBackMenu)));
+            // The market starts once its decorations scene is loaded.
+            tasks.Add(new TaskSpec("TaskShowWelcomeBackMenu", typeof(zaltanix.idlechoco.TaskShowWelcomeBackMenu), "TaskLoadDecorations"));
         }
 
         public override void BuildMarketScene(Transform root, DiContainer container)
@@ -85,7 +86,7 @@ namespace Player
             GameObjectPool pool = Child(gameplay, "GameplayPool").gameObject.AddComponent<GameObjectPool>();
             container.Bind<GameObjectPool>().WithId("gameplay").FromInstance(pool);
             SetField(pool, "_prefabs", BuildPrefabs(root).ToArray());
-            RegisterArt();
+            RegisterArt(container.Resolve<Zaltanix.IdleMarket.Model.MarketGameStaticModel>());
 
             // The plain systems the scene's objects share.
             container.Bind<PremiumResearchRuntimeModel>().AsSingle();
@@ -143,10 +144,6 @@ namespace Player
 
             // The A* graph the people's seekers path on.
             Child(root, "AStar").gameObject.AddComponent<Pathfinding.AstarPath>();
-
-            // The evolution's visual setup (its decorations scene's in the game): the first
-            // evolution's unprefixed art.
-            Child(root, "EvolutionVisualsSetup").gameObject.AddComponent<Zaltanix.IdleMarket.Evolution.EvolutionVisualsSetup>().PrefabPrefix = string.Empty;
 
             container.BindInstance(Child(gameplay, "GameplaySystem").gameObject.AddComponent<GameplaySystem>());
         }
@@ -316,7 +313,7 @@ namespace Player
         /// visual model (an exit, the waiting boxes, one place per zone), the parking with its
         /// paths and lanes of slots.
         /// </summary>
-        private static void RegisterArt()
+        private static void RegisterArt(Zaltanix.IdleMarket.Model.MarketGameStaticModel data)
         {
             for (int level = 1; level <= 3; level++)
             {
@@ -328,6 +325,29 @@ namespace Player
                 string path = ResourcesUtils.GenerateParkingPrefabPath(string.Empty, level);
                 Resources.registered[path] = () => ParkingArt(path);
             }
+            // Each later evolution's art under its prefix (the data's prefab_prefix): the first
+            // evolution's art as the other parts complete it, under the prefixed name.
+            for (int evolution = 1; evolution < data.EvolutionCounts; evolution++)
+            {
+                string prefix = data.GetMarketEvolutionFor(evolution).prefabPrefix;
+                if (string.IsNullOrEmpty(prefix)) continue;
+                for (int level = 0; level <= 3; level++)
+                {
+                    Alias(ResourcesUtils.GenerateMarketPrefabPath(prefix, level), ResourcesUtils.GenerateMarketPrefabPath(string.Empty, level));
+                    Alias(ResourcesUtils.GenerateParkingPrefabPath(prefix, level), ResourcesUtils.GenerateParkingPrefabPath(string.Empty, level));
+                }
+            }
+        }
+
+        private static void Alias(string path, string of)
+        {
+            Resources.registered[path] = () =>
+            {
+                if (!Resources.registered.ContainsKey(of)) return null;
+                var art = (GameObject)Resources.registered[of]();
+                art.name = System.IO.Path.GetFileName(path);
+                return art;
+            };
         }
 
         private static readonly string[] Zones = { "FRUIT", "BAKERY", "MEAT", "CHECKOUT1", "CHECKOUT2", "PARKING" };

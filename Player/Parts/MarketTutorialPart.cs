@@ -106,9 +106,11 @@ namespace Player
     public class TutorialLauncher : MonoBehaviour
     {
         [Inject] private TutorialSystem _tutorialSystem;
+        [Inject] private Zaltanix.IdleMarket.GameplaySystem _gameplay;
 
-        private void Start()
+        private System.Collections.IEnumerator Start()
         {
+            yield return new WaitUntil(() => _gameplay.GetMarketModel() != null);
             if (_tutorialSystem.ShouldStartTutorial(ETutorial.Basic)) _tutorialSystem.StartTutorial(ETutorial.Basic);
         }
     }

@@ -108,6 +108,7 @@ namespace Player
         private static MarketMenu BuildEvolutionMenu(Transform ui)
         {
             var menu = Menu<EvolutionMenu>(ui, "EvolutionMenu");
+            menu.GetComponent<CanvasGroup>().alpha = 1;   // its show fades its areas, not its root
             Transform t = menu.transform;
             SetField(menu, "_headerArea", Child(t, "EvolutionHeader").gameObject.AddComponent<CanvasGroup>());
             SetField(menu, "_pagniatorArea", Child(t, "EvolutionPaginator").gameObject.AddComponent<CanvasGroup>());
@@ -151,6 +152,7 @@ namespace Player
         private static MarketMenu BuildQuestsMenu(Transform ui)
         {
             var menu = Menu<QuestsMenu>(ui, "QuestsMenu");
+            menu.GetComponent<CanvasGroup>().alpha = 1;   // its show fades its areas, not its root
             Transform t = menu.transform;
             SetField(menu, "_header", Child(t, "QuestsHeader").gameObject.AddComponent<CanvasGroup>());
             var content = Child(t, "QuestsContent");

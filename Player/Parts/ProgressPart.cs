@@ -49,7 +49,8 @@ namespace Player
 
         public override void AddMarketEnterTasks(List<TaskSpec> tasks)
         {
-            tasks.Add(new TaskSpec("TaskCheckStatistics", typeof(TaskCheckStatistics)));
+            // The market starts once its decorations scene is loaded.
+            tasks.Add(new TaskSpec("TaskCheckStatistics", typeof(TaskCheckStatistics), "TaskLoadDecorations"));
         }
 
         public override void AddProjectInstallers(ProjectContext context, Transform project)

@@ -55,7 +55,7 @@ namespace UnityEngine.SceneManagement
         /// <summary>The scenes in build order (the build settings' list).</summary>
         public static List<string> buildScenes = new List<string>();
 
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
+        public static event Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static event Action<Scene> sceneUnloaded;
         public static event Action<Scene, Scene> activeSceneChanged;
 

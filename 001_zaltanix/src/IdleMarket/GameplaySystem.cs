@@ -86,14 +86,34 @@ namespace Zaltanix.IdleMarket
             _saveSystem.Gameplay = this;
             // The market's analytics hear the new market, its start and what follows.
             _marketAnalytics?.SubscribeToEvents();
-            _model = _saveSystem.LoadedSave != null ? LoadModel(_saveSystem.LoadedSave) : NewModel();
-            StartMarket();
+            StartWhenDecorated(_saveSystem.LoadedSave != null ? LoadModel(_saveSystem.LoadedSave) : NewModel(), null);
             _messageBus.Subscribe<MarketEvolvedEvent>(OnMarketEvolved);
             if (_busBoosterButton != null)
             {
                 _busBoosterButton.Initialize();
                 _busBoosterButton.onClick.AddListener(OnBusBoosterButtonClick);
             }
+        }
+
+        /// <summary>
+        /// The market's visuals take their evolution's setup (prefab prefix, car, van and bus looks)
+        /// from its decorations scene: the market starts once that scene is loaded (the market's
+        /// enter task loads it at first, an evolution loads its own).
+        /// </summary>
+        private void StartWhenDecorated(MarketModel model, System.Action onStarted)
+        {
+            _model = null;
+            MarketSystem.View.Init(model);
+            UnityEngine.Events.UnityAction<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> started = null;
+            started = (scene, mode) =>
+            {
+                if (this == null || FindObjectOfType<Evolution.EvolutionVisualsSetup>() == null) return;
+                UnityEngine.SceneManagement.SceneManager.sceneLoaded -= started;
+                _model = model;
+                StartMarket();
+                onStarted?.Invoke();
+            };
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += started;
         }
 
         private void OnDestroy()
@@ -127,14 +147,13 @@ namespace Zaltanix.IdleMarket
             _peopleSystem.DeleteAll();
             _carSystem.DeleteAll();
             MarketSystem.DeleteAllGenerators();
-            _model = NewModel();
-            _model.evolution = old.evolution;
-            _model.statistics = old.statistics;
-            _model.currentQuest = old.currentQuest;
-            _model.customersServed = old.customersServed;
-            _model.finishVideoPowerUpTimestamp = old.finishVideoPowerUpTimestamp;
-            StartMarket();
-            _saveSystem.Save();
+            MarketModel model = NewModel();
+            model.evolution = old.evolution;
+            model.statistics = old.statistics;
+            model.currentQuest = old.currentQuest;
+            model.customersServed = old.customersServed;
+            model.finishVideoPowerUpTimestamp = old.finishVideoPowerUpTimestamp;
+            StartWhenDecorated(model, () => _saveSystem.Save());
             MarketSystem.RefreshDecorations(null);
         }
 
@@ -181,11 +200,12 @@ namespace Zaltanix.IdleMarket
         private void StartMarket()
         {
             MarketSystem.Init(_model);
-            // The player's premium researches write their multipliers before the market runs.
-            _researchController?.Initialize();
-            _researchController?.RefreshAll();
             MarketSystem.RefreshGeneratorControllers();
             MarketSystem.RefreshMarketVisuals();
+            // The player's premium researches write their multipliers before the market runs,
+            // once its zones stand in their places (an applicator places its zone again).
+            _researchController?.Initialize();
+            _researchController?.RefreshAll();
             _peopleSystem.Init();
             _carSystem.Init();
             MoneyVanSystem.Initialize();

@@ -257,8 +257,8 @@ namespace Zaltanix.IdleMarket.UI
             sequence.AppendCallback(() => { popup.OnCloseButtonClicked.RemoveListener(OnCurrentPopupCloseRequested); });
             sequence.Append(popup.Hide(duration));
             // Deactivate and dispose only after Hide finishes, so the out-animation plays on a
-            // live object.
-            sequence.AppendCallback(() => { SelectSystem.Filter(SelectController.eType.NONE); popup.gameObject.SetActive(false); popup.Dispose(); });
+            // live object. Selection comes back only if no queued popup is up by then.
+            sequence.AppendCallback(() => { if (CurrentPopup == null) SelectSystem.Filter(SelectController.eType.NONE); popup.gameObject.SetActive(false); popup.Dispose(); });
             sequence.Play();
 
             // Cleared immediately, so another popup may open while this one is still animating

@@ -27,6 +27,11 @@ namespace Zaltanix.IdleMarket.VIP
 
         public void RemovePeopleInside()
         {
+            // The passengers leave on foot: none of them walks back to the car or keeps it once it is gone.
+            foreach (People.PeopleController person in Model.peopleInside)
+            {
+                person.GetModel().car = null;
+            }
             Model.peopleInside.Clear();
         }
     }
