@@ -107,8 +107,9 @@ namespace Zaltanix.IdleMarket
             UnityEngine.Events.UnityAction<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> started = null;
             started = (scene, mode) =>
             {
-                if (this == null || FindObjectOfType<Evolution.EvolutionVisualsSetup>() == null) return;
+                if (this != null && FindObjectOfType<Evolution.EvolutionVisualsSetup>() == null) return;
                 UnityEngine.SceneManagement.SceneManager.sceneLoaded -= started;
+                if (this == null) return;   // the market scene went first
                 _model = model;
                 StartMarket();
                 onStarted?.Invoke();
