@@ -98,6 +98,15 @@ namespace Game.Tests
             host.Wait(150f);   // past the first VIP's delay, with no video: no VIP
             Assert.True(host.SceneContainer(GameHost.MarketSceneName).Resolve<VIPSystem>().IsVIPZoneAvailable);
             PeopleVIPController guest = AwaitVip(host, out VIPSystem vips);
+            // Half the guests pay cash (the data's cash_probability): such a guest is claimed and the next awaited.
+            while (guest.GetModel().reward == PeopleModel.RewardType.Money)
+            {
+                int car = vips.NewestVIPCarId;
+                Assert.True(host.WaitUntil(() => guest.GetModel().status == PeopleModel.eStatus.VIP_PATH, 60f));
+                vips.ClaimCarReward(car);
+                Assert.True(host.WaitUntil(() => vips.NewestVIPCarId != car, 600f), "no VIP came again");
+                guest = vips.FindPerson(vips.NewestVIPClientId);
+            }
             Assert.True(host.WaitUntil(() => guest.GetModel().rewardVIPGems == 7, 5f));
             model.money = 0;
 
