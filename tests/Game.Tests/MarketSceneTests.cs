@@ -126,6 +126,7 @@ namespace Game.Tests
             GameplaySystem gameplay = host.Find<GameplaySystem>();
             Assert.True(gameplay.MarketSystem.LevelUpGenerator("FRUIT"));
             gameplay.MarketSystem.DisableCarSpawn();
+            host.KernelSettings.maxInactivityDuration = 10000;   // the player waits for the VIPs without a touch
             IronSource.Agent.SetVideoAvailable(true);
             VIPSystem vips = host.SceneContainer(GameHost.MarketSceneName).Resolve<VIPSystem>();
             Assert.True(host.WaitUntil(() => !vips.IsVIPZoneAvailable, 400f), "no VIP car came");
