@@ -81,12 +81,14 @@ namespace Game.Tests
         public void EvolvingWithCustomersInTheMarketStartsTheNewMarketWhereCustomersPayAgain()
         {
             using GameHost host = Market(out GameplaySystem gameplay, out MarketModel model);
+            host.KernelSettings.maxInactivityDuration = 1000;   // the player watches the customers without a touch
             model.money = model.zones["FRUIT"].BuildCost;
             Assert.True(gameplay.MarketSystem.LevelUpGenerator("FRUIT"));
             Assert.True(host.WaitUntil(() => gameplay.MarketSystem.PeopleSystem.PeoplePurchasingCount > 0, 60f), "no customer came");
 
             gameplay.MarketSystem.BuyEvolution();
-            host.Wait(2.5f);
+            MarketModel old = model;
+            Assert.True(host.WaitUntil(() => gameplay.GetMarketModel() != old && gameplay.GetMarketModel() != null, 30f), "the evolved market never started");
             model = gameplay.GetMarketModel();
             model.money = model.zones["FRUIT"].BuildCost;
             Assert.True(gameplay.MarketSystem.LevelUpGenerator("FRUIT"));
@@ -108,7 +110,8 @@ namespace Game.Tests
             Assert.Equal(5, market.parkingController.UndergroundAvailableSlotsCount);
 
             market.BuyEvolution();
-            host.Wait(2.5f);
+            MarketModel old = model;
+            Assert.True(host.WaitUntil(() => gameplay.GetMarketModel() != old && gameplay.GetMarketModel() != null, 30f), "the evolved market never started");
             model = gameplay.GetMarketModel();
             model.money = 1e15;
             for (int i = 0; i < 8; i++) market.BuyEmployeeToGenerator("PARKING");
