@@ -228,6 +228,7 @@ namespace Game.Tests
         public void CustomersComeBuyAtTheShopAndPay()
         {
             using GameHost host = Market(out GameplaySystem gameplay);
+            host.KernelSettings.maxInactivityDuration = 1000;   // the player watches the customers without a touch
             MarketModel model = gameplay.GetMarketModel();
             model.money = model.zones["FRUIT"].BuildCost;
             Assert.True(gameplay.MarketSystem.LevelUpGenerator("FRUIT"));
