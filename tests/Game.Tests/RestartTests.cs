@@ -60,10 +60,18 @@ namespace Game.Tests
             Assert.True(host.Click("QuestClaimButton"));
             market = Back(host, market, user, ref logins, "the lost session");
 
+            // The kernel-wide push service and quests system hear the next login and calls too.
+            PlayerPrefs.SetFloat("last_token_version", -1);
             Application.SendPause(true);
             host.Wait(3f);
             Application.SendPause(false);
             Back(host, market, user, ref logins, "the second pause");
+            Assert.Equal(host.Container.Resolve<GameSettings>().APP_VERSION, PlayerPrefs.GetFloat("last_token_version"));
+            Assert.True(ServerPart.LocalServer.AddQuest(user, "MARKET_QUESTS", "quest3", "Q_REACH_MONEY"));
+            bool refreshed = false;
+            host.Container.Resolve<Zaltanix.Core.Game.Base.Systems.QuestsSystem>().Refresh(c => refreshed = true, c => { });
+            Assert.True(host.WaitUntil(() => refreshed, 10f));
+            Assert.NotNull(host.Container.Resolve<Zaltanix.Core.Game.Base.Warehouses.IWarehouse<Zaltanix.Core.Game.Base.Model.Quests.Quest>>().Find("quest3"));
         }
     
 

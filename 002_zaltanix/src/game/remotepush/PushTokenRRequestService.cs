@@ -24,8 +24,8 @@ namespace zaltanix.game.remotepush
 		[Inject]
 		private void OnInject()
 		{
-			_messageBus.Subscribe<LoginOkEvent>(RequestIfChangedVersionRequestToken);
-			_messageBus.Subscribe<EventRequestToken>(RequestPermission);
+			_messageBus.SubscribeToGlobalBus<LoginOkEvent>(RequestIfChangedVersionRequestToken);
+			_messageBus.SubscribeToGlobalBus<EventRequestToken>(RequestPermission);
 		}
 
 		/// <summary>

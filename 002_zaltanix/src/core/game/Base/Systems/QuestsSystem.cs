@@ -54,7 +54,7 @@ namespace Zaltanix.Core.Game.Base.Systems
         {
             // Every successful server call rebuilds quest subscriptions and the warehouses, so
             // these stay in step with the latest dynamic model.
-            _messageBus.Subscribe<OnCallBaseOk>(OnCallSuccess);
+            _messageBus.SubscribeToGlobalBus<OnCallBaseOk>(OnCallSuccess);
         }
 
         public void Claim(
