@@ -5,7 +5,7 @@
 // holds, a prize of the slot's category (one not already won, within 15 tries), a value within
 // force_qty, and the force_total spread over the force_total_columns slots. The spin's cost is taken
 // and its resource prizes added to the player; a chest opens over its template's time and its
-// prizes are rolled from its template's gacha.
+// prizes are rolled from its template's gacha; opened at once, it costs the premium its time left is worth.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -30,6 +30,8 @@ namespace GameServer
             _handlers["Gacha/Spin"] = Spin;
             _handlers["Chests/StartOpen"] = StartOpenChest;
             _handlers["Chests/FinishOpen"] = FinishOpenChest;
+            _handlers["Chests/OpenInstantly"] = r => OpenChestInstantly(r, false);
+            _handlers["Chests/FinishOpenInstantly"] = r => OpenChestInstantly(r, true);
         }
 
         private JObject Spin(Request r)
@@ -92,6 +94,28 @@ namespace GameServer
                 return Error(ResultCallError);
             string prizes = Launch((string)template["gacha"] ?? "");
             if (prizes == null) return Error(ResultCallError);
+            chest.Parent.Remove();
+            return GivePrizes(r, JArray.Parse(prizes));
+        }
+
+        /// <summary>
+        /// A chest opened at once (one not yet opening, or one opening whose finish time is still
+        /// ahead) for the premium resource its time left is worth (the "time" resource's
+        /// conversion_to_premium, rounded up, as the client prices it); the player gets its prizes.
+        /// </summary>
+        private JObject OpenChestInstantly(Request r, bool opening)
+        {
+            var (chest, template) = Chest(r);
+            if (template == null || ((bool?)chest["isOpening"] == true) != opening) return Error(ResultCallError);
+            var now = DateTimeOffset.FromUnixTimeSeconds((int?)r.Data["time"] ?? Now).UtcDateTime;
+            int seconds = opening ? (int)Math.Floor(((DateTime)chest["finishOpenTime"] - now).TotalSeconds) : (int?)template["time_to_open"] ?? 0;
+            if (opening && (now < (DateTime)chest["startOpenTime"] || seconds <= 0)) return Error(ResultCallError);
+            var resources = BundleSection("resources");
+            string premium = resources?.Properties().FirstOrDefault(p => (bool?)p.Value["premium"] == true)?.Name ?? "";
+            int price = (int)Math.Ceiling(seconds * ((double?)resources?["time"]?["conversion_to_premium"] ?? 0));
+            string prizes = Launch((string)template["gacha"] ?? "");
+            if (prizes == null || Held(r, premium) < price) return Error(ResultCallError);
+            r.User.Resources[premium] = Held(r, premium) - price;
             chest.Parent.Remove();
             return GivePrizes(r, JArray.Parse(prizes));
         }

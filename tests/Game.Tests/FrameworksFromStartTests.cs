@@ -69,6 +69,27 @@ namespace Game.Tests
             int error = 0;
             system.OpenInstantly("chest1", "chest1", null, e => error = e);
             Assert.Equal(zaltanix.ErrorCodes.ChestsNotEnoughResources, error);
+
+            // Opening, three quarters of its hour later, it is finished at once for the gems its time left is worth.
+            UnityEngine.Purchasing.Store.nextPaidReceipt = "receipt-chest";
+            Assert.True(host.Click("ShopInAppBuy"));
+            var user = host.Container.Resolve<UserController>();
+            Assert.True(host.WaitUntil(() => user.GetResourceAmount("gems") == 100, 5f), "the paid in-app's gems never came");
+            bool started = false;
+            system.StartOpen("chest1", () => started = true, e => error = e);
+            Assert.True(host.WaitUntil(() => started, 5f));
+            host.KernelSettings.maxInactivityDuration = 7200;   // the player waits for the chest without a touch
+            EngineLoop.frameStep = 1f;
+            try { host.Wait(2750f); }
+            finally { EngineLoop.frameStep = 1f / 60f; }
+            host.Container.Resolve<BuildingSystem>().Update();   // the buildings' copy of the resources, as each buildings action brings it up to date
+            int price = system.GetOpenInstantlyPriceQuantity(chest.data, out _);
+            Assert.InRange(price, 80, 90);
+            zaltanix.coreserver.calls.gachas.GachaPrizesModel[] prizes = null;
+            system.FinishOpenInstantly("chest1", "chest1", p => prizes = p, e => error = e);
+            Assert.True(host.WaitUntil(() => prizes != null, 5f), "the chest never opened: " + error);
+            Assert.Equal(100 - price, user.GetResourceAmount("gems"));
+            Assert.Equal(100.0 - price, ServerPart.LocalServer.UserResource(user.GetIdUser(), "gems"));
         }
 
         [Fact]

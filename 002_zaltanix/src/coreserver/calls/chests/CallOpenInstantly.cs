@@ -14,6 +14,8 @@ namespace zaltanix.coreserver.calls.chests
         [JsonIgnore] public int Time { set => AddParameter("time", value); }
 
         public GachaPrizesModel[] prizes;
+        /// <summary>The reply's player: the resources with the price paid and the prizes.</summary>
+        [Inject(Id = "localplayer")] public zaltanix.corebase.user.UserModel player;
 
         [Inject]
         public void OnInject()
