@@ -5,7 +5,6 @@ using Xunit;
 using Zaltanix.IdleMarket;
 using Zaltanix.IdleMarket.Model;
 using Zaltanix.Kernel;
-using zaltanix.buildings;
 using zaltanix.corebase;
 using zaltanix.corebase.user;
 
@@ -82,14 +81,6 @@ namespace Game.Tests
             server.Start();
             using GameHost host = GameHost.Start(new HostOptions { ServerUrl = server.Url });
             Assert.True(host.WaitUntil(() => host.MarketEntered, 30f), "the boot never reached the market");
-            host.Container.Resolve<MarketGameStaticModel>().SetBuilding("TAVERN", new BuildingStaticModel
-            {
-                id = "TAVERN", name = "Tavern", build_resource_1 = new[] { "gold" }, build_cost_1 = new double[] { 100 },
-                build_resource_2 = new[] { "gems" }, build_cost_2 = new double[] { 0 }, build_duration = new double[] { 60 },
-                experience_reward = new[] { 10 }, main_building_requeriment = new[] { 0 }, max_per_main_building_level = new[] { 1 },
-                resource_produced = new[] { "gold" }, resource_production = new double[] { 60 }, resource_storage = new double[] { 100 },
-                boost_cost = new[] { 5 }, boost_duration = 600, boost_factor = 2,
-            });
             host.Container.Resolve<UserController>().AddResourceAmount("gold", 1000);
             var restart = host.Container.Resolve<zaltanix.kernel.RestartManager>().restartTasks;
             server.Stop();   // the create's call finds no server: the building system's check fails
