@@ -18,7 +18,7 @@ namespace Player
         /// <summary>The file PlayerPrefs are kept in (null: in memory, a new device each start).</summary>
         public string PrefsFile;
 
-        /// <summary>The file the server stand-in started in this process keeps its users, sessions and saves in (null: in memory).</summary>
+        /// <summary>The file the server stand-in started in this process keeps its users, sessions, saves, clans, friends and inboxes in (null: in memory).</summary>
         public string ServerStateFile;
 
         /// <summary>The game's platform as Unity would report it: the Android build the game ships as.</summary>

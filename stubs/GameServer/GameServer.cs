@@ -1,4 +1,4 @@
-// Stands in for the game's server (the web service behind CoreServerSettings.serverURL): users, sessions and saves in memory (kept in StateFile when one is named), one handler per command the client posts.
+// Stands in for the game's server (the web service behind CoreServerSettings.serverURL): users, sessions, saves, clans, friends and inboxes in memory (kept in StateFile when one is named), one handler per command the client posts.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -59,7 +59,7 @@ namespace GameServer
         /// <summary>The static data bundle the login reply names (with its MD5); GET Bundles/NAME serves it.</summary>
         public string DataBundle { get; set; } = "gamedata";
 
-        /// <summary>The file users, sessions and saves are kept in, read at Start and written after each command (null: memory only).</summary>
+        /// <summary>The file users, sessions, saves, clans, friends and inboxes are kept in, read at Start and written after each command (null: memory only).</summary>
         public string StateFile { get; set; }
 
         /// <summary>The state file's default place: the user's local application data.</summary>
@@ -246,6 +246,8 @@ namespace GameServer
             {
                 ["users"] = JObject.FromObject(_users),
                 ["sessions"] = new JObject(_sessions.Select(s => new JProperty(s.Key, s.Value.Id))),
+                ["clans"] = JObject.FromObject(_clans), ["clanOf"] = JObject.FromObject(_clanOf),
+                ["inboxes"] = JObject.FromObject(_inboxes), ["friends"] = JObject.FromObject(_friends),
             };
             Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(StateFile)));
             File.WriteAllText(StateFile, state.ToString(Newtonsoft.Json.Formatting.None));
@@ -263,6 +265,10 @@ namespace GameServer
             }
             foreach (var session in ((JObject)state["sessions"]).Properties())
                 if (_users.TryGetValue((string)session.Value, out var user)) _sessions[session.Name] = user;
+            foreach (var clan in (state["clans"] as JObject)?.Properties() ?? Enumerable.Empty<JProperty>()) _clans[clan.Name] = (JObject)clan.Value;
+            foreach (var member in (state["clanOf"] as JObject)?.Properties() ?? Enumerable.Empty<JProperty>()) _clanOf[member.Name] = (string)member.Value;
+            foreach (var inbox in (state["inboxes"] as JObject)?.Properties() ?? Enumerable.Empty<JProperty>()) _inboxes[inbox.Name] = (JObject)inbox.Value;
+            foreach (var friends in (state["friends"] as JObject)?.Properties() ?? Enumerable.Empty<JProperty>()) _friends[friends.Name] = friends.Value.ToObject<HashSet<string>>();
         }
 
         private JObject Register(Request r)

@@ -6,6 +6,8 @@ using UnityEngine;
 using Xunit;
 using Zaltanix.IdleMarket;
 using Zaltanix.IdleMarket.Market;
+using Zaltanix.Frameworks.Clans.Model;
+using Zaltanix.Frameworks.Clans.Systems;
 
 namespace Game.Tests
 {
@@ -51,20 +53,29 @@ namespace Game.Tests
         [Fact]
         public void TheServerStandInKeepsUsersAndSavesInItsStateFileForItsNextRun()
         {
-            string state = Path.Combine(_dir, "gameserver.json");
+            string state = Path.Combine(_dir, "gameserver.json"), clanId = null;
             using (var first = new GameServer.GameServer(GameServer.GameServer.FreePort()) { StateFile = state })
             {
                 first.Start();
                 using GameHost host = Market(new HostOptions { PrefsFile = Prefs, ServerUrl = first.Url }, out _);
                 Assert.True(host.Click("FRUIT"));
                 Assert.True(host.Click("ZoneBuildButton"));
+                host.Container.Resolve<ClanSystem>().Create("Kept" + Guid.NewGuid().ToString("N").Substring(0, 8), "", null, (c, e) => clanId = c?.Id);
+                Assert.True(host.WaitUntil(() => clanId != null, 10f), "no clan was made");
                 host.Wait(1f);
             }
 
             using var second = new GameServer.GameServer(GameServer.GameServer.FreePort()) { StateFile = state };
             second.Start();
-            using (Market(new HostOptions { PrefsFile = Prefs, ServerUrl = second.Url }, out MarketModel model))
+            using (GameHost host = Market(new HostOptions { PrefsFile = Prefs, ServerUrl = second.Url }, out MarketModel model))
+            {
                 Assert.Equal(1, model.zones["FRUIT"].level);
+                var clans = host.Container.Resolve<ClanSystem>();
+                IClan clan = null;
+                clans.GetClan(clanId, (c, e) => clan = c);
+                Assert.True(host.WaitUntil(() => clan != null, 10f), "the clan was not kept");
+                Assert.True(clans.IsLeader());
+            }
             Assert.Equal(0, Count(second, "User/Register"));
             Assert.Equal(1, Count(second, "User/Login"));
         }
