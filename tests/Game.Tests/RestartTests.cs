@@ -44,6 +44,7 @@ namespace Game.Tests
             string user = host.Container.ResolveId<UserModel>("localplayer").id_user;
             int logins = ServerPart.LocalServer.Received.ToArray().Count(c => c == "User/Login");
             host.KernelSettings.maxMinimizedDuration = 2;
+            host.KernelSettings.maxInactivityDuration = 1000;   // no touch while a restart comes back: only the trigger under test restarts
 
             Application.SendPause(true);
             host.Wait(3f);
