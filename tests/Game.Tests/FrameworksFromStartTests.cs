@@ -88,8 +88,9 @@ namespace Game.Tests
             zaltanix.coreserver.calls.gachas.GachaPrizesModel[] prizes = null;
             system.FinishOpenInstantly("chest1", "chest1", p => prizes = p, e => error = e);
             Assert.True(host.WaitUntil(() => prizes != null, 5f), "the chest never opened: " + error);
-            Assert.Equal(100 - price, user.GetResourceAmount("gems"));
-            Assert.Equal(100.0 - price, ServerPart.LocalServer.UserResource(user.GetIdUser(), "gems"));
+            int won = System.Linq.Enumerable.Sum(prizes, p => p.json == "gems" ? p.value : 0);
+            Assert.Equal(100 - price + won, user.GetResourceAmount("gems"));
+            Assert.Equal(user.GetResourceAmount("gems"), ServerPart.LocalServer.UserResource(user.GetIdUser(), "gems"));
         }
 
         [Fact]
