@@ -47,16 +47,16 @@ namespace GameServer
             if (gacha == null || !(_gachas["gachas"]?[gacha] is JArray)) return Error(SpinNotFound);
             // The spin costs its amount of its resource (refused when the player holds less); its
             // resource prizes are added to the player.
-            if (((int?)r.User.Resources[resource] ?? 0) < cost) return Error(ResultCallError);
+            if (Held(r, resource) < cost) return Error(ResultCallError);
             string prizes = Launch(gacha);
-            r.User.Resources[resource] = ((int?)r.User.Resources[resource] ?? 0) - cost;
+            r.User.Resources[resource] = Held(r, resource) - cost;
             return GivePrizes(r, JArray.Parse(prizes));
         }
 
         private JObject GivePrizes(Request r, JArray prizes)
         {
             foreach (JToken prize in prizes.Where(p => (string)p["type"] == "RESOURCES"))
-                r.User.Resources[(string)prize["json"]] = ((int?)r.User.Resources[(string)prize["json"]] ?? 0) + (int)prize["value"];
+                r.User.Resources[(string)prize["json"]] = Held(r, (string)prize["json"]) + (int)prize["value"];
             return new JObject { ["prizes"] = prizes, ["player"] = PlayerReply(r) };
         }
 
@@ -111,8 +111,8 @@ namespace GameServer
             int seconds = opening ? (int)Math.Floor(((DateTime)chest["finishOpenTime"] - now).TotalSeconds) : (int?)template["time_to_open"] ?? 0;
             if (opening && (now < (DateTime)chest["startOpenTime"] || seconds <= 0)) return Error(ResultCallError);
             var resources = BundleSection("resources");
-            string premium = resources?.Properties().FirstOrDefault(p => (bool?)p.Value["premium"] == true)?.Name ?? "";
-            int price = (int)Math.Ceiling(seconds * ((double?)resources?["time"]?["conversion_to_premium"] ?? 0));
+            string premium = Premium(resources) ?? "";
+            int price = PremiumPrice(resources, "time", seconds);
             string prizes = Launch((string)template["gacha"] ?? "");
             if (prizes == null || Held(r, premium) < price) return Error(ResultCallError);
             r.User.Resources[premium] = Held(r, premium) - price;

@@ -62,6 +62,12 @@ namespace GameServer
 
         private int Held(Request r, string resource) => (int?)r.User.Resources[resource] ?? 0;
 
+        /// <summary>The data's premium resource (null when it has none).</summary>
+        private static string Premium(JObject resources) => resources?.Properties().FirstOrDefault(p => (bool?)p.Value["premium"] == true)?.Name;
+
+        /// <summary>An amount of a resource in the premium resource: its conversion_to_premium, rounded up, as the client prices it.</summary>
+        private static int PremiumPrice(JObject resources, string resource, int amount) => (int)System.Math.Ceiling(amount * ((double?)resources?[resource]?["conversion_to_premium"] ?? 0));
+
         /// <summary>An in-game offer of the bundle's inGames: its amount of resource is exchanged for its amount_result of result_resource; refused when the player holds too little.</summary>
         private JObject BuyInGame(Request r)
         {
@@ -81,10 +87,10 @@ namespace GameServer
             string resource = (string)r.Data["resource"] ?? "";
             int amount = (int?)r.Data["amount"] ?? 0;
             var resources = BundleSection("resources");
-            string premium = resources?.Properties().FirstOrDefault(p => (bool?)p.Value["premium"] == true)?.Name;
+            string premium = Premium(resources);
             if (amount <= 0 || premium == null || resources[resource] == null)
                 return Error(ResultCallError);
-            int price = (int)System.Math.Ceiling(amount * ((double?)resources[resource]["conversion_to_premium"] ?? 0));
+            int price = PremiumPrice(resources, resource, amount);
             if (Held(r, premium) < price)
                 return Error(ResultCallError);
             r.User.Resources[premium] = Held(r, premium) - price;

@@ -32,14 +32,7 @@ namespace Game.Tests
             return host;
         }
 
-        private static T Reply<T>(GameHost host, Action<Action<T>> call)
-        {
-            T result = default(T);
-            bool done = false;
-            call(r => { result = r; done = true; });
-            Assert.True(host.WaitUntil(() => done, 10f), "no reply");
-            return result;
-        }
+        private static T Reply<T>(GameHost host, Action<Action<T>> call) => SocialJobsTests.Reply(host, call);
 
         private static int Sent => ServerPart.LocalServer.Received.Count(c => c == "Chat/AddMessage");
 

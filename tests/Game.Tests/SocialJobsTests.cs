@@ -38,7 +38,7 @@ namespace Game.Tests
             return host;
         }
 
-        private static T Reply<T>(GameHost host, Action<Action<T>> call)
+        internal static T Reply<T>(GameHost host, Action<Action<T>> call)
         {
             T result = default(T);
             bool done = false;
