@@ -70,19 +70,18 @@ namespace Game.Tests
             system.OpenInstantly("chest1", "chest1", null, e => error = e);
             Assert.Equal(zaltanix.ErrorCodes.ChestsNotEnoughResources, error);
 
-            // Opening, three quarters of its hour later, it is finished at once for the gems its time left is worth.
-            UnityEngine.Purchasing.Store.nextPaidReceipt = "receipt-chest";
-            Assert.True(host.Click("ShopInAppBuy"));
-            var user = host.Container.Resolve<UserController>();
-            Assert.True(host.WaitUntil(() => user.GetResourceAmount("gems") == 100, 5f), "the paid in-app's gems never came");
+            // Opening, it is refused for want of gems; bought, three quarters of its hour later, it is finished at once for the gems its time left is worth.
             bool started = false;
             system.StartOpen("chest1", () => started = true, e => error = e);
             Assert.True(host.WaitUntil(() => started, 5f));
+            error = 0;
+            system.FinishOpenInstantly("chest1", "chest1", null, e => error = e);
+            Assert.Equal(zaltanix.ErrorCodes.ChestsNotEnoughResources, error);
+            var user = BuyGems(host, 1);
             host.KernelSettings.maxInactivityDuration = 7200;   // the player waits for the chest without a touch
             EngineLoop.frameStep = 1f;
             try { host.Wait(2750f); }
             finally { EngineLoop.frameStep = 1f / 60f; }
-            host.Container.Resolve<BuildingSystem>().Update();   // the buildings' copy of the resources, as each buildings action brings it up to date
             int price = system.GetOpenInstantlyPriceQuantity(chest.data, out _);
             Assert.InRange(price, 80, 90);
             zaltanix.coreserver.calls.gachas.GachaPrizesModel[] prizes = null;
@@ -91,6 +90,35 @@ namespace Game.Tests
             int won = System.Linq.Enumerable.Sum(prizes, p => p.json == "gems" ? p.value : 0);
             Assert.Equal(100 - price + won, user.GetResourceAmount("gems"));
             Assert.Equal(user.GetResourceAmount("gems"), ServerPart.LocalServer.UserResource(user.GetIdUser(), "gems"));
+            Assert.Null(host.Container.Resolve<IWarehouse<ChestModel>>().Find("chest1"));
+        }
+
+        [Fact]
+        public void AShutChestOpensAtOnceForTheGemsThePlayerBought()
+        {
+            using GameHost host = BootToMarket();
+            UserController user = BuyGems(host, 4);
+            zaltanix.coreserver.calls.gachas.GachaPrizesModel[] prizes = null;
+            int error = 0;
+            host.Container.Resolve<ChestSystem>().OpenInstantly("chest1", "chest1", p => prizes = p, e => error = e);
+            Assert.True(host.WaitUntil(() => prizes != null, 5f), "the chest never opened: " + error);
+            int won = System.Linq.Enumerable.Sum(prizes, p => p.json == "gems" ? p.value : 0);
+            Assert.Equal(400 - 360 + won, user.GetResourceAmount("gems"));
+            Assert.Equal(user.GetResourceAmount("gems"), ServerPart.LocalServer.UserResource(user.GetIdUser(), "gems"));
+            Assert.Null(host.Container.Resolve<IWarehouse<ChestModel>>().Find("chest1"));
+        }
+
+        /// <summary>The shop's gem pack bought <paramref name="packs"/> times, paid (a test's own call), with no buildings action after.</summary>
+        private static UserController BuyGems(GameHost host, int packs)
+        {
+            var user = host.Container.Resolve<UserController>();
+            for (int i = 1; i <= packs; i++)
+            {
+                UnityEngine.Purchasing.Store.nextPaidReceipt = "receipt-chest-" + i;
+                Assert.True(host.Click("ShopInAppBuy"));
+                Assert.True(host.WaitUntil(() => user.GetResourceAmount("gems") == 100 * i, 5f), "the paid in-app's gems never came");
+            }
+            return user;
         }
 
         [Fact]

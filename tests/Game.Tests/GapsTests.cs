@@ -117,6 +117,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OnADeviceLanguageWithNoTableTheTextsAreTheDefaultLanguages()
+        {
+            Application.systemLanguage = SystemLanguage.French;
+            try
+            {
+                using GameHost host = BootToMarket();
+                Assert.Equal(LanguageCode.EN, Language.CurrentLanguage());
+                Assert.Equal("Corner shop", GameObject.Find("MarketSign").GetComponent<TMPro.TextMeshPro>().text);
+                Assert.True(host.Click("OfficeManagerButton"));
+                host.Wait(0.2f);
+                Assert.Equal("Fruit research", GameObject.Find("FruitTitle").GetComponent<TMPro.TextMeshProUGUI>().text);
+            }
+            finally
+            {
+                Application.systemLanguage = SystemLanguage.English;
+            }
+        }
+
+        [Fact]
         public void BootInitializesThePooledViewsByType()
         {
             using GameHost host = BootToMarket();

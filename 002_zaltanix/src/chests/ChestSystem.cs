@@ -22,6 +22,7 @@ namespace zaltanix.chests
         [Inject(Id = "localplayer")] private IGameDynamicModel _gameDynamicModel;
         [Inject] private ServerTimeController _serverTime;
         [Inject] private BuildingsController _buildingsController;
+        [Inject] private BuildingSystem _buildingSystem;
         [Inject] private CallFactory _callFactory;
 		[Inject] private IWarehouse<ChestModel> _chestWarehouse;
 
@@ -314,6 +315,7 @@ namespace zaltanix.chests
         /// </summary>
         private bool ValidateResources(ChestDynamicModel chestModel)
         {
+            _buildingSystem.UpdateResources();
             int resourceAmount = _buildingsController.resources.GetPremium();
             TimeSpan timeLeft;
             // A warehouse chest that is not opening yet is priced from its template's time to open.
