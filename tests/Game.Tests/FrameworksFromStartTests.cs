@@ -77,39 +77,42 @@ namespace Game.Tests
             error = 0;
             system.FinishOpenInstantly("chest1", "chest1", null, e => error = e);
             Assert.Equal(zaltanix.ErrorCodes.ChestsNotEnoughResources, error);
-            var user = BuyGems(host, 1);
+            BuyGems(host, 1);
             host.KernelSettings.maxInactivityDuration = 7200;   // the player waits for the chest without a touch
             EngineLoop.frameStep = 1f;
             try { host.Wait(2750f); }
             finally { EngineLoop.frameStep = 1f / 60f; }
             int price = system.GetOpenInstantlyPriceQuantity(chest.data, out _);
             Assert.InRange(price, 80, 90);
-            zaltanix.coreserver.calls.gachas.GachaPrizesModel[] prizes = null;
-            system.FinishOpenInstantly("chest1", "chest1", p => prizes = p, e => error = e);
-            Assert.True(host.WaitUntil(() => prizes != null, 5f), "the chest never opened: " + error);
-            int won = System.Linq.Enumerable.Sum(prizes, p => p.json == "gems" ? p.value : 0);
-            Assert.Equal(100 - price + won, user.GetResourceAmount("gems"));
-            Assert.Equal(user.GetResourceAmount("gems"), ServerPart.LocalServer.UserResource(user.GetIdUser(), "gems"));
-            Assert.Null(host.Container.Resolve<IWarehouse<ChestModel>>().Find("chest1"));
+            AssertChestOpensAtOnce(host, (opened, failed) => system.FinishOpenInstantly("chest1", "chest1", opened, failed), 100 - price);
         }
 
         [Fact]
         public void AShutChestOpensAtOnceForTheGemsThePlayerBought()
         {
             using GameHost host = BootToMarket();
-            UserController user = BuyGems(host, 4);
+            BuyGems(host, 4);
+            var system = host.Container.Resolve<ChestSystem>();
+            AssertChestOpensAtOnce(host, (opened, failed) => system.OpenInstantly("chest1", "chest1", opened, failed), 400 - 360);
+        }
+
+        /// <summary>chest1 opened at once by <paramref name="open"/>: its prizes come, the player holds <paramref name="gemsLeft"/>
+        /// gems and the prizes' gems, alike on the server, and the chest is gone.</summary>
+        private static void AssertChestOpensAtOnce(GameHost host, System.Action<ChestSystem.OnChestSuccess, ChestSystem.OnChestError> open, int gemsLeft)
+        {
             zaltanix.coreserver.calls.gachas.GachaPrizesModel[] prizes = null;
             int error = 0;
-            host.Container.Resolve<ChestSystem>().OpenInstantly("chest1", "chest1", p => prizes = p, e => error = e);
+            open(p => prizes = p, e => error = e);
             Assert.True(host.WaitUntil(() => prizes != null, 5f), "the chest never opened: " + error);
+            var user = host.Container.Resolve<UserController>();
             int won = System.Linq.Enumerable.Sum(prizes, p => p.json == "gems" ? p.value : 0);
-            Assert.Equal(400 - 360 + won, user.GetResourceAmount("gems"));
+            Assert.Equal(gemsLeft + won, user.GetResourceAmount("gems"));
             Assert.Equal(user.GetResourceAmount("gems"), ServerPart.LocalServer.UserResource(user.GetIdUser(), "gems"));
             Assert.Null(host.Container.Resolve<IWarehouse<ChestModel>>().Find("chest1"));
         }
 
         /// <summary>The shop's gem pack bought <paramref name="packs"/> times, paid (a test's own call), with no buildings action after.</summary>
-        private static UserController BuyGems(GameHost host, int packs)
+        private static void BuyGems(GameHost host, int packs)
         {
             var user = host.Container.Resolve<UserController>();
             for (int i = 1; i <= packs; i++)
@@ -118,7 +121,6 @@ namespace Game.Tests
                 Assert.True(host.Click("ShopInAppBuy"));
                 Assert.True(host.WaitUntil(() => user.GetResourceAmount("gems") == 100 * i, 5f), "the paid in-app's gems never came");
             }
-            return user;
         }
 
         [Fact]
