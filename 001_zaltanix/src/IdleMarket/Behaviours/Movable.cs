@@ -178,6 +178,7 @@ namespace Zaltanix.IdleMarket.Behaviours
 			this.CurrentTargetPoint = new Vector3(point.x, this.transform.position.y, point.z);
 			// Look mode ignores height, so the body only turns horizontally.
 			this._currentMode = EMode.Look;
+			this.HasFinishedLooking = false;
 		}
 
 		public static void RotateTowards(Rigidbody body, Vector3 direction, float rotationSpeed)
