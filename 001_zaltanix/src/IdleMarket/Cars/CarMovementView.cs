@@ -518,6 +518,7 @@ namespace Zaltanix.IdleMarket.Cars
 
         void OnParkInVipFinished() 
         {
+            _model.TravelPhase = Phase.ParkedInVipSlot;
             OnGoToVipSlotFinishedAction?.Invoke();
         }
 
