@@ -457,6 +457,10 @@ namespace Zaltanix.IdleMarket.Parking
             
             if (UndergroundLane != null)
             {
+                // Applies the staff-based size before the replay so flags beyond the prefab's
+                // default capacity are kept.
+                UndergroundLane.Initialize();
+                RefreshUsage();
                 SyncParkingSlotsUsage(_undergroundReserved, _undergroundUsed, UndergroundLane);
             }
             
@@ -551,9 +555,11 @@ namespace Zaltanix.IdleMarket.Parking
         public override void Reset()
         {
             base.Reset();
-            // Only the surface flags are cleared; the underground flags keep their values.
+            // Both the surface and the underground flags are cleared.
             _usedPositions = null;
             _reservedPositions = null;
+            _undergroundReserved = null;
+            _undergroundUsed = null;
         }
 
 
@@ -595,9 +601,14 @@ namespace Zaltanix.IdleMarket.Parking
                 return false;
             }
 
+            // It may happen that underground parking has not been yet built.
+            if (UndergroundLane == null)
+            {
+                Debug.LogError($"#Parking# No parking is currently present when trying to reserve it. This may occur while playing the evolution animation.");
+                return false;
+            }
+
             _undergroundReserved[slotIndex] = true;
-            // Throws if no underground level exists, unlike UseUndergroundSlot, which guards for
-            // this case.
             UndergroundLane.ReserveSlot(slotIndex);
             return true;
         }
