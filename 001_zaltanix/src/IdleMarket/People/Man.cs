@@ -44,7 +44,7 @@ namespace Zaltanix.IdleMarket.People
         public bool HasFinishedPath { get; private set; }
         public bool IsMoving
         {
-            get => _animation.clip != null;
+            get => _animation.clip == _walkClip;
             set
             {
                 if (_animation != null)
@@ -87,14 +87,15 @@ namespace Zaltanix.IdleMarket.People
         }
 
         /// <summary>
-        /// Fires the callback once, then clears it so a later path completion does not repeat it.
+        /// Clears the callback, then fires it once, so a later path completion does not repeat it.
         /// </summary>
         public void OnPathCompleted()
         {
             HasFinishedPath = true;
             IsMoving = false;
-            OnPathFinished?.Invoke(this);
+            var onPathFinished = OnPathFinished;
             OnPathFinished = null;
+            onPathFinished?.Invoke(this);
         }
 
         /// <summary>
