@@ -91,6 +91,7 @@ namespace Zaltanix.IdleMarket.People
                 { PeopleModel.eStatus.WAY_TO_PARKING, new PeopleStateWayToParking(_model, _view, _marketSystem)},
                 { PeopleModel.eStatus.EXIT, new PeopleStateExit(_model, _view, _marketSystem, _peopleSystem)},
                 { PeopleModel.eStatus.NONE, new PeopleStateBase(_model, _view, _marketSystem)},
+                { PeopleModel.eStatus.PARKING, new PeopleStateBase(_model, _view, _marketSystem)},
                 { PeopleModel.eStatus.VIP_PATH, new PeopleStateMoveVIP(_model, _view, _marketSystem, _vipSystem)},
             };
             _view.Initialize(_model);
