@@ -60,13 +60,18 @@ namespace Zaltanix.IdleMarket.People
             _activePeople = new Dictionary<int, PeopleController>();
             _peopleToDelete = new List<int>();
             
-            // Ids are not re-based here: IdCounter restarts at 0 even when these models already
-            // use ids, so a new id that matches one of them makes Add throw.
+            // IdCounter is moved past every id these models already use, so new ids never match
+            // one of them.
             foreach(var model in _marketSystem.GetPeopleList())
             {
                 PeopleController controller = new PeopleController(_marketSystem, model, GenerateNewPeopleView(), this, VIPSystem);
                 controller.Initialize();
                 _activePeople.Add(model.id, controller);
+
+                if (model.id >= IdCounter)
+                {
+                    IdCounter = model.id + 1;
+                }
             }
         }
 
