@@ -56,6 +56,7 @@ namespace Zaltanix.IdleMarket.Tutorial
         public GameplaySystem GameplaySystem { get; private set; }
         private IMessageBusGlobalSubscriber MessageBus { get; set; }
         private DiContainer Container { get; set; }
+        private Sequence _hidePointerSequence;
 
         #endregion
 
@@ -414,7 +415,9 @@ namespace Zaltanix.IdleMarket.Tutorial
         /// </summary>
         public void ShowUiPointer(GameObject element, Vector2 offset)
         {
-            // The pointer is activated first, since HideUiPointer leaves it inactive.
+            // The pointer is activated first, since HideUiPointer leaves it inactive. A pending
+            // hide is stopped so that it does not deactivate the pointer shown here.
+            _hidePointerSequence?.Kill();
             _pointer.gameObject.SetActive(true);
             _pointer.ShowPointerOver(element, offset);
         }
@@ -427,6 +430,7 @@ namespace Zaltanix.IdleMarket.Tutorial
             // Hide plays first, and the object is deactivated one second later to leave time for
             // the hide animation. The sequence carries the id "UI" so it can be targeted by id.
             Sequence sequence = DOTween.Sequence();
+            _hidePointerSequence = sequence;
             sequence.SetId("UI");
             sequence.AppendCallback(() => { _pointer.Hide(); });
             sequence.AppendInterval(1);
