@@ -33,9 +33,9 @@ namespace Zaltanix.IdleMarket.UI
         
         public void Initialize()
         {
-            // Subscribes directly through the hook and leaves isSubscribedToEvents unchanged.
+            // Subscribes through SubscribeToEvents so that isSubscribedToEvents is kept up to date.
             InitializeInternal();
-            SubscribeToEventsInternal();
+            SubscribeToEvents();
         }
 
         public void SubscribeToEvents()
