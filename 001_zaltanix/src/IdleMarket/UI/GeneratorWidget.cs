@@ -55,14 +55,26 @@ namespace Zaltanix.IdleMarket.UI
             // The "C" format uses the current culture's currency symbol and decimals.
             // Convert.ToDecimal throws OverflowException for values beyond decimal's range, about
             // 7.9e28.
-            _textPrice.text = string.Format("{0:C}", Convert.ToDecimal(price));
+            _textPrice.text = FormatCurrency(price);
         }
 
         public void SetProduction(double production)
         {
             // Formats the same way as the price, with "/s" appended, for example "$1.50/s" in an
             // en-US culture.
-            _textProduction.text = string.Format("{0:C}", Convert.ToDecimal(production)) + "/s";
+            _textProduction.text = FormatCurrency(production) + "/s";
+        }
+
+        private static string FormatCurrency(double value)
+        {
+            try
+            {
+                return string.Format("{0:C}", Convert.ToDecimal(value));
+            }
+            catch (OverflowException)
+            {
+                return string.Format("{0:C}", value);
+            }
         }
 
         #endregion
