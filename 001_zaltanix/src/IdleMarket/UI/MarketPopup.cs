@@ -119,7 +119,7 @@ namespace Zaltanix.IdleMarket.UI
             
             sequence.AppendCallback(() =>
             {
-                CanvasGroup.blocksRaycasts = true;
+                CanvasGroup.blocksRaycasts = false;
             });
             
             return sequence;
