@@ -69,6 +69,7 @@ namespace Zaltanix.IdleMarket.UI.OfficeManager
                     _clothingResearch.Show(MarketSystem.GetGeneratorModel("CLOTHING"));
                     _fraganceResearch.Show(MarketSystem.GetGeneratorModel("FRAGANCE"));
                     _electronicsResearch.Show(MarketSystem.GetGeneratorModel("ELECTRONICS"));
+                    _smartphoneResearch.Show(MarketSystem.GetGeneratorModel("SMARTPHONE"));
                 }
             );
 
@@ -104,7 +105,7 @@ namespace Zaltanix.IdleMarket.UI.OfficeManager
             _clothingResearch.Refresh();
             _fraganceResearch.Refresh();
             _electronicsResearch.Refresh();
-            
+            _smartphoneResearch.Refresh();
         }
     }
 }
