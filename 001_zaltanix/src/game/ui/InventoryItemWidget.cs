@@ -155,6 +155,10 @@ namespace zaltanix.game.ui
                     ResetPosition();
                 }
             }
+            else
+            {
+                ResetPosition();
+            }
         }
 
         void TrySwapItems(InventorySlotWidget newSlot)
