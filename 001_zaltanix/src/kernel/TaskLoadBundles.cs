@@ -67,14 +67,15 @@ namespace zaltanix.kernel
 
                     yield return request.Send();
 
-                    // The hash is stored before the network error check, so a failed download is
-                    // still recorded under the new hash.
-                    PlayerPrefs.SetString(model.name, model.hash);
-
                     if (request.isNetworkError)
                     {
                         splashScreen.downloadingText.text = "Error " + request.error;
+                        continue;
                     }
+
+                    // The hash is stored only after the network error check, so a failed download
+                    // is fetched again next time.
+                    PlayerPrefs.SetString(model.name, model.hash);
 
                     AssetBundle bundle = (request.downloadHandler as DownloadHandlerAssetBundle).assetBundle;
                     string[] allOjectsName = bundle.GetAllAssetNames();
