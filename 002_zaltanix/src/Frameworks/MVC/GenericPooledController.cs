@@ -34,7 +34,10 @@ namespace Zaltanix.Frameworks.MVC
 
         public virtual void Dispose()
         {
-            Pool.Dispose();
+            if (Pool != null)
+            {
+                Pool.Dispose();
+            }
             _isInitialized = false;
         }
 
