@@ -37,7 +37,10 @@ namespace Zaltanix.Frameworks.MVC
 
         public override void Dispose()
         {
-            Destroy(View.gameObject);
+            if (View != null)
+            {
+                Destroy(View.gameObject);
+            }
             View = default;
         }
 
