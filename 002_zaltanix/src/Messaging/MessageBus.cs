@@ -78,10 +78,11 @@ namespace Zaltanix.Messaging
                         // exception here is caught.
                         actionToNotifyList[i].DynamicInvoke(data);
                     }
-                    catch (Exception)
+                    catch (Exception e)
                     {
-                        // A handler that throws is unsubscribed and the remaining handlers still
-                        // run.
+                        // A handler that throws is logged and unsubscribed, and the remaining
+                        // handlers still run.
+                        Debug.LogException(e.InnerException ?? e);
                         this.UnSubscribe<T>((Action<IMessageBusEvent>)actionToNotifyList[i]);
                     }
                 }
