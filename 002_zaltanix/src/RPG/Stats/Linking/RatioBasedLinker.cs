@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Zaltanix.RPG.Stats;
 
 namespace Zaltanix.RPG.Stats.Linking
@@ -9,9 +10,11 @@ namespace Zaltanix.RPG.Stats.Linking
     {
         private float ratio;
 
+        private readonly Dictionary<Stat, int> appliedValues = new Dictionary<Stat, int>();
+
         /// <summary>
-        /// Read from the source stat at call time, so if the source changes between apply and
-        /// unapply, removal subtracts a different amount.
+        /// Read from the source stat at call time; the amount applied to each stat is remembered
+        /// so removal subtracts the same amount.
         /// </summary>
         private int Value => (int)(this.Stat.GetValue(this.valueType) * this.ratio);
 
@@ -24,12 +27,18 @@ namespace Zaltanix.RPG.Stats.Linking
 
         public override void ApplyTo(Stat statToApply)
         {
-            statToApply.InternalSetValue(this.valueType, statToApply.GetValue(this.valueType) + this.Value);
+            int value = this.Value;
+            this.appliedValues[statToApply] = value;
+            statToApply.InternalSetValue(this.valueType, statToApply.GetValue(this.valueType) + value);
         }
 
         public override void UnApplyFrom(Stat statToApply)
         {
-            statToApply.InternalSetValue(this.valueType, statToApply.GetValue(this.valueType) - this.Value);
+            if (this.appliedValues.TryGetValue(statToApply, out int value))
+                this.appliedValues.Remove(statToApply);
+            else
+                value = this.Value;
+            statToApply.InternalSetValue(this.valueType, statToApply.GetValue(this.valueType) - value);
         }
     }
 }
