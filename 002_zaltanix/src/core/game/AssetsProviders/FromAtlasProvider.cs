@@ -23,16 +23,17 @@ namespace Zaltanix.Core.Game.AssetsProviders
         public override T ProvideResourceByName<T>(string name, bool closeBundle, CleanType type)
         {
             // Any T is looked up as a Sprite, so non-sprite requests always fall through. A Sprite
-            // found for a request of another type comes back as null.
+            // found for a request of another type is passed on to the next provider as well.
             Sprite asset = atlas.GetSprite(name);
+            T result = asset as T;
 
-            if (asset == null)
+            if (result == null)
             {
                 return nextProvider.ProvideResourceByName<T>(name, closeBundle, type);
             }
             else
             {
-                return asset as T;
+                return result;
             }
         }
 
