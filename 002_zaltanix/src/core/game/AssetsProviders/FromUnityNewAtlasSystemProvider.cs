@@ -26,12 +26,12 @@ namespace Zaltanix.Core.Game.AssetsProviders
             foreach (SpriteAtlas atlas in atlases)
             {
                 // The atlas lookup is by sprite name. Only Sprite results are produced, and a T of
-                // another type comes back as null.
+                // another type is passed on to the next provider.
                 asset = atlas.GetSprite(name);
                 if (asset != null) break;
             }
 
-            if (asset == null)
+            if (!(asset is T))
             {
                 // Needs a next provider. It is null only when nothing was chained, and then this
                 // call throws.
