@@ -101,9 +101,9 @@ namespace Zaltanix.Core.Game.Base.Model.Inbox
             }
             else
             {
-                // The dictionary indexer throws KeyNotFoundException when the current language has
-                // no entry.
-                return translations[Language.CurrentLanguage().ToString()];
+                // A missing entry for the current language gives an empty string.
+                string text;
+                return translations.TryGetValue(Language.CurrentLanguage().ToString(), out text) ? text : "";
             }
         }
     }
