@@ -85,7 +85,7 @@ namespace Zaltanix.Core.Game.Bundles
 			{
 				GameObject[] allLoadedPrefabs = bundles[bundleName].GetResourcesByType<GameObject>();
 				List<GameObject> resources = new List<GameObject>();
-				for (int i = 0; i < allLoadedPrefabs.Length; i++)
+				for (int i = 0; allLoadedPrefabs != null && i < allLoadedPrefabs.Length; i++)
 				{
 					if (allLoadedPrefabs[i].GetComponent<T>() != null)
 					{
