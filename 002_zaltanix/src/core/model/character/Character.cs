@@ -160,7 +160,7 @@ namespace zaltanix.core.model.character {
 
 		public void UnEquipItems(List<Item> items) {
 
-			foreach (Item item in items) {
+			foreach (Item item in items.ToArray()) {
 				UnEquipitem(item);
 			}
 		}
