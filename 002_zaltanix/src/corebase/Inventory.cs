@@ -112,7 +112,7 @@ namespace zaltanix.corebase
 
 		private int FindFreeValidSlotForItem(Item item)
 		{
-			for (int i = 0; i < CategoriesAllowed.Length; i++)
+			for (int i = 0; i < Math.Min(Size, CategoriesAllowed.Length); i++)
 			{
 				if (IsValidSlot(i, item))
 				{
