@@ -14,7 +14,7 @@ namespace zaltanix.coreserver.downloader {
 				if(retries>0){
 					web = UnityWebRequest.Get(url);
 					yield return web.Send();
-					if (!web.isNetworkError) {
+					if (!web.isNetworkError && !web.isHttpError) {
 						break;
 					} else {
 						Debug.LogError("ERROR DOWNLOADING " + url + " Pending retries: " + retries);
