@@ -127,6 +127,11 @@ namespace zaltanix.gachaparser
 		public override object __hx_invoke1_o(double __fn_float1, object __fn_dyn1)
 		{
 			global::haxe.root.Array entries = ( (global::haxe.root.Array) (global::zaltanix.gachaparser.GachaParser.ParseFeedEntries(__fn_float1, __fn_dyn1)) );
+			if (( entries == null ))
+			{
+				this.bPrizes[0] = true;
+				return null;
+			}
 			int _g = 0;
 			while (( _g < entries.length ))
 			{
@@ -234,6 +239,11 @@ namespace zaltanix.gachaparser
 		public override object __hx_invoke1_o(double __fn_float1, object __fn_dyn1)
 		{
 			global::haxe.root.Array entries = ( (global::haxe.root.Array) (global::zaltanix.gachaparser.GachaParser.ParseFeedEntries(__fn_float1, __fn_dyn1)) );
+			if (( entries == null ))
+			{
+				this.bCategories[0] = true;
+				return null;
+			}
 			int _g = 0;
 			while (( _g < entries.length ))
 			{
