@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using UnityEngine;
 
@@ -60,12 +61,12 @@ namespace zaltanix.gameeditor
             GUILayout.Label(label);
 
             // The format drops the leading zero, so 0.5 shows as ".5"; 0 shows as ".0".
-            string strVal = GUILayout.TextField(val.ToString("#.0######"));
+            string strVal = GUILayout.TextField(val.ToString("#.0######", CultureInfo.InvariantCulture));
 
             float v;
             // Minus signs are stripped, so the result is never negative; text with two dots fails
             // to parse and keeps the old value.
-            if (!float.TryParse(Regex.Replace(strVal, "[^0-9.]", ""), out v))
+            if (!float.TryParse(Regex.Replace(strVal, "[^0-9.]", ""), NumberStyles.Float, CultureInfo.InvariantCulture, out v))
                 v = val;
 
             GUILayout.EndHorizontal();
