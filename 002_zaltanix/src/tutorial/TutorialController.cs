@@ -113,9 +113,9 @@ namespace zaltanix.tutorial
 					resumableStep = actionResumableStep;
 				}
 				
-				// A state with no actions keeps the flag true but sets earliestStep to null,
-				// resetting the comparison.
-				if (validResumableStep) {
+				// A state with no actions keeps the flag true but has no resumable step, so it is
+				// not chosen.
+				if (validResumableStep && resumableStep != null) {
 					earliestStep = resumableStep;
 					state = s;
 				}
