@@ -260,8 +260,8 @@ namespace zaltanix.video
 
             _onVideoShownAction = onVideoShown;
             _showingVideo = true;
-            // Stops an inactivity restart while the ad is on screen. It is turned back on only in
-            // OnVideoFinishes.
+            // Stops an inactivity restart while the ad is on screen. It is turned back on when the
+            // ad finishes, is canceled or fails.
             DisableRestartByInactivity();
             DoShowVideo(onVideoShown);
         }
@@ -393,7 +393,7 @@ namespace zaltanix.video
             // stops early by itself.
             PreloadVideo();
 
-            // Restores the inactivity check here. Cancel and fail leave it off.
+            // Restores the inactivity check here. Cancel and fail restore it as well.
             EnableRestartByInactivity();
             _messageBus.Notify(new VideoPlaybackFinishedEvent(videoWasRewarded, VideosWatchedToday, TotalVideosWatched));
 
@@ -413,6 +413,8 @@ namespace zaltanix.video
             UnityEngine.Debug.Log("#Video# Preloading the next video after canceling one.");
             PreloadVideo();
 
+            EnableRestartByInactivity();
+
             if (_onVideoShownAction != null)
             {
                 _onVideoShownAction(false);
@@ -429,6 +431,8 @@ namespace zaltanix.video
 
             UnityEngine.Debug.Log("#Video# Preloading the next video after failing to show the previous one.");
             PreloadVideo();
+
+            EnableRestartByInactivity();
 
             if (_onVideoShownAction != null)
             {
