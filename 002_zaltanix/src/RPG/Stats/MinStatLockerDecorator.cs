@@ -110,6 +110,9 @@ namespace Zaltanix.RPG.Stats {
 				}
 				modifiers.Remove(modifier);
 			}
+			else {
+				statBase.DeleteModifier(modifier);
+			}
 
 		}
 
