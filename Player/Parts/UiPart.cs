@@ -44,6 +44,8 @@ namespace Player
             var refresh = root.GetComponentInChildren<TaskRefreshSplashScreen>(true);
             refresh.splashScreen = splash;
             SetField(refresh, "_newVersionPopup", popup);
+            // The boot's bundle download tells its errors on the splash.
+            Object.FindObjectOfType<zaltanix.kernel.TaskLoadBundles>().splashScreen = splash;
         }
 
         /// <summary>The splash's refresh presses its enter button: it takes the game to the market.</summary>
