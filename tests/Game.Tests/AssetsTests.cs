@@ -112,13 +112,16 @@ namespace Game.Tests
             using GameHost host = GameHost.Start();
             using var server = new BundleServer("assets/heroes/knight.prefab", "assets/heroes/sword.png");
             var model = new StaticModel();
-            foreach (string name in new[] { "heroes_android", "heroes_ios" })
+            // A bundle whose download fails (nothing listens at its port) leaves no hash, so the next launch fetches it again.
+            string deadUrl = "http://127.0.0.1:" + GameServer.GameServer.FreePort();
+            foreach (string name in new[] { "heroes_android", "heroes_ios", "broken_android" })
                 model.bundles[name] = JsonConvert.DeserializeObject<BundleModel>(
-                    "{\"name\":\"" + name + "\",\"url\":\"" + server.Url.TrimEnd('/') + "\",\"hash\":\"0123456789abcdef0123456789abcdef\",\"crc\":\"0\"}");
+                    "{\"name\":\"" + name + "\",\"url\":\"" + (name == "broken_android" ? deadUrl : server.Url.TrimEnd('/')) + "\",\"hash\":\"0123456789abcdef0123456789abcdef\",\"crc\":\"0\"}");
             var container = new Zenject.DiContainer(host.Container);
             container.Bind<IGameStaticModel>().FromInstance(model);
             var manager = GameHost.BuildTaskManager(new GameObject("Test").transform, "Tasks",
-                new System.Collections.Generic.List<TaskSpec> { new TaskSpec("TaskLoadBundles", typeof(zaltanix.kernel.TaskLoadBundles)) });
+                new System.Collections.Generic.List<TaskSpec> { new TaskSpec("TaskLoadBundles", typeof(zaltanix.kernel.TaskLoadBundles))
+                    { Setup = t => ((zaltanix.kernel.TaskLoadBundles)t).splashScreen = host.Find<zaltanix.game.ui.SplashScreen>() } });
             container.InjectGameObject(manager.gameObject);
 
             manager.StartTasks();
@@ -127,6 +130,8 @@ namespace Game.Tests
             Assert.Equal("heroes_android", PlayerPrefs.GetString("sword", ""));
             Assert.Equal("0123456789abcdef0123456789abcdef", PlayerPrefs.GetString("heroes_android", ""));
             Assert.Equal("", PlayerPrefs.GetString("heroes_ios", ""));
+            Assert.Equal("", PlayerPrefs.GetString("broken_android", ""));
+            Assert.StartsWith("Error ", host.Find<zaltanix.game.ui.SplashScreen>().downloadingText.text);
         }
 
         [Fact]

@@ -39,6 +39,10 @@ namespace Game.Tests
             ExecuteEvents.Execute(amulet.gameObject, new PointerEventData(null), ExecuteEvents.pointerClickHandler);
             Assert.Contains("NameLabel: amulet", host.ScreenTexts());
 
+            // Released where no widget is under the pointer, the item goes back to its slot.
+            DragAndDrop(amulet.gameObject, null);
+            Assert.Same(baseSlots[0].transform, amulet.transform.parent);
+
             DragAndDrop(amulet.gameObject, equipment[1].gameObject);
             var inventories = host.Container.Resolve<IWarehouse<Inventory>>();
             Assert.Equal("amulet2", inventories.Find("equipment1").Data.GetSlotByPosition(1).itemId);

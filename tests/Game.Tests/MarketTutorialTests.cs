@@ -145,6 +145,12 @@ namespace Game.Tests
             Assert.False(camera.IsLocked);
             Assert.False(tutorials.Controller.GetComponentInChildren<TutorialPointer>(true).gameObject.activeSelf);
             Assert.False(tutorials.Controller.GetComponentInChildren<TutorialWorldPointer>(true).gameObject.activeSelf);
+
+            // Shown again within the second a hide takes, the pointer stays on.
+            tutorials.HideUiPointer();
+            tutorials.Controller.ShowUiPointer(GameObject.Find("TutorialLauncher"), Vector2.zero);
+            host.Wait(1.5f);
+            Assert.True(tutorials.Controller.GetComponentInChildren<TutorialPointer>(true).gameObject.activeSelf);
         }
 
         [Fact]

@@ -62,8 +62,17 @@ namespace Game.Tests
             Assert.Equal(100, hp.GetCurrentValue());
             max.DeleteModifier(heal);
             Assert.Equal(70, hp.GetCurrentValue());
+            // A modifier within the bound passes through unchanged, and comes off again.
+            StatModifier smallHeal = factory.CreateAddModifier(StatType.HP, "small heal", 10);
+            max.AddModifier(smallHeal);
+            max.DeleteModifier(smallHeal);
+            Assert.Equal(70, hp.GetCurrentValue());
 
             var floorAtFive = new MinStatLockerDecorator(new Stat(StatType.HP, 10), 5);
+            StatModifier scratch = factory.CreateSubModifier(StatType.HP, "scratch", 2);
+            floorAtFive.AddModifier(scratch);
+            floorAtFive.DeleteModifier(scratch);
+            Assert.Equal(10, floorAtFive.GetCurrentValue());
             floorAtFive.AddModifier(factory.CreateSubModifier(StatType.HP, "hit", 30));
             Assert.Equal(5, floorAtFive.GetCurrentValue());
 
@@ -80,6 +89,8 @@ namespace Game.Tests
             var linker = new RatioBasedLinker(strength, 0.5f);
             hp.AddLinker(linker);
             Assert.Equal(35, hp.GetCurrentValue());
+            // The share taken off is the one added, though the source has grown since.
+            strength.AddModifier(factory.CreateAddModifier(StatType.MAX_HP, "training", 20));
             hp.RemoveLinker(linker);
             Assert.Equal(10, hp.GetCurrentValue());
         }
