@@ -6,7 +6,7 @@ using Zaltanix.Server.Engine.Events;
 namespace Game.Tests
 {
     /// <summary>
-    /// Assertions (job 56) and the web call events handler (job 4) as the Player joins them.
+    /// Assertions and the web call events handler as the Player joins them.
     /// </summary>
     public class AssertionTests
     {

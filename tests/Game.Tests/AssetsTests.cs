@@ -17,7 +17,7 @@ using zaltanix.corebase;
 namespace Game.Tests
 {
     /// <summary>
-    /// Assets and bundles (job 54) and authentication (job 53) from the Player's container.
+    /// Assets, bundles and authentication from the Player's container.
     /// </summary>
     public class AssetsTests
     {

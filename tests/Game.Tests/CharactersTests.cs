@@ -8,7 +8,7 @@ using zaltanix.corebase;
 namespace Game.Tests
 {
     /// <summary>
-    /// Characters (job 44): the boot's TaskInitWarehouses makes the main character through
+    /// Characters: the boot's TaskInitWarehouses makes the main character through
     /// CharacterFactory, and the items of its owner-affecting bag change its stats.
     /// </summary>
     public class CharactersTests

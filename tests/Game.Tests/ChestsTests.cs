@@ -11,7 +11,7 @@ using zaltanix.resources;
 namespace Game.Tests
 {
     /// <summary>
-    /// Chests (job 42): the instant-open price follows the chest's remaining time.
+    /// Chests: the instant-open price follows the chest's remaining time.
     /// </summary>
     public class ChestsTests
     {

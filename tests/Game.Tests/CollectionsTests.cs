@@ -10,7 +10,7 @@ using Zaltanix.Kernel.Tasking;
 namespace Game.Tests
 {
     /// <summary>
-    /// Collections and utilities (job 57) and the assertion system (job 56).
+    /// Collections, utilities and the assertion system.
     /// </summary>
     public class CollectionsTests
     {

@@ -15,7 +15,7 @@ namespace Game.Tests
 {
     /// <summary>
     /// The 002 frameworks from the start, on the shipped data and the player the server made:
-    /// buildings (job 39), chests (42), items (43), characters (44) and assets (54).
+    /// buildings, chests, items, characters and assets.
     /// </summary>
     public class FrameworksFromStartTests
     {

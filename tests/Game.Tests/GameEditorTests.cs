@@ -7,7 +7,7 @@ using zaltanix.gameeditor;
 namespace Game.Tests
 {
     /// <summary>
-    /// The debug game editor (job 55) and the sign-in task (job 53) as the Player boots them.
+    /// The debug game editor and the sign-in task as the Player boots them.
     /// </summary>
     public class GameEditorTests
     {

@@ -10,7 +10,7 @@ using zaltanix.game.ui;
 namespace Game.Tests
 {
     /// <summary>
-    /// The inventory menu (job 43) from the market's InventoryButton: a click shows an item's info,
+    /// The inventory menu from the market's InventoryButton: a click shows an item's info,
     /// a drag moves it into the equipment, a drop on the remove slot throws it away.
     /// </summary>
     public class InventoryMenuTests

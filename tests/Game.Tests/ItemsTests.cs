@@ -7,7 +7,7 @@ using zaltanix.corebase.user;
 namespace Game.Tests
 {
     /// <summary>
-    /// Items and inventory (job 43): ItemSystem over the warehouses the boot filled, telling the
+    /// Items and inventory: ItemSystem over the warehouses the boot filled, telling the
     /// server stand-in; the user controller's premium conversion.
     /// </summary>
     public class ItemsTests

@@ -10,7 +10,7 @@ using zaltanix.corebase.user;
 
 namespace Game.Tests
 {
-    /// <summary>The restart (job 3) from the Player: every trigger restarts the game, not only the first.</summary>
+    /// <summary>The restart from the Player: every trigger restarts the game, not only the first.</summary>
     public class RestartTests
     {
         /// <summary>Waits for the restarted market (a new GameplaySystem whose model is up) and checks what came back.</summary>

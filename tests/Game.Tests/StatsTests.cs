@@ -5,7 +5,7 @@ using Zaltanix.RPG.Stats.Linking;
 namespace Game.Tests
 {
     /// <summary>
-    /// RPG stats (job 44's rules): layered modifiers, the factory's parsing, the lockers' bounds
+    /// RPG stats, the characters' rules: layered modifiers, the factory's parsing, the lockers' bounds
     /// and linked stats.
     /// </summary>
     public class StatsTests
