@@ -32,7 +32,7 @@ namespace Game.Tests
             return host;
         }
 
-        private static T Reply<T>(GameHost host, Action<Action<T>> call) => SocialJobsTests.Reply(host, call);
+        private static T Reply<T>(GameHost host, Action<Action<T>> call) => SocialSystemsTests.Reply(host, call);
 
         private static int Sent => ServerPart.LocalServer.Received.Count(c => c == "Chat/AddMessage");
 

@@ -28,7 +28,7 @@ namespace Game.Tests
     /// Clans, chat, combat log, ranking, friends and inbox after the boot's login, through the
     /// server stand-in.
     /// </summary>
-    public class SocialJobsTests
+    public class SocialSystemsTests
     {
         private static GameHost Boot()
         {

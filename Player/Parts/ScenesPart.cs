@@ -17,7 +17,7 @@ namespace Player
     /// (CameraInputHandler); the default loading screen; the evolution animation and the
     /// evolutions' decorations scenes (TaskLoadDecorations in the market's enter tasks).
     /// </summary>
-    public class GapsPart : HostPart
+    public class ScenesPart : HostPart
     {
         public override int Order { get { return 400; } }
 

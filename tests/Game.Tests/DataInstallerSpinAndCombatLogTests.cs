@@ -12,7 +12,7 @@ using Player;
 
 namespace Game.Tests
 {
-    public class LeftoversTests
+    public class DataInstallerSpinAndCombatLogTests
     {
         /// <summary>The project's data installer runs in the project context: the untagged player
         /// model lookups are the "localplayer" instance the boot filled.</summary>

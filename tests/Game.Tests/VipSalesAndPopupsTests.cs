@@ -10,8 +10,8 @@ using Assert = Xunit.Assert;
 
 namespace Game.Tests
 {
-    /// <summary>Leftovers: the VIP guest's walk.</summary>
-    public class Leftovers2Tests
+    /// <summary>The VIP guest's walk, the sales refresh, and every popup opening and closing.</summary>
+    public class VipSalesAndPopupsTests
     {
         [Fact]
         public void AParkedVipsGuestStepsOutWithoutErrorAndWalksTheVipPathToItsExit()

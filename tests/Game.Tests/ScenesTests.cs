@@ -12,10 +12,10 @@ using zaltanix.kernel;
 namespace Game.Tests
 {
     /// <summary>
-    /// Jobs joined to the start by GapsPart: the boot's local bundles, the restart triggers, the
+    /// What ScenesPart joins to the start: the boot's local bundles, the restart triggers, the
     /// server clock's seconds.
     /// </summary>
-    public class GapsTests
+    public class ScenesTests
     {
         private static GameHost BootToMarket()
         {

@@ -14,7 +14,7 @@ namespace Player
     /// icons go in, the preview camera and the character place, and the two prize view prefabs
     /// (an icon with its value, a character); with the resources' icon art ("&lt;resource&gt;Icon").
     /// </summary>
-    public class LeftoversPart : HostPart
+    public class GachaPanelPart : HostPart
     {
         /// <summary>After the market part (the UI root).</summary>
         public override int Order { get { return 450; } }

@@ -12,11 +12,11 @@ using Zaltanix.IdleMarket.Utils;
 namespace Player
 {
     /// <summary>
-    /// Leftovers of the market scene: the binary-choice popup's labels and buttons, the VIP paths the market art holds (the points a VIP walks
+    /// The rest of the market scene: the binary-choice popup's labels and buttons, the VIP paths the market art holds (the points a VIP walks
     /// through, one path for a gems reward and one for a cash reward). Runs after MarketPart,
     /// whose art it completes.
     /// </summary>
-    public class Leftovers2Part : HostPart
+    public class VipPathsAndChoicePopupPart : HostPart
     {
         public override int Order { get { return 460; } }
 
