@@ -662,8 +662,14 @@ namespace Zaltanix.IdleMarket.Parking
             _undergroundReserved[slotIndex] = false;
             _undergroundUsed[slotIndex] = false;
             
-            // The persistent flags are cleared before this call, so they stay cleared even if the
-            // lane is missing and the call throws.
+            // The persistent flags are cleared before this check, so they stay cleared even if the
+            // lane is missing.
+            if (UndergroundLane == null)
+            {
+                Debug.LogError($"#Parking# No parking is currently present when trying to free it. This may occur while playing the evolution animation.");
+                return false;
+            }
+
             UndergroundLane.FreeSlot(slotIndex);
 
             UsageDisplayer.Refresh();
