@@ -52,9 +52,8 @@ namespace Zaltanix.IdleMarket.UI
 
         public void SetPrice(double price)
         {
-            // The "C" format uses the current culture's currency symbol and decimals.
-            // Convert.ToDecimal throws OverflowException for values beyond decimal's range, about
-            // 7.9e28.
+            // The "C" format uses the current culture's currency symbol and decimals. Values
+            // beyond decimal's range, about 7.9e28, are formatted from the double itself.
             _textPrice.text = FormatCurrency(price);
         }
 
