@@ -27,7 +27,7 @@ namespace Game.Tests
             Assert.True(gameplay.MarketSystem.LevelUpGenerator("FRUIT"));
             gameplay.MarketSystem.DisableCarSpawn();
             // The player watches for longer than the device's inactivity limit without a touch.
-            host.KernelSettings.maxInactivityDuration = 1000;
+            host.KernelSettings.maxInactivityDuration = 10000;
             return host;
         }
 
