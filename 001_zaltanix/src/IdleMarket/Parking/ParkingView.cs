@@ -459,7 +459,6 @@ namespace Zaltanix.IdleMarket.Parking
             {
                 // Applies the staff-based size before the replay so flags beyond the prefab's
                 // default capacity are kept.
-                UndergroundLane.Initialize();
                 RefreshUsage();
                 SyncParkingSlotsUsage(_undergroundReserved, _undergroundUsed, UndergroundLane);
             }
