@@ -81,6 +81,16 @@ namespace Game.Tests
             bus.Notify(new ExitSceneEvent());
             host.Wait(0.1f);
             Assert.True(hero == null, "the bundle was not unloaded on scene exit");
+
+            // Loaded again and freed by hand: a later scene exit leaves it, and the clone's name
+            // frees it.
+            GameObject again = assets.ProvideResourceByName<GameObject>("Hero", false, CleanType.MANUAL);
+            bus.Notify(new ExitSceneEvent());
+            host.Wait(0.1f);
+            Assert.True(again != null, "a scene exit freed the bundle a second time");
+            Assert.True(assets.UnloadResource("Hero(Clone)"));
+            host.Wait(0.1f);
+            Assert.True(again == null);
         }
 
         [Fact]

@@ -55,6 +55,14 @@ namespace Game.Tests
             Assert.True(host.Kernel.tasks.bootCompleted);
             Assert.Equal(GameHost.MarketSceneId, host.Kernel.currentScene.id);
             Assert.Equal(GameHost.BootSceneId, host.Kernel.previousScene.id);
+
+            // A second Kernel, as when its scene is loaded again, is removed and asks the
+            // allocator for nothing more.
+            uint requested = UnityEngine.Profiling.Profiler.GetTempAllocatorSize();
+            var duplicate = new GameObject("Kernel").AddComponent<Kernel>();
+            host.Container.Inject(duplicate);
+            Assert.True(duplicate == null);
+            Assert.Equal(requested, UnityEngine.Profiling.Profiler.GetTempAllocatorSize());
         }
 
         [Fact]

@@ -94,6 +94,15 @@ namespace Game.Tests
             Assert.Equal(700, user.GetResourceAmount("gold"));
             Assert.True(host.WaitUntil(() => analytics.Sent.Count == 3, 10f), "the cancel's check failed");
             Assert.Equal(("Cancel", Zaltanix.Core.Analytics.ResourceEvent.EType.Addition), (analytics.Sent[2].ItemType, analytics.Sent[2].OperationType));
+
+            // A building cancelled while it is being created is removed, which its check accepts.
+            Assert.True(host.Click("CreateButton"));
+            Assert.True(host.WaitUntil(() => analytics.Sent.Count == 4, 10f), "the second create's check failed");
+            Assert.True(host.Click("Cell 1"));
+            Assert.True(host.Click("CancelButton"));
+            Assert.True(host.WaitUntil(() => analytics.Sent.Count == 5, 10f), "the cancel of a building being created failed its check");
+            Assert.Equal("Cancel", analytics.Sent[4].ItemType);
+            Assert.Single(system.buildings);
         }
 
         [Fact]

@@ -41,6 +41,8 @@ namespace Game.Tests
             GUI.Press("Back");
             host.Wait(0.1f);
             Assert.Equal("TestUI", editor.GetCurrentMenu().name);
+            // A negative value shown in a number field keeps its sign.
+            Assert.Equal(-2.5f, GameEditorUI.FloatField("Float", -2.5f));
         }
 
         private class PendingSignIn : Zaltanix.Core.Game.Authentication.IAuthenticationSystem

@@ -59,7 +59,23 @@ namespace Game.Tests
 
             // One wood is left where two are needed: refused, and the gold stays.
             Assert.Equal(zaltanix.ErrorCodes.ItemsCraftingInsufficientItems, system.doCraftItem(null, "amulet", bag));
+            Assert.Equal(zaltanix.ErrorCodes.ItemsCraftingInsufficientItems, system.CraftItem("amulet", bag));
             Assert.Equal(20, user.GetResourceAmount("gold"));
+        }
+
+        [Fact]
+        public void CraftIntoAFullBagIsRefusedAndSpendsNothing()
+        {
+            using GameHost host = Boot(out Inventory bag);
+            var system = host.Container.Resolve<ItemSystem>();
+            var user = host.Container.Resolve<UserController>();
+            user.AddResourceAmount("gold", 30);
+            Assert.True(bag.AddItem(system.FinItemValidInstance(null, "amulet", null)));
+            Assert.True(bag.AddItem(system.FinItemValidInstance(null, "amulet", null)));
+
+            Assert.Equal(zaltanix.ErrorCodes.InventoryInvalidSlot, system.CraftItem("amulet", bag));
+            Assert.Equal(30, user.GetResourceAmount("gold"));
+            Assert.Equal(3, host.Container.Resolve<IWarehouse<Item>>().Find("wood1").Quantity);
         }
 
         [Fact]

@@ -118,6 +118,9 @@ namespace Game.Tests
             Assert.True(market.LevelUpGenerator("FRUIT"));
             Assert.True(quests.IsCurrentQuestCompleted());
             Assert.Equal(1, model.currentQuest.progress);
+            // A quest whose template the data no longer holds is passed over.
+            QuestGroupDynamicModel group = host.Container.ResolveId<MarketGameDynamicModel>("localplayer").GetQuestGroup("MARKET_QUESTS");
+            group.quests = new[] { "gone", "quest1", "quest2" };
 
             bool claimed = false;
             quests.Claim(call => claimed = true, null);

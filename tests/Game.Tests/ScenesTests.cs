@@ -185,6 +185,13 @@ namespace Game.Tests
             Assert.True(host.WaitUntil(() => host.MarketEntered, 30f), "the market was never entered again");
             Assert.False(loading.gameObject.activeSelf);
             Assert.Equal(GameHost.MarketSceneId, host.Kernel.previousScene.id);
+
+            // A restart asked for while the switch still runs starts the switch again.
+            host.Kernel.RestartScene();
+            host.Kernel.RestartScene();
+            Assert.True(host.Kernel.changingMainScene, "the second restart was refused");
+            Assert.True(host.WaitUntil(() => host.MarketEntered, 30f), "the market was never entered after the second restart");
+            Assert.False(loading.gameObject.activeSelf);
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using UniRx;
 using Xunit;
 using Zaltanix.RPG.Stats;
 using Zaltanix.RPG.Stats.Linking;
@@ -32,6 +33,17 @@ namespace Game.Tests
             Assert.Same(StatModifier.NullModifier, factory.Parse("ten", StatType.HP, false));
             stat.AddModifier(StatModifier.NullModifier);
             Assert.Equal(131, stat.GetCurrentValue());
+
+            // Clearing the temporary layer takes the effects of its modifiers off too.
+            stat.ClearModifiers(EStatValueType.Modified);
+            Assert.Equal(110, stat.GetCurrentValue());
+
+            // Each watcher of the decreases sees a drop.
+            int first = 0, second = 0;
+            stat.OnValueDecreased().Subscribe(v => first++);
+            stat.OnValueDecreased().Subscribe(v => second++);
+            stat.AddModifier(factory.CreateSubModifier(StatType.HP, "hit", 10));
+            Assert.Equal((1, 1), (first, second));
         }
 
         [Fact]

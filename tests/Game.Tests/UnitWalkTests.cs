@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 using Zaltanix.UnitWalk;
@@ -32,6 +33,28 @@ namespace Game.Tests
             system.EndJob();
 
             Assert.Equal(2f, walker.transform.position.x, 3);
+        }
+
+        [Fact]
+        public void AManualPathReplacesTheWalkInProgressAndIsNotCached()
+        {
+            var system = new UnitWalkSystem();
+            system.Initialize(100f);
+            var walker = new GameObject("walker");
+            var controller = walker.AddComponent<UnitWalkController>();
+            controller.speedForPath = 2f;
+            controller.Initialize(system, walker.transform, new Receiver());
+
+            controller.MoveWithPath(new List<Vector3> { Vector3.zero, new Vector3(4, 0, 0) });
+            system.StartJob(1f);
+            system.EndJob();
+            Assert.Equal(2f, walker.transform.position.x, 3);
+
+            controller.MoveWithPath(new List<Vector3> { new Vector3(10, 0, 0), new Vector3(14, 0, 0) });
+            system.StartJob(1f);
+            system.EndJob();
+            Assert.Equal(12f, walker.transform.position.x, 3);
+            Assert.Null(system.GetFromCache(null, null));
         }
     }
 }

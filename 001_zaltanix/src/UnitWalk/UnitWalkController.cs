@@ -226,8 +226,17 @@ namespace Zaltanix.UnitWalk
             StartWalk();
         }
 
+        /// <summary>
+        /// Replaces a walk in progress. A manual path has no point names, so it is not cached.
+        /// </summary>
         public void MoveWithPath(List<Vector3> pathPoints)
         {
+            // A unit that is not walking may still wait for its removal from the active list,
+            // which the new walk's StartWalk cancels out, so only a walk in progress is stopped.
+            if (GetCurrentSegment().inUse == 1) ForceStopWalk();
+            _pointFromName = "";
+            _pointToName = "";
+
             if (_seeker != null)
             {
                 _seeker.CancelCurrentPathRequest();

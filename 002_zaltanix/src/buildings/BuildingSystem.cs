@@ -339,6 +339,13 @@ namespace zaltanix.buildings
 			// A refund is added, not a cost subtracted. It is capped at storage capacity, so any
 			// excess is lost.
 			this.ApplyResourceRewards(lastOperation);
+			// A building that was being created is gone from the rules, so it leaves the player's
+			// data, the warehouse and the list too.
+			if (oldLevel < 0) {
+				this._gameDynamicModel.RemoveBuilding(id);
+				this._buildingWarehouse.Unregister(id);
+				this.buildings.RemoveAll(b => b.Id == id);
+			}
 			CallCancelLevelUp callCancelLevelUp = this._zenject.Resolve<CallCancelLevelUp>();
 			callCancelLevelUp.Id = id;
 			callCancelLevelUp.Time = this._buildingsController.time;
@@ -359,10 +366,9 @@ namespace zaltanix.buildings
 
 		protected bool ValidateCancelBuild(string id, int oldLevel) {
 			BuildingDynamicModel building = this._gameDynamicModel.GetBuilding(id);
-			// The first part of this condition boils down to "building != null && building.level
-			// == oldLevel". The cancel must leave the building at its old level and no longer under
-			// construction.
-			if (!((building != null || oldLevel < 0) && (building == null || oldLevel >= 0) && building.level == oldLevel) || building.bIsBuilding != 0) {
+			// The cancel must leave the building at its old level and no longer under construction,
+			// or remove a building that was being created (old level -1).
+			if (!((building != null || oldLevel < 0) && (building == null || oldLevel >= 0 && building.level == oldLevel)) || (building != null && building.bIsBuilding != 0)) {
 				return false;
 			}
 			return true;

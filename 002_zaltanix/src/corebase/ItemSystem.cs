@@ -114,10 +114,7 @@ namespace zaltanix.corebase
         /// <returns>Returns an error code.</returns>
         public int CraftItem(Item item, Inventory resorucesInventory, Action<bool> OnFinish = null, int quantity = 1)
         {
-            // The error code from doCraftItem is dropped, so this always returns ItemsNone even
-            // when crafting fails.
-            doCraftItem(item.Id, item.TemplateId, resorucesInventory, OnFinish, quantity);
-            return ErrorCodes.ItemsNone;
+            return doCraftItem(item.Id, item.TemplateId, resorucesInventory, OnFinish, quantity);
         }
 
         /// <summary>
@@ -132,8 +129,7 @@ namespace zaltanix.corebase
             // Reuses an existing stack of the same template if there is one; with none, itemId is
             // null and a new item is created.
             string itemId = resorucesInventory.GetitemByTemplate(templateId)?.Id;
-            doCraftItem(itemId, templateId, resorucesInventory, OnFinish, quantity);
-            return ErrorCodes.ItemsNone;
+            return doCraftItem(itemId, templateId, resorucesInventory, OnFinish, quantity);
         }
 
         /// <summary>
@@ -184,6 +180,10 @@ namespace zaltanix.corebase
                     return ErrorCodes.ItemsCraftingInsufficientItems; //Error could not craft item, not enough resources for crafting
                 }
             }
+
+            // With no room for the item nothing is spent.
+            if (!resourcesInventory.CanStoreItem(item))
+                return ErrorCodes.InventoryInvalidSlot;
 
             // The currency is spent once every check above has passed.
             int spentResourcesQuantity = item.GetCraftingCost();

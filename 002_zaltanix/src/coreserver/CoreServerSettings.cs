@@ -25,7 +25,7 @@ namespace zaltanix.coreserver {
 		protected Dictionary<eSelectedServer, string> serverList = new Dictionary<eSelectedServer, string>() {
 			{eSelectedServer.local, "http://dev.gameserver.example:9001/Supermarket/"},
 			{eSelectedServer.development, "http://dev.gameserver.example:9001/Supermarket/"},
-			{ eSelectedServer.production, "http://203.0.113.10:9001/Supermarket/"}
+			{ eSelectedServer.production, "https://203.0.113.10:9001/Supermarket/"}
 		};
 
 		[SerializeField] protected eSelectedServer _curServerIndex = eSelectedServer.production;

@@ -64,9 +64,9 @@ namespace zaltanix.gameeditor
             string strVal = GUILayout.TextField(val.ToString("#.0######", CultureInfo.InvariantCulture));
 
             float v;
-            // Minus signs are stripped, so the result is never negative; text with two dots fails
+            // Everything except digits, dots and minus signs is stripped; text with two dots fails
             // to parse and keeps the old value.
-            if (!float.TryParse(Regex.Replace(strVal, "[^0-9.]", ""), NumberStyles.Float, CultureInfo.InvariantCulture, out v))
+            if (!float.TryParse(Regex.Replace(strVal, "[^-0-9.]", ""), NumberStyles.Float, CultureInfo.InvariantCulture, out v))
                 v = val;
 
             GUILayout.EndHorizontal();

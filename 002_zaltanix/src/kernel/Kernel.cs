@@ -101,7 +101,7 @@ namespace zaltanix.kernel
         /// </summary>
         public void RestartScene()
         {
-            // Aborting a switch in progress clears the flag so the new EnterScene is not refused;
+            // Aborting a switch in progress clears the flags so the new EnterScene is not refused;
             // previousScene then holds the scene being left.
             if (changingMainScene)
             {
@@ -112,6 +112,7 @@ namespace zaltanix.kernel
                 }
 
                 changingMainScene = false;
+                enterMainSceneLocked = false;
 
                 EnterScene(previousScene);
             }
@@ -369,10 +370,6 @@ namespace zaltanix.kernel
             // Keeps the screen on for the whole game session.
             Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
-            // Requests ten times the current temp allocator size. For a 4 MB allocator, 40 MB is
-            // requested.
-            Profiler.SetTempAllocatorRequestedSize(Profiler.GetTempAllocatorSize() * 10);
-
             // Only the first Kernel survives; later duplicates are destroyed before they can
             // register or start tasks.
             if (instance != null && instance != this)
@@ -383,6 +380,10 @@ namespace zaltanix.kernel
             }
 
             instance = this;
+
+            // Requests ten times the current temp allocator size. For a 4 MB allocator, 40 MB is
+            // requested.
+            Profiler.SetTempAllocatorRequestedSize(Profiler.GetTempAllocatorSize() * 10);
 
             // Load the current loaded scene as the initial scene
             string initialSceneName = SceneManager.GetActiveScene().name;

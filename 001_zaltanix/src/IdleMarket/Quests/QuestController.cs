@@ -117,7 +117,8 @@ namespace Zaltanix.IdleMarket.Quests
             {
                 var quest = _questsWarehouse.Find(id);
 
-                if (!quest.IsCompleted && !quest.IsClaimed)
+                // A quest whose template is missing was never registered and is passed over.
+                if (quest != null && !quest.IsCompleted && !quest.IsClaimed)
                 {
                     StartQuest(quest);
                     UpdateQuestProgress();

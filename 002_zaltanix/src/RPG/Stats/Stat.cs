@@ -49,8 +49,8 @@ namespace Zaltanix.RPG.Stats {
 		protected ReactiveProperty<float> modifiedValue;
 
 		/// <summary>
-		/// Last value seen by OnValueDecreased's filter. It is updated on every emission, decreased
-		/// or not.
+		/// Last value seen by an OnValueDecreased filter. It is updated on every emission, decreased
+		/// or not; each filter compares with the last value it saw itself.
 		/// </summary>
 		internal float lastValue { get; private set; }
 		
@@ -259,7 +259,8 @@ namespace Zaltanix.RPG.Stats {
 
 		public void ClearModifiers(EStatValueType valueType) {
 			GetModifiers(valueType).Clear();
-			CalculateValue(valueType);
+			// Rebuilt from the layer below, so the cleared modifiers' effects go too.
+			CalculateValue(valueType == EStatValueType.Modified ? EStatValueType.Equipped : EStatValueType.Character);
 		}
 
 		/// <summary>
@@ -324,13 +325,14 @@ namespace Zaltanix.RPG.Stats {
 		/// nothing.
 		/// </summary>
 		public UniRx.IObservable<float> OnValueDecreased() {
+			float seen = lastValue;
 			return modifiedValue.Where(x => {
-				if (x < lastValue)
+				if (x < seen)
 				{
-					lastValue = x;
+					lastValue = seen = x;
 					return true;
 				}
-				lastValue = x;
+				lastValue = seen = x;
 				return false;
 			});
 		}

@@ -47,6 +47,7 @@ namespace Zaltanix.Core.Game.AssetsProviders
             {
                 UnloadResource(bundle);
             }
+            toCleanOnExitSceneBundles.Clear();
         }
 
 
@@ -63,9 +64,9 @@ namespace Zaltanix.Core.Game.AssetsProviders
             {
                 if (cleanType == CleanType.ON_EXIT_SCENE)
                 {
-                    // The bundle holding the asset is queued. This line runs even when the asset
-                    // is null.
-                    toCleanOnExitSceneBundles.Add(PlayerPrefs.GetString(key, ""));
+                    // The asset key is queued; UnloadResource finds its bundle. This line runs even
+                    // when the asset is null.
+                    toCleanOnExitSceneBundles.Add(key);
                 }
 
                 return asset;
@@ -108,6 +109,7 @@ namespace Zaltanix.Core.Game.AssetsProviders
                         openedBundles.Add(bundleName, data);
                     }
                 }
+                else data.bundle.Unload(false);
             }
 
             return asset;
@@ -153,7 +155,7 @@ namespace Zaltanix.Core.Game.AssetsProviders
 
         /// <summary>
         /// Names of instantiated objects have "(clone)" cut off. For example, "Hero(Clone)" becomes
-        /// "hero".
+        /// "hero". The asset's bundle is the one PlayerPrefs maps its name to.
         /// </summary>
         public override bool UnloadResource(string name)
         {
@@ -164,8 +166,9 @@ namespace Zaltanix.Core.Game.AssetsProviders
                 name = name.Substring(0, name.IndexOf("(clone)"));
             }
 
+            string bundleName = PlayerPrefs.GetString(name, "");
 
-            if (!openedBundles.ContainsKey(name))
+            if (!openedBundles.ContainsKey(bundleName))
             {
                 if (nextProvider == null)
                 {
@@ -178,14 +181,14 @@ namespace Zaltanix.Core.Game.AssetsProviders
             }
             else
             {
-                BundleData bd = openedBundles[name];
+                BundleData bd = openedBundles[bundleName];
                 bd.assetsCount -= 1;
                 // When the count reaches zero, the bundle is unloaded together with its loaded
                 // assets (Unload(true)).
                 if (bd.assetsCount <= 0)
                 {
                     bd.bundle.Unload(true);
-                    openedBundles.Remove(name);
+                    openedBundles.Remove(bundleName);
                 }
 
                 return true;
