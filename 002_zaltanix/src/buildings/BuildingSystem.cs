@@ -368,7 +368,7 @@ namespace zaltanix.buildings
 			BuildingDynamicModel building = this._gameDynamicModel.GetBuilding(id);
 			// The cancel must leave the building at its old level and no longer under construction,
 			// or remove a building that was being created (old level -1).
-			if (!((building != null || oldLevel < 0) && (building == null || oldLevel >= 0 && building.level == oldLevel)) || (building != null && building.bIsBuilding != 0)) {
+			if (oldLevel < 0 ? building != null : building == null || building.level != oldLevel || building.bIsBuilding != 0) {
 				return false;
 			}
 			return true;
